@@ -1,0 +1,14 @@
+using UnityEngine;
+
+/// <summary>
+/// Rotates to the target angles in |dynamicAngle| / speed seconds.
+/// </summary>
+public class LTweenDynamicRot : LTweenDynamic {
+
+	public LeanTweenType tweenType;
+
+
+	public override LTweenCompnentType GetType() {
+		return LTweenCompnentType.DynamicRot;
+	}
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class LTweenMoveForward : LTweenStatic {
+
+	public LeanTweenType tweenType;
+
+	public float distance;
+
+
+	public override LTweenCompnentType GetType() {
+		return LTweenCompnentType.MoveForward;
+	}
+}

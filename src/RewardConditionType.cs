@@ -1,0 +1,7 @@
+/// <summary>
+/// Only member, so it is 0.
+/// </summary>
+public enum RewardConditionType
+{
+	SocialFriendScale,
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using Network;
+
+/// <summary>
+/// Has no members of its own beyond what UIBase provides.
+/// </summary>
+public class UI_EventNotice : UIBase
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class UI_ScreenCover : UIBase
+{
+	public UISprite spriteCover;
+}

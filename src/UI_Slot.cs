@@ -1,0 +1,7 @@
+/// <summary>
+/// Base for numbered slot widgets.
+/// </summary>
+public abstract class UI_Slot : UIBase
+{
+    public int slotNum;
+}

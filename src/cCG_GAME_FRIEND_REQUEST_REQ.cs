@@ -1,0 +1,8 @@
+/// <summary>
+/// Friend request naming the other user by targetUserIdx.
+/// </summary>
+public class cCG_GAME_FRIEND_REQUEST_REQ : cClientReqBasePacketBody
+{
+	[cPacketSizeAttribute(8)]
+	public long targetUserIdx;
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Reply echoing the friendUserIdx of the gift request.
+/// </summary>
+public class cGC_GAME_FRIEND_SEND_GIFT_RES : cClientResBasePacketBody
+{
+	[cPacketSizeAttribute(1)]
+	public int resultCode;
+
+	[cPacketSizeAttribute(8)]
+	public long friendUserIdx;
+}
