@@ -21,4 +21,5 @@ public enum AITargetType {
 public enum EAITransformDestPosType {
 	Global,
 	Local,
+	World = Global,
 };

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ClientEnums;
 using ProjectA;
 using UnityEngine;
 
@@ -575,7 +574,7 @@ public class AchievementManager : Singleton<AchievementManager>
         if (EAchieveRewardType.Scroll != info.scriptData.rewardType)
             return true;
 
-        if (false == Singleton<PlayDataManager>.Instance.CheckMaxCurrency(ProjectA.ItemType.Scroll, info.scriptData.reward_Val1))
+        if (false == Singleton<PlayDataManager>.Instance.CheckMaxCurrency(ItemType.Scroll, info.scriptData.reward_Val1))
         {                        
             string itemName = GameDataManager.Instance.messageDataHandler.GetMessage(1554);
             Singleton<UIManager>.Instance.MessageBox(itemName, this.gameObject, "OnNotify_Ok", "OnNotify_Cancel", false);
@@ -591,7 +590,7 @@ public class AchievementManager : Singleton<AchievementManager>
         if (EAchieveRewardType.Gold != info.scriptData.rewardType)
             return true;
 
-        if (false == Singleton<PlayDataManager>.Instance.CheckMaxCurrency(ProjectA.ItemType.Gold, info.scriptData.reward_Val1))
+        if (false == Singleton<PlayDataManager>.Instance.CheckMaxCurrency(ItemType.Gold, info.scriptData.reward_Val1))
         {
             string itemName = GameDataManager.Instance.textDataHandler.GetText(5073); // 텍스트 번호
             string fmt = GameDataManager.Instance.messageDataHandler.GetMessage(1603); // 메세지 아이디
@@ -610,7 +609,7 @@ public class AchievementManager : Singleton<AchievementManager>
         if (EAchieveRewardType.Ruby != info.scriptData.rewardType)
             return true;
 
-        if (false == Singleton<PlayDataManager>.Instance.CheckMaxCurrency(ProjectA.ItemType.Ruby, info.scriptData.reward_Val1))
+        if (false == Singleton<PlayDataManager>.Instance.CheckMaxCurrency(ItemType.Ruby, info.scriptData.reward_Val1))
         {
             string itemName = GameDataManager.Instance.textDataHandler.GetText(5074); // 텍스트 번호
             string fmt = GameDataManager.Instance.messageDataHandler.GetMessage(1603); // 메세지 아이디

@@ -1,4 +1,3 @@
-using DefenseLastHero;
 using System;
 using System.Collections;
 using System.Collections.Generic;

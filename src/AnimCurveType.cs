@@ -2,6 +2,7 @@
 /// Linear is 0, followed by four blocks of ten (EaseIn, EaseOut, EaseInOut, EaseOutIn), each in
 /// Sine..Bounce order. QuadEaseOut = 1 + 10 + 1 = 12. Max = 41 is the curve count, so keep it last.
 /// </summary>
+#if UNUSED_DUPLICATE // built from AnimationCurveUtil.cs
 public enum AnimCurveType
 {
 	Linear,
@@ -47,6 +48,7 @@ public enum AnimCurveType
 	BounceEaseOutIn,
 	Max,
 }
+#endif
 
 public enum AutoApplySchedule
 {
@@ -86,6 +88,7 @@ public enum ESFormatType
 	DecimalPoint2,
 	Comma_DecimalPoint1,
 	Comma_DecimalPoint2,
+	NONE = Default, COMMA = Comma,
 }
 
 public enum EOperatorType

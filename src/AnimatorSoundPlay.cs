@@ -34,7 +34,7 @@ public class AnimatorSoundPlay : StateMachineBehaviour
             {
                 if( EnterStateSound[i].SoundNumber == soundNumber || EnterStateSound[i].SoundNumber == -1 )
                 {
-                    Singleton<SoundManager>.Instance.PlaySE( EnterStateSound[i].ClipName );
+                    Singleton<SoundManager>.Instance.PlaySE( EnterStateSound[i].ClipName, 1f );
                 }
             }
         }
@@ -53,7 +53,7 @@ public class AnimatorSoundPlay : StateMachineBehaviour
             {
                 if( ExitStateSound[i].SoundNumber == soundNumber || ExitStateSound[i].SoundNumber == -1 )
                 {
-                    Singleton<SoundManager>.Instance.PlaySE( ExitStateSound[i].ClipName );
+                    Singleton<SoundManager>.Instance.PlaySE( ExitStateSound[i].ClipName, 1f );
                     // On exit only the first matching entry plays. Enter plays every match.
                     return;
                 }

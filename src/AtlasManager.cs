@@ -1,5 +1,4 @@
 using UnityEngine;
-using ClientEnums;
 using System.Collections.Generic;
 using ProjectA;
 

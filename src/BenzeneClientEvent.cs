@@ -217,6 +217,7 @@ public class MissionEvent : GroupEvent
 		public int usercount;
 		public int eventcount;
 		public int receiveflag;
+		public static class ReceiveFlag { public const int Ready = 2; }
 	}
 
 	//keyvalue unique(tostring)
@@ -235,6 +236,7 @@ public class InAppEvent : GroupEvent {
 		public int[] itemnos;
 		public int[] itemcounts;
 		public int receiveflag;
+		public static class ReceiveFlag { public const int Ready = 2; }
 	}
 
 	public int shoptype;

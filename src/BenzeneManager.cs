@@ -227,7 +227,7 @@ public class BenzeneManager : Singleton<BenzeneManager> {
 			if(storeData == null)
 				continue;
 
-			if(storeData.type == eStoreType.Cash)
+			if(storeData.payment == PaymentType.Cash)
 			{
 				if(Benzene.Instance.IsOneStore)
 				{

@@ -8,6 +8,7 @@ public enum BuffContainerType
 	StageBuffContainer,
 	DefUnitBuffContainer,
 	BuffContainerCount,
+	Item = ItemBuffContainer, Stage = StageBuffContainer, DefUnit = DefUnitBuffContainer,
 }
 
 public enum BuffMixType
@@ -16,6 +17,7 @@ public enum BuffMixType
 	Replaced,
 	AddForce,
 	AddTime,
+	MultipleApplicationsOfSameGroup,
 }
 
 public enum BuffOccurType
@@ -24,6 +26,7 @@ public enum BuffOccurType
 	Hit,
 	DeadAttack,
 	LastAttack,
+	BuffMaintenance,
 }
 
 public enum BuffOutputType
@@ -38,6 +41,7 @@ public enum BuffOutputType
 public enum BuffTargetType
 {
 	NONE = 0,
+	None = NONE,
 	ALL_ENEMY,
 	ALL_PLAYER,
 	ALL_STRONGPLAYER,
@@ -51,7 +55,7 @@ public enum BuffTargetType
 }
 
 /// <summary>
-/// BUFFTYPE_COUNT = 41 counts NONE plus the 40 buff types. Append new types before it.
+/// BUFFTYPE_COUNT = 61 counts NONE plus the 60 buff types. Append new types before it.
 /// </summary>
 public enum BuffType
 {
@@ -96,7 +100,28 @@ public enum BuffType
 	STAGE_BUFF_ATKHP,
 	STAGE_BUFF_CRITICAL,
 	STAGE_DEFENSEFORMATION,
+	HP_RATE,
+	POWER_RATE,
+	DEFENCE,
+	CRITICAL_RATE,
+	POWER_RATE_BY_EQUIP_ITEM_SLOT,
+	CRITICAL_RATE_BY_TIME,
+	HP_RATE_INCREASE_PER_USER,
+	POWER_RATE_INCREASE_PER_USER,
+	DEFENCE_RATE_INCREASE_PER_USER,
+	CRITICAL_RATE_INCREASE_PER_USER,
+	HP_OR_POWER_RATE_BY_SOLDIER_DEAD,
+	CRITICAL_DAMAGE_RATE,
+	CRITICAL_DAMAGE_RATE_BY_EQUIP_ITEM_SLOT,
+	CRITICAL_RATE_BY_SOLDIER_DEAD,
+	BLOCK_BY_SKILL,
+	SKILL_BY_EQUIP_ITEM_SLOT,
+	BOMBSOLDIER_INCREASE_BY_DAMAGED,
+	BERSERKER_INCREASE_BY_DAMAGED,
+	ALLOUT_DMG,
+	SuperShotReduceConsumptionMagic,
 	BUFFTYPE_COUNT,
+	None = NONE,
 }
 
 /// <summary>
@@ -112,6 +137,7 @@ public enum EItemBuffType
 {
 	NormalBuff,
 	SoliderCount,
+	None = NormalBuff,
 }
 
 /// <summary>

@@ -461,7 +461,7 @@ public class CastleDefenseInfo
         // the gate slot. The four blocks differ only in which buff they read.
         if( defUnitData.buffData1.buffId != 0 )
         {
-            if( defUnitData.buffData1.buffFirstConditionData.conditionType == ConditionType.NONE )
+            if( defUnitData.buffData1.buffFirstConditionData.conditionType == DefBuffFirstConditionType.None )
             {
                 ++buffCount;
             }
@@ -476,7 +476,7 @@ public class CastleDefenseInfo
 
         if( defUnitData.buffData2.buffId != 0 )
         {
-            if( defUnitData.buffData2.buffFirstConditionData.conditionType == ConditionType.NONE )
+            if( defUnitData.buffData2.buffFirstConditionData.conditionType == DefBuffFirstConditionType.None )
             {
                 ++buffCount;
             }
@@ -491,7 +491,7 @@ public class CastleDefenseInfo
 
         if( defUnitData.buffData3.buffId != 0 )
         {
-            if( defUnitData.buffData3.buffFirstConditionData.conditionType == ConditionType.NONE )
+            if( defUnitData.buffData3.buffFirstConditionData.conditionType == DefBuffFirstConditionType.None )
             {
                 ++buffCount;
             }
@@ -506,7 +506,7 @@ public class CastleDefenseInfo
 
         if( defUnitData.buffData4.buffId != 0 )
         {
-            if( defUnitData.buffData4.buffFirstConditionData.conditionType == ConditionType.NONE )
+            if( defUnitData.buffData4.buffFirstConditionData.conditionType == DefBuffFirstConditionType.None )
             {
                 ++buffCount;
             }
@@ -637,7 +637,7 @@ public class CastleDefenseInfo
         // buffs never report a change.
         buffCondChanged = false;
 
-        if( buffData.buffFirstConditionData.conditionType == ConditionType.NONE )
+        if( buffData.buffFirstConditionData.conditionType == DefBuffFirstConditionType.None )
         {
             // Without a condition, the buff is active exactly when it exists.
             buffCondition   = 0 != buffData.buffId ? true : false;

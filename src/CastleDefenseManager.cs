@@ -969,8 +969,8 @@ public class CastleDefenseManager : Singleton<CastleDefenseManager>
     {
         if (isPaused == false)
         {
-            long tinTime = (long)ProjectA.TimeUtil.SubtractNowSec(_expireLeagueCloseDateTime, true);
-            long weekTime = (long)ProjectA.TimeUtil.SubtractNowSec(_expireWeekCloseDateTime, true);
+            long tinTime = (long)TimeUtil.SubtractNowSec(_expireLeagueCloseDateTime, true);
+            long weekTime = (long)TimeUtil.SubtractNowSec(_expireWeekCloseDateTime, true);
 
             _expireLeagueCloseTime = tinTime + Time.realtimeSinceStartup;
             _expireWeekCloseTime = weekTime + Time.realtimeSinceStartup;
@@ -1115,7 +1115,7 @@ public class CastleDefenseManager : Singleton<CastleDefenseManager>
 
         Singleton<UIManager>.Instance.DestroyUI("CastleDefenseResult");
 
-        Singleton<SoundManager>.Instance.PlaySE("SE_StartDefenseCastleGame");
+        Singleton<SoundManager>.Instance.PlaySE("SE_StartDefenseCastleGame", 1f);
 
         Singleton<StageManager>.Instance.currentStageId = stageData.id;
         Singleton<SceneManager>.Instance.LoadStageSceneByName(stageData.sceneName, stageData.id, StageMode.CastleDefense);

@@ -1,4 +1,3 @@
-using CatLib;
 using System.Collections.Generic;
 using System.Xml;
 using UnityEngine;

@@ -1,10 +1,12 @@
 using UnityEngine;
 
+#if UNUSED_DUPLICATE // built from AnimCurveType.cs
 public enum EConditionOperator
 {
 	And,
 	Or
 };
+#endif
 
 /// <summary>
 /// One step in a chain: it waits for its child conditions, runs its child functions, then starts

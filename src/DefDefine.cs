@@ -53,6 +53,9 @@ public enum DefBuffSecondConditionType
 	ClearWave,
 	ContinueHeroRace,
 	AppearHeroNumber,
+	CLEAR,
+	REPEAT,
+	NONE = None,
 }
 
 /// <summary>
@@ -66,6 +69,7 @@ public enum DefRaceType
 	GOBLIN = 2,
 	ELF = 3,
 	LYCANTHROPE = 4,
+	HUMAN = MILITIA,
 	BEGIN = 0,
 	END = 4,
 }
@@ -80,6 +84,7 @@ public enum DefUnitBuffMethodType
 {
 	PASSIVE,
 	ACTIVE,
+	ALLWAYS = PASSIVE,
 }
 
 public enum DefUnitGradeType
@@ -100,6 +105,7 @@ public enum DefUnitType
 /// <summary>
 /// WaveFeedBackCount = 5 includes None and must stay last.
 /// </summary>
+#if UNUSED_DUPLICATE // built from StageWaveSystem.cs
 public enum EWaveFeedBack
 {
 	None = 0,
@@ -109,3 +115,4 @@ public enum EWaveFeedBack
 	Perfect,
 	WaveFeedBackCount,
 }
+#endif

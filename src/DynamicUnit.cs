@@ -703,7 +703,7 @@ public abstract class DynamicUnit : UnitBase
             && buffProperty.buffId != 0)
         {
             StageBuffData stageBuffData = Singleton<GameDataManager>.Instance.stageBuffDataHandler.GetStageBuffData(buffProperty.buffId);
-            Singleton<StageManager>.Instance.AddBuff(stageBuffData, collisionUnit);
+            Singleton<StageManager>.Instance.AddBuff(stageBuffData, collisionUnit, 0);
             Singleton<UIManager>.Instance.ShowBuffNotify(stageBuffData);
         }
     }
@@ -1500,7 +1500,7 @@ public abstract class DynamicUnit : UnitBase
                         UI_ItemActive uiItemActive = Singleton<UIManager>.Instance.GetUI<UI_ItemActive>("ItemActive");
                         if (uiItemActive != null)
                         {
-                            uiItemActive.AddActiveItemCount(itemData.id);
+                            uiItemActive.AddActiveItemCount(itemData.id, 1);
                         }
                     }
                 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Xml;
-using GameDataEditor;
 
 
 [System.Serializable]

@@ -48,7 +48,8 @@ public enum TimeFlag
 	/// <summary>
 	/// 4 | 8 | 16 | 32 = 60, which is D through S without Yr or Mo.
 	/// </summary>
-	DHMS = 60
+	DHMS = 60,
+	DAY = D, HOUR = H, MINUTE = M, SECOND = S
 }
 
 public enum TimeFormatType
@@ -69,7 +70,8 @@ public enum TouchDragDir
 {
 	None,
 	Left,
-	Right
+	Right,
+	LEFT = Left, RIGHT = Right
 }
 
 public enum TouchType
@@ -88,14 +90,16 @@ public enum TransformConstraintType
 public enum TriggerConditionBuffType
 {
 	BuffId,
-	BuffMixGroup
+	BuffMixGroup,
+	Buff = BuffId, HaveBuff = BuffId
 }
 
 public enum TryReconnectState
 {
 	Complete,
 	TryReady,
-	Requesting
+	Requesting,
+	Success = Complete
 }
 
 public enum TryReconnectType
@@ -257,7 +261,12 @@ public enum UI_Sound
 	/// UI_Sound_Count equals the number of sounds listed before it (20), so it has to stay the last
 	/// member.
 	/// </summary>
-	UI_Sound_Count
+	UI_Sound_Count,
+	GET_ITEM = IG_SE_GetItem, DIRECT_CARD = UI_Popup_HighLight1, SHOW_RESULT = UI_VictoryStamp, CHAPTEROPEN = UI_NewWay,
+	STAGEOPEN = UI_NewStageOpen, BUFF_HERO = UI_EquipItem, STAGE_START = UI_StageClear, VICTORY_FIRE = UI_VictoryFire,
+	WIN_LOSE = UI_StageDefeat, USERLEVELUP = UI_LevelUP, SUBJUGATION_WIND = UI_Dragon_Swing, SUBJUGATION_ROCK = IG_SE_ShootSoldier,
+	REMOVE_EQUIP_ITEM = UI_RemoveItem, GUILD_RAID_RANKING_SLIDE = UI_ConqRankingSlide, TREASURE_OPEN = UI_ModeStart, SKILLRING = UI_Popup_Normal1,
+	REFORGERESULT = UI_ConqRewardRolling, REFORGESTATSUP = UI_ConqReward1, REFORGESTATNOCHANGE = UI_ConqReward2, REFORGESTATSDOWN = UI_ConqReward3
 }
 
 /// <summary>
@@ -274,6 +283,7 @@ public enum UnitCardFlag
 	Grade = 16,
 	Frame = 32,
 	GainStage = 64,
+	Race = 128,
 	/// <summary>
 	/// Empty has the same value as Frame (32), so the two compare equal.
 	/// </summary>
@@ -318,14 +328,16 @@ public enum UnitCardState
 	Appear,
 	DragStart,
 	DragOver,
-	DragFinish
+	DragFinish,
+	STATE_NONE = None
 }
 
 public enum UnitCheckResult
 {
 	Dead,
 	DeadOnCheckSuccess,
-	Remain
+	Remain,
+	DeadOnCheckFail
 }
 
 public enum UnitCheckType
@@ -435,6 +447,7 @@ public enum VariationType
 	TextureOffset
 }
 
+#if UNUSED_DUPLICATE // built from MeshVertexAni.cs
 public enum VertexAniType
 {
 	A,
@@ -442,6 +455,7 @@ public enum VertexAniType
 	C,
 	D
 }
+#endif
 
 public enum VictoryNextType
 {
@@ -453,7 +467,8 @@ public enum VictoryNextType
 public enum WayPointType
 {
 	Global,
-	Local
+	Local,
+	World = Global
 }
 
 public enum WebVIewLoadState
@@ -625,7 +640,10 @@ public enum eMailType
 	MailType_FacebookFriend_Gold = 3,
 	MailType_GameFriend_Gold = 4,
 	MailType_FacebookFriend_UnsealingTheme = 5,
-	MailType_CastleDefenseResult = 6
+	MailType_CastleDefenseResult = 6,
+	friendpoint = 7,
+	friendheart = 8,
+	requestheart = 9
 }
 
 /// <summary>
@@ -812,6 +830,7 @@ public enum eRankingChangeStep
 public enum eResultCode
 {
 	SUCCESS = 0,
+	RESULT_SUCCESS = SUCCESS,
 	INVALID_GAME_TOKEN = 1,
 	SYSTEM_ERROR = 2,
 	TEMPORARILY_UNABLE_TO_HANDLE = 3,
@@ -836,6 +855,7 @@ public enum eResultCode
 	USER_NAME_IS_TOO_SHORT = 106,
 	USER_NAME_IS_TOO_LONG = 107,
 	USER_NOT_EXISTING_USER_PORTRAIT = 108,
+	USER_NAME_IS_BANNED = 109,
 	SCENARIO_NOT_ENOUGH_SCROLL = 200,
 	SCENARIO_NOT_UNLOCKED_STAGE = 201,
 	SCENARIO_CLOSED_STAGE = 202,
@@ -891,6 +911,8 @@ public enum eResultCode
 	IDPLOGIN_EXIST_ANOTHER_ACCOUNT = 900,
 	IDPLOGIN_EXIST_MAPPED_ANOTHER_VALRARIX = 901,
 	IDPLOGIN_NO_AUTH_TOKEN = 902,
+	RESULT_VALRARIX_MAPPING_DATA_NOT_FOUND = 903,
+	RESULT_VALRARIX_MAPPING_FAILED_BROKEN_VALRARIX_DATA = 904,
 	ACHIEVEMENT_NOT_EXIST = 950,
 	ACHIEVEMENT_NOT_DONE = 951,
 	ACHIEVEMENT_ALREADY_REWARDED = 952,

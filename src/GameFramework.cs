@@ -42,6 +42,7 @@ public class GameFramework : Singleton<GameFramework>
 
     public int GetDirtyVersion() { return _dirtyVersion; }
     public void SetDirtyVersion(int dirty) { _dirtyVersion = dirty; }
+    public static class DirtyVersion { public const int None = 0, DownOldApk = 1, DownOldResource = 2; }
     public ProjectA.ResourceType GetResourceType() { return _resourceType; }
 
     public string GetVersion()

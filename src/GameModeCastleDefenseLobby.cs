@@ -32,7 +32,7 @@ public class GameModeCastleDefenseLobby : GameModeBase
 	
 	void initUI()
 	{
-		Singleton<UIManager>.Instance.CreateUI("CastleDefenseLobby");
+		Singleton<UIManager>.Instance.CreateUI("CastleDefenseLobby", true);
         // The global menu is created only if none exists, so one left over from a previous scene
         // is reused as it is.
         if (null == Singleton<UIManager>.Instance.GetUI("GlobalMenu"))

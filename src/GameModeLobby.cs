@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using ProjectA.Core.Network;
 
 //? 로비 모드. 
 
@@ -17,6 +16,7 @@ public class GameModeLobby : GameModeBase
 		BossLobby,
 		ScoreChallengeLobby,
 		Count,
+		StoryMode = ScenarioLobby,
 	}
 
 	public static LobbyMode _InitLobbyMode = LobbyMode.MainLobby;

@@ -25,4 +25,5 @@ public enum ImageNumFontType
 	/// ImageNumFontCount must stay last so it equals the number of font types.
 	/// </summary>
 	ImageNumFontCount,
+	MAX = ImageNumFontCount,
 }

@@ -6,6 +6,8 @@ public enum ItemMethodType
 	PASSIVE,
 	ACTIVE,
 	SPECIAL,
-	DEFENSE
+	DEFENSE,
+	BeforeBattle,
+	OverHead
 
 }

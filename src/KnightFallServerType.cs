@@ -12,4 +12,5 @@ public enum KnightFallServerType
 	REAL,
 	STRESS,
 	BDEV,
+	YOSHIKI,
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using TweenComponent;
 
 /// <summary>
 /// Common base for tween steps; delay is applied before the step starts.

@@ -1,4 +1,5 @@
 using UnityEngine;
+using TweenComponent;
 
 //参考：LeanTweenで滑らかにレールを描く
 public class LTweenDynamic : LTweenBase {

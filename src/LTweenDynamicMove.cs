@@ -1,4 +1,5 @@
 using UnityEngine;
+using TweenComponent;
 
 /// <summary>
 /// Moves straight to the target in distance / speed seconds.

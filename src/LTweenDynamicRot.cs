@@ -1,4 +1,5 @@
 using UnityEngine;
+using TweenComponent;
 
 /// <summary>
 /// Rotates to the target angles in |dynamicAngle| / speed seconds.

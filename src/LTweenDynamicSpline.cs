@@ -1,4 +1,5 @@
 using UnityEngine;
+using TweenComponent;
 
 /// <summary>
 /// Curved path to the target with weighted middle points that bend it sideways and in z.

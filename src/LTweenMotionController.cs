@@ -1,4 +1,5 @@
 using UnityEngine;
+using TweenComponent;
 using System.Collections;
 using System.Collections.Generic;
 

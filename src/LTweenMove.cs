@@ -1,4 +1,5 @@
 using UnityEngine;
+using TweenComponent;
 
 public class LTweenMove : LTweenStatic {
 

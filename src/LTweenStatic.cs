@@ -1,4 +1,5 @@
 using UnityEngine;
+using TweenComponent;
 
 /// <summary>
 /// A step with a fixed duration; its delay plus duration decides the motion's last step.

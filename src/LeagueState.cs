@@ -6,4 +6,5 @@ public enum LeagueState : int
 	InPlay,	
 	Calculation,
 	Close,
+	Event,
 }

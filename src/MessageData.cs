@@ -2,6 +2,7 @@ using System;
 
 public class MessageData : BaseData
 {
+    public const int ePURCHASE_FAIL = 550;
     public int type;
     public string text;
 

@@ -10,6 +10,7 @@ using System.Collections.Generic;
 public class Parts
 {
 	public const int MasterPartsIdx = 0;
+	public enum Type { BODY = MasterPartsIdx }
     public const int InvalidIdx = -1;
 
 	public bool noHitFlash;

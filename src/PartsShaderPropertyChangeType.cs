@@ -7,4 +7,5 @@ using System;
 public enum PartsShaderPropertyChangeType
 {
 	HP,			// ì²´ë ¥ê°ì íê°ë¥¼ íµí´ì íëí¹¼ê° ì§ì íì¬.
+	Saturate = HP,
 }

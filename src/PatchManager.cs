@@ -702,7 +702,7 @@ public class PatchManager : Singleton<PatchManager> {
 
                         // The saved plan lists groups, not single bundles, and records the Group
                         // download type that later selects the group url and decompression.
-                        patchDownloadList = MakeDownloadListFile(patchDownloadListFilePath, completeDownloadListFilePath, (int)PatchDownLoadType.Group, _currentVersion, updatePatchVersionList, downloadPatchAssetBundleGroupList);
+                        patchDownloadList = MakeDownloadListFile(patchDownloadListFilePath, completeDownloadListFilePath, (int)DownloadPatchAssetBundleType.AssetBundleGroup, _currentVersion, updatePatchVersionList, downloadPatchAssetBundleGroupList);
                     }
 
 
@@ -812,7 +812,7 @@ public class PatchManager : Singleton<PatchManager> {
                         }
 
                         WWW wwwAssetBundle = null;
-                        if (patchDownloadList.downloadPatchAssetBundleType == (int)PatchDownLoadType.Group)
+                        if (patchDownloadList.downloadPatchAssetBundleType == (int)DownloadPatchAssetBundleType.AssetBundleGroup)
                         {
                             wwwAssetBundle = new WWW(patchAssetBundleGroupUrl + escapeURL.Replace("+", "%20"));
                         }
@@ -841,7 +841,7 @@ public class PatchManager : Singleton<PatchManager> {
 								yield return StartCoroutine(QuitWait());
 							}
 
-                            if (patchDownloadList.downloadPatchAssetBundleType == (int)PatchDownLoadType.Group)
+                            if (patchDownloadList.downloadPatchAssetBundleType == (int)DownloadPatchAssetBundleType.AssetBundleGroup)
                             {
                                 string assetBundlePath = AssetBundleManager.GetAssetBundlePath();
                                 string fullPath = assetBundlePath + "/" + mustDownloadPatchAssetBundleList[i].key;

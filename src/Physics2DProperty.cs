@@ -1,4 +1,5 @@
 using UnityEngine;
+using ProjectA;
 using System;
 using System.Collections.Generic;
 

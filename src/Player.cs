@@ -143,7 +143,7 @@ public class Player : DynamicUnit
 				if (_defUnitLevelData != null)
 				{
 					// MY_UNIT_TABLE.CSV의 버프값은 FormationType이 Normal일 때만 적용한다.
-					if (_defUnitLevelData.stateType == FormationType.Normal)
+					if (_defUnitLevelData.stateType == DefStateType.Normal)
 					{
 						// The level data id goes up by 100 to select the strong variant, for
 						// example 1203 becomes 1303.

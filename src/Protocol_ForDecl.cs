@@ -6,6 +6,7 @@ using UnityEngine;
 /// </summary>
 public class cUnlockedStageInfo
 {
+	public const int Size = 32;
 	public int stageGuid;
 	public int bestClearingTypeEver;
 	public int highestScore;
@@ -21,16 +22,19 @@ public class cUnlockedStageInfo
 }
 public class cItemInfo
 {
+	public const int Size = 8;
 	public int itemGuid;
 	public int itemCount;
 }
 public class cPushInfo
 {
+	public const int Size = 8;
 	public int pushType;
 	public int pushValue;
 }
 public class cScenarioInventoryInfo
 {
+	public const int Size = 8;
 	/// <summary>
 	/// The inventory is a list of guid and count pairs built from cItemInfo.
 	/// </summary>
@@ -38,6 +42,7 @@ public class cScenarioInventoryInfo
 }
 public class cAchievementInfo
 {
+	public const int Size = 18;
 	public int achievementGuid;
 	public int achievementValue;
 	public bool bDone;
@@ -74,6 +79,7 @@ public class cFacebookFriendCastleDefenseInfo
 }
 public class cFacebookFriendInfo
 {
+	public const int Size = 380;
 	public long userIdx;
 	public string nickname;
 	public string profilePicture;
@@ -88,6 +94,7 @@ public class cFacebookFriendInfo
 }
 public class cGameFriendInfo
 {
+	public const int Size = 84;
 	public long userIdx;
 	public string playerName;
 	public int portraitGuid;
@@ -101,6 +108,7 @@ public class cScenarioFriendInfo_UnlockedStageInfo
 }
 public class cScenarioFriendInfo
 {
+	public const int Size = 84;
 	public long userIdx;
 	public string playerName;
 	public int userPortraitGuid;
@@ -150,12 +158,14 @@ public class cCastleDefenseUserRanking
 }
 public class cCastleDefenseUnit
 {
+	public const int Size = 20;
 	public int unitNo;
 	public int unitType;
 	public short level;
 	public short levelMax;
 	public int exp;
 	public int slot;
+	public void CopyFrom(cCastleDefenseUnit src) { unitNo = src.unitNo; unitType = src.unitType; level = src.level; levelMax = src.levelMax; exp = src.exp; slot = src.slot; }
 }
 /// <summary>
 /// Carries only unitNo and slot. The full unit state lives in cCastleDefenseUnit.
@@ -180,11 +190,13 @@ public class cDefLeagueMember
 }
 public class cGachaItemInfo
 {
+	public const int Size = 8;
 	public int itemNo;
 	public int itemCount;
 }
 public class cGambleRewardGroupInfo
 {
+	public const int Size = 28;
 	public int percent;
 	public long score;
 	public long ruby;
@@ -201,11 +213,13 @@ public class cBossRankingUserInfo
 }
 public class cBossDeckUnitInfo
 {
+	public const int Size = 8;
 	public int unitNo;
 	public int slot;
 }
 public class cBossRewardGroupInfo
 {
+	public const int Size = 8;
 	public int percentage;
 	/// <summary>
 	/// Milliseconds, the same unit as clearTimeInMillisecs in the boss finish messages.

@@ -1,5 +1,4 @@
 using System;
-using GameStructure;
 
 /// <summary>
 /// One table row describing up to ten box slots, each filled from numbered "type_N", "id_N" and

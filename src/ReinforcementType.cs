@@ -7,4 +7,5 @@ public enum ReinforcementType
 	ReadyReinforcementUI,
 	ShowReinforcementUI,
 	UseReinforcement,
+	None = NotyetUse,
 }

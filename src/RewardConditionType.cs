@@ -4,4 +4,5 @@
 public enum RewardConditionType
 {
 	SocialFriendScale,
+	SOCIAL = SocialFriendScale,
 }

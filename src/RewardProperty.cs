@@ -87,7 +87,7 @@ public class RewardProperty : ObjectProperty
             if (stageBuffDataHandler != null)
             {
                 var stageBuffData = stageBuffDataHandler.GetStageBuffData(stageBuffIds[id]);
-                Singleton<StageManager>.Instance.AddBuff(stageBuffData, rewardTargetUnit);
+                Singleton<StageManager>.Instance.AddBuff(stageBuffData, rewardTargetUnit, 0);
                 Singleton<UIManager>.Instance.ShowBuffNotify(stageBuffData);
             }
         }

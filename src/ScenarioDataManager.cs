@@ -3,7 +3,7 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.IO;
 using UnityEngine;
-using Card;
+using ProjectA;
 using System;
 
 /// <summary>

@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Message;
 using ProjectA;
-using PlayerResource;
-using ItemContainer;
-using ResourceManager;
 
 /// <summary>
 /// Caches map icon prefabs by name for the scenario lobby until Clear is called.

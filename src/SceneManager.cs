@@ -169,7 +169,7 @@ public class SceneManager : Singleton<SceneManager>
     /// </summary>
     private bool CheckNotAssetBundleScene(string levelName)
     {
-        if (Singleton<GameFramework>.Instance.GetResourceType() == GameFramework.ResourceType.Resource)
+        if (Singleton<GameFramework>.Instance.GetResourceType() == ProjectA.ResourceType.Resource)
             return true;
 
         if (levelName == "Title" || levelName == "ClearScene" || levelName == "LobbyScene")
@@ -240,7 +240,7 @@ public class SceneManager : Singleton<SceneManager>
         dataDict.Add("ncode", Singleton<BenzeneManager>.Instance.Ncode);
         dataDict.Add("dbname", "kf_clientlog_sceneloadingstart");
         if (null != Benzene.Instance)
-            Benzene.Instance.SendLog("kf_clientlog_sceneloadingstart", dataDict);
+            Benzene.Instance.SendLog("kf_clientlog_sceneloadingstart", dataDict, null);
 
         if (CheckNotAssetBundleScene(levelName))
         {
@@ -263,7 +263,7 @@ public class SceneManager : Singleton<SceneManager>
             {
                 if (false == string.IsNullOrEmpty(sceneData.cinematicSceneName))
                 {
-                    if (Singleton<GameFramework>.Instance.GetResourceType() == GameFramework.ResourceType.Resource)
+                    if (Singleton<GameFramework>.Instance.GetResourceType() == ProjectA.ResourceType.Resource)
                     {
                         // Cutscenes load additively, on top of the stage scene.
                         AsyncOperation syncOper = LoadSceneAsync(sceneData.cinematicSceneName, true);
@@ -285,7 +285,7 @@ public class SceneManager : Singleton<SceneManager>
             sceneData = Singleton<ScenarioDataManager>.Instance.GetSceneDataByID(Singleton<StageManager>.Instance.currentStageData.endScenarioChapterID, Singleton<StageManager>.Instance.currentStageData.endScenarioSceneID);
             if (sceneData != null && false == string.IsNullOrEmpty(sceneData.cinematicSceneName))
             {
-                if (Singleton<GameFramework>.Instance.GetResourceType() == GameFramework.ResourceType.Resource)
+                if (Singleton<GameFramework>.Instance.GetResourceType() == ProjectA.ResourceType.Resource)
                 {
                     AsyncOperation syncOper = LoadSceneAsync(sceneData.cinematicSceneName, true);
                     yield return syncOper;
@@ -320,7 +320,7 @@ public class SceneManager : Singleton<SceneManager>
         dataDict.Add("ncode", Singleton<BenzeneManager>.Instance.Ncode);
         dataDict.Add("dbname", "kf_clientlog_sceneloadingend");
         if (null != Benzene.Instance)
-            Benzene.Instance.SendLog("kf_clientlog_sceneloadingend", dataDict);
+            Benzene.Instance.SendLog("kf_clientlog_sceneloadingend", dataDict, null);
 
 		// Looked up again because the UI may have been recreated during the load.
 		if (null == sceneLoading)

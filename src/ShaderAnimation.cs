@@ -66,7 +66,7 @@ public class ShaderAnimation : MonoBehaviourExtend
 					ShaderPropertyInitializeParam shaderPropertyInitializeParam = shaderAnimationParams[shaderAnimIndex].shaderPropertyInitializeParams[shaderPropertyInitIndex];
 					object value = shaderPropertyInitializeParam.shaderInitializeValue.GetValue();
 					
-					ShaderManager.SetShaderParam<ShaderPropertyEnum>(material, shaderPropertyInitializeParam.shaderParam, shaderPropertyInitializeParam.shaderInitializeValue.type, value);
+					ShaderManager.SetShaderParam(material, shaderPropertyInitializeParam.shaderParam, shaderPropertyInitializeParam.shaderInitializeValue.type, value);
 				}
 				
 				// The caller owns this list; entries are appended, never cleared here.
@@ -123,7 +123,7 @@ public class ShaderAnimation : MonoBehaviourExtend
 						ShaderPropertyInitializeParam shaderPropertyInitializeParam = shaderAnimationParams[shaderAnimIndex].shaderPropertyInitializeParams[shaderPropertyInitIndex];
 						object value = shaderPropertyInitializeParam.shaderInitializeValue.GetValue();
 						
-						ShaderManager.SetShaderParam<ShaderPropertyEnum>(materialList[materialIndex], shaderPropertyInitializeParam.shaderParam, shaderPropertyInitializeParam.shaderInitializeValue.type, value);
+						ShaderManager.SetShaderParam(materialList[materialIndex], shaderPropertyInitializeParam.shaderParam, shaderPropertyInitializeParam.shaderInitializeValue.type, value);
 					}
 					
 					shaderUsingMaterialList.Add(shaderUsingMaterial);
@@ -153,7 +153,7 @@ public class ShaderAnimation : MonoBehaviourExtend
 					// curves were authored.
 					object value = animParam.shaderAnimationCurve.Evaluate(time);
 					
-					ShaderManager.SetShaderParam<ShaderPropertyAnimEnum>(shaderUsingMaterialList[materialIndex].currentMaterial, animParam.shaderParam, animParam.shaderAnimationCurve.type, value);
+					ShaderManager.SetShaderParam(shaderUsingMaterialList[materialIndex].currentMaterial, animParam.shaderParam, animParam.shaderAnimationCurve.type, value);
 				}
 			}
 		}

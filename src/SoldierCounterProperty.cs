@@ -8,6 +8,7 @@ public enum SoldierCounterFuncType
     StageSwitch = 1 << 0,
     ClearCount = 1 << 1,
     Score = 1 << 2,
+    None = 0,
 }
 
 [System.Serializable]

@@ -144,4 +144,5 @@ public enum SoundName
 	/// Append new sounds after this line to keep existing numbers.
 	/// </summary>
 	SE_ListRenewEndNotSkip,
+	SE_ListRenewStop,
 }

@@ -253,4 +253,6 @@ public enum EUnitType
 	Enemy,
 	RandomBox,
 	Count,
+	Static = StaticUnit,
+	None = -1,
 }

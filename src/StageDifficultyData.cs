@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GameStructure;
 
 /// <summary>
 /// One row of theme, stage and difficulty, read by column position rather than header name.

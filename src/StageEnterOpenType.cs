@@ -7,5 +7,6 @@ public enum StageEnterOpenType
 	PauseMenu,
 	Defeat,
 	PlayNext,
-	PlayAgain
+	PlayAgain,
+	NONE
 }

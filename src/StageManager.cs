@@ -398,7 +398,7 @@ public class StageManager : Singleton<StageManager> {
 		CameraManager.Instance.PlayZoom(zoomType_Bomb, pos, zoomInDuration, zoomInfov, zoomPos, restoreTime, angle,
 		                                slowDuration, zoomInTimeScale, true, false, asynchronous, true);
 
-        SoundManager.Instance.PlaySound(_lastActionSound.GetID(), false, 1.7f);
+        SoundManager.Instance.PlaySound(_lastActionSound.GetID(), false, 1.7f, false);
 
         StageManager.Instance.SetLastActionDuration(restoreTime);
 	}
@@ -419,16 +419,16 @@ public class StageManager : Singleton<StageManager> {
 		float angle = 60.0f;
 
 		CameraManager.Instance.PlayZoom(
-			type:zoomType_Bomb,
-			attackPosition:_lastAttackPos,
-			zoomTime:_lastAttackZoomInDuration,
-			zoomFoV:_lastAttackZoomInfov,
-			originalPosition:zoomPos,
-			restoreTime:_lastAttackZoomOutDuration + _lastAttackDuration,
-			originalFoV:angle,
-			slowTime:_lastAttackSlowDuration,
-			zoomTimeScale:_lastAttackZoomInTimeScale,
-			isLastAttack:true
+			zoomType_Bomb,
+			_lastAttackPos,
+			_lastAttackZoomInDuration,
+			_lastAttackZoomInfov,
+			zoomPos,
+			_lastAttackZoomOutDuration + _lastAttackDuration,
+			angle,
+			_lastAttackSlowDuration,
+			_lastAttackZoomInTimeScale,
+			true, false, 0, true
 			);
 	}
 	
@@ -1759,7 +1759,7 @@ public class StageManager : Singleton<StageManager> {
 
 					if ((itemData.disableKey & StageManager.Instance.currentStageData.disableScenarioItem) == itemData.disableKey) continue;
 
-					if(itemData.method == ItemUseMethodType.OverHead)
+					if(itemData.method == ItemMethodType.OverHead)
 						memberBuffData.Add(itemData);
 				}
 			}
@@ -2244,7 +2244,7 @@ public class StageManager : Singleton<StageManager> {
 		_playType = EStagePlayType.LastRewardSoldierShot;
 		
 		// 치명타 유저에게 획득한 골드 통보 UI.
-		UIManager.Instance.CreateUI ("MissionComplete");
+		UIManager.Instance.CreateUI ("MissionComplete", true);
 		
 		int launchedSoldierCount = 0;
 		UnitList unitList = (UnitList)_stageObjSystem.GetObjListOfType(EObjType.Unit);

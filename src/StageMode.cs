@@ -8,4 +8,5 @@ public enum StageMode
 	CastleDefense,
 	Boss,
 	Gamble,
+	Normal = Scenario,
 }

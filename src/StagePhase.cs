@@ -8,4 +8,5 @@ public enum StagePhase
 	NotifyVictoryCondition, // ìì¸ë§¤í± Start íë¢°í ì ëíì ìí ì¡°ê±´ ì ê²¨ì£¼ë UI
 	WaitStart,				// ì ëíìí°ì ì¤ì  ì¤íì ê¸°ë¤ë¦¬ë ìê°
 	Playing,
+	NotifyWinLoseCondition = NotifyVictoryCondition,
 }

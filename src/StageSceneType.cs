@@ -6,5 +6,6 @@ using UnityEngine;
 public enum StageSceneType
 {
 	ScenarioSCNID,
-	Cinema
+	Cinema,
+	Scenario = ScenarioSCNID
 }

@@ -42,7 +42,7 @@ public class StageSoldier : TutorialSoldier
         gaugefxAlphaDestroy.FinishEvent -= OnNotify_DestroyEffect;
         if (force)
         {
-            Destroy(gaugefxObject);
+            UnityEngine.Object.Destroy(gaugefxObject);
         }
         else
         {

@@ -9,4 +9,6 @@ public enum StageType : int
 	Bonus	= 3,
 	Tutorial = 4,
 	Count	= 5,
+	BossTrial,
+	TUTORIAL = Tutorial,
 }

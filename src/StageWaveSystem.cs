@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ECT;
 
 /// <summary>
 /// Declaration order is the rank order: lower values are better ratings, and None must stay last
@@ -469,12 +468,12 @@ public class StageWaveSystem : MonoBehaviourExtend
                         Singleton<StageManager>.Instance.AddBuff(defUnitBuffData, null, 0, targetID);
 
                         switch (defUnitInfo.defUnitLevelData.buffData1.buffSecondConditionData.conditionType) {
-                            case DefUnitBuffSecondConditionType.NONE:
+                            case DefBuffSecondConditionType.NONE:
                                 defUnitInfo.useBuff[0] = true;
                                 break;
-                            case DefUnitBuffSecondConditionType.CLEAR:
+                            case DefBuffSecondConditionType.CLEAR:
                                 break;
-                            case DefUnitBuffSecondConditionType.REPEAT:
+                            case DefBuffSecondConditionType.REPEAT:
                                 break;
                         }
 
@@ -496,12 +495,12 @@ public class StageWaveSystem : MonoBehaviourExtend
                         Singleton<StageManager>.Instance.AddBuff(defUnitBuffData, null, 0, targetID);
 
                         switch (defUnitInfo.defUnitLevelData.buffData2.buffSecondConditionData.conditionType) {
-                            case DefUnitBuffSecondConditionType.NONE:
+                            case DefBuffSecondConditionType.NONE:
                                 defUnitInfo.useBuff[1] = true;
                                 break;
-                            case DefUnitBuffSecondConditionType.CLEAR:
+                            case DefBuffSecondConditionType.CLEAR:
                                 break;
-                            case DefUnitBuffSecondConditionType.REPEAT:
+                            case DefBuffSecondConditionType.REPEAT:
                                 break;
                         }
                     } else if (defUnitBuffData.method == DefUnitBuffMethodType.ACTIVE) {
@@ -523,12 +522,12 @@ public class StageWaveSystem : MonoBehaviourExtend
                         Singleton<StageManager>.Instance.AddBuff(defUnitBuffData, null, 0, targetID);
 
                         switch (defUnitInfo.defUnitLevelData.buffData3.buffSecondConditionData.conditionType) {
-                            case DefUnitBuffSecondConditionType.NONE:
+                            case DefBuffSecondConditionType.NONE:
                                 defUnitInfo.useBuff[2] = true;
                                 break;
-                            case DefUnitBuffSecondConditionType.CLEAR:
+                            case DefBuffSecondConditionType.CLEAR:
                                 break;
-                            case DefUnitBuffSecondConditionType.REPEAT:
+                            case DefBuffSecondConditionType.REPEAT:
                                 break;
                         }
                     
@@ -550,12 +549,12 @@ public class StageWaveSystem : MonoBehaviourExtend
                         Singleton<StageManager>.Instance.AddBuff(defUnitBuffData, null, 0, targetID);
 
                         switch (defUnitInfo.defUnitLevelData.buffData4.buffSecondConditionData.conditionType) {
-                            case DefUnitBuffSecondConditionType.NONE:
+                            case DefBuffSecondConditionType.NONE:
                                 defUnitInfo.useBuff[3] = true;
                                 break;
-                            case DefUnitBuffSecondConditionType.CLEAR:
+                            case DefBuffSecondConditionType.CLEAR:
                                 break;
-                            case DefUnitBuffSecondConditionType.REPEAT:
+                            case DefBuffSecondConditionType.REPEAT:
                                 break;
                         }
                         

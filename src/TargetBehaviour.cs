@@ -1,4 +1,3 @@
-using ECT;
 using UnityEngine;
 using System;
 

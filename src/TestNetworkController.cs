@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 using JsonFx;
 using JsonFx.Json;
-using JsonFx.Model;
-using JsonFx.Serialization;
 
 using UnityEngine;
 using UnityEngine.UI;
@@ -137,7 +135,7 @@ public class TestNetworkController : MonoBehaviour, RecvDefaultPacketHandler
 
      
         if(null == Singleton<UIManager>.Instance.GetUI<UI_TermsService>("TermsService"))
-            Singleton<UIManager>.Instance.CreateUI<UI_TermsService>("TermsService");
+            Singleton<UIManager>.Instance.CreateUI<UI_TermsService>("TermsService", true);
         else
             Singleton<UIManager>.Instance.DestroyUI("TermsService");
     }
@@ -450,7 +448,7 @@ public class TestNetworkController : MonoBehaviour, RecvDefaultPacketHandler
         {
             var target = session.gameFriends.requesterInfoList[0];
             request.targetUserIdx = target.userIdx;
-            ui.AddLog("{0} 유저의 친구요청을 수락합니다.", TedUtil.ReflectionToStringBuilder(target, Apache.Commons.ToStringStyle.SIMPLE));
+            ui.AddLog("{0} 유저의 친구요청을 수락합니다.", TedUtil.ReflectionToStringBuilder(target, ToStringStyle.SIMPLE));
         }
         else
             request.targetUserIdx = 1;
@@ -603,7 +601,7 @@ public class TestNetworkController : MonoBehaviour, RecvDefaultPacketHandler
 
     public void OnCheat(cGC_DEV_CHEAT_RES data)
     {
-        ui.AddLog("치트적용. {0}", TedUtil.ReflectionToStringBuilder(data.cheat, Apache.Commons.ToStringStyle.SIMPLE));
+        ui.AddLog("치트적용. {0}", TedUtil.ReflectionToStringBuilder(data.cheat, ToStringStyle.SIMPLE));
         // After account removal all local PlayerPrefs are wiped and the socket closed, so the app
         // must be restarted to log in again.
         if( data.cheat.bRemoveAccount)
@@ -679,7 +677,7 @@ public class TestNetworkController : MonoBehaviour, RecvDefaultPacketHandler
         req.authToken2 = Benzene.Instance.AuthToken;
         req.authType2  = (sbyte)Benzene.Instance.AuthType;
         
-        ui.AddLog("DeviceLink/CheckCode 요청=>" + TedUtil.ReflectionToStringBuilder(req, Apache.Commons.ToStringStyle.SIMPLE));        
+        ui.AddLog("DeviceLink/CheckCode 요청=>" + TedUtil.ReflectionToStringBuilder(req, ToStringStyle.SIMPLE));        
         mgr.SendPacket(ePacketOpcode.CG_DEVICELINK_CHECKCODE_REQ, ePacketOpcode.GC_DEVICELINK_CHECKCODE_RES, req);
     }
 
@@ -691,7 +689,7 @@ public class TestNetworkController : MonoBehaviour, RecvDefaultPacketHandler
         req.authToken2 = Benzene.Instance.AuthToken;
         req.authType2  = (sbyte)Benzene.Instance.AuthType;
 
-        ui.AddLog("DeviceLink/End 요청=>" + TedUtil.ReflectionToStringBuilder(req, Apache.Commons.ToStringStyle.SIMPLE));
+        ui.AddLog("DeviceLink/End 요청=>" + TedUtil.ReflectionToStringBuilder(req, ToStringStyle.SIMPLE));
         mgr.SendPacket(ePacketOpcode.CG_DEVICELINK_END_REQ, ePacketOpcode.GC_DEVICELINK_END_RES, req);
     }
     
@@ -707,7 +705,7 @@ public class TestNetworkController : MonoBehaviour, RecvDefaultPacketHandler
         mgr.SendPacket(ePacketOpcode.CG_VALRARIX_LOGIN_REQ, ePacketOpcode.GC_VALRARIX_LOGIN_RES, req);
 
         // Logged after sending so the line shows the exact request built, token included.
-        ui.AddLog("게임서버로 2차인증 정보를 전송합니다. data={0}", TedUtil.ReflectionToStringBuilder(req, Apache.Commons.ToStringStyle.SIMPLE));
+        ui.AddLog("게임서버로 2차인증 정보를 전송합니다. data={0}", TedUtil.ReflectionToStringBuilder(req, ToStringStyle.SIMPLE));
     }
 
     public void OnVALRARIXLogin(cGC_VALRARIX_LOGIN_RES data)

@@ -44,7 +44,7 @@ public class TriggerFunction_UseBuff : TriggerFunction {
 			// The lookup is repeated per target; each target gets its own AddBuff call with the
 			// same data.
 			StageBuffData stageBuffData = Singleton<GameDataManager>.Instance.stageBuffDataHandler.GetStageBuffData(buffId);
-			Singleton<StageManager>.Instance.AddBuff(stageBuffData, unit);
+			Singleton<StageManager>.Instance.AddBuff(stageBuffData, unit, 0);
 		}
 	}
 

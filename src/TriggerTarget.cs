@@ -1,4 +1,3 @@
-using CatLib;
 using ProjectA;
 using System.Collections.Generic;
 using UnityEngine;

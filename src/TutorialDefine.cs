@@ -40,6 +40,7 @@ public enum ETutorialGuideTargetType
 {
 	UICamera,
 	SelectStage3DCamera,
+	UI = UICamera,
 }
 
 /// <summary>

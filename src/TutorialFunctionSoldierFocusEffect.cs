@@ -59,7 +59,7 @@ public class TutorialFunctionSoldierFocusEffect : TutorialFunction
             else
             {
                 // With attachEffect off, effects are removed instead and no prefab is loaded.
-                soldier.DeatchEffect();
+                soldier.DeatchEffect(false);
             }
         }
     }
@@ -84,7 +84,7 @@ public class TutorialFunctionSoldierFocusEffect : TutorialFunction
         }
         else
         {
-            soldier.DeatchEffect();
+            soldier.DeatchEffect(false);
         }
     }
 }

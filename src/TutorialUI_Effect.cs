@@ -39,7 +39,7 @@ public class UI_TutorialGuideFocusEffect : MonoBehaviour
         panel.alpha = 0f;
 		
 		// The panel starts transparent and is faded in by UIAlphaProcessor.
-		Singleton<UIAlphaProcessor>.Instance.AddUI(panel, 0.0f, 1.0f, 4.0f);
+		Singleton<UIAlphaProcessor>.Instance.AddUI(panel, 0.0f, 1.0f, 4.0f, null);
     }
 
 	void Start()

@@ -9,7 +9,8 @@ public class UIBookRewardGroupData : MonoBehaviour
     {
         None,
         RewardAvailable,
-        Complete
+        Complete,
+        NotAvailable = None
     }
 
     public GameObject achieveGroup;

@@ -64,6 +64,7 @@ public enum EShopType
 	Gacha,
 	Purchase,
 	Count,
+	COUNT = Count,
 }
 
 public enum ESocialNewsMode

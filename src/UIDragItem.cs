@@ -1,4 +1,5 @@
 using UnityEngine;
+using ProjectA;
 
 /// <summary>
 /// Drag item whose image name is prefix plus zero-padded index plus "_Img", shown as either a

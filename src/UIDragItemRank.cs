@@ -1,4 +1,5 @@
 using UnityEngine;
+using ProjectA;
 
 /// <summary>
 /// Rank items show index + 1 and sit 4 units higher while stopped.

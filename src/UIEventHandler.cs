@@ -1,6 +1,4 @@
 using UnityEngine;
-using ClientCommon;
-using SeltelinUtil;
 
 /// <summary>
 /// Callbacks wired to message box buttons and lobby navigation; each dialog callback hides its box

@@ -1,6 +1,5 @@
-using ClientCommon;
 using UnityEngine;
-using SeltelinUtil;
+using ProjectA;
 
 /// <summary>
 /// One row of the friend list; shows a Facebook friend's progress and a send gift button with a

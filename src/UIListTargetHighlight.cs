@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using ProjectA;
 using System.Text;
 
 /// <summary>

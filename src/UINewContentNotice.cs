@@ -1,4 +1,3 @@
-using SeltelinUtil;
 using UnityEngine;
 
 /// <summary>

@@ -189,7 +189,7 @@ public class UIOption_Info : UIBase
             else
             {
                 UI_MessageBox msgBox = Singleton<UIManager>.Instance.CreateUI<UI_MessageBox>("RewardMessageBox", false, false);
-                msgBox.Init(Singleton<GameDataManager>.Instance.textDataHandler.GetText(14015), gameObject, "SnsConnect", string.Empty);
+                msgBox.Init(Singleton<GameDataManager>.Instance.textDataHandler.GetText(14015), gameObject, "SnsConnect", string.Empty, false);
                 msgBox.Show();
             }
 
@@ -216,7 +216,7 @@ public class UIOption_Info : UIBase
         {
             Singleton<BenzeneManager>.Instance.BenzeneFaceBookSnsDisConnect();
 
-            Singleton<SnsConnectManager>.Instance.SnsConnect();
+            Singleton<SnsConnectManager>.Instance.SnsConnect(null);
         }
         else
         {
@@ -254,7 +254,7 @@ public class UIOption_Info : UIBase
                 Singleton<UIManager>.Instance.MessageBox("Error: Conneted VALRARIX Login", false);
         }
         else
-            Singleton<UIManager>.Instance.CreateUI<UI_DeviceLink>("DeviceLink");
+            Singleton<UIManager>.Instance.CreateUI<UI_DeviceLink>("DeviceLink", false);
     }
 
     public void OnNotify_Coupon()
@@ -275,7 +275,7 @@ public class UIOption_Info : UIBase
         if (null != Singleton<UIManager>.Instance.GetUI<UI_SelectLanguage>())
             return;
 
-		Singleton<UIManager>.Instance.CreateUI<UI_SelectLanguage>("SelectLanguage");
+		Singleton<UIManager>.Instance.CreateUI<UI_SelectLanguage>("SelectLanguage", true);
 	}
 
 	// 서비스 약관

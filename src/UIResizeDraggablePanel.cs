@@ -39,7 +39,7 @@ public class UIResizeDraggablePanel : MonoBehaviour {
 
     void OnInitDraggablePanel()
     {
-        if ( UIDraggablePanel.Arrangement.Vertical == draggablePanel.Arrangement )
+        if ( UIDraggablePanel.Arrangement.Vertical == draggablePanel.arrangement )
         {
             // Row count uses integer division with a minimum of 1, e.g. 7 items at 3 per line
             // gives 2.
@@ -75,7 +75,7 @@ public class UIResizeDraggablePanel : MonoBehaviour {
     {
         get
         {
-            if (UIDraggablePanel.Arrangement.Vertical == draggablePanel.Arrangement)
+            if (UIDraggablePanel.Arrangement.Vertical == draggablePanel.arrangement)
             {
                 return draggablePanel.ItemCountPerLine;
             }
@@ -90,7 +90,7 @@ public class UIResizeDraggablePanel : MonoBehaviour {
     {
         get
         {
-            if (UIDraggablePanel.Arrangement.Vertical == draggablePanel.Arrangement)
+            if (UIDraggablePanel.Arrangement.Vertical == draggablePanel.arrangement)
             {
                 return Mathf.CeilToInt ((scrollPanel.baseClipRegion.w / (draggablePanel.CellHeight + draggablePanel.CellPaddingHeight)));
             }

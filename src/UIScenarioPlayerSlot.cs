@@ -139,7 +139,7 @@ public class UIScenarioPlayerSlot : MonoBehaviour
     /// </summary>
     IEnumerator ShowDialogWithCinematic(SceneData sceneData)
     {
-        if(GameFramework.ResourceType.InHouse == Singleton<GameFramework>.Instance.GetResourceType())
+        if(ProjectA.ResourceType.InHouse == Singleton<GameFramework>.Instance.GetResourceType())
         {
             AsyncOperation syncOper = Singleton<SceneManager>.Instance.LoadSceneAsync(sceneData.cinematicSceneName, true);
             yield return syncOper;

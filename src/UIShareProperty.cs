@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameDataSet;
 
 public class UIAppearScaleData
 {

@@ -149,7 +149,7 @@ public class UIStageEnterItemSlot : MonoBehaviour
         {
             UIPanel panel = stageEnter.GetComponent<UIPanel>();
             Singleton<UIAlphaProcessor>.Instance.Remove (stageEnter.gameObject);
-            Singleton<UIAlphaProcessor>.Instance.AddUI(panel, 1.0f, 0.0f, 4.0f);
+            Singleton<UIAlphaProcessor>.Instance.AddUI(panel, 1.0f, 0.0f, 4.0f, null);
         }
         
         UI_StageRanking statgeRanking = Singleton<UIManager>.Instance.GetUI("StageRanking") as UI_StageRanking;
@@ -157,7 +157,7 @@ public class UIStageEnterItemSlot : MonoBehaviour
         {
             UIPanel panel = statgeRanking.GetComponent<UIPanel>();
             Singleton<UIAlphaProcessor>.Instance.Remove (statgeRanking.gameObject);
-            Singleton<UIAlphaProcessor>.Instance.AddUI(panel, 1.0f, 0.0f, 4.0f);
+            Singleton<UIAlphaProcessor>.Instance.AddUI(panel, 1.0f, 0.0f, 4.0f, null);
         }
 
         StartCoroutine(CheckCloseShop());
@@ -179,7 +179,7 @@ public class UIStageEnterItemSlot : MonoBehaviour
         {
             UIPanel panel = stageEnter.GetComponent<UIPanel>();
             Singleton<UIAlphaProcessor>.Instance.Remove (stageEnter.gameObject);
-            Singleton<UIAlphaProcessor>.Instance.AddUI(panel, 0.0f, 1.0f, 8.0f);
+            Singleton<UIAlphaProcessor>.Instance.AddUI(panel, 0.0f, 1.0f, 8.0f, null);
         }
 
         UI_StageRanking statgeRanking = Singleton<UIManager>.Instance.GetUI("StageRanking") as UI_StageRanking;
@@ -187,7 +187,7 @@ public class UIStageEnterItemSlot : MonoBehaviour
         {
             UIPanel panel = statgeRanking.GetComponent<UIPanel>();
             Singleton<UIAlphaProcessor>.Instance.Remove (statgeRanking.gameObject);
-            Singleton<UIAlphaProcessor>.Instance.AddUI(panel, 0.0f, 1.0f, 8.0f);
+            Singleton<UIAlphaProcessor>.Instance.AddUI(panel, 0.0f, 1.0f, 8.0f, null);
         }
     }
 }

@@ -57,6 +57,7 @@ public abstract class UITweener : MonoBehaviour, ITweenTimeController
 		Type7,
 		Type8,
 		Type9,
+		Forward, Backward, ForwardEnable, BackwardEnable,
 		Custom = 100,					//! Editor상에서 커스텀 팁로 제작시 사용됨(임시)
 		Anything = 9999,	//! 조건없음.(조건 Tween시 해당 Type에 포함되는 타입으로 정의)
 		Invalidate	= System.UInt16.MaxValue,		//! 유효한 타입이 아님을 정의

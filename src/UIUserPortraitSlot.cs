@@ -1,6 +1,5 @@
 using UnityEngine;
 using ProjectA;
-using Shared;
 
 /// <summary>
 /// Shows a hero portrait, and its id for selection; the race icon is always hidden.

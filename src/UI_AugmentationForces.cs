@@ -5,6 +5,7 @@ using UnityEngine;
 /// </summary>
 public class UI_AugmentationForces : UIBase
 {
+    public const string UIName = "AugmentationForces";
     public UIPanel panel;
 
 	public UILabel labelSoldierCount;

@@ -1999,7 +1999,7 @@ public class UI_BookShelf : MonoBehaviour {
 
 		Singleton<UIManager>.Instance.CreateUI("BookComplete", true, true); // 켜고
 
-		UI_ScenarioRewardMessage msg = Singleton<UIManager>.Instance.CreateUI<UI_ScenarioRewardMessage>("ScenarioRewardMessage");
+		UI_ScenarioRewardMessage msg = Singleton<UIManager>.Instance.CreateUI<UI_ScenarioRewardMessage>("ScenarioRewardMessage", true);
 		msg.Init(Singleton<PlayDataManager>.Instance.GetThemeDataByOwnedStageId(Singleton<PlayDataManager>.Instance.ScenarioBeginStageId));
 		msg.OnCloseEvent += OnScenarioRewardMessageClose;
 	}

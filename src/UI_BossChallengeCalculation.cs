@@ -1,5 +1,4 @@
 using UnityEngine;
-using TConfigData;
 
 /// <summary>
 /// Boss challenge result screen with one slot each for the Original and Scenario boss modes.

@@ -50,7 +50,7 @@ public class UI_BossResult : UIBase
 
 	public void SetGainedItem(int itemId, int count)
 	{
-		UI_RewardItemListView rewardItemListView = Singleton<UIManager>.Instance.GetOrCreateUI<UI_RewardItemListView>(eUIName.RewardItemListView.ToString());
+		UI_RewardItemListView rewardItemListView = Singleton<UIManager>.Instance.GetOrCreateUI<UI_RewardItemListView>(eUIName.RewardItemListView.ToString(), true);
 		if(null == rewardItemListView) return;
 
 		rewardItemListView.itemCreateStartDelay = itemListDelay;

@@ -72,7 +72,7 @@ public class UI_BuffList : UIBase {
                     BuffType newBuffType = buffData.buffType;
                     // Buffs that mix show once per group; MIX_NO buffs show one icon per instance.
                     _uiBuffList.Add(quickBuffList[0]);
-                    if (buffData.mix == MixType.MIX_NO)
+                    if (buffData.mix == BuffMixType.MultipleApplicationsOfSameGroup)
                     {
                         for (int j = 1; j < quickBuffList.Count;++j)
                         {
@@ -124,7 +124,7 @@ public class UI_BuffList : UIBase {
             {
                 if (!_uiIconArray[i].cachedGameObject.activeSelf)
                     _uiIconArray[i].cachedGameObject.SetActive(true);
-                _uiIconArray[i].SetIcon(_uiBuffList[i].originBuffData);
+                _uiIconArray[i].SetIcon(_uiBuffList[i].originBuffData, 0, 0f, 0, UI_Icon.noHaveCountStyle, UI_Icon.defaultFormat);
                 _uiIconArray[i].SetStackCount(_uiBuffList[i].stackCount);
                 _uiIconArray[i].SetRemainTime(_uiBuffList[i]);
             }

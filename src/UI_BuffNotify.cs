@@ -38,7 +38,7 @@ public class UI_BuffNotify : UIBase {
             _uiIcon.transform.parent = buffIcon_Trnas;
             _uiIcon.transform.localPosition = Vector3.zero;
             _uiIcon.transform.localScale = Vector3.one;
-            _uiIcon.SetIcon(buffData);
+            _uiIcon.SetIcon(buffData, 0, 0f, 0, UI_Icon.noHaveCountStyle, UI_Icon.defaultFormat);
             _uiIcon.SetHaveCount(false, 0);
         }
 
@@ -59,7 +59,7 @@ public class UI_BuffNotify : UIBase {
         
 
         labelBuffexplanation.text = val;
-        tweensPlayer.PlayTween_ChildrenByAction(UITweener.ActionType.Show);
+        tweensPlayer.PlayTween_ChildrenByAction(UITweener.ActionType.Show, false);
 
         _checkTime = 0;
         _showComplete = false;

@@ -88,8 +88,8 @@ public class UI_CastleDefenseBarracks : UIBase
 			// Only one tab and one page view exist at a time; the old ones are destroyed before
 			// new ones are created.
 			CloseTabs();
-			_pageVIew = Singleton<UIManager>.Instance.CreateUI<UI_UnitPageView>("UnitPageView");
-			_heroes = Singleton<UIManager>.Instance.CreateUI<UI_CastleDefenseHeroes>("CastleDefenseHeroes");
+			_pageVIew = Singleton<UIManager>.Instance.CreateUI<UI_UnitPageView>("UnitPageView", true);
+			_heroes = Singleton<UIManager>.Instance.CreateUI<UI_CastleDefenseHeroes>("CastleDefenseHeroes", true);
 			_heroes.transform.localPosition = barracksContentPos;
 			_heroes.barracks = this;
 			_heroes.unitPageView = _pageVIew;
@@ -98,7 +98,7 @@ public class UI_CastleDefenseBarracks : UIBase
 			if (objNew_Hero.activeSelf)
 			{
 				objNew_Hero.SetActive(value: false);
-				Singleton<CastleDefenseManager>.Instance.SetUnitCategory(eCastleDefenseUnitType.eCastleDefenseUnitType_Hero, isNew: false, dirty: false);
+				Singleton<CastleDefenseManager>.Instance.SetUnitCategory(eCastleDefenseUnitType.eCastleDefenseUnitType_Hero, isNew: false, false);
 			}
 			// Edits made in the previous tab are sent here; the snapshot is retaken only after a
 			// send, so an unchanged state never sends.
@@ -118,8 +118,8 @@ public class UI_CastleDefenseBarracks : UIBase
 		if (!(null != _archers))
 		{
 			CloseTabs();
-			_pageVIew = Singleton<UIManager>.Instance.CreateUI<UI_UnitPageView>("UnitPageView");
-			_archers = Singleton<UIManager>.Instance.CreateUI<UI_CastleDefenseArchers>("CastleDefenseArchers");
+			_pageVIew = Singleton<UIManager>.Instance.CreateUI<UI_UnitPageView>("UnitPageView", true);
+			_archers = Singleton<UIManager>.Instance.CreateUI<UI_CastleDefenseArchers>("CastleDefenseArchers", true);
 			_archers.transform.localPosition = barracksContentPos;
 			_archers.barracks = this;
 			_archers.unitPageView = _pageVIew;
@@ -128,7 +128,7 @@ public class UI_CastleDefenseBarracks : UIBase
 			if (objNew_Archer.activeSelf)
 			{
 				objNew_Archer.SetActive(value: false);
-				Singleton<CastleDefenseManager>.Instance.SetUnitCategory(eCastleDefenseUnitType.eCastleDefenseUnitType_Archer, isNew: false, dirty: false);
+				Singleton<CastleDefenseManager>.Instance.SetUnitCategory(eCastleDefenseUnitType.eCastleDefenseUnitType_Archer, isNew: false, false);
 			}
 			if (CheckUnitSlotChanged())
 			{
@@ -144,8 +144,8 @@ public class UI_CastleDefenseBarracks : UIBase
 		if (!(null != _gates))
 		{
 			CloseTabs();
-			_pageVIew = Singleton<UIManager>.Instance.CreateUI<UI_UnitPageView>("UnitPageView");
-			_gates = Singleton<UIManager>.Instance.CreateUI<UI_CastleDefenseGates>("CastleDefenseGates");
+			_pageVIew = Singleton<UIManager>.Instance.CreateUI<UI_UnitPageView>("UnitPageView", true);
+			_gates = Singleton<UIManager>.Instance.CreateUI<UI_CastleDefenseGates>("CastleDefenseGates", true);
 			_gates.transform.localPosition = barracksContentPos;
 			_gates.barracks = this;
 			_gates.unitPageView = _pageVIew;
@@ -154,7 +154,7 @@ public class UI_CastleDefenseBarracks : UIBase
 			if (objNew_Gate.activeSelf)
 			{
 				objNew_Gate.SetActive(value: false);
-				Singleton<CastleDefenseManager>.Instance.SetUnitCategory(eCastleDefenseUnitType.eCastleDefenseUnitType_Gate, isNew: false, dirty: false);
+				Singleton<CastleDefenseManager>.Instance.SetUnitCategory(eCastleDefenseUnitType.eCastleDefenseUnitType_Gate, isNew: false, false);
 			}
 			if (CheckUnitSlotChanged())
 			{
@@ -186,7 +186,7 @@ public class UI_CastleDefenseBarracks : UIBase
 		GameModeLobby gameModeLobby = Singleton<GameFramework>.Instance.GetGameMode() as GameModeLobby;
 		if ((bool)gameModeLobby)
 		{
-			gameModeLobby.SetEnableUI(GameModeLobby.LobbyMode.CastleDefenseLobby, b: true);
+			gameModeLobby.SetEnableUI(GameModeLobby.LobbyMode.CastleDefenseLobby, true);
 		}
 	}
 
@@ -431,22 +431,22 @@ public class UI_CastleDefenseBarracks : UIBase
 	public void PlayTweenUnitSimpleView(bool reverse)
 	{
 		UITweener.ActionType actionType = (reverse ? UITweener.ActionType.Backward : UITweener.ActionType.Forward);
-		tweensPlayer_UnitInfo.PlayTween_ChildrenByAction(actionType);
+		tweensPlayer_UnitInfo.PlayTween_ChildrenByAction(actionType, false);
 		if (null != _heroes && null != _heroes.tweensPlayer_UnitInfo)
 		{
-			_heroes.tweensPlayer_UnitInfo.PlayTween_ChildrenByAction(actionType);
+			_heroes.tweensPlayer_UnitInfo.PlayTween_ChildrenByAction(actionType, false);
 		}
 		if (null != _archers && null != _archers.tweensPlayer_UnitInfo)
 		{
-			_archers.tweensPlayer_UnitInfo.PlayTween_ChildrenByAction(actionType);
+			_archers.tweensPlayer_UnitInfo.PlayTween_ChildrenByAction(actionType, false);
 		}
 		if (null != _gates && null != _gates.tweensPlayer_UnitInfo)
 		{
-			_gates.tweensPlayer_UnitInfo.PlayTween_ChildrenByAction(actionType);
+			_gates.tweensPlayer_UnitInfo.PlayTween_ChildrenByAction(actionType, false);
 		}
 		if (null != _pageVIew && null != _pageVIew.tweensPlayer_UnitInfo)
 		{
-			_pageVIew.tweensPlayer_UnitInfo.PlayTween_ChildrenByAction(actionType);
+			_pageVIew.tweensPlayer_UnitInfo.PlayTween_ChildrenByAction(actionType, false);
 		}
 	}
 

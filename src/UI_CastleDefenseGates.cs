@@ -133,7 +133,7 @@ public class UI_CastleDefenseGates : UIBase
         // The dragged card's flag and data move into the slot card "to", which also joins the list
         // in place of "from".
         to.cardFlag = from.cardFlag;
-        to.SetData(from.unitInfo as u_info_item);
+        to.SetData(from.unitInfo as cCastleDefenseUnit);
         to.Load();
         unitPageView.UpdateList();
 
@@ -146,7 +146,7 @@ public class UI_CastleDefenseGates : UIBase
         unitPageView.RemoveUnit(from.index);
         unitPageView.AddUnit(_equipGate);
         _equipGate.cardFlag = from.cardFlag;
-        _equipGate.SetData(from.unitInfo as u_info_item);
+        _equipGate.SetData(from.unitInfo as cCastleDefenseUnit);
         _equipGate.Load();
         unitPageView.UpdateList();
     }

@@ -46,7 +46,7 @@ public class UI_CastleDefenseInGameDeck : UIBase
         {
             cCastleDefenseUnit data = units[i];
 
-            if(data.unitType != (int)CombatDeckUnitType.Hero)
+            if(data.unitType != (int)DefUnitType.Hero)
                 continue;
 
             // Slot numbers are one-based; zero means the hero is not placed, and slot 1 maps to

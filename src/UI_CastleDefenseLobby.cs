@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using Cs;
 
 public class UI_CastleDefenseLobby : UIBase
 {
@@ -127,7 +126,7 @@ public class UI_CastleDefenseLobby : UIBase
 		initializeWeekBuff();
 
 		// 버젼 다를 때
-		if ( Singleton<GameFramework>.Instance.GetDirtyVersion() != CsDirtyType.None )
+		if ( Singleton<GameFramework>.Instance.GetDirtyVersion() != GameFramework.DirtyVersion.None )
 		{
 			Singleton<UIManager>.Instance.MessageBox( Singleton<GameDataManager>.Instance.messageDataHandler.GetMessage(3), Singleton<UIManager>.Instance.gameObject, "OnRestartGame", false);
 		}
@@ -501,7 +500,7 @@ public class UI_CastleDefenseLobby : UIBase
 
 	public void OnClickBarracks()
 	{
-		Singleton<UIManager>.Instance.CreateUI<UI_CastleDefenseBarracks>("CastleDefenseBarracks");
+		Singleton<UIManager>.Instance.CreateUI<UI_CastleDefenseBarracks>("CastleDefenseBarracks", false);
 		//CDRefactoring barrack 들어갈 때 lobby ui false 처리
 		GameModeLobby gameModelobby = Singleton<GameFramework>.Instance.GetGameMode() as GameModeLobby;
 		if ( gameModelobby )
@@ -512,7 +511,7 @@ public class UI_CastleDefenseLobby : UIBase
 
 	public void OnClickRanking()
 	{
-		Singleton<UIManager>.Instance.CreateUI<UI_CastleDefenseRanking>("CastleDefenseRanking");
+		Singleton<UIManager>.Instance.CreateUI<UI_CastleDefenseRanking>("CastleDefenseRanking", true);
 	}
 
 	public void OnTooltip_Unit(UI_CastleDefenseLobbyUnitSlot unitSlot)
@@ -824,7 +823,7 @@ public class UI_CastleDefenseLobby : UIBase
 		foreach (var item in Singleton<NetDataManager>.Instance.CastleDefense.unitArray)
 		{
 			if( item == null ) continue;
-			if( item.unitType != DefUnitType.Hero ) continue;
+			if( item.unitType != (int)DefUnitType.Hero ) continue;
 
 			if( item.slot == DefUnitSlotType.NotAssigned ) // 미장착 캐릭터인 경우 강화 비용 체크를 함: 장착중인 캐릭터는 우측으로 올라와있기에 이 체크 사항에 신경쓰지 않음
 			{
@@ -858,7 +857,7 @@ public class UI_CastleDefenseLobby : UIBase
 		foreach (var item in Singleton<NetDataManager>.Instance.CastleDefense.unitArray)
 		{
 			if( item == null ) continue;
-			if( item.unitType != DefUnitType.Archer ) continue;
+			if( item.unitType != (int)DefUnitType.Archer ) continue;
 
 			if(item.slot == DefUnitSlotType.NotAssigned)
 			{
@@ -892,7 +891,7 @@ public class UI_CastleDefenseLobby : UIBase
 		foreach (var item in Singleton<NetDataManager>.Instance.CastleDefense.unitArray)
 		{
 			if( item == null ) continue;
-			if( item.unitType != DefUnitType.Gate ) continue;
+			if( item.unitType != (int)DefUnitType.Gate ) continue;
 			
 			++gateCount;
 
@@ -912,7 +911,7 @@ public class UI_CastleDefenseLobby : UIBase
 		foreach (var item in Singleton<NetDataManager>.Instance.CastleDefense.unitArray)
 		{
 			if( item == null ) continue;
-			if( item.unitType != DefUnitType.Hero ) continue;
+			if( item.unitType != (int)DefUnitType.Hero ) continue;
 			if( item.slot == DefUnitSlotType.NotAssigned ) continue;
 
 			if(item.level < item.levelMax - 1)
@@ -997,7 +996,7 @@ public class UI_CastleDefenseLobby : UIBase
 		}
 		else
 		{
-			Singleton<UIManager>.Instance.CreateUI<UI_CastleDefenseRanking>("CastleDefenseRanking");
+			Singleton<UIManager>.Instance.CreateUI<UI_CastleDefenseRanking>("CastleDefenseRanking", true);
 		}
 	}
 

@@ -199,7 +199,7 @@ public class UI_CommonItemPurchase : UI_SubShopBase
 		{
 			UIManager.Instance.topStageUI.gameObject.SetActive(true);
 
-			UIAlphaProcessor.Instance.AddUI(UIManager.Instance.topStageUI, 0f, 1f, 5f);
+			UIAlphaProcessor.Instance.AddUI(UIManager.Instance.topStageUI, 0f, 1f, 5f, null);
 		}
 		else
 		{		

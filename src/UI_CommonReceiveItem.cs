@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Pelredor;
 
 /// <summary>
 /// Result window for a draw or a shop purchase; during a running stage it freezes game time until

@@ -8,6 +8,7 @@ using ProjectA;
 /// </summary>
 public class UI_DailyTask : UIBase, IAchieveItemRenderer
 {
+	public const string UIName = "DailyTask";
 	public UILabel 					labelLeftTime;
 	public UILabel 					labelTaskProgress;
 	public UILabel 					labelRewardValue;

@@ -107,7 +107,7 @@ public class UI_Defeat : UIBase
 
         freeItemGroup.Init(Singleton<StageManager>.Instance.currentStageData, Singleton<PlayDataManager>.Instance.GetUnlockedStageInfo(Singleton<StageManager>.Instance.currentStageId), true);
 
-        tweensPlayer.PlayTween_ChildrenByAction(UITweener.ActionType.Show);
+        tweensPlayer.PlayTween_ChildrenByAction(UITweener.ActionType.Show, false);
 
         if (null == Singleton<UIManager>.Instance.GetUI("InGameShopHUD"))
         {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using ProjectA;
 using System.Collections.Generic;
-using DataTable;
 
 public class UI_Dialog : UIBase
 {
@@ -396,7 +395,7 @@ public class UI_Dialog : UIBase
 			labelStageName.text = _sceneData.name;
 		}
 
-		Singleton<UIAlphaProcessor>.Instance.AddUI(_scenarioPanel, 0.0f, 1.0f, showIngameAlphaSpeed);
+		Singleton<UIAlphaProcessor>.Instance.AddUI(_scenarioPanel, 0.0f, 1.0f, showIngameAlphaSpeed, null);
 
 		PlayDataManager.Instance.FreezeTimeScale = true;
 
@@ -917,7 +916,7 @@ public class UI_Dialog : UIBase
 		_isUpdateInGameAlpha = true;
 		_fullTalk = null;		
 
-		if(_skipped == false && PlayDataManager.Instance.ScenarioPlayDataType != PlayDataManager.ScenarioPlayPointKind.None)
+		if(_skipped == false && PlayDataManager.Instance.ScenarioPlayDataType != ScenarioPlayType.None)
 		{
 			PlayDataManager.Instance.SetScenarioPlayComplete(PlayDataManager.Instance.ScenarioPlayStageNo, PlayDataManager.Instance.ScenarioPlayDataType);
 		}

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using Network;
 
 /// <summary>
 /// One card on the event list board for a single in-app, mission or attendance event, showing its

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Network;
 
 /// <summary>
 /// Has no members of its own beyond what UIBase provides.

@@ -216,14 +216,14 @@ public class UI_Friend : UIBase
         // reconnects, connected just requests the list again.
         if (Singleton<PlayDataManager>.Instance.UserData.hasLinkedToFacebook == false)
         {
-            UI_MessageBox ui = Singleton<UIManager>.Instance.CreateUI<UI_MessageBox>("RewardMessageBox");
+            UI_MessageBox ui = Singleton<UIManager>.Instance.CreateUI<UI_MessageBox>("RewardMessageBox", false, false);
             ui.Init(Singleton<GameDataManager>.Instance.textDataHandler.GetText(14015), Singleton<UIEventHandler>.Instance.gameObject, "SnsConnect", string.Empty, false);
             ui.Show();
         }
         else if (Singleton<BenzeneManager>.Instance.IsBenzeneFaceBookConnected() == false)
         {
             Singleton<BenzeneManager>.Instance.BenzeneFaceBookSnsDisConnect();
-			Singleton<SnsConnectManager>.Instance.SnsConnect();
+			Singleton<SnsConnectManager>.Instance.SnsConnect(null);
         }
         else
         {

@@ -45,7 +45,7 @@ public class UI_FriendNewsSlot : UI_Slot
         _friendPicture.gameObject.SetActive(true);
         // The hero portrait shows right away; when the cached profile picture is ready, it
         // replaces this texture.
-        _friendPicture.mainTexture = Shared.CastleDefenseUtil.LoadHeroPortrait(friendInfo.userPortraitGuid);
+        _friendPicture.mainTexture = CastleDefenseUtil.LoadHeroPortrait(friendInfo.userPortraitGuid);
 		_cacheData = Singleton<NetDataManager>.Instance.AddPortrait( friendInfo.userIdx, friendInfo.profilePicture ,false);
 		if( _cacheData != null )
 		{

@@ -1,6 +1,5 @@
 using UnityEngine;
 using ProjectA;
-using ClientCommon;
 
 /// <summary>
 /// Minigame status widget, polled once a second rather than every frame.

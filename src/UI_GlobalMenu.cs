@@ -594,7 +594,7 @@ public class UI_GlobalMenu : UIBase
 
     void SetNumber(int number, Transform parent)
     {
-        TransformEx.DestroyChilds(parent);
+        TransformExtentions.DestroyChilds(parent);
         Singleton<UIManager>.Instance.CreateImageNumFonts(ImageNumFontType.GlobalMenuNum, number, true, parent);
     }
 
@@ -765,7 +765,7 @@ public class UI_GlobalMenu : UIBase
 
     public void OnTapLegion()
     {
-        Singleton<UIManager>.Instance.CreateUI<UI_CastleDefenseLeagueRewardView>("CastleDefenseLeagueRewardView");
+        Singleton<UIManager>.Instance.CreateUI<UI_CastleDefenseLeagueRewardView>("CastleDefenseLeagueRewardView", false);
     }
 
     public void OnClickBossTicketShop()
@@ -957,7 +957,7 @@ public class UI_GlobalMenu : UIBase
         Singleton<UIManager>.Instance.DestroyGlobalPages();
         if (!show)
         {
-            Singleton<UIManager>.Instance.CreateUI("MyInfo");
+            Singleton<UIManager>.Instance.CreateUI("MyInfo", false);
 			OnVsibleUIEvent(UIType.MyInfo, true);
         }
     }
@@ -971,7 +971,7 @@ public class UI_GlobalMenu : UIBase
         Singleton<UIManager>.Instance.DestroyGlobalPages();
         if(!show)
          {
-            Singleton<UIManager>.Instance.CreateUI<UI_MailBox>("MailBox", type:UIType.MailBox);
+            Singleton<UIManager>.Instance.CreateUI<UI_MailBox>("MailBox", false);
         }
         else
         {
@@ -1007,7 +1007,7 @@ public class UI_GlobalMenu : UIBase
         Singleton<UIManager>.Instance.DestroyGlobalPages();
         if (!show)
         {
-            Singleton<UIManager>.Instance.CreateUI<UI_Quest>("Quest", type:UIType.Quest);
+            Singleton<UIManager>.Instance.CreateUI<UI_Quest>("Quest", false);
         }
         else
         {
@@ -1032,7 +1032,7 @@ public class UI_GlobalMenu : UIBase
         Singleton<UIManager>.Instance.DestroyGlobalPages();
         if (!show)
         {
-            Singleton<UIManager>.Instance.CreateUI<UI_Friend>("Friend", type: UIType.Friend);
+            Singleton<UIManager>.Instance.CreateUI<UI_Friend>("Friend", false);
         }
         else
         {
@@ -1049,12 +1049,12 @@ public class UI_GlobalMenu : UIBase
             if (Singleton<NetDataManager>.Instance.Gamble.rewardRuby != 0)
             {
                 if (Singleton<UIManager>.Instance.GetUI<UI_ScoreChallengeCalculationRuby>("ScoreChallengeCalculationRuby") == null)
-                    Singleton<UIManager>.Instance.CreateUI<UI_ScoreChallengeCalculationRuby>("ScoreChallengeCalculationRuby", instantBack: true);
+                    Singleton<UIManager>.Instance.CreateUI<UI_ScoreChallengeCalculationRuby>("ScoreChallengeCalculationRuby", false);
             }
             else
             {
                 if (Singleton<UIManager>.Instance.GetUI<UI_ScoreChallengeCalculation>("ScoreChallengeCalculation") == null)
-                    Singleton<UIManager>.Instance.CreateUI<UI_ScoreChallengeCalculation>("ScoreChallengeCalculation", instantBack: true);
+                    Singleton<UIManager>.Instance.CreateUI<UI_ScoreChallengeCalculation>("ScoreChallengeCalculation", false);
             }
         }
         else
@@ -1115,13 +1115,13 @@ public class UI_GlobalMenu : UIBase
             && Singleton<NetDataManager>.Instance.ClientEvent.missionevent.Count <= 0
             && Singleton<NetDataManager>.Instance.ClientEvent.inAppEvent.Count <= 0)
             {
-                UI_DailyEvents dailyEvents = Singleton<UIManager>.Instance.CreateUI<UI_DailyEvents>("DailyEvents");
+                UI_DailyEvents dailyEvents = Singleton<UIManager>.Instance.CreateUI<UI_DailyEvents>("DailyEvents", false);
                 dailyEvents.Initialize();
             }
             else
             {
                 if (null == Singleton<UIManager>.Instance.GetUI<UI_EventListBoard>())
-                    Singleton<UIManager>.Instance.CreateUI<UI_EventListBoard>("EventListBoard");
+                    Singleton<UIManager>.Instance.CreateUI<UI_EventListBoard>("EventListBoard", false);
             }
             
 
@@ -1137,7 +1137,7 @@ public class UI_GlobalMenu : UIBase
     {
         if (null == Singleton<UIManager>.Instance.GetUI("FriendRanking"))
         {
-            Singleton<UIManager>.Instance.CreateUI<UI_FriendRanking>("FriendRanking", type: UIType.ScenarioRanking);
+            Singleton<UIManager>.Instance.CreateUI<UI_FriendRanking>("FriendRanking", false);
         }
     }
 

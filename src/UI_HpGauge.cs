@@ -114,7 +114,7 @@ public class UI_HpGauge : UIBase
         // otherwise it snaps to full alpha.
         if (!isKeepVisible && !MathUtil.NearlyEqual(1.0f, _panel.alpha) && !MathUtil.NearlyEqual(0.0f, _panel.alpha))
         {
-            Singleton<UIAlphaProcessor>.Instance.AddUI(_panel, _panel.alpha, 1.0f, 1.0f / alphaTime);
+            Singleton<UIAlphaProcessor>.Instance.AddUI(_panel, _panel.alpha, 1.0f, 1.0f / alphaTime, null);
             visibleTimeTmp = 0.12f;
         }
         else
@@ -146,7 +146,7 @@ public class UI_HpGauge : UIBase
     private void Hide(float alphaTime)
     {
         Singleton<UIAlphaProcessor>.Instance.Remove(_panel.gameObject);
-        Singleton<UIAlphaProcessor>.Instance.AddUI(_panel, _panel.alpha, 0.0f, -alphaSpeed);
+        Singleton<UIAlphaProcessor>.Instance.AddUI(_panel, _panel.alpha, 0.0f, -alphaSpeed, null);
     }
 
     //--------------------------------------------------------------------------------------------------------
@@ -227,7 +227,7 @@ public class UI_HpGauge : UIBase
             if (0.0f >= _panel.alpha)
             {
                 Singleton<UIAlphaProcessor>.Instance.Remove(_panel.gameObject);
-                Singleton<UIAlphaProcessor>.Instance.AddUI(_panel, 0.0f, 1.0f, alphaSpeed);
+                Singleton<UIAlphaProcessor>.Instance.AddUI(_panel, 0.0f, 1.0f, alphaSpeed, null);
             }
         }
     }

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public class UI_InGameShopHUD : UIBase {
+    public const string UIName = "InGameShopHUD";
 
     public GameObject _GroupRuby;
     public GameObject _GroupScroll;
@@ -207,14 +208,14 @@ public class UI_InGameShopHUD : UIBase {
     public void     OnClickRubyShop()
     {
         // Stage panels are faded out while the shop is open and faded back in by CheckCloseShop.
-        UIShop uiShop = Singleton<UIManager>.Instance.CreateShop(EShopType.Ruby);
+        UIShop uiShop = Singleton<UIManager>.Instance.CreateShop(EShopType.Ruby) as UIShop;
 
         UI_StageEnter uiStageEnter = Singleton<UIManager>.Instance.GetUI("StageEnter") as UI_StageEnter;
         if (null != uiStageEnter)
         {
             UIPanel panel = uiStageEnter.GetComponent<UIPanel>();
             Singleton<UIAlphaProcessor>.Instance.Remove(uiStageEnter.gameObject);
-            Singleton<UIAlphaProcessor>.Instance.AddUI(panel, 1f, 0f, 4f);
+            Singleton<UIAlphaProcessor>.Instance.AddUI(panel, 1f, 0f, 4f, null);
         }
 
         UI_StageRanking uiStageRanking = Singleton<UIManager>.Instance.GetUI("StageRanking") as UI_StageRanking;
@@ -222,7 +223,7 @@ public class UI_InGameShopHUD : UIBase {
         {
             UIPanel panel = uiStageRanking.GetComponent<UIPanel>();
             Singleton<UIAlphaProcessor>.Instance.Remove(uiStageRanking.gameObject);
-            Singleton<UIAlphaProcessor>.Instance.AddUI(panel, 1f, 0f, 4f);
+            Singleton<UIAlphaProcessor>.Instance.AddUI(panel, 1f, 0f, 4f, null);
         }
 
         StartCoroutine(CheckCloseShop());
@@ -241,7 +242,7 @@ public class UI_InGameShopHUD : UIBase {
         {
             UIPanel panel = stageEnter.GetComponent<UIPanel>();
             Singleton<UIAlphaProcessor>.Instance.Remove(stageEnter.gameObject);
-            Singleton<UIAlphaProcessor>.Instance.AddUI(panel, 0f, 1f, 8f);
+            Singleton<UIAlphaProcessor>.Instance.AddUI(panel, 0f, 1f, 8f, null);
         }
 
         UI_StageRanking statgeRanking = Singleton<UIManager>.Instance.GetUI("StageRanking") as UI_StageRanking;
@@ -249,7 +250,7 @@ public class UI_InGameShopHUD : UIBase {
         {
             UIPanel panel = statgeRanking.GetComponent<UIPanel>();
             Singleton<UIAlphaProcessor>.Instance.Remove(statgeRanking.gameObject);
-            Singleton<UIAlphaProcessor>.Instance.AddUI(panel, 0f, 1f, 8f);
+            Singleton<UIAlphaProcessor>.Instance.AddUI(panel, 0f, 1f, 8f, null);
         }
     }
 

@@ -492,7 +492,7 @@ public class UI_ItemActive : UIBase
                             }
 
                             // Using any item restarts the remaining cool time on every slot.
-                            itemActiveInfos[j].uiIcon.PlayRemainCoolTime();
+                            itemActiveInfos[j].uiIcon.PlayRemainCoolTime(itemActiveInfos[i].buffData.time);
                         }
 
                         if (null != useItemEvent)

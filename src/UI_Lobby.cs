@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using ProjectA;
-using CodeStage.AntiCheat.ObscuredTypes;
 using LitJson;
 using UnityEngine.SceneManagement;
 

@@ -12,6 +12,7 @@ public class UI_MailBox : UIBase
 	{
 		MailBoxReward = 0,
 		MailBoxFriend = 1,
+		MailBoxPresent = MailBoxReward,
 	}
 
 	public const int ScrollFromTextId = 2356;

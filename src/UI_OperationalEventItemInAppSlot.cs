@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Network;
 
 /// <summary>
 /// One reward row in an in-app event's list, keyed by its slot number in the event's docs.
@@ -98,7 +97,7 @@ public class UI_OperationalEventItemInAppSlot : UI_OperationalEventItemSlot
 	{
 		// An input blocker left open would swallow the claim flow, so it is removed before the
 		// request is sent.
-		GameObject waitUI = Singleton<UIManager>.Instance.GetUI( "LobbyInputBlock" );
+		var waitUI = Singleton<UIManager>.Instance.GetUI( "LobbyInputBlock" );
 		if ( waitUI != null )
 		{
 			Singleton<UIManager>.Instance.DestroyUI( "LobbyInputBlock" );

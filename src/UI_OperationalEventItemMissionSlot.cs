@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Network;
 
 /// <summary>
 /// One mission row showing the user's progress against the target and the reward text from the doc.
@@ -53,7 +52,7 @@ public class UI_OperationalEventItemMissionSlot : UI_OperationalEventItemSlot
 
 	public void OnClickReward()
 	{
-		GameObject waitUI = Singleton<UIManager>.Instance.GetUI( "LobbyInputBlock" );
+		var waitUI = Singleton<UIManager>.Instance.GetUI( "LobbyInputBlock" );
 		if ( waitUI != null )
 		{
 			Singleton<UIManager>.Instance.DestroyUI( "LobbyInputBlock" );

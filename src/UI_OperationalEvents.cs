@@ -3,7 +3,6 @@ using System.Collections;
 
 using System;
 using System.Collections.Generic;
-using Network;
 using System.Linq;
 
 /// <summary>

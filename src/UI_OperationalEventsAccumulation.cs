@@ -1,5 +1,4 @@
 using UnityEngine;
-using Network;
 
 /// <summary>
 /// Progress slot for an in-app event showing usercount against eventcount.

@@ -3,7 +3,6 @@ using System.Collections;
 
 using System;
 using System.Collections.Generic;
-using Network;
 
 /// <summary>
 /// Banner slot showing the event image and the days, hours and minutes left.

@@ -121,7 +121,7 @@ public class UI_ScenarioPause : UIBase
 		// written.
 		int conditionNumForDialog = 1;
 		
-		if(_stageData.clearCondition != EStageClearConditionType.NONE)
+		if(_stageData.clearCondition != (int)EStageClearConditionType.None)
 		{
 			if(_stageData.clearConditionTextID != 0)
 			{

@@ -1,4 +1,3 @@
-using TConfigData;
 using UnityEngine;
 
 /// <summary>

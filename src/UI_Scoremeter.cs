@@ -193,7 +193,7 @@ public class UI_Scoremeter : UIBase
 			labelCondition.fontSize = 24;
 			labelConditionMax.fontSize = 24;
 			
-			if(_stageData.clearCondition == EStageClearConditionType.ESCORT_WARRIOR)
+			if(_stageData.clearCondition == (int)EStageClearConditionType.Time)
 			{
 				_timeStage = true;
 				// For this condition scenarioClearCount is read as a time limit in seconds, not a
@@ -236,7 +236,7 @@ public class UI_Scoremeter : UIBase
 			spriteConditionIconBg.gameObject.SetActive(true);
 			// Icon name is the prefix plus a three-digit index, e.g. prefix "Icon" and index 7
 			// give "Icon007_Img".
-			spriteConditionIcon.spriteName = spriteConditionIcon.spriteName = (string.Format("{0}{1:000}_Img", conditionIconSpriteName, UIManager.Instance.GetClearIconIndex(_stageData.clearCondition)));
+			spriteConditionIcon.spriteName = spriteConditionIcon.spriteName = (string.Format("{0}{1:000}_Img", conditionIconSpriteName, UIManager.Instance.GetClearIconIndex((EStageClearConditionType)_stageData.clearCondition)));
 		}
 		else
 		{
@@ -250,7 +250,7 @@ public class UI_Scoremeter : UIBase
 	
 	private void OnStartGame()
 	{
-		if(_stageData.clearCondition == EStageClearConditionType.ESCORT_WARRIOR)
+		if(_stageData.clearCondition == (int)EStageClearConditionType.Time)
 			InvokeRepeating("ToggleTimeColon", 0.5f, 0.5f);
 	}
 	

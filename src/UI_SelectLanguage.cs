@@ -134,7 +134,7 @@ public class UI_SelectLanguage : UIBase
 
     private void NotifyChangeGuide()
     {
-        UI_NotifyLanguageChange ui = Singleton<UIManager>.Instance.CreateUI<UI_NotifyLanguageChange>("NotifyLanguageChange");
+        UI_NotifyLanguageChange ui = Singleton<UIManager>.Instance.CreateUI<UI_NotifyLanguageChange>("NotifyLanguageChange", false);
         if (null == ui)
         {
             StartCoroutine(ChangeDataByUser(_newLanguageIndex));

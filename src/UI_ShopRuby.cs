@@ -124,7 +124,7 @@ public class UI_ShopRuby : UI_SubShopBase
 		    Singleton<GameFramework>.Instance.GetGameModeType() == GameModeType.SCN_Battle)
 		{
 			if (Singleton<StageManager>.IsExistInstance() &&
-				Singleton<StageManager>.Instance.stageMode == EStageMode.Normal &&
+				Singleton<StageManager>.Instance.stageMode == StageMode.Normal &&
 				Singleton<StageManager>.Instance.IsPlaying())
 			{
 				Singleton<TimeManager>.Instance.ReleaseTimeScale(_timeScaleKey);
@@ -176,7 +176,7 @@ public class UI_ShopRuby : UI_SubShopBase
 		if (isShow) 
 		{
 			Singleton<UIManager>.Instance.topStageUI.gameObject.SetActive(true);
-			Singleton<UIAlphaProcessor>.Instance.AddUI(Singleton<UIManager>.Instance.topStageUI, 0f, 1f, 5f);
+			Singleton<UIAlphaProcessor>.Instance.AddUI(Singleton<UIManager>.Instance.topStageUI, 0f, 1f, 5f, null);
 		}
 		else
 		{

@@ -132,7 +132,7 @@ public class UI_ShopRubySlot : UI_ShopSlot
 	{
 		if (Benzene.Instance.IsValrarixLogin == false)
 		{
-			Singleton<UIManager>.Instance.CreateUI(CautionIDPUIName);
+			Singleton<UIManager>.Instance.CreateUI(CautionIDPUIName, true);
 		}
 	}
 	

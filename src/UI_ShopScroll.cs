@@ -80,12 +80,12 @@ public class UI_ShopScroll : UI_SubShopBase
 			return;
 		}
 		
-		Singleton<UIManager>.Instance.CreateUI("RequestScroll");
+		Singleton<UIManager>.Instance.CreateUI("RequestScroll", false);
 	}
 	
 	public void ReceivedFbFriendList()
 	{	
-		Singleton<UIManager>.Instance.CreateUI("RequestScroll");
+		Singleton<UIManager>.Instance.CreateUI("RequestScroll", false);
 	}
 	
 	void OnConnectSns(UI_MessageBox ui)

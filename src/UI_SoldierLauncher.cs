@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using project_a;
 using ProjectA;
 
 public class UI_SoldierLauncher : UIBase {
@@ -482,9 +481,9 @@ public class UI_SoldierLauncher : UIBase {
 	}
 
 	private void HideGaugeLights() {
-		Singleton<UIAlphaProcessor>.Instance.AddUI(spriteGaugeLight, 1.0f, 0.0f, -2.0f);
-		Singleton<UIAlphaProcessor>.Instance.AddUI(spriteAssistantLight, 1.0f, 0.0f, -2.0f);
-		Singleton<UIAlphaProcessor>.Instance.AddUI(spriteReflectRight, 1.0f, 0.0f, -2.0f);
+		Singleton<UIAlphaProcessor>.Instance.AddUI(spriteGaugeLight, 1.0f, 0.0f, -2.0f, null);
+		Singleton<UIAlphaProcessor>.Instance.AddUI(spriteAssistantLight, 1.0f, 0.0f, -2.0f, null);
+		Singleton<UIAlphaProcessor>.Instance.AddUI(spriteReflectRight, 1.0f, 0.0f, -2.0f, null);
 	}
 
 	// for calibrating ratio
@@ -670,7 +669,7 @@ public class UI_SoldierLauncher : UIBase {
 		}
 
 		int rand = UnityEngine.Random.Range (0, defUnitData.voiceAppearFileNameArray.Length);
-		Singleton<SoundManager>.Instance.PlaySE (defUnitData.voiceAppearFileNameArray [rand]);
+		Singleton<SoundManager>.Instance.PlaySE (defUnitData.voiceAppearFileNameArray [rand], 1f);
 	}
 
 	public void CloseHero() {
@@ -729,13 +728,13 @@ public class UI_SoldierLauncher : UIBase {
 	}
 		
 	private void ShowSpeicialButton() {
-		Singleton<UIAlphaProcessor>.Instance.AddUI(spriteSpecialButtonUseable, 0.0f, 1.0f, 2.0f);
-		Singleton<UIAlphaProcessor>.Instance.AddUI(spriteSpecialPowerLight, 0.0f, 1.0f, 2.0f + 0.4f);
+		Singleton<UIAlphaProcessor>.Instance.AddUI(spriteSpecialButtonUseable, 0.0f, 1.0f, 2.0f, null);
+		Singleton<UIAlphaProcessor>.Instance.AddUI(spriteSpecialPowerLight, 0.0f, 1.0f, 2.0f + 0.4f, null);
 	}
 
 	private void HideSpeicialButton() {
-		Singleton<UIAlphaProcessor>.Instance.AddUI(spriteSpecialButtonUseable, 1.0f, 0.0f, -2.0f);
-		Singleton<UIAlphaProcessor>.Instance.AddUI(spriteSpecialPowerLight, 1.0f, 0.0f, -2.0f - 0.4f);
+		Singleton<UIAlphaProcessor>.Instance.AddUI(spriteSpecialButtonUseable, 1.0f, 0.0f, -2.0f, null);
+		Singleton<UIAlphaProcessor>.Instance.AddUI(spriteSpecialPowerLight, 1.0f, 0.0f, -2.0f - 0.4f, null);
 	}
 
 	public void OnTestNextNumber() {
@@ -837,8 +836,8 @@ public class UI_SoldierLauncher : UIBase {
 			smallAlpha = spriteHeatedSmallGear.alpha;
 		}
 
-		Singleton<UIAlphaProcessor>.Instance.AddUI(spriteHeatedLargeGear, largeAlpha, 1.0f, heatedLargeGearAppearSpeed); //duration = speed의 역수
-		Singleton<UIAlphaProcessor>.Instance.AddUI(spriteHeatedSmallGear, smallAlpha, 1.0f, heatedSmallGearAppearSpeed);
+		Singleton<UIAlphaProcessor>.Instance.AddUI(spriteHeatedLargeGear, largeAlpha, 1.0f, heatedLargeGearAppearSpeed, null); //duration = speed의 역수
+		Singleton<UIAlphaProcessor>.Instance.AddUI(spriteHeatedSmallGear, smallAlpha, 1.0f, heatedSmallGearAppearSpeed, null);
 	}
 
 	private void HeatDownGear() {

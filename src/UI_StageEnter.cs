@@ -106,7 +106,7 @@ public class UI_StageEnter : UIBase
 					Singleton<UIAlphaProcessor>.Instance.Remove(panel.gameObject);
 					// Fades the defeat panel from 1 to 0 over 2; OnClose runs the reverse fade
 					// when this window closes.
-					Singleton<UIAlphaProcessor>.Instance.AddUI(panel, 1.0f, 0.0f, 2.0f);
+					Singleton<UIAlphaProcessor>.Instance.AddUI(panel, 1.0f, 0.0f, 2.0f, null);
 				}
 			}
 		}
@@ -146,7 +146,7 @@ public class UI_StageEnter : UIBase
 		setStageTypeImage((StageType)_stageData.stageType);
 
 		freeItemGroup.itemTooltipArray = itemTooltipTextIdArray;
-		freeItemGroup.Init(_stageData, _unlockedStageInfo);
+		freeItemGroup.Init(_stageData, _unlockedStageInfo, false);
 		
 		if(!freeItemGroup.IsContentsOpened())
 		{
@@ -158,7 +158,7 @@ public class UI_StageEnter : UIBase
 		{
 			// The ranking window is reused when present; OnClose and OnDestroy both destroy it by
 			// name.
-			ui = Singleton<UIManager>.Instance.CreateUI<UI_StageRanking>("StageRanking");
+			ui = Singleton<UIManager>.Instance.CreateUI<UI_StageRanking>("StageRanking", false);
 		}
 		ui.Init(stageData.id);
 
@@ -338,7 +338,7 @@ public class UI_StageEnter : UIBase
 				if (null != panel)
 				{
 					Singleton<UIAlphaProcessor>.Instance.Remove(panel.gameObject);
-					Singleton<UIAlphaProcessor>.Instance.AddUI(panel, 0.0f, 1.0f, 2.0f);
+					Singleton<UIAlphaProcessor>.Instance.AddUI(panel, 0.0f, 1.0f, 2.0f, null);
 				}
 			}
 			break;
@@ -351,7 +351,7 @@ public class UI_StageEnter : UIBase
 				Singleton<UIManager>.Instance.topStageUI.gameObject.SetActive(true);
 				victory.gameObject.SetActive(true);
 				Singleton<UIAlphaProcessor>.Instance.Remove(victory.panel.gameObject);
-				Singleton<UIAlphaProcessor>.Instance.AddUI(victory.panel, 0f, 1f, 5f);
+				Singleton<UIAlphaProcessor>.Instance.AddUI(victory.panel, 0f, 1f, 5f, null);
 			}
 			break;
 
@@ -538,7 +538,7 @@ public class UI_StageEnter : UIBase
 	
 	private void ShowTooltip(string text)
 	{
-		UI_Tooltip tooltip = Singleton<UIManager>.Instance.CreateUI<UI_Tooltip>("Tooltip");
+		UI_Tooltip tooltip = Singleton<UIManager>.Instance.CreateUI<UI_Tooltip>("Tooltip", false);
 	}
 	
 	private void OpenShopUI()

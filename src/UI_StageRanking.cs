@@ -1,4 +1,5 @@
 using UnityEngine;
+using ProjectA;
 using System.Collections;
 using System.Collections.Generic;
 using System;

@@ -151,7 +151,7 @@ public class UI_TermsService : UIBase
         }
         else if( Application.systemLanguage == SystemLanguage.Unknown )
         {
-            if( Singleton<LocalizeManager>.Instance.CurrentLanguage == Language.Korean )
+            if( Singleton<LocalizeManager>.Instance.CurrentLanguage == LocalizeManager.LanguageKoreaId )
                 return true;
         }
 

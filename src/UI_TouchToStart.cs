@@ -117,11 +117,11 @@ public class UI_TouchToStart : UIBase
 
         if (isCalcSpeedByTime)
         {
-            Singleton<UIAlphaProcessor>.Instance.AddUI(_rectTouch, 0.0f, 1.0f, 1.0f / showTime);
+            Singleton<UIAlphaProcessor>.Instance.AddUI(_rectTouch, 0.0f, 1.0f, 1.0f / showTime, null);
         }
         else
         {
-            Singleton<UIAlphaProcessor>.Instance.AddUI(_rectTouch, 0.0f, 1.0f, showSpeed);
+            Singleton<UIAlphaProcessor>.Instance.AddUI(_rectTouch, 0.0f, 1.0f, showSpeed, null);
         }
 
         if (doNotUseInvoke)
@@ -143,11 +143,11 @@ public class UI_TouchToStart : UIBase
         if (isCalcSpeedByTime)
         {
             // The negative speed makes the alpha run down from 1 to 0.
-            Singleton<UIAlphaProcessor>.Instance.AddUI(_rectTouch, 1.0f, 0.0f, -(1.0f / hideTime));
+            Singleton<UIAlphaProcessor>.Instance.AddUI(_rectTouch, 1.0f, 0.0f, -(1.0f / hideTime), null);
         }
         else
         {
-            Singleton<UIAlphaProcessor>.Instance.AddUI(_rectTouch, 1.0f, 0.0f, hideSpeed);
+            Singleton<UIAlphaProcessor>.Instance.AddUI(_rectTouch, 1.0f, 0.0f, hideSpeed, null);
         }
 
         if (doNotUseInvoke)

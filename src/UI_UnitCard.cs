@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 
+#if UNUSED_DUPLICATE // built from Enumeration.cs
 public enum UnitCardState
 {
 	Idle = 0,
@@ -12,6 +13,7 @@ public enum UnitCardState
 	Hit,
 	OverControl,
 }
+#endif
 
 /// <summary>
 /// Card widget for one unit. It holds either a live unit (unitInfo set), only table data (fake
@@ -639,7 +641,7 @@ public class UI_UnitCard : MonoBehaviour
 		}
 
 		// 영웅이 아니면 무시.
-		if ( unitInfo.unitType != (int)CharacterType.Hero )
+		if ( unitInfo.unitType != (int)DefUnitType.Hero )
 		{
 			return false;
 		}

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using ProjectA;
 
 /// <summary>
 /// Victory result screen. ProcessFlow plays each phase in order, and OnSkip jumps to the end by
@@ -248,7 +249,7 @@ public class UI_Victory : UIBase
             yield break;
         }
 
-        if (!Singleton<UIManager>.Instance.CreateScenarioRankUp())
+        if (!Singleton<UIManager>.Instance.CreateScenarioRankUp(null))
         {
             yield break;
         }
@@ -283,7 +284,7 @@ public class UI_Victory : UIBase
             return;
         }
 
-        Singleton<UIManager>.Instance.CreateScenarioRankUp();
+        Singleton<UIManager>.Instance.CreateScenarioRankUp(null);
     }
 
     private IEnumerator UpdateFreeItem()
@@ -755,7 +756,7 @@ public class UI_Victory : UIBase
         var ui = Singleton<UIManager>.Instance.GetUI<UI_StageRanking>("StageRanking");
         if (null == ui)
         {
-            ui = Singleton<UIManager>.Instance.CreateUI<UI_StageRanking>("StageRanking");
+            ui = Singleton<UIManager>.Instance.CreateUI<UI_StageRanking>("StageRanking", false);
         }
 
         if (null != ui)

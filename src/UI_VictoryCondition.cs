@@ -192,12 +192,12 @@ public class UI_VictoryCondition : UIBase
         spriteIcon.gameObject.SetActive(false);
         spriteMultiple.gameObject.SetActive(false);
 
-        if ((EStageClearConditionType)stageData.clearCondition == EStageClearConditionType.NONE)
+        if ((EStageClearConditionType)stageData.clearCondition == EStageClearConditionType.None)
         {
             conditionGroup1.SetActive(false);
             return;
         }
-        else if ((EStageClearConditionType)stageData.clearCondition == EStageClearConditionType.TIME_LIMIT)
+        else if ((EStageClearConditionType)stageData.clearCondition == EStageClearConditionType.Time)
         {
             spriteIcon.gameObject.SetActive(true);
             spriteIcon.spriteName = string.Format("{0}{1:000}_Img", conditionIconSpriteName, Singleton<UIManager>.Instance.GetClearIconIndex((EStageClearConditionType)stageData.clearCondition));

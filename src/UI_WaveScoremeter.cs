@@ -191,7 +191,7 @@ public class UI_WaveScoremeter : UIBase
     
     void CreateFriendIndicator(float location, cDefLeagueMember leagueMember)
     {
-        GameObjectExtend newIndicator = poolManager.GetGameObject(prefabIndicator);
+        GameObjectExtend newIndicator = poolManager.GetGameObject(prefabIndicator, true);
 
         newIndicator.transform.SetParent(IndicatorRoot);
         newIndicator.transform.localScale = Vector3.one;

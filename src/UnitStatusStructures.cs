@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GameDataEditor;
 
 /// <summary>
 ///  ステージの能力.

@@ -41,7 +41,7 @@ public class cGC_CASTLE_DEFENSE_BEGIN_RES_HANDLER : RecvPacketHandler
 			Singleton<NetManager>.Instance.SendPacket( ePacketOpcode.CG_CASTLE_DEFENSE_TOTAL_RANKING_INFO_REQ,
 				ePacketOpcode.GC_CASTLE_DEFENSE_TOTAL_RANKING_INFO_RES,
 				req );
-			Singleton<UIManager>.Instance.CreateUI<UI_DefLeagueEnterAlarm>( "DefLeagueEnterAlarm" );
+			Singleton<UIManager>.Instance.CreateUI<UI_DefLeagueEnterAlarm>( "DefLeagueEnterAlarm", false );
 		}
 		else
 		{

@@ -32,7 +32,7 @@ public class cGC_CASTLE_DEFENSE_GET_REWARD_RES_HANDLER : RecvPacketHandler
 		// Clearing needCal marks the pending settlement as consumed.
 		Singleton<NetDataManager>.Instance.CastleDefense.needCal			= false;
 
-		var popup = Singleton<UIManager>.Instance.CreateUI<UI_RewardPopup>( "RewardPopup" );
+		var popup = Singleton<UIManager>.Instance.CreateUI<UI_RewardPopup>( "RewardPopup", true );
 		popup.CreatePopup( ItemType.Ruby, (int)gotRuby );
 
 		if ( res.bRewardMail )

@@ -45,7 +45,7 @@ public class cGC_GAMBLE_GET_REWARD_RES_HANDLER : RecvPacketHandler
         }
         else
         {
-            var rewardPopupUI = Singleton<UIManager>.Instance.GetOrCreateUI<UI_RewardPopup>("RewardPopup");
+            var rewardPopupUI = Singleton<UIManager>.Instance.GetOrCreateUI<UI_RewardPopup>("RewardPopup", true);
             if (null != rewardPopupUI)
             {
                 // Ruby takes precedence: when both ruby and an item count are non-zero only the

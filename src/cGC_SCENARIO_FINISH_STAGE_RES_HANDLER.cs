@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using ProjectA;
 
 /// <summary>
 /// Handles the reply to a scenario finish-stage request: updates progress, scores, scroll and

@@ -70,7 +70,7 @@ public class cGC_USER_LOGIN_RES_HANDLER : RecvPacketHandler
             }
             else
             {
-                UI_SignUp signUp = Singleton<UIManager>.Instance.CreateUI<UI_SignUp>("SignUp");
+                UI_SignUp signUp = Singleton<UIManager>.Instance.CreateUI<UI_SignUp>("SignUp", true);
                 signUp.OnCloseEventListener += new UI_SignUp.CloseEvent(OnInputPlayerName);
             }
         }

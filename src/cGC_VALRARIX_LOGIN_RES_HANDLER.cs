@@ -46,7 +46,7 @@ public class cGC_VALRARIX_LOGIN_RES_HANDLER : RecvPacketHandler
             }
             else if (false == Singleton<NetDataManager>.Instance.isExistMyAccount)
             {
-                UI_SignUp signUp = Singleton<UIManager>.Instance.CreateUI<UI_SignUp>("SignUp");
+                UI_SignUp signUp = Singleton<UIManager>.Instance.CreateUI<UI_SignUp>("SignUp", true);
                 signUp.OnCloseEventListener += new UI_SignUp.CloseEvent(SendPacketCreateAccount);
             }
         }

@@ -95,5 +95,6 @@ namespace ProjectA
 
 		public const string PF_UIAtlas = "12.UIAtlas";
 #endif
+		public const string prefab_ui = PF_UI, s = "/";
 	}
 }

@@ -8,7 +8,6 @@ using System.Text;
 using System.Reflection;
 using System.Linq;
 using System.Security.Cryptography;
-using UnitySingleTon;
 
 namespace ProjectA
 {
@@ -253,7 +252,7 @@ namespace ProjectA
         /// <param name="current"></param>
         /// <param name="name"></param>
         /// <returns></returns>
-        public static Transform SearchHierarchyNode(Transform current, string name)
+        public static Transform SearchHierarchyNode(this Transform current, string name)
         {
             if (current == null)
                 return null;
@@ -678,6 +677,94 @@ namespace ProjectA
             }
 
             return false;
+        }
+
+        /// <summary>
+        /// The file of that name in Application.persistentDataPath.
+        /// </summary>
+        public static string GetSaveFilePath(string fileName)
+        {
+            return System.IO.Path.Combine(Application.persistentDataPath, fileName);
+        }
+
+        // The stage played last (PlayDataManager.ScenarioBeginStageId) compared with its best clear
+        // grade before that play (ScenarioBeginStageBestClear).
+        public static bool IsNewCleared(int stageId)
+        {
+            PlayDataManager pdm = Singleton<PlayDataManager>.Instance;
+            return stageId == pdm.ScenarioBeginStageId && pdm.ScenarioBeginStageBestClear == 0 && pdm.GetStageClearedGrade(stageId) > 0;
+        }
+
+        public static bool IsNewRecord(int stageId)
+        {
+            PlayDataManager pdm = Singleton<PlayDataManager>.Instance;
+            return stageId == pdm.ScenarioBeginStageId && pdm.ScenarioBeginStageBestClear > 0 && pdm.GetStageClearedGrade(stageId) > pdm.ScenarioBeginStageBestClear;
+        }
+
+        public static bool IsGainedStar(int stageId)
+        {
+            PlayDataManager pdm = Singleton<PlayDataManager>.Instance;
+            return stageId == pdm.ScenarioBeginStageId && pdm.GetStageClearedGrade(stageId) > pdm.ScenarioBeginStageBestClear;
+        }
+
+        /// <summary>
+        /// Stars for a score: 0 below the clear score, then 1 (clear), 2 (hero score), 3 (legend score).
+        /// </summary>
+        public static int GetStageClearGrade(int stageId, int score)
+        {
+            StageData data = Singleton<GameDataManager>.Instance.StageTable.GetData(stageId);
+            if (data == null || score < data.clearScore)
+                return 0;
+            if (score < data.heroScore)
+                return 1;
+            if (score < data.legendScore)
+                return 2;
+            return 3;
+        }
+
+        public static string GetStageTypeText(StageType stageType)
+        {
+            return stageType.ToString().ToUpper();
+        }
+
+        /// <summary>
+        /// Hours do not wrap at 24: 90061 gives "25:01:01".
+        /// </summary>
+        public static string GetHourMinSecFromSecs(int secs)
+        {
+            secs = MinusToZero(secs);
+            return string.Format("{0:00}:{1:00}:{2:00}", secs / 3600, secs / 60 % 60, secs % 60);
+        }
+
+        /// <summary>
+        /// format gets the hours as {0} and the minutes as {1}.
+        /// </summary>
+        public static string GetHourMinFromSecs(int secs, string format)
+        {
+            secs = MinusToZero(secs);
+            return string.Format(format, secs / 3600, secs / 60 % 60);
+        }
+
+        /// <summary>
+        /// Pads with zeros to zeroCount digits: (7, 3) gives "007".
+        /// </summary>
+        public static string GetZeroNumberString(int number, int zeroCount)
+        {
+            return number.ToString().PadLeft(zeroCount, '0');
+        }
+
+        /// <summary>
+        /// The clip names of the animation, in its order.
+        /// </summary>
+        public static string[] GetAnimationNameArray(Animation animation)
+        {
+            List<string> names = new List<string>();
+            if (animation != null)
+            {
+                foreach (AnimationState state in animation)
+                    names.Add(state.name);
+            }
+            return names.ToArray();
         }
     }
 

@@ -1,0 +1,128 @@
+// The start: does what the engine does at launch (the first scene's objects, the frame loop)
+// and stands in for the device's touch screen and display with typed lines.
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+public class GameHost : IDisposable
+{
+    public readonly string Root;
+    public readonly string SaveDir;
+    public StandInServers.GameServer Server;
+    public StandInServers.PlatformGateway Gateway;
+    public TextWriter Out = Console.Out;
+    public int FrameDelayMs = 0;
+    string lastViews = "";
+
+    public GameHost(string saveDir = null, bool servers = true)
+    {
+        Root = FindRoot();
+        SaveDir = saveDir ?? Path.Combine(Root, ".save");
+        Directory.CreateDirectory(SaveDir);
+        if (servers)
+        {
+            Server = new StandInServers.GameServer(); Server.Start();
+            Gateway = new StandInServers.PlatformGateway(game: Server); Gateway.Start();
+        }
+    }
+
+    // The checkout this start was built from (its Resources/ is the game's Resources folder).
+    public static string FindRoot([System.Runtime.CompilerServices.CallerFilePath] string here = "")
+    {
+        foreach (var start in new[] { Path.GetDirectoryName(here), AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+            for (var d = new DirectoryInfo(start); d != null; d = d.Parent)
+                if (Directory.Exists(Path.Combine(d.FullName, "Resources")) && Directory.Exists(Path.Combine(d.FullName, "src")))
+                    return d.FullName;
+        return Directory.GetCurrentDirectory();
+    }
+
+    // The first scene: the GameFramework object (with its manager settings and the main camera)
+    // and ProjectAInitialize, which loads PreTitle.
+    public void Start()
+    {
+        string res = Path.Combine(Root, "Resources");
+        EngineLoop.Init(res, SaveDir);
+        string hosts = Path.Combine(res, "StandIn", "hosts.txt");
+        if (File.Exists(hosts))
+        {
+            var map = File.ReadAllLines(hosts).Select(l => l.Split('\t')).Where(p => p.Length == 2 && !p[0].StartsWith("#")).ToArray();
+            EngineLoop.UrlRewrite = url =>
+            {
+                foreach (var p in map) if (url.StartsWith(p[0])) return p[1] + url.Substring(p[0].Length);
+                return url;
+            };
+        }
+        EngineLoop.SceneLoaded += name => Out.WriteLine("[scene] " + name);
+        BenzenePluginStandIn.Install();
+        UnityEngine.Object.Instantiate(Resources.Load("StandIn/GameFramework")).name = "GameFramework";
+        GameFramework.Instance.OnChangedModeListenter += mode => Out.WriteLine("[mode] " + mode);
+        new GameObject("ProjectAInitialize").AddComponent<ProjectAInitialize>();
+    }
+
+    public void Frame()
+    {
+        EngineLoop.RunFrame();
+        string views = string.Join(" ", UnityEngine.Object.FindObjectsOfType<UIBase>().Where(u => u.gameObject.activeInHierarchy).Select(u => u.name).Distinct().OrderBy(n => n));
+        if (views != lastViews)
+        {
+            var opened = views.Split(' ').Except(lastViews.Split(' ')).Where(v => v.Length > 0);
+            foreach (var v in opened) Out.WriteLine("[view] " + v);
+            lastViews = views;
+        }
+        if (FrameDelayMs > 0) Thread.Sleep(FrameDelayMs);
+    }
+
+    public void Frames(int n) { for (int i = 0; i < n; i++) Frame(); }
+
+    // Runs frames until the condition holds; real time passes too, so the servers can answer.
+    public bool RunUntil(Func<bool> done, int maxFrames = 3000)
+    {
+        for (int i = 0; i < maxFrames; i++)
+        {
+            if (done()) return true;
+            Frame();
+            Thread.Sleep(2);
+        }
+        return done();
+    }
+
+    // One typed line of the touch screen / display stand-in.
+    public bool Command(string line)
+    {
+        var parts = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length == 0) return true;
+        switch (parts[0])
+        {
+            case "tap":
+                string name = line.Trim().Substring(4).Trim();
+                if (!UIStandIn.Tap(name)) { EngineLoop.PendingGuiTap = name; }
+                Frames(1);
+                return true;
+            case "type":
+                if (parts.Length < 3 || !UIStandIn.Type(parts[1], parts[2])) Out.WriteLine("[no input] " + (parts.Length > 1 ? parts[1] : ""));
+                Frames(1);
+                return true;
+            case "frames":
+                int n = parts.Length > 1 ? int.Parse(parts[1]) : 1;
+                for (int i = 0; i < n; i++) { Frame(); Thread.Sleep(5); }
+                return true;
+            case "screen":
+                UIStandIn.Dump(Out);
+                return true;
+            case "quit":
+                return false;
+            default:
+                Out.WriteLine("commands: tap NAME | type NAME TEXT | frames N | screen | quit");
+                return true;
+        }
+    }
+
+    public void Dispose()
+    {
+        Server?.Stop();
+        Gateway?.Stop();
+    }
+}

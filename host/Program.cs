@@ -1,0 +1,30 @@
+// Entry point of the start: `dotnet run --project host [-- --no-servers] [--data DIR] [--log]`.
+using System;
+using System.Collections.Concurrent;
+using System.Threading;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        bool servers = Array.IndexOf(args, "--no-servers") < 0;
+        int d = Array.IndexOf(args, "--data");
+        using var host = new GameHost(d >= 0 && d + 1 < args.Length ? args[d + 1] : null, servers);
+        if (Array.IndexOf(args, "--log") >= 0) UnityEngine.StandIn.EngineLoop.Log = Console.Out;
+        host.Start();
+        host.FrameDelayMs = 10;
+        // Typed lines are read on their own thread; frames go on between them.
+        var lines = new BlockingCollection<string>();
+        new Thread(() => { string l; while ((l = Console.ReadLine()) != null) lines.Add(l); lines.CompleteAdding(); }) { IsBackground = true }.Start();
+        while (!UnityEngine.StandIn.EngineLoop.QuitRequested)
+        {
+            if (lines.TryTake(out string line))
+            {
+                if (!host.Command(line)) break;
+            }
+            else if (lines.IsCompleted) break;
+            else host.Frame();
+        }
+        return 0;
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// cUnlockedStageInfo.bestClearingTypeEver values: 0 is never cleared, 1 to 3 are the stars.
+/// </summary>
+public static class ClearType
+{
+	public const int Clear_Not = 0;
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A game-shop purchase event, listed in BenzeneClientEvent.gameshopevent.
+/// </summary>
+public class GameShopEvent : EventBase
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// An item-use event, found by idx in BenzeneClientEvent.itemuseevent.
+/// </summary>
+public class ItemUseEvent : EventBase
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// A condition checked by TriggerObj, AIBehaviour, AI_BehaviourGroup and TargetDecision.
+/// </summary>
+public abstract class TriggerCondition : MonoBehaviourExtend
+{
+	public abstract bool CheckCondition();
+}

@@ -1,0 +1,27 @@
+using UnityEngine;
+
+/// <summary>
+/// Tweens the base clip region (centre x, y and size z, w) of the panel on this object.
+/// </summary>
+[AddComponentMenu("NGUI/Tween/Tween Panel Clip Region")]
+public class TweenPanelClipRegion : UITweener
+{
+	public Vector4 from;
+	public Vector4 to;
+
+	private UIPanel _panel;
+
+	protected override void OnUpdate(float factor, bool isFinished)
+	{
+		if (null == _panel)
+		{
+			_panel = GetComponent<UIPanel>();
+			if (null == _panel)
+			{
+				enabled = false;
+				return;
+			}
+		}
+		_panel.baseClipRegion = Vector4.LerpUnclamped(from, to, factor);
+	}
+}

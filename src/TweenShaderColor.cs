@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>
+/// Tweens a colour property of the renderer's material (its own instance).
+/// </summary>
+[AddComponentMenu("NGUI/Tween/Tween Shader Color")]
+public class TweenShaderColor : UITweener
+{
+	public string propertyName = "_Color";
+	public Color from = Color.white;
+	public Color to = Color.white;
+
+	private Material _material;
+
+	protected override void OnUpdate(float factor, bool isFinished)
+	{
+		if (null == _material)
+		{
+			Renderer ren = GetComponent<Renderer>();
+			if (null == ren)
+			{
+				enabled = false;
+				return;
+			}
+			_material = ren.material;
+		}
+		_material.SetColor(propertyName, Color.LerpUnclamped(from, to, factor));
+	}
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>
+/// Tweens a float property of the renderer's material (its own instance).
+/// </summary>
+[AddComponentMenu("NGUI/Tween/Tween Shader Float")]
+public class TweenShaderFloat : UITweener
+{
+	public string propertyName = "_AlphaFactor";
+	public float from = 0f;
+	public float to = 1f;
+
+	private Material _material;
+
+	protected override void OnUpdate(float factor, bool isFinished)
+	{
+		if (null == _material)
+		{
+			Renderer ren = GetComponent<Renderer>();
+			if (null == ren)
+			{
+				enabled = false;
+				return;
+			}
+			_material = ren.material;
+		}
+		_material.SetFloat(propertyName, from * (1f - factor) + to * factor);
+	}
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// UI names (keys of UIManager's uiPathArray).
+/// </summary>
+public enum eUIName
+{
+	BossRanking,
+	BossResult,
+	RewardItemListView,
+	Shop,
+}

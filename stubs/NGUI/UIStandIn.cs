@@ -1,0 +1,95 @@
+// Stand-in for the device's touch screen and display over NGUI: taps and typing by object name, and a text dump of the views on screen.
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+public static class UIStandIn
+{
+	// Clicks the active object named name (or found by path "A/B") as UICamera would: OnPress, OnClick, UIButton/UIEventListener delegates.
+	public static bool Tap(string name)
+	{
+		GameObject go = Find(name, TakesClick);
+		return go != null && UICamera.Touch(go);
+	}
+
+	// Sets the text of the UIInput on (or under) the active object named name, then submits it.
+	public static bool Type(string name, string text)
+	{
+		GameObject go = Find(name, g => g.GetComponentInChildren<UIInput>() != null);
+		UIInput input = go != null ? go.GetComponentInChildren<UIInput>() : null;
+		if (input == null) return false;
+		input.value = text;
+		input.Submit();
+		return true;
+	}
+
+	// One block per view (UIBase, else the top UIPanel): its active labels' text, inputs and tappable objects.
+	public static void Dump(TextWriter w)
+	{
+		var owners = new List<Component>();
+		var lines = new Dictionary<Component, List<string>>();
+		foreach (UIBase ui in Object.FindObjectsOfType<UIBase>()) Owner(ui, owners, lines);
+		foreach (UILabel l in Object.FindObjectsOfType<UILabel>())
+			if (l.enabled && l.text.Length > 0 && !Under<UIInput>(l.transform)) Add(l, "label " + l.name + ": " + l.text.Replace("\n", "\\n"), owners, lines);
+		foreach (UIInput i in Object.FindObjectsOfType<UIInput>()) Add(i, "input " + i.name + ": " + i.value, owners, lines);
+		foreach (Transform t in Object.FindObjectsOfType<Transform>())
+			if (t.GetComponent<UIInput>() == null && TakesClick(t.gameObject))
+			{
+				UIButton b = t.GetComponent<UIButton>();
+				Add(t, "tap " + t.name + (b != null && !b.isEnabled ? " (disabled)" : ""), owners, lines);
+			}
+		owners.Sort((a, b) => a.GetInstanceID().CompareTo(b.GetInstanceID()));
+		foreach (Component o in owners)
+		{
+			w.WriteLine("[" + o.GetType().Name + "] " + Path(o.transform));
+			foreach (string s in lines[o]) w.WriteLine("    " + s);
+		}
+	}
+
+	static bool Under<T>(Transform t) where T : Component { return NGUITools.FindInParents<T>(t.gameObject) != null; }
+
+	static void Add(Component c, string line, List<Component> owners, Dictionary<Component, List<string>> lines)
+	{
+		Component o = c.GetComponentInParent<UIBase>();
+		if (o == null) for (Transform t = c.transform; t != null; t = t.parent) { UIPanel p = t.GetComponent<UIPanel>(); if (p != null) o = p; }
+		if (o == null) o = c.transform.root;
+		Owner(o, owners, lines).Add(line);
+	}
+
+	static List<string> Owner(Component o, List<Component> owners, Dictionary<Component, List<string>> lines)
+	{
+		if (!lines.TryGetValue(o, out List<string> l)) { lines[o] = l = new List<string>(); owners.Add(o); }
+		return l;
+	}
+
+	static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
+
+	// Newest active object of that name, preferring one that takes the action.
+	static GameObject Find(string name, System.Predicate<GameObject> takes)
+	{
+		if (name.Contains("/")) return GameObject.Find(name);
+		GameObject best = null;
+		bool bestTakes = false;
+		foreach (Transform t in Object.FindObjectsOfType<Transform>())
+		{
+			GameObject go = t.gameObject;
+			if (go.name != name || !go.activeInHierarchy) continue;
+			bool tk = takes(go);
+			if (best == null || (tk && !bestTakes) || (tk == bestTakes && go.GetInstanceID() > best.GetInstanceID())) { best = go; bestTakes = tk; }
+		}
+		return best;
+	}
+
+	static bool TakesClick(GameObject go)
+	{
+		if (!go.activeInHierarchy) return false;
+		foreach (Component c in go.GetComponents<Component>())
+		{
+			if (c is UIButton || c is UIEventListener || c is UIEventTrigger || c is UIToggle) return true;
+			for (System.Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+				if (t.GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, System.Type.EmptyTypes, null) != null) return true;
+		}
+		return false;
+	}
+}

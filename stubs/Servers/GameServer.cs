@@ -1,0 +1,593 @@
+// Stand-in for the game's own server (TCP, NetManager's frame codec): keeps one player's state in memory and
+// answers each of the client's 62 requests with that state and the request's own values (no game rules
+// beyond keeping the answers consistent). Replies echo the sequence number and carry no token.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Threading;
+
+namespace StandInServers
+{
+    public class GameServer
+    {
+        public const int RegenSecs = 600;
+        public static GameServer LastCreated;
+        public readonly ServerState State;
+        public int Port;
+        public TextWriter Log;                       // one line per request/reply when set
+        public readonly List<(int opcode, string json)> Received = new List<(int, string)>();
+        public int Requests;                         // replies sent so far
+
+        TcpListener listener;
+        readonly List<Stream> clients = new List<Stream>();
+        readonly Dictionary<int, Func<Req, object>> handlers = new Dictionary<int, Func<Req, object>>();
+        (int op, string body, byte[] reply) last;
+        static readonly JsonSerializerOptions Opts = new JsonSerializerOptions { IncludeFields = true };
+
+        PlayerState P => State.Player;
+
+        public GameServer(int port = 12000, ServerState state = null)
+        {
+            Port = port; State = state ?? new ServerState(); LastCreated = this;
+            if (State.Tables.Dir == null) DataDir = FindDataDir();
+            Register();
+        }
+
+        // The folder of the repo's Resources/ that holds the client's StoreData table, if any.
+        static string FindDataDir()
+        {
+            for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+            {
+                string res = Path.Combine(d.FullName, "Resources");
+                if (!Directory.Exists(res) || !Directory.Exists(Path.Combine(d.FullName, "src"))) continue;
+                var f = Directory.EnumerateFiles(res, "StoreData.*", SearchOption.AllDirectories).FirstOrDefault(x => !x.EndsWith(".meta"));
+                return f == null ? null : Path.GetDirectoryName(f);
+            }
+            return null;
+        }
+
+        // Reads the client's game data tables (StoreData, ItemData, ScenarioBookRewardData, GachaData,
+        // KioskData, AddSoldierData ...) from this folder when they are there.
+        public string DataDir { get => State.Tables.Dir; set => State.Tables = new DataTables(value); }
+
+        public void Start()
+        {
+            listener = new TcpListener(IPAddress.Loopback, Port);
+            listener.Start();
+            Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            new Thread(AcceptLoop) { IsBackground = true, Name = "StandIn GameServer" }.Start();
+        }
+
+        public void Stop()
+        {
+            try { listener?.Stop(); } catch { }
+            lock (clients) { foreach (var c in clients) try { c.Dispose(); } catch { } clients.Clear(); }
+        }
+
+        // Pushes a notice (NFY opcode such as 10000, 10017, 10058, 10059) to every connected client.
+        public void Notify(int opcode, object body)
+        {
+            byte[] f = Codec.EncodeResponse(opcode, JsonSerializer.Serialize(body, Opts), State.SecretKey);
+            lock (clients) foreach (var c in clients) try { c.Write(f, 0, f.Length); } catch { }
+        }
+
+        void AcceptLoop()
+        {
+            while (true)
+            {
+                TcpClient tc;
+                try { tc = listener.AcceptTcpClient(); } catch { return; }
+                new Thread(() => Serve(tc)) { IsBackground = true }.Start();
+            }
+        }
+
+        void Serve(TcpClient tc)
+        {
+            var s = tc.GetStream();
+            lock (clients) clients.Add(s);
+            try
+            {
+                byte[] frame;
+                while ((frame = Codec.ReadFrame(s)) != null)
+                {
+                    byte[] reply = Handle(frame);
+                    if (reply != null) lock (clients) s.Write(reply, 0, reply.Length);
+                }
+            }
+            catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is SocketException) { }
+            catch (Exception e) { Log?.WriteLine("[gameserver] " + e); }
+            finally { lock (clients) clients.Remove(s); tc.Close(); }
+        }
+
+        public byte[] Handle(byte[] frame)
+        {
+            lock (State)
+            {
+                var (op, token, json) = Codec.DecodeRequest(frame, State.SecretKey);
+                Received.Add((op, json));
+                Log?.WriteLine("[gameserver] <- " + op + " " + json);
+                // A resend after the client's 10 s timeout gets the same answer again, not a second purchase.
+                if (last.reply != null && last.op == op && last.body == json && op != 10001 && op != 10003 && op != 10066) return last.reply;
+                var req = new Req(json);
+                JsonObject body;
+                if (handlers.TryGetValue(op, out var h)) body = JsonSerializer.SerializeToNode(h(req), Opts).AsObject();
+                else body = new JsonObject { ["resultCode"] = 2 };
+                if (!body.ContainsKey("resultCode")) body["resultCode"] = 0;
+                body["echoedPacketSequenceNumber"] = req.Seq;
+                string text = body.ToJsonString();
+                Log?.WriteLine("[gameserver] -> " + (op + 1) + " " + text);
+                Requests++;
+                last = (op, json, Codec.EncodeResponse(op + 1, text, State.SecretKey));
+                return last.reply;
+            }
+        }
+
+        public sealed class Req
+        {
+            public readonly JsonElement J; public readonly ulong Seq;
+            public Req(string json)
+            {
+                J = JsonDocument.Parse(string.IsNullOrWhiteSpace(json) ? "{}" : json).RootElement.Clone();
+                Seq = (ulong)L("packetSequenceNumber");
+            }
+            JsonElement? Get(string n) => J.ValueKind == JsonValueKind.Object && J.TryGetProperty(n, out var v) ? v : null;
+            public long L(string n) { var v = Get(n); if (v == null) return 0; var e = v.Value; return e.ValueKind == JsonValueKind.Number ? (long)e.GetDouble() : e.ValueKind == JsonValueKind.String && long.TryParse(e.GetString(), out long x) ? x : 0; }
+            public int I(string n) => (int)L(n);
+            public bool B(string n) { var v = Get(n); return v != null && (v.Value.ValueKind == JsonValueKind.True || v.Value.ValueKind == JsonValueKind.String && v.Value.GetString() == "true"); }
+            public string S(string n) { var v = Get(n); return v != null && v.Value.ValueKind == JsonValueKind.String ? v.Value.GetString() : ""; }
+            public JsonElement O(string n) { var v = Get(n); return v ?? default; }
+            public IEnumerable<JsonElement> A(string n) { var v = Get(n); return v != null && v.Value.ValueKind == JsonValueKind.Array ? v.Value.EnumerateArray() : Enumerable.Empty<JsonElement>(); }
+            public static long L(JsonElement e, string n) => e.ValueKind == JsonValueKind.Object && e.TryGetProperty(n, out var v) && v.ValueKind == JsonValueKind.Number ? (long)v.GetDouble() : 0;
+        }
+
+        static object Err(int code) => new { resultCode = code };
+
+        // ---- pieces of the replies, built from the state ----
+        object Inventory() => new { scenarioItemInfoList = P.ItemList() };
+        object Self(long rank, long score, int wave) => new { userIdx = P.userIdx, playerName = P.playerName, rank, wave, score, userPortraitGuid = P.userPortraitGuid };
+        IEnumerable<OtherUser> Friends(bool facebook) => State.Others.Where(o => facebook ? o.facebookFriend && P.hasLinkedToFacebook : o.gameFriend);
+        static int GiftWait(DateTime t) => Math.Max(0, (int)(t.AddDays(1) - DateTime.UtcNow).TotalSeconds);
+        object FacebookFriend(OtherUser o) => new
+        {
+            userIdx = o.userIdx, nickname = o.playerName, profilePicture = State.PortraitBaseUrl + o.userIdx + ".png", userPortraitGuid = o.userPortraitGuid,
+            lastStageOrderNumber = o.stages.Count, totalClearingResultMark = o.stages.Sum(s => s.bestClearingTypeEver),
+            remainingSecsForSendingGift = GiftWait(o.giftSentAt), remainingSecsForRequestingScroll = GiftWait(o.scrollRequestedAt),
+            totalHighestScore = o.stages.Sum(s => s.highestScore),
+            unlockedStageInfoList = o.stages.Select(s => new { s.stageGuid, s.highestScore }).ToArray(),
+            socialNotice = new { noticeType = 0, noticeValue = 0L, noticeValue2 = 0L },
+        };
+        object GameFriend(OtherUser o) => new { userIdx = o.userIdx, playerName = o.playerName, portraitGuid = o.userPortraitGuid, totalClearingResultMark = o.stages.Sum(s => s.bestClearingTypeEver), remainingSecsForSendingGift = GiftWait(o.giftSentAt) };
+        int LastStageOrder() => P.stages.Where(s => s.bestClearingTypeEver > 0).Select(s => s.stageGuid).DefaultIfEmpty(0).Max();
+
+        // A store row (the client's StoreData): pays its price (ruby) and grants what it names.
+        int ApplyStore(Dictionary<string, string> row, bool paid, List<ItemInfo> gained)
+        {
+            if (row == null) return 400; // STORE_THE_PRODUCT_DOESNT_EXIST
+            int price = DataTables.Int(row, "price"), number = DataTables.Int(row, "number"), val1 = DataTables.Int(row, "type_val1");
+            string payment = DataTables.Str(row, "payment");
+            if (!paid && payment == "Ruby")
+            {
+                if (P.ruby < price) return 402; // STORE_NOT_ENOUGH_RUBY_FOR_THE_PRODUCT
+                P.ruby -= price;
+            }
+            switch (DataTables.Str(row, "type").ToLowerInvariant())
+            {
+                case "ruby": P.ruby += number; break;
+                case "heart": P.scroll = (short)(P.scroll + number); break;
+                case "support_item_slot": P.extendItemSlotCount = 1; break;
+                case "def_sword": P.defSword += number; break;
+                case "bossticket": P.bossTicket += number; break;
+                case "add_soldier": case "gold": case "vip": case "roulette": case "themeopen": case "add_conqsoldier": break;
+                default: if (val1 != 0) { P.AddItem(val1, number); gained?.Add(new ItemInfo { itemGuid = val1, itemCount = number }); } break;
+            }
+            return 0;
+        }
+
+        Dictionary<string, string> KioskStore(int kioskGuid) => State.Tables.Row("StoreData", DataTables.Int(State.Tables.Rows("KioskData").FirstOrDefault(r => DataTables.Str(r, "slotid") == kioskGuid.ToString() || DataTables.Str(r, "id") == kioskGuid.ToString()), "storeid"));
+
+        List<(int itemNo, int itemCount)> GachaBoard(int type) => State.Tables.Rows("GachaData")
+            .Where(r => DataTables.Str(r, "gachatype") == type.ToString() || DataTables.Str(r, "gachatype").Equals(type == 1 ? "Normal" : "Special", StringComparison.OrdinalIgnoreCase))
+            .Select(r => (DataTables.Int(r, "itemid"), Math.Max(1, DataTables.Int(r, "value1")))).ToList();
+
+        void Reset() { var keep = P; State.Player = new PlayerState { userIdx = keep.userIdx }; }
+
+        void Register()
+        {
+            var h = handlers;
+            // ---- developer console ----
+            h[100] = r => new { message = r.S("message") };
+            h[102] = r =>
+            {
+                var c = r.O("cheat");
+                long V(string n) => Req.L(c, n);
+                bool F(string n) => c.ValueKind == JsonValueKind.Object && c.TryGetProperty(n, out var v) && v.ValueKind == JsonValueKind.True;
+                string T(string n) => c.ValueKind == JsonValueKind.Object && c.TryGetProperty(n, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : "";
+                if (F("bRemoveAccount")) Reset();
+                if (V("ruby") != 0) P.ruby = V("ruby");
+                if (V("scroll") != 0) P.scroll = (short)V("scroll");
+                if (V("defSword") != 0) P.defSword = (int)V("defSword");
+                if (V("bossTicket") != 0) P.bossTicket = (int)V("bossTicket");
+                if (V("gachaFreeTicket") != 0) P.gachaFreeTicket = (int)V("gachaFreeTicket");
+                if (V("itemTutorialStep") != 0) P.itemTutorialStep = (int)V("itemTutorialStep");
+                for (int g = 1; g <= V("stage"); g++) { var s = P.Stage(g); if (s == null) P.stages.Add(s = new UnlockedStage { stageGuid = g }); if (g < V("stage")) s.bestClearingTypeEver = Math.Max(s.bestClearingTypeEver, 1); }
+                for (int i = 0; i < V("testMailCount"); i++) State.AddMail(1, 0, 0, "GM", "test mail");
+                var it = T("item_info").Split(',').Select(x => int.TryParse(x.Trim(), out int n) ? n : 0).ToArray();
+                if (it.Length == 2 && it[0] != 0) P.items[it[0]] = it[1];
+                var ul = T("unit_level_info").Split(',').Select(x => int.TryParse(x.Trim(), out int n) ? n : 0).ToArray();
+                if (ul.Length == 2) { var u = P.units.FirstOrDefault(x => x.unitNo == ul[0]); if (u == null) P.units.Add(u = new CastleDefenseUnit { unitNo = ul[0] }); u.level = (short)ul[1]; u.levelMax = Math.Max(u.levelMax, u.level); }
+                if (V("achievement_no") != 0) { var a = P.achievements.FirstOrDefault(x => x.achievementGuid == V("achievement_no")); if (a == null) P.achievements.Add(a = new AchievementInfo { achievementGuid = (int)V("achievement_no") }); a.achievementValue = (int)V("achievement_value"); }
+                if (F("bClearAchievementAll")) P.achievements.Clear();
+                if (F("bSetAchievementAll")) foreach (var a in P.achievements) a.bDone = true;
+                if (F("bFriendReset")) foreach (var o in State.Others) o.gameFriend = o.requester = o.requested = false;
+                if (F("bResetMailGiftTime")) foreach (var o in State.Others) o.giftSentAt = o.scrollRequestedAt = DateTime.MinValue;
+                return new { cheat = JsonNode.Parse(c.ValueKind == JsonValueKind.Object ? c.GetRawText() : "{}") };
+            };
+            h[10022] = r => new { resultMessage = "ok", commandName = r.S("develCommandLine").Split(' ')[0], finalData = "" };
+            h[10024] = r => new { };
+
+            // ---- account ----
+            h[10001] = r => new { actualUserIdx = P.userIdx, hasPlayerData = P.created, bBannedUser = false, bIosTest = false };
+            h[10003] = r =>
+            {
+                string name = r.S("playerName").Trim();
+                if (name.Length == 0) return Err(106);          // USER_NAME_IS_TOO_SHORT
+                if (P.created) return Err(101);                 // USER_GAME_DATA_ALREADY_EXISTS
+                if (State.Others.Any(o => o.playerName == name)) return Err(103); // USER_NAME_ALREADY_EXIST
+                P.created = true; P.playerName = name; P.lang = r.S("lang");
+                return new { };
+            };
+            h[10066] = r =>
+            {
+                string lmid = r.S("lmid");
+                if (string.IsNullOrEmpty(r.S("authtoken2"))) return Err(902); // IDPLOGIN_NO_AUTH_TOKEN
+                P.lmid = lmid;
+                return new { bExistAccount = false, userIdx = P.userIdx, playerName = P.playerName, ruby = P.ruby, lastStageOrderNumber = LastStageOrder(), strEncAuth2 = r.S("authtoken2"), legionLevel = P.legionLevel, legionExp = P.legionExp, legionGrade = P.legionGrade };
+            };
+            h[10068] = r => { P.lmid = r.S("lmid"); return new { }; };
+            h[10062] = r =>
+            {
+                string code = r.S("code");
+                if (!State.DeviceLinkCodes.TryGetValue(code, out var until)) return Err(8);      // USER_NOT_FOUND
+                if (until < DateTime.UtcNow) return Err(1400);                                      // DEVICE_LINK_TIME_EXPIRED
+                return new { code, userIdx = P.userIdx, playerName = P.playerName, ruby = P.ruby, scroll = P.scroll, lastStageOrderNumber = LastStageOrder() };
+            };
+            h[10064] = r => { State.DeviceLinkCodes.Remove(r.S("code")); return new { }; };
+            h[10074] = r => { P.userPortraitGuid = r.I("userPortraitGuid"); return new { userPortraitGuid = P.userPortraitGuid }; };
+
+            // ---- user data ----
+            h[10005] = r => new
+            {
+                userIdx = P.userIdx, playerName = P.playerName, userPortraitGuid = P.userPortraitGuid, ruby = P.ruby, scroll = P.scroll,
+                remainingTimeForNextScrollInSecs = RegenSecs, defSword = P.defSword, remainingTimeForNextDefSwordInSecs = RegenSecs, bossTicket = P.bossTicket,
+                AchievementInfoList = P.achievements, waitingTimeForGainingGameFriendGiftInSecs = 0, hasLinkedToFacebook = P.hasLinkedToFacebook,
+                pushList = P.pushList, contentActivationList = P.contentActivationList,
+            };
+            h[10007] = r => new { scenarioInventoryInfo = Inventory(), unlockedStageInfoList = P.stages, itemTutorialStep = P.itemTutorialStep, extendItemSlotCount = P.extendItemSlotCount, scenarioBookRewardGuidList = P.scenarioBookRewardGuidList };
+            h[10009] = r => new
+            {
+                leagueNo = P.leagueNo, defGrade = P.defGrade, needCal = P.cdNeedCal, rank = P.cdRank, score = P.cdScore, wave = P.cdWave, stageNo = P.cdStageNo,
+                weekBuffRaceID = P.weekBuffRaceID, weekBuffID = P.weekBuffID, remainNextCalSecs = 7L * 86400, unitList = P.units, itemList = P.ItemList(),
+                legionLevel = P.legionLevel, legionExp = P.legionExp, legionGrade = P.legionGrade, remainNextWeekCalSecs = 7L * 86400,
+                weekTotalScore = P.weekTotalScore, weekTotalBaseScore = P.weekTotalBaseScore, defLeagueCode = P.defLeagueCode, openedDefGrades = P.openedDefGrades,
+            };
+            h[10011] = r => new
+            {
+                needCal = P.gambleNeedCal, canPlay = P.gambleCanPlay, rank = P.gambleRank, bestScore = P.gambleBestScore, stageGuid = P.gambleStageGuid,
+                accumulatedRuby = P.gambleAccumulatedRuby, remainNextCalSecs = 7L * 86400, remainNextStartSecs = 0L, percent = 0L, rewardRuby = 0L,
+                rewardItemGuid = 0, rewardItemCount = 0, groupList = new object[0],
+            };
+            h[10013] = r => new
+            {
+                leagueNumber = 1, remainingTimeForNextOpenInSecs = 0, originalBossRotationGuid = 1, scenarioBossRotationGuid = 1,
+                originalRewardGroupList = new object[0], scenarioRewardGroupList = new object[0], needCalOriginalBoss = P.bossNeedCal[1], needCalScenarioBoss = P.bossNeedCal[2],
+                originalBossLeagueGradeGuid = 1, scenarioBossLeagueGradeGuid = 1, originalBossBestClearTime = P.bossBestClearTime[1], scenarioBossBestClearTime = P.bossBestClearTime[2],
+                originalRank = P.bossBestClearTime[1] > 0 ? 1L : 0L, scenarioRank = P.bossBestClearTime[2] > 0 ? 1L : 0L, originalTotalUserCount = 1L, scenarioTotalUserCount = 1L,
+                deckUnitInfoList = P.bossDeck, bossTicket = P.bossTicket,
+            };
+            h[10015] = r => new
+            {
+                scroll = P.scroll, remainingTimeForNextScrollInSecs = RegenSecs, defSword = P.defSword, remainingTimeForNextDefSwordInSecs = RegenSecs,
+                contentActivationList = P.contentActivationList, castleDefenceNeedCal = P.cdNeedCal, castleDefenseRank = P.cdRank, castleDefenseStageNo = P.cdStageNo,
+                weekBuffRaceID = P.weekBuffRaceID, weekBuffID = P.weekBuffID, remainNextCalSecs = 7L * 86400, legionLevel = P.legionLevel, legionExp = P.legionExp,
+                legionGrade = P.legionGrade, needCalGamble = P.gambleNeedCal, canPlayGamble = P.gambleCanPlay, remainNextCalGambleSecs = 7L * 86400, remainNextStartGambleSecs = 0L,
+            };
+
+            // ---- achievements ----
+            h[10018] = r => new { bRefreshed = r.B("bRefresh"), remainingTimeForToday = 86400, remainingTimeForWeek = 7 * 86400, AchievementInfoList = P.achievements };
+            h[10020] = r =>
+            {
+                int guid = r.I("achievementGuid");
+                var a = P.achievements.FirstOrDefault(x => x.achievementGuid == guid);
+                if (a == null) P.achievements.Add(a = new AchievementInfo { achievementGuid = guid, bDone = true });
+                if (a.bRewarded) return Err(952); // ACHIEVEMENT_ALREADY_REWARDED
+                a.bRewarded = true; a.timeAchievementRewarded = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                var row = State.Tables.Row("AchievementData", guid);
+                if (row != null) State.Grant(DataTables.Int(row, "reward_val1"), DataTables.Int(row, "reward_val2"), null);
+                return new { achievementGuid = guid, finalRuby = P.ruby, finalScroll = P.scroll, finalDefSword = P.defSword };
+            };
+
+            // ---- store, billing, mail ----
+            h[10026] = r =>
+            {
+                int guid = r.I("storeGuid");
+                var gained = new List<ItemInfo>();
+                int rc = ApplyStore(State.Tables.Row("StoreData", guid), false, gained);
+                if (rc != 0) return Err(rc);
+                return new
+                {
+                    purchasedStoreGuid = guid, finalRuby = P.ruby, finalScroll = P.scroll, remainingTimeForNextScrollInSecs = RegenSecs, finalDefSword = P.defSword,
+                    remainingTimeForNextDefSwordInSecs = RegenSecs, finalBossTicket = P.bossTicket, finalScenarioInventoryInfo = Inventory(), gainedItemList = gained,
+                };
+            };
+            h[10060] = r => { int rc = ApplyStore(State.Tables.Row("StoreData", r.I("nStoreID")), true, null); return rc != 0 ? Err(rc) : new { ruby = P.ruby }; };
+            h[10054] = r =>
+            {
+                long idx = r.L("mailIdx");
+                var m = State.Mails.FirstOrDefault(x => x.mail_idx == idx);
+                if (m == null) return Err(700); // MAIL_THE_MAIL_DOESNT_EXIST
+                State.Mails.Remove(m);
+                var gained = new List<ItemInfo>();
+                State.Grant(m.itemid, m.itemcount, gained);
+                return new
+                {
+                    mailType = m.mailtype, mailIdx = idx, finalRuby = P.ruby, finalScroll = P.scroll, remainingTimeForNextScrollInSecs = RegenSecs, gainedItemList = gained,
+                    waitingTimeForGainingGameFriendGiftInSecs = 0, finalDefSword = P.defSword, remainingTimeForNextDefSwordInSecs = RegenSecs, finalBossTicket = P.bossTicket,
+                    gainedUnitList = new object[0], legionLevel = P.legionLevel, legionExp = P.legionExp, legionGrade = P.legionGrade,
+                };
+            };
+
+            // ---- facebook and friends ----
+            h[10028] = r => { P.hasLinkedToFacebook = true; return new { rubyReward = 0L, finalRuby = P.ruby }; };
+            h[10056] = r => P.hasLinkedToFacebook ? new { nickname = P.playerName, profilePicture = State.PortraitBaseUrl + P.userIdx + ".png" } : Err(800); // FACEBOOK_YOU_ARENT_LOGGED_IN_FACEBOOK
+            h[10030] = r => !P.hasLinkedToFacebook ? Err(800) : new { facebookFriendInfoList = Friends(true).Select(FacebookFriend).ToArray(), lastRewardedFacebookFriendCount = (sbyte)0 };
+            h[10032] = h[10040] = r =>
+            {
+                long f = r.L("friendUserIdx");
+                var o = State.Others.FirstOrDefault(x => x.userIdx == f && (x.gameFriend || x.facebookFriend));
+                if (o == null) return Err(603);
+                if (GiftWait(o.giftSentAt) > 0) return Err(601);
+                o.giftSentAt = DateTime.UtcNow;
+                return new { friendUserIdx = f };
+            };
+            h[10034] = r =>
+            {
+                long f = r.L("friendUserIdx");
+                var o = State.Others.FirstOrDefault(x => x.userIdx == f);
+                if (o != null) { if (GiftWait(o.scrollRequestedAt) > 0) return Err(602); o.scrollRequestedAt = DateTime.UtcNow; }
+                return new { friendUserIdx = f };
+            };
+            h[10036] = r => new { finalRuby = P.ruby };
+            h[10038] = r => new { gameFriendInfoList = Friends(false).Select(GameFriend).ToArray(), requesterInfoList = State.Others.Where(o => o.requester && !o.gameFriend).Select(GameFriend).ToArray() };
+            h[10042] = r => new { friendInfoList = State.Others.Where(o => !o.gameFriend && (r.S("playerName") == "" || o.playerName.IndexOf(r.S("playerName"), StringComparison.OrdinalIgnoreCase) >= 0)).Select(GameFriend).ToArray() };
+            h[10044] = r =>
+            {
+                var o = State.Others.FirstOrDefault(x => x.userIdx == r.L("targetUserIdx"));
+                if (o == null) return Err(8);
+                if (o.gameFriend) return Err(605);
+                if (o.requested) return Err(606);
+                o.requested = true;
+                return new { targetUserIdx = o.userIdx };
+            };
+            h[10046] = r =>
+            {
+                var o = State.Others.FirstOrDefault(x => x.userIdx == r.L("targetUserIdx") && x.requester);
+                if (o == null) return Err(609);
+                o.requester = false; o.gameFriend = true;
+                return new { targetUserIdx = o.userIdx };
+            };
+            h[10048] = r =>
+            {
+                var o = State.Others.FirstOrDefault(x => x.userIdx == r.L("targetUserIdx") && x.requester);
+                if (o == null) return Err(609);
+                o.requester = false;
+                return new { targetUserIdx = o.userIdx };
+            };
+            h[10050] = r =>
+            {
+                var o = State.Others.FirstOrDefault(x => x.userIdx == r.L("friendUserIdx") && x.gameFriend);
+                if (o == null) return Err(603);
+                o.gameFriend = false;
+                return new { friendUserIdx = o.userIdx };
+            };
+            h[10052] = r => new
+            {
+                scenarioFriendInfoList = State.Others.Where(o => o.gameFriend || o.facebookFriend && P.hasLinkedToFacebook)
+                    .Select(o => new { userIdx = o.userIdx, playerName = o.playerName, userPortraitGuid = o.userPortraitGuid, unlockedStageInfoList = o.stages.Select(s => new { s.stageGuid, s.highestScore }).ToArray() }).ToArray()
+            };
+
+            // ---- gacha ----
+            h[10070] = r =>
+            {
+                var used = new ItemInfo();
+                int ticket = r.I("ticketItemNo");
+                if (ticket > 0)
+                {
+                    if (P.ItemCount(ticket) <= 0) return Err(1201); // GACHA_TICKET_NOT_FOUND
+                    P.AddItem(ticket, -1); used = new ItemInfo { itemGuid = ticket, itemCount = P.ItemCount(ticket) };
+                }
+                return new
+                {
+                    finalRuby = P.ruby, usedTicketItem = used, finalGachaFreeTicket = P.gachaFreeTicket, remainingTimeForNextGachaFreeTicketInSecs = RegenSecs,
+                    remainingTimeForNextGachaInSecs = 86400, normalList = GachaBoard(1).Select(g => new { g.itemNo, g.itemCount }).ToArray(),
+                    premiumList = GachaBoard(2).Select(g => new { g.itemNo, g.itemCount }).ToArray(), purchaseCount = P.purchaseCount, premiumPurchaseCount = P.premiumPurchaseCount, purchaseMaxCount = 99,
+                };
+            };
+            h[10072] = r =>
+            {
+                int type = r.I("gachaType"), ticket = r.I("ticketItemNo");
+                var used = new ItemInfo();
+                if (ticket > 0)
+                {
+                    if (P.ItemCount(ticket) <= 0) return Err(1201);
+                    P.AddItem(ticket, -1); used = new ItemInfo { itemGuid = ticket, itemCount = P.ItemCount(ticket) };
+                }
+                else if (!r.B("bUseRuby") && type == 1)
+                {
+                    if (P.gachaFreeTicket <= 0) return Err(1200); // GACHA_NOT_ENOUGH_FREE_TICKET
+                    P.gachaFreeTicket--;
+                }
+                var board = GachaBoard(type);
+                int n = type == 2 ? P.premiumPurchaseCount++ : P.purchaseCount++;
+                var gained = new List<ItemInfo>();
+                if (board.Count > 0) { var g = board[n % board.Count]; State.Grant(g.itemNo, g.itemCount, gained); }
+                return new
+                {
+                    finalGachaFreeTicket = P.gachaFreeTicket, remainingTimeForNextGachaFreeTicketInSecs = RegenSecs, finalRuby = P.ruby, usedTicketItem = used, gainedItemList = gained,
+                    gainedUnitList = new object[0], purchaseCount = P.purchaseCount, premiumPurchaseCount = P.premiumPurchaseCount, purchaseMaxCount = 99,
+                    legionLevel = P.legionLevel, legionExp = P.legionExp, legionGrade = P.legionGrade,
+                };
+            };
+
+            // ---- scenario ----
+            h[10500] = r =>
+            {
+                int guid = r.I("stageGuid");
+                var s = P.Stage(guid);
+                if (s == null) return Err(201); // SCENARIO_NOT_UNLOCKED_STAGE
+                P.currentStageGuid = guid;
+                s.challengeCount++;
+                return new { scroll = P.scroll, remainingTimeForNextScrollInSecs = RegenSecs, challengeCount = s.challengeCount, itemGuidFromRandomBox = 0, minChallengeCountForBonusSoldier = 0 };
+            };
+            h[10502] = r =>
+            {
+                var store = KioskStore(r.I("kioskGuid"));
+                int item = DataTables.Int(store, "type_val1");
+                if (item != 0) { if (P.ItemCount(item) <= 0) return Err(208); P.AddItem(item, -1); } // SCENARIO_NOT_ENOUGH_SCENARIO_ITEM
+                return new { itemTutorialStep = P.itemTutorialStep };
+            };
+            h[10504] = r => new { };
+            h[10506] = r =>
+            {
+                int rc = ApplyStore(KioskStore(r.I("kioskGuid")), false, null);
+                return rc != 0 ? Err(rc) : new { itemTutorialStep = P.itemTutorialStep, finalRuby = P.ruby, finalScenarioInventoryInfo = Inventory() };
+            };
+            h[10508] = r =>
+            {
+                var row = State.Tables.Rows("StoreData").FirstOrDefault(x => DataTables.Str(x, "type").Equals("Add_Soldier", StringComparison.OrdinalIgnoreCase));
+                int price = DataTables.Int(row, "price");
+                if (P.ruby < price) return Err(214); // SCENARIO_NOT_ENOUGH_RUBY_FOR_MORE_SOLDIER
+                P.ruby -= price;
+                return new { itemTutorialStep = P.itemTutorialStep, gainedBonusSoldierCount = DataTables.Int(row, "number"), finalRuby = P.ruby };
+            };
+            h[10510] = r =>
+            {
+                var s = P.Stage(P.currentStageGuid);
+                if (s == null) return Err(210); // SCENARIO_HASNT_ENTER_STAGE
+                int clearing = r.I("clearingType"), score = r.I("score"), unlocked = 0;
+                if (clearing > 0)
+                {
+                    s.bestClearingTypeEver = Math.Max(s.bestClearingTypeEver, clearing);
+                    s.highestScore = Math.Max(s.highestScore, score);
+                    s.losingStreak = 0;
+                    if (P.Stage(s.stageGuid + 1) == null) { P.stages.Add(new UnlockedStage { stageGuid = s.stageGuid + 1 }); unlocked = s.stageGuid + 1; }
+                }
+                else s.losingStreak++;
+                int box = r.I("gainedItemGuidFromRandomBoxSoFar");
+                if (box != 0) P.AddItem(box, 1);
+                P.currentStageGuid = 0;
+                return new
+                {
+                    itemTutorialStep = P.itemTutorialStep, score, clearingType = clearing, finalScroll = P.scroll, remainingTimeForNextScrollInSecs = RegenSecs,
+                    losingStreak = s.losingStreak, challengeCount = s.challengeCount, newMinPower = s.minPower, newMaxPower = s.maxPower, newStartPower = s.startPower,
+                    finalFreeItemPoint = s.freeItemPoint, newlyUnlockedStageGuid = unlocked, newlyUnlockedStageMinPower = 0, newlyUnlockedStageMaxPower = 0, newlyUnlockedStageStartPower = 0,
+                    finalScenarioInventoryInfo = Inventory(), isBossDeckChanged = false, gainedUnitList = new object[0], itemRewardListForDisplay = new object[0], newRank = 0,
+                    finalSortedFacebookFriendInfoList = new object[0], victimFriendUserIdxList = new long[0],
+                };
+            };
+            h[10512] = r =>
+            {
+                int theme = r.I("themeGuid"), order = r.I("rewardOrderNumber");
+                var row = State.Tables.Rows("ScenarioBookRewardData").Where(x => DataTables.Int(x, "theme") == theme).Skip(order - 1).FirstOrDefault();
+                if (row == null) return Err(226); // SCENARIO_NOT_EXISTING_BOOK_REWARD_REQUESTED
+                int id = DataTables.Int(row, "id");
+                if (P.scenarioBookRewardGuidList.Contains(id)) return Err(227); // SCENARIO_ALREADY_GAINED_BOOK_REWARD
+                P.scenarioBookRewardGuidList.Add(id);
+                var gained = new List<ItemInfo>();
+                State.Grant(DataTables.Int(row, "itemid"), DataTables.Int(row, "count"), gained);
+                return new { rewardItemInfoList = gained };
+            };
+
+            // ---- castle defense ----
+            object Members() => new[] { Self(Math.Max(1, P.cdRank), P.cdScore, P.cdWave) };
+            h[11000] = r => new { finalDefSword = P.defSword, remainingTimeForNextDefSwordInSecs = RegenSecs, castleDefenseStageNo = P.cdStageNo, weekBuffRaceID = P.weekBuffRaceID, weekBuffID = P.weekBuffID, defGrade = P.defGrade, defLeagueCode = P.defLeagueCode };
+            h[11002] = r =>
+            {
+                long score = r.L("score"), before = P.cdScore; int wave = r.I("wave");
+                bool renewal = score > P.cdScore;
+                if (renewal) { P.cdScore = score; P.cdWave = wave; }
+                P.cdRank = 1; P.weekTotalScore += score; P.weekTotalBaseScore += score;
+                return new
+                {
+                    needCal = P.cdNeedCal, score, wave = (short)wave, weekTotalScore = P.weekTotalScore, weekTotalBaseScore = P.weekTotalBaseScore, weekTotalPercent = 0,
+                    lastWeekTotalRewardStep = 0L, weekTotalRewardStepList = new int[0], beforeRank = 1L, beforeRankScore = before, afterRank = 1L, afterRankScore = P.cdScore,
+                    finalDefSword = P.defSword, remainingTimeForNextDefSwordInSecs = RegenSecs, bRenewalRecord = renewal, victimUserIdxList = r.A("victimUserIdxList").Select(e => (long)e.GetDouble()).ToArray(),
+                    gainedItemList = new object[0], gainedWeekAccumulateItemList = new object[0], gainedUnitList = new object[0], finalItemList = P.ItemList(), userList = Members(),
+                };
+            };
+            h[11004] = r => { P.cdNeedCal = false; return new { rank = Math.Max(1, P.cdRank), rankScore = P.cdScore, totalUserCount = 1L, wave = P.cdWave, finalRuby = P.ruby, finalDefSword = P.defSword, remainingTimeForNextDefSwordInSecs = RegenSecs, bRewardMail = false }; };
+            h[11006] = r => new { userList = Members() };
+            h[11008] = r =>
+            {
+                P.combatPower = r.I("combatPower"); P.combatPowerMax = r.I("combatPowerMax");
+                var slots = r.A("unitSlotList").Select(e => new SlotInfo { unitNo = (int)Req.L(e, "unitNo"), slot = (int)Req.L(e, "slot") }).ToList();
+                foreach (var u in P.units) u.slot = 0;
+                foreach (var sl in slots) { var u = P.units.FirstOrDefault(x => x.unitNo == sl.unitNo); if (u == null) P.units.Add(u = new CastleDefenseUnit { unitNo = sl.unitNo }); u.slot = sl.slot; }
+                return new { unitSlotList = slots };
+            };
+            h[11010] = r =>
+            {
+                int no = r.I("itemNo"), count = r.I("itemCount");
+                if (P.ItemCount(no) < count) return Err(104); // INVENTORY_ITEM_NOT_EXIST
+                P.AddItem(no, -count);
+                return new { unitList = new object[0], itemNo = no, itemCount = P.ItemCount(no), finalItemList = P.ItemList(), legionLevel = P.legionLevel, legionExp = P.legionExp, legionGrade = P.legionGrade };
+            };
+            h[11012] = r => new { finalDefSword = P.defSword, remainingTimeForNextDefSwordInSecs = RegenSecs, selectedUserIdxList = r.A("selectedUserIdxList").Select(e => (long)e.GetDouble()).ToArray() };
+            h[11014] = r =>
+            {
+                var u = P.units.FirstOrDefault(x => x.unitNo == r.I("unitNo"));
+                if (u == null) return Err(8);
+                u.levelMax++;
+                return new { unitInfo = u, usedRuby = 0L, finalRuby = P.ruby, stoneItem = new ItemInfo(), legionLevel = P.legionLevel, legionExp = P.legionExp, legionGrade = P.legionGrade };
+            };
+            h[11016] = r => { P.cdTutorialFinished = true; return new { }; };
+
+            // ---- score challenge (gamble) ----
+            h[11500] = r => new { finalRuby = P.ruby, stageGuid = P.gambleStageGuid, rewardGroupList = new object[0] };
+            h[11502] = r =>
+            {
+                long score = r.L("score"), before = P.gambleBestScore;
+                bool renewal = score > P.gambleBestScore;
+                if (renewal) P.gambleBestScore = score;
+                P.gambleLastScore = score; P.gambleRank = 1;
+                return new { score, beforeRank = 1L, afterRank = 1L, beforeRankScore = before, afterRankScore = P.gambleBestScore, bRenewalRecord = renewal, beforePercent = 0, afterPercent = 0, groupList = new object[0] };
+            };
+            h[11504] = r => { P.gambleNeedCal = false; return new { rank = P.gambleRank, rankScore = P.gambleBestScore, totalUserCount = 1L, finalRuby = P.ruby, percent = 0, rewardRuby = 0L, rewardItemGuid = 0, rewardItemCount = 0, bRewardMail = false, finalItemList = P.ItemList() }; };
+
+            // ---- boss ----
+            h[12000] = r => { P.bossMode = Math.Clamp(r.I("bossModeType"), 0, 3); return new { finalBossTicket = P.bossTicket }; };
+            h[12002] = r =>
+            {
+                int t = r.I("clearTimeInMillisecs"), m = P.bossMode, best = P.bossBestClearTime[m];
+                if (t > 0 && (best == 0 || t < best)) P.bossBestClearTime[m] = t;
+                return new { clearTimeInMillisecs = t, gainedRuby = 0L, finalRuby = P.ruby, gainedItemGuid = 0, gainedItemCount = 0, finalInventoryInfo = Inventory(), oldRanking = best > 0 ? 1L : 0L, newRanking = 1L, totalRankingUserCount = 1L };
+            };
+            h[12004] = r => { int m = Math.Clamp(r.I("bossModeType"), 0, 3); P.bossNeedCal[m] = false; return new { bossModeType = m, gainedRuby = 0L, isRewardSentToMailbox = false, finalRuby = P.ruby }; };
+            h[12006] = r =>
+            {
+                int m = Math.Clamp(r.I("bossModeType"), 0, 3);
+                var list = P.bossBestClearTime[m] > 0 ? new[] { new { userIdx = P.userIdx, playerName = P.playerName, userPortraitGuid = P.userPortraitGuid, ranking = 1L, clearTime = P.bossBestClearTime[m] } } : new[] { new { userIdx = 0L, playerName = "", userPortraitGuid = 0, ranking = 0L, clearTime = 0 } }.Take(0).ToArray();
+                return new { bossModeType = m, leagueGradeGuid = 1, totalRankingUserCount = (long)list.Length, bossRankingInfoList = list };
+            };
+            h[12008] = r =>
+            {
+                P.bossDeck = r.A("deckUnitInfoList").Select(e => new SlotInfo { unitNo = (int)Req.L(e, "unitNo"), slot = (int)Req.L(e, "slot") }).ToList();
+                return new { deckUnitInfoList = P.bossDeck };
+            };
+        }
+    }
+}

@@ -1,0 +1,216 @@
+// Stand-in for the publisher's platform ("Benzene") HTTP gateway and its bootstrap config file: the config
+// (gameserver and patch pointing here), the patch header, mail list and count, events and attendance,
+// notices, logs, push settings, coupons and device-link codes, with the gateway's envelope
+// {"code":n,"data":hex(AES(key, json))}. Shares the player's state with GameServer.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Threading;
+
+namespace StandInServers
+{
+    public class PlatformGateway
+    {
+        public const string ConfigKey = "AES_KEY_16_BYTES";   // the key the client encrypts /config/get with
+        public readonly ServerState State;
+        public int Port;
+        public TextWriter Log;
+        public readonly List<(string path, string data)> Received = new List<(string, string)>();
+        public string ResourceVersion = "1";
+        public string Env = "release";   // any other value than ""/release/beta makes the client open its SDK debug console
+        HttpListener listener;
+        // A 1x1 picture for the players' and friends' portrait addresses.
+        static readonly byte[] Portrait = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8DwHwAFBQIAX8jx0gAAAABJRU5ErkJggg==");
+        static readonly JsonSerializerOptions Opts = new JsonSerializerOptions { IncludeFields = true };
+
+        // Shares the state of the given game server (or of the last one created) so mail, pushes and
+        // device-link codes are the same on both.
+        public PlatformGateway(int port = 2999, GameServer game = null, ServerState state = null)
+        {
+            Port = port;
+            State = state ?? (game ?? GameServer.LastCreated)?.State ?? new ServerState();
+            State.PortraitBaseUrl = BaseUrl + "/portrait/";
+        }
+
+        public string BaseUrl => "http://127.0.0.1:" + Port;
+
+        public void Start()
+        {
+            listener = new HttpListener();
+            listener.Prefixes.Add(BaseUrl + "/");
+            listener.Start();
+            new Thread(Loop) { IsBackground = true, Name = "StandIn PlatformGateway" }.Start();
+        }
+
+        public void Stop() { try { listener?.Stop(); listener?.Close(); } catch { } }
+
+        void Loop()
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext ctx;
+                try { ctx = listener.GetContext(); } catch { return; }
+                ThreadPool.QueueUserWorkItem(_ => Serve(ctx));
+            }
+        }
+
+        void Serve(HttpListenerContext ctx)
+        {
+            try
+            {
+                string path = ctx.Request.Url.AbsolutePath;
+                var form = ReadForm(ctx.Request);
+                var (status, type, body) = Route(ctx.Request.HttpMethod, path, form);
+                Log?.WriteLine("[gateway] " + ctx.Request.HttpMethod + " " + path + " -> " + status + " " + body);
+                byte[] b = body == null ? Portrait : Encoding.UTF8.GetBytes(body);
+                ctx.Response.StatusCode = status; ctx.Response.ContentType = type; ctx.Response.ContentLength64 = b.Length;
+                ctx.Response.OutputStream.Write(b, 0, b.Length);
+            }
+            catch (Exception e) { Log?.WriteLine("[gateway] " + e); try { ctx.Response.StatusCode = 500; } catch { } }
+            finally { try { ctx.Response.Close(); } catch { } }
+        }
+
+        // Form fields of a WWWForm post (url-encoded or multipart).
+        static Dictionary<string, string> ReadForm(HttpListenerRequest req)
+        {
+            var f = new Dictionary<string, string>();
+            if (!req.HasEntityBody) return f;
+            string text = new StreamReader(req.InputStream, Encoding.UTF8).ReadToEnd(), ct = req.ContentType ?? "";
+            int bi = ct.IndexOf("boundary=", StringComparison.OrdinalIgnoreCase);
+            if (bi >= 0)
+            {
+                string boundary = "--" + ct.Substring(bi + 9).Trim('"', ' ');
+                foreach (var part in text.Split(boundary))
+                {
+                    int n = part.IndexOf("name=\""), e = part.IndexOf("\r\n\r\n");
+                    if (n < 0 || e < 0) continue;
+                    string name = part.Substring(n + 6, part.IndexOf('"', n + 6) - n - 6);
+                    string val = part.Substring(e + 4);
+                    f[name] = val.EndsWith("\r\n") ? val[..^2] : val;
+                }
+            }
+            else
+                foreach (var kv in text.Split('&', StringSplitOptions.RemoveEmptyEntries))
+                {
+                    int i = kv.IndexOf('=');
+                    string k = WebUtility.UrlDecode(i < 0 ? kv : kv[..i]), v = i < 0 ? "" : WebUtility.UrlDecode(kv[(i + 1)..]);
+                    f[k] = v;
+                }
+            return f;
+        }
+
+        (int, string, string) Json(int code, string dataJson, string key) =>
+            (200, "application/json", "{\"code\":" + code + ",\"data\":" + (key != null ? "\"" + Codec.HexAes(key, dataJson) + "\"" : dataJson) + "}");
+
+        public (int status, string contentType, string body) Route(string method, string path, Dictionary<string, string> form)
+        {
+            lock (State)
+            {
+                // The bootstrap config file the client GETs first (its address is rewritten to here by Resources/StandIn/hosts.txt).
+                if (path.EndsWith("/config_aos.json") || path.EndsWith("/config.json"))
+                    return (200, "application/json", "{\"gatewayurl\":\"" + BaseUrl + "\"}");
+                if (path.EndsWith("/patch_header_aos.json"))
+                    return (200, "application/json", "{\"url\":\"" + BaseUrl + "/patch/" + ResourceVersion + "/\"}");
+                if (path.StartsWith("/notice/") && path.EndsWith(".txt")) return (200, "text/plain", "");
+                if (path.StartsWith("/portrait/")) return (200, "image/png", null);
+                if (path.StartsWith("/bento/api/")) { Received.Add((path, string.Join("&", form.Select(kv => kv.Key + "=" + kv.Value)))); return (200, "text/plain", "ok"); }
+
+                string key = State.SecretKey, data = "";
+                if (path == "/config/get")
+                {
+                    string pub = null;
+                    try { data = Codec.UnHexAes(ConfigKey, form.GetValueOrDefault("data", "")); pub = JsonNode.Parse(data)?["publickey"]?.GetValue<string>(); } catch { }
+                    Received.Add((path, data));
+                    var cfg = new JsonObject
+                    {
+                        ["env"] = Env,
+                        ["config"] = new JsonObject
+                        {
+                            ["gameserver"] = "127.0.0.1", ["patch"] = BaseUrl + "/patch/", ["zone"] = "LOCAL",
+                            ["notice"] = BaseUrl + "/notice/notice.txt", ["googleplaymarketurl"] = BaseUrl + "/market/",
+                            ["payment"] = "googleplay", ["push"] = "gcm", ["log"] = "release", ["heartbeat"] = "120",
+                        },
+                    };
+                    return Json(0, cfg.ToJsonString(), pub != null && Encoding.UTF8.GetByteCount(pub) == 16 ? pub : null);
+                }
+                if (form.TryGetValue("data", out var enc) && enc.Length > 0)
+                    try { data = Codec.UnHexAes(key, enc); } catch { data = ""; }
+                Received.Add((path, data));
+                JsonNode q = null;
+                try { q = data.Length > 0 ? JsonNode.Parse(data) : null; } catch { }
+                string Q(string n) => q?[n] is JsonValue v ? v.ToString() : "";
+                var p = State.Player;
+
+                switch (path)
+                {
+                    case "/gametoken/validate":
+                        return Json(form.GetValueOrDefault("gametoken") == State.GameToken ? 0 : 1, "{}", key);
+                    case "/devicelink/gencode":
+                    {
+                        string code = new Random().Next(10000000, 99999999).ToString();
+                        State.DeviceLinkCodes[code] = DateTime.UtcNow.AddSeconds(300);
+                        return Json(0, JsonSerializer.Serialize(new { code, remainsec = 300 }), key);
+                    }
+                    case "/mail/getmailcount":
+                    {
+                        var o = new JsonObject();
+                        foreach (var t in Q("mailtypes").Split(',', StringSplitOptions.RemoveEmptyEntries))
+                            o[t.Trim()] = new JsonObject { ["count"] = State.Mails.Count(m => m.mailtype.ToString() == t.Trim()) };
+                        return Json(0, o.ToJsonString(), key);
+                    }
+                    case "/mail/getmaillist":
+                    {
+                        var types = Q("mailtypes").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(t => t.Trim()).ToHashSet();
+                        long from = long.TryParse(Q("mailidx"), out long x) ? x : 0;
+                        int limit = int.TryParse(Q("limit"), out int l) && l > 0 ? l : 30;
+                        var o = new JsonObject();
+                        foreach (var m in State.Mails.Where(m => types.Contains(m.mailtype.ToString()) && (from == 0 || m.mail_idx < from)).OrderByDescending(m => m.mail_idx).Take(limit))
+                            o[m.mail_idx.ToString()] = JsonSerializer.SerializeToNode(m, Opts);
+                        return Json(0, o.ToJsonString(), key);
+                    }
+                    case "/event/getclientevent": return Json(0, State.ClientEventsJson, key);
+                    case "/event/checkattendevent": return Json(0, State.AttendEventsJson, key);
+                    case "/event/getclientgroupevent": return Json(0, State.GroupEventsJson, key);
+                    case "/event/getpushevent": return Json(0, State.PushEventsJson, key);
+                    case "/notice/mylist": return Json(0, State.NoticesJson, key);
+                    case "/event/receiveeventitem":
+                    {
+                        int idx = int.TryParse(Q("eventidx"), out int e) ? e : 0;
+                        bool first = State.ReceivedEvents.Add(idx);
+                        return Json(0, "{\"eidx\":" + idx + ",\"receiveflag\":" + (first ? 1 : 0) + "}", key);
+                    }
+                    case "/event/couponuse":
+                    {
+                        string c = Q("couponid").Trim();
+                        if (State.UsedCoupons.Contains(c)) return Json(15100, "{}", key);   // Coupon_AlreadyCode1
+                        if (!State.ValidCoupons.Contains(c)) return Json(15098, "{}", key); // Coupon_NotFindCode
+                        State.UsedCoupons.Add(c);
+                        return Json(0, "{}", key);
+                    }
+                    case "/ispush/put":
+                    {
+                        int type = int.TryParse(Q("type"), out int t) ? t : 0, on = int.TryParse(Q("ispush"), out int v) ? v : 1;
+                        var push = p.pushList.FirstOrDefault(x => x.pushType == type);
+                        if (push == null) p.pushList.Add(push = new PushInfo { pushType = type });
+                        push.pushValue = on;
+                        return Json(0, "{\"" + type + "\":" + on + ",\"onoff\":" + on + "}", key);
+                    }
+                    case "/log/write": State.Logs.Add(data); return Json(0, "{}", key);
+                    case "/fbmapping/connect": p.hasLinkedToFacebook = true; return Json(0, "{}", key);
+                    case "/fbmapping/disconnect": p.hasLinkedToFacebook = false; return Json(0, "{}", key);
+                    case "/event/getclientbyeventidx":
+                    case "/event/checkloginevent":
+                    case "/event/checksnsevent":
+                    case "/billing/repayment":
+                        return Json(0, "{}", key);
+                }
+                return (404, "text/plain", "not found");
+            }
+        }
+    }
+}

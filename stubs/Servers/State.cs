@@ -1,0 +1,166 @@
+// Stand-in for what the game server and the platform keep about a player: one player's state in memory,
+// shared by GameServer and PlatformGateway. Field names follow the client's packet classes (JsonFx maps by name).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace StandInServers
+{
+    public class ItemInfo { public int itemGuid, itemCount; }
+    public class PushInfo { public int pushType, pushValue; }
+    public class UnlockedStage { public int stageGuid, bestClearingTypeEver, highestScore; public short losingStreak, challengeCount; public int minPower, maxPower, startPower, freeItemPoint; }
+    public class AchievementInfo { public int achievementGuid, achievementValue; public bool bDone, bRewarded; public long timeAchievementRewarded; }
+    public class CastleDefenseUnit { public int unitNo, unitType; public short level = 1, levelMax = 1; public int exp, slot; }
+    public class SlotInfo { public int unitNo, slot; }
+
+    // A mail as the platform lists it (the client's MailInfo), plus what reading it grants.
+    public class Mail
+    {
+        public int mailtype = 1; public long mail_idx; public string sender_name = ""; public int msgid; public string msg = "";
+        public int itemid, itemcount; public string facebookurl = ""; public string expire_date = ""; public string gmname = "";
+        public Dictionary<string, string> clientoption = new Dictionary<string, string>();
+    }
+
+    // Another player the stand-in knows (friends, recommendations, rankings).
+    public class OtherUser
+    {
+        public long userIdx; public string playerName; public int userPortraitGuid;
+        public bool facebookFriend, gameFriend, requester, requested;
+        public List<UnlockedStage> stages = new List<UnlockedStage>();
+        public DateTime giftSentAt = DateTime.MinValue, scrollRequestedAt = DateTime.MinValue;
+    }
+
+    public class PlayerState
+    {
+        public bool created;
+        public long userIdx = 1;
+        public string playerName = "", lang = "", lmid = "";
+        public int userPortraitGuid;
+        public long ruby = 1000;
+        public short scroll = 5;
+        public int defSword = 5, bossTicket = 3;
+        public bool hasLinkedToFacebook;
+        public List<AchievementInfo> achievements = new List<AchievementInfo>();
+        public List<PushInfo> pushList = Enumerable.Range(1, 6).Select(i => new PushInfo { pushType = i, pushValue = 1 }).ToList();
+        public int[] contentActivationList = Enumerable.Repeat(1, 9).ToArray();
+        // scenario (the item inventory is also the castle-defense item list, as the client treats it)
+        public SortedDictionary<int, int> items = new SortedDictionary<int, int>();
+        public List<UnlockedStage> stages = new List<UnlockedStage> { new UnlockedStage { stageGuid = 1 } };
+        public int itemTutorialStep, currentStageGuid;
+        public sbyte extendItemSlotCount;
+        public List<int> scenarioBookRewardGuidList = new List<int>();
+        // castle defense
+        public List<CastleDefenseUnit> units = new List<CastleDefenseUnit>();
+        public short legionLevel = 1;
+        public int legionExp, legionGrade, defGrade, cdWave, cdStageNo, weekBuffRaceID, weekBuffID;
+        public long leagueNo, cdRank, cdScore, weekTotalScore, weekTotalBaseScore;
+        public string defLeagueCode = "";
+        public List<int> openedDefGrades = new List<int>();
+        public bool cdNeedCal, cdTutorialFinished;
+        public int combatPower, combatPowerMax;
+        // gamble (score challenge)
+        public bool gambleCanPlay = true, gambleNeedCal;
+        public long gambleBestScore, gambleRank, gambleLastScore, gambleAccumulatedRuby;
+        public int gambleStageGuid;
+        // boss
+        public List<SlotInfo> bossDeck = new List<SlotInfo>();
+        public int bossMode;
+        public int[] bossBestClearTime = new int[4];
+        public bool[] bossNeedCal = new bool[4];
+        // gacha
+        public int gachaFreeTicket, purchaseCount, premiumPurchaseCount;
+
+        public ItemInfo[] ItemList() => items.Where(p => p.Value > 0).Select(p => new ItemInfo { itemGuid = p.Key, itemCount = p.Value }).ToArray();
+        public void AddItem(int guid, int count) { if (guid == 0 || count == 0) return; items.TryGetValue(guid, out int c); items[guid] = Math.Max(0, c + count); }
+        public int ItemCount(int guid) => items.TryGetValue(guid, out int c) ? c : 0;
+        public UnlockedStage Stage(int guid) => stages.FirstOrDefault(s => s.stageGuid == guid);
+    }
+
+    // Rows of the client's own data tables (Resources game data), read when present so that a store
+    // purchase, a mail or a book reward grants what the client itself shows.
+    public class DataTables
+    {
+        readonly Dictionary<string, List<Dictionary<string, string>>> cache = new Dictionary<string, List<Dictionary<string, string>>>();
+        public string Dir;
+        public DataTables(string dir) { Dir = dir; }
+
+        public List<Dictionary<string, string>> Rows(string name)
+        {
+            if (cache.TryGetValue(name, out var rows)) return rows;
+            rows = new List<Dictionary<string, string>>();
+            string path = Dir == null ? null : new[] { ".csv", ".tsv", ".txt", ".bytes" }.Select(e => Path.Combine(Dir, name + e)).FirstOrDefault(File.Exists);
+            if (path != null)
+            {
+                var lines = File.ReadAllLines(path).Where(l => l.Trim().Length > 0).ToArray();
+                if (lines.Length > 0)
+                {
+                    char sep = lines[0].Contains('\t') ? '\t' : ',';
+                    string[] head = lines[0].Split(sep).Select(h => h.Trim().Trim('"').ToLowerInvariant()).ToArray();
+                    foreach (var l in lines.Skip(1))
+                    {
+                        var cells = l.Split(sep);
+                        var row = new Dictionary<string, string>();
+                        for (int i = 0; i < head.Length && i < cells.Length; i++) row[head[i]] = cells[i].Trim().Trim('"');
+                        rows.Add(row);
+                    }
+                }
+            }
+            return cache[name] = rows;
+        }
+
+        public Dictionary<string, string> Row(string name, int id) => Rows(name).FirstOrDefault(r => r.TryGetValue("id", out var v) && v == id.ToString());
+        public static int Int(Dictionary<string, string> r, string col) => r != null && r.TryGetValue(col, out var v) && int.TryParse(v, out int n) ? n : 0;
+        public static string Str(Dictionary<string, string> r, string col) => r != null && r.TryGetValue(col, out var v) ? v : "";
+    }
+
+    // Everything the two stand-in servers share. Lock it (lock (state)) around reads and writes.
+    public class ServerState
+    {
+        public string GameToken = "STANDIN-GAMETOKEN-0001";
+        public string SecretKey = "StandInSecret16!";
+        public PlayerState Player = new PlayerState();
+        public DataTables Tables = new DataTables(null);
+        public List<Mail> Mails = new List<Mail>();
+        public long NextMailIdx = 1;
+        public List<OtherUser> Others = new List<OtherUser>
+        {
+            new OtherUser { userIdx = 1001, playerName = "StandInFriend1", userPortraitGuid = 1, facebookFriend = true, gameFriend = true, stages = { new UnlockedStage { stageGuid = 1, highestScore = 1200 } } },
+            new OtherUser { userIdx = 1002, playerName = "StandInFriend2", userPortraitGuid = 2, facebookFriend = true, gameFriend = true },
+            new OtherUser { userIdx = 1003, playerName = "StandInPlayer3", userPortraitGuid = 3 },
+        };
+        public Dictionary<string, DateTime> DeviceLinkCodes = new Dictionary<string, DateTime>();
+        public HashSet<string> UsedCoupons = new HashSet<string>();
+        public HashSet<string> ValidCoupons = new HashSet<string> { "STANDIN" };
+        public HashSet<int> ReceivedEvents = new HashSet<int>();
+        public List<string> Logs = new List<string>();
+        public string PortraitBaseUrl = "http://127.0.0.1:2999/portrait/";
+        // Platform event and notice payloads as the gateway answers them (JSON objects); tests may set them.
+        public string AttendEventsJson = "{}", ClientEventsJson = "{}", GroupEventsJson = "{}", PushEventsJson = "{}", NoticesJson = "{\"list\":[]}";
+
+        public Mail AddMail(int mailtype, int itemid, int itemcount, string sender = "GM", string msg = "")
+        {
+            var m = new Mail { mailtype = mailtype, mail_idx = NextMailIdx++, itemid = itemid, itemcount = itemcount, sender_name = sender, gmname = sender, msg = msg,
+                expire_date = DateTime.UtcNow.AddDays(7).ToString("yyyy-MM-dd HH:mm:ss") };
+            Mails.Add(m);
+            return m;
+        }
+
+        // The item table's type for an item id (Ruby, Scroll, DefSword, BossSword ...), "" when unknown.
+        public string ItemType(int itemid) => DataTables.Str(Tables.Row("ItemData", itemid), "type");
+
+        // Grants an item to the player: currencies by the item table's type, everything else into the inventory.
+        public void Grant(int itemid, int count, List<ItemInfo> gainedItems)
+        {
+            var p = Player;
+            switch (ItemType(itemid))
+            {
+                case "Ruby": p.ruby += count; break;
+                case "Scroll": p.scroll = (short)(p.scroll + count); break;
+                case "DefSword": p.defSword += count; break;
+                case "BossSword": p.bossTicket += count; break;
+                default: p.AddItem(itemid, count); gainedItems?.Add(new ItemInfo { itemGuid = itemid, itemCount = count }); break;
+            }
+        }
+    }
+}
