@@ -198,6 +198,15 @@ namespace UnityEngine.StandIn
                 Application.s_level = index; Application.s_levelName = name;
                 s_levelLoadTime = s_time;
             }
+            // A scene holds only the script objects its code looks up: the root's children of
+            // Resources/StandIn/Scenes/<name>, when that file exists; otherwise it loads empty.
+            if (Resources.Load("StandIn/Scenes/" + name) is GameObject scene)
+            {
+                var holder = (GameObject)UnityEngine.Object.Instantiate(scene);
+                var roots = new List<Transform>(); foreach (Transform t in holder.transform) roots.Add(t);
+                foreach (var t in roots) t.SetParent(null);
+                DestroyNow(holder);
+            }
             op.m_done = true;
             SendToAll("OnLevelWasLoaded", index);
             SceneLoaded?.Invoke(name);
