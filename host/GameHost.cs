@@ -17,14 +17,14 @@ public class GameHost : IDisposable
     public int FrameDelayMs = 0;
     string lastViews = "";
 
-    public GameHost(string saveDir = null, bool servers = true)
+    public GameHost(string saveDir = null, bool servers = true, StandInServers.ServerState state = null)
     {
         Root = FindRoot();
         SaveDir = saveDir ?? Path.Combine(Root, ".save");
         Directory.CreateDirectory(SaveDir);
         if (servers)
         {
-            Server = new StandInServers.GameServer(); Server.Start();
+            Server = new StandInServers.GameServer(state: state); Server.Start();
             Gateway = new StandInServers.PlatformGateway(game: Server); Gateway.Start();
         }
     }

@@ -50,7 +50,7 @@ namespace UnityEngine.StandIn
         /// Destroys every live object and resets time, queues and the scene (for running several sessions in one process).
         public static void Reset()
         {
-            foreach (var go in SceneObjects()) if (go.m_transform.m_parent == null) DestroyNow(go);
+            for (int i = 0; i < 5 && s_objects.Count > 0; i++) foreach (var go in SceneObjects()) if (go.m_transform.m_parent == null) DestroyNow(go);
             s_objects.Clear(); s_behaviours.Clear(); s_coroutines.Clear(); s_invokes.Clear(); s_destroyQueue.Clear();
             lock (s_mainThread) s_mainThread.Clear();
             s_pendingScene = null; QuitRequested = false; PendingGuiTap = null;
@@ -118,7 +118,10 @@ namespace UnityEngine.StandIn
         static void Each(string method)
         {
             foreach (var mb in s_behaviours.ToArray())
-                if (Live(mb) && (mb.m_started || method == "OnGUI") && Lifecycle.HasMethod(mb.GetType(), method)) Lifecycle.Call(mb, method);
+                if (Live(mb) && (mb.m_started || method == "OnGUI") && Lifecycle.HasMethod(mb.GetType(), method))
+                {
+                    if (method == "OnGUI") GUI.RunOnGUI(() => Lifecycle.Call(mb, method)); else Lifecycle.Call(mb, method);
+                }
         }
         static void TickCoroutines(int phase) { foreach (var c in s_coroutines.ToArray()) c.Tick(phase); }
 

@@ -84,10 +84,29 @@ namespace UnityEngine
         internal static bool Tapped(string text)
         {
             var p = EngineLoop.PendingGuiTap;
-            if (p == null || text == null || p != text || !enabled) return false;
+            if (p == null || text == null || p != text || !enabled || (s_windowsOnly && !s_inWindow)) return false;
             EngineLoop.PendingGuiTap = null;
             return true;
         }
+        // Each OnGUI call starts with the GUI state reset; windows are drawn after it, on top, so a
+        // tap reaches a window's buttons before the ones under it (a first pass offers it to windows only).
+        static readonly System.Collections.Generic.List<(int id, WindowFunction f)> s_windows = new System.Collections.Generic.List<(int, WindowFunction)>();
+        static bool s_windowsOnly, s_inWindow;
+        internal static void RunOnGUI(System.Action onGui)
+        {
+            if (EngineLoop.PendingGuiTap != null) Pass(onGui, true);
+            Pass(onGui, false);
+        }
+        static void Pass(System.Action onGui, bool windowsOnly)
+        {
+            s_windows.Clear(); s_windowsOnly = windowsOnly;
+            enabled = true; color = contentColor = backgroundColor = Color.white; matrix = Matrix4x4.identity;
+            onGui();
+            s_inWindow = true;
+            foreach (var (id, f) in s_windows.ToArray()) { enabled = true; EngineLoop.Guard(() => f(id)); }
+            s_inWindow = s_windowsOnly = false; s_windows.Clear();
+        }
+        internal static Rect AddWindow(int id, Rect rect, WindowFunction func) { if (func != null) s_windows.Add((id, func)); return rect; }
         public static bool Button(Rect position, string text) => Tapped(text);
         public static bool Button(Rect position, string text, GUIStyle style) => Tapped(text);
         public static bool Button(Rect position, GUIContent content) => Tapped(content?.text);
@@ -111,9 +130,9 @@ namespace UnityEngine
         public static bool Toggle(Rect position, bool value, string text) => Tapped(text) ? !value : value;
         public static bool Toggle(Rect position, bool value, GUIContent content) => Tapped(content?.text) ? !value : value;
         public static bool Toggle(Rect position, bool value, string text, GUIStyle style) => Tapped(text) ? !value : value;
-        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) { func?.Invoke(id); return clientRect; }
-        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text, GUIStyle style) { func?.Invoke(id); return clientRect; }
-        public static Rect Window(int id, Rect clientRect, WindowFunction func, GUIContent content) { func?.Invoke(id); return clientRect; }
+        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) => AddWindow(id, clientRect, func);
+        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text, GUIStyle style) => AddWindow(id, clientRect, func);
+        public static Rect Window(int id, Rect clientRect, WindowFunction func, GUIContent content) => AddWindow(id, clientRect, func);
         public static void DragWindow() { }
         public static void DragWindow(Rect position) { }
         public static void BringWindowToFront(int windowID) { }
@@ -157,8 +176,8 @@ namespace UnityEngine
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) => scrollPosition;
         public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle style, params GUILayoutOption[] options) => scrollPosition;
         public static void EndScrollView() { }
-        public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options) { func?.Invoke(id); return screenRect; }
-        public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, GUIContent content, params GUILayoutOption[] options) { func?.Invoke(id); return screenRect; }
+        public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options) => GUI.AddWindow(id, screenRect, func);
+        public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, GUIContent content, params GUILayoutOption[] options) => GUI.AddWindow(id, screenRect, func);
         public static GUILayoutOption Width(float width) => s_option;
         public static GUILayoutOption Height(float height) => s_option;
         public static GUILayoutOption MinWidth(float w) => s_option;
