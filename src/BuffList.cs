@@ -489,7 +489,7 @@ public class BuffList
 	/// <summary>
 	/// Must cover every BuffType value, because results are indexed by (int)BuffType.
 	/// </summary>
-	protected	const	int				buffMaxCount		= 41;
+	protected	const	int				buffMaxCount		= (int)BuffType.BUFFTYPE_COUNT;
 	
 	protected BuffTargetType			_buffTargetType;
 	

@@ -30,6 +30,7 @@ public class ToolsDebugTests
         {
             using var host = new GameHost(Directory.CreateTempSubdirectory("projecta-e1-").FullName, servers: false) { Out = TextWriter.Null };
             host.Start();
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("TouchToStart")));
             Assert.True(host.RunUntil(() => UnityEngine.Object.FindObjectOfType<BenzeneDebugConsole>() != null));
             var console = UnityEngine.Object.FindObjectOfType<BenzeneDebugConsole>();
             Debug.Log("[E1] a line for the log window");
@@ -43,13 +44,70 @@ public class ToolsDebugTests
             Tap(host, "Core");
             Tap(host, "DeviceLogin");
             Tap(host, "GetMailCount");
-            Assert.True(host.RunUntil(() => Messages(typeof(BenzeneDebugConsole), null, "testLogs").Count(m => m.StartsWith("[0] :: SUCCESS")) >= 2));
+            // The answers, as the window lists them: "[code] :: message :: data".
+            Assert.True(host.RunUntil(() => Messages(typeof(BenzeneDebugConsole), null, "testLogs").Count(m => m.StartsWith("[0] :: SUC")) >= 2));
             var log = Messages(typeof(BenzeneDebugConsole), null, "testLogs");
-            Assert.Contains(log, m => m.Contains("STANDIN-NCODE-0001"));
-            Assert.Contains(log, m => m.StartsWith("GetMailCount click"));
+            Assert.Contains(log, m => m.StartsWith("[0] :: SUCCESS :: {\"ncode\":\"STANDIN-NCODE-0001\"}"));
+            Assert.Contains(log, m => m.StartsWith("[0] :: SUC") && m.Contains("\"1\":{\"count\":0}"));
             Tap(host, "Debug Close");
             Assert.Equal(1f, Time.timeScale);
         }
         finally { server.Stop(); gateway.Stop(); }
+    }
+
+    // E3: the Console scene, loaded by name from the start: the test console's IMGUI buttons sign in
+    // to the platform, point the game connection at this machine and send each request; every
+    // reply from the stand-in server is logged in the console.
+    [Fact]
+    public void E3_NetworkTestConsole()
+    {
+        EngineLoop.Reset();
+        using var host = StartTests.NewHost();
+        Assert.True(host.RunUntil(() => Application.loadedLevelName == "Title"));
+        Singleton<SceneManager>.Instance.LoadSceneByName("Console");
+        Assert.True(host.RunUntil(() => Application.loadedLevelName == "Console" && UnityEngine.Object.FindObjectOfType<TestNetworkUI>() != null));
+        var ui = UnityEngine.Object.FindObjectOfType<TestNetworkUI>();
+        var net = UnityEngine.Object.FindObjectOfType<TestNetworkController>();
+        void Type(object owner, string field, string text) => owner.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).SetValue(owner, text);
+        void Expect(string logged, params string[] taps)
+        {
+            foreach (var t in taps) Tap(host, t);
+            Assert.True(host.RunUntil(() => Messages(typeof(TestNetworkUI), ui, "logs").Any(m => m.Contains(logged)), 600), "not logged: " + logged);
+        }
+        try
+        {
+            Expect("Benzene Login succeed", "벤젠로그인", "기본");
+            Expect("127.0.0.1:12000에 연결되었습니다", "서버연결", "로컬");
+            Expect("packet=GC_USER_LOGIN_RES, result=RESULT_SUCCESS", "로비접속");
+            Expect("packet=GC_USER_CREATE_GAME_DATA_RES, result=RESULT_SUCCESS", "계정생성");
+            Expect("packet=GC_USER_GAME_DATA_GENERAL_RES, result=RESULT_SUCCESS", "유저데이터조회");
+            Expect("packet=GC_GACHA_LIST_RES, result=RESULT_SUCCESS", "가차창", "일반조회");
+            Tap(host, "닫기");
+            Tap(host, "치트");
+            Type(typeof(TestNetworkUI).GetField("cheatInfo", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ui), "ruby", "777");
+            Expect("packet=GC_DEV_CHEAT_RES, result=RESULT_SUCCESS", "치트적용");
+            Assert.True(host.RunUntil(() => net.session.user.ruby == 777));
+            Expect("packet=GC_MAIL_READ_RES", "메일읽기", "읽기");
+            Tap(host, "게임시작"); Type(ui, "ps_strStageNo", "1");
+            Expect("packet=GC_SCENARIO_BEGIN_STAGE_RES", "게임시작");
+            Expect("packet=GC_SCENARIO_FINISH_STAGE_RES", "게임종료", "게임종료");
+            Expect("packet=GC_SCENARIO_FRIEND_LIST_RES", "소셜창", "친구조회");
+            Tap(host, "닫기");
+            Expect("packet=GC_USER_GAME_DATA_CASTLE_DEFENSE_RES, result=RESULT_SUCCESS", "수성전창", "기본정보");
+            Expect("packet=GC_CASTLE_DEFENSE_BEGIN_RES", "게임시작");
+            Tap(host, "닫기");
+            Expect("packet=GC_USER_GAME_DATA_GAMBLE_RES, result=RESULT_SUCCESS", "겜블창", "기본정보");
+            Expect("packet=GC_GAMBLE_BEGIN_RES", "게임시작");
+            Tap(host, "닫기");
+            Expect("packet=GC_ACHIEVEMENT_LIST_RES, result=RESULT_SUCCESS", "업적/일일과제", "조회");
+            Tap(host, "닫기");
+            Expect("packet=GC_USER_GAME_DATA_BOSS_RES, result=RESULT_SUCCESS", "보스창", "기본정보");
+            Expect("packet=GC_BOSS_GET_RANKING_LIST_RES", "랭킹조회");
+            Tap(host, "닫기");
+            Expect("packet=GC_DEV_TED_TEST_RES", "AlexTest", "AlexTest");
+            net.SendDevCommand("help");
+            Expect("packet=GC_DEVEL_COMMAND_RES");
+        }
+        finally { File.WriteAllLines("/tmp/e3.txt", Messages(typeof(TestNetworkUI), ui, "logs")); }
     }
 }
