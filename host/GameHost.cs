@@ -44,6 +44,8 @@ public class GameHost : IDisposable
     public void Start()
     {
         string res = Path.Combine(Root, "Resources");
+        // A start in a process that already ran one begins from an empty world, as a new process would.
+        EngineLoop.Reset();
         EngineLoop.Init(res, SaveDir);
         string hosts = Path.Combine(res, "StandIn", "hosts.txt");
         if (File.Exists(hosts))
@@ -57,6 +59,10 @@ public class GameHost : IDisposable
         }
         EngineLoop.SceneLoaded += name => Out.WriteLine("[scene] " + name);
         BenzenePluginStandIn.Install();
+        // The plug-in's reply object is made once per process by a static initializer.
+        System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(BenzeneUnityPluginController).TypeHandle);
+        if (GameObject.Find("BenzeneUnityPluginController") == null)
+            new GameObject("BenzeneUnityPluginController").AddComponent<BenzeneUnityPluginController>();
         UnityEngine.Object.Instantiate(Resources.Load("StandIn/GameFramework")).name = "GameFramework";
         GameFramework.Instance.OnChangedModeListenter += mode => Out.WriteLine("[mode] " + mode);
         new GameObject("ProjectAInitialize").AddComponent<ProjectAInitialize>();

@@ -5,7 +5,7 @@ using Xunit;
 // The game's own classes that were missing, joined as the program joins them.
 public class PartsTests
 {
-    static void NewWorld() => EngineLoop.Init(Path.Combine(GameHost.FindRoot(), "Resources"), Path.Combine(Path.GetTempPath(), "projecta-parts"));
+    static void NewWorld() { EngineLoop.Reset(); EngineLoop.Init(Path.Combine(GameHost.FindRoot(), "Resources"), Path.Combine(Path.GetTempPath(), "projecta-parts")); }
 
     [Fact]
     public void HandlerFillsNetDataManagerFromPacketBody()

@@ -110,4 +110,45 @@ public class ToolsDebugTests
         }
         finally { File.WriteAllLines("/tmp/e3.txt", Messages(typeof(TestNetworkUI), ui, "logs")); }
     }
+
+    // E2: for a user the server flags as a tester, the global menu carries the developer shortcuts:
+    // five quick Shop taps load the Console scene; the book-shelf trace shows the shelf's state.
+    [Fact]
+    public void E2_DeveloperShortcuts()
+    {
+        EngineLoop.Reset();
+        UI_BookShelf.BookShelfDevelop = true;
+        try
+        {
+            using var host = StartTests.NewHost();
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("TouchToStart")));
+            Assert.True(host.RunUntil(() => UIStandIn.Type("inputAccount", "Dev1")));
+            // The login answer's tester flag (bBannedUser), which the stand-in server leaves off.
+            Singleton<PlayDataManager>.Instance.IsBannedUser = true;
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("buttonCreate")));
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("buttonNicknameConfirm")));
+            Assert.True(host.RunUntil(LoginTests.InLobby));
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<UI_GlobalMenu>().GetComponent<UI_GlobalMenu_Dev>());
+
+            // The develop panel stays for the tester; its clear-game cheat finds no running stage and removes itself.
+            var panel = new GameObject("ForDevelop").AddComponent<UI_ForDevelop>();
+            host.Frames(2);
+            Assert.True(panel != null);
+            panel.TestClearGame();
+            Assert.NotNull(panel.GetComponent<ProjectA_Cheat>());
+            host.Frames(2);
+            Assert.Null(panel.GetComponent<ProjectA_Cheat>());
+
+            File.WriteAllText("/tmp/e2a.txt", (UnityEngine.Object.FindObjectOfType<UI_BookShelf_Dev>() != null) + " " + (UnityEngine.Object.FindObjectOfType<UI_BookShelf>() != null) + " " + (Singleton<UIManager>.Instance.GetUI<UI_ScenarioLobby>("ScenarioLobby") != null));
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickScenarioEnter")));
+            host.RunUntil(() => GameObject.Find("BookShelf Trace") is GameObject g && g.GetComponent<UILabel>().text.Contains("ThemeIndex: 1"));
+            var tr = EngineLoop.AllObjects().FirstOrDefault(o => o.name == "BookShelf Trace");
+            File.WriteAllText("/tmp/e2a.txt", (tr != null) + " " + tr?.activeInHierarchy + " [" + tr?.GetComponent<UILabel>().text + "] " + GameFramework.Instance.GetGameModeType() + " " + ((GameModeLobby)GameFramework.Instance.GetGameMode()).CurrentMode);
+            File.WriteAllText("/tmp/e2.txt", GameObject.Find("BookShelf Trace").GetComponent<UILabel>().text);
+
+            for (int i = 0; i < 5; i++) { Assert.True(UIStandIn.Tap("OnShop")); host.Frame(); }
+            Assert.True(host.RunUntil(() => Application.loadedLevelName == "Console" && UnityEngine.Object.FindObjectOfType<TestNetworkUI>() != null));
+        }
+        finally { UI_BookShelf.BookShelfDevelop = false; }
+    }
 }
