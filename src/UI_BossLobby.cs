@@ -30,9 +30,16 @@ public class UI_BossLobby : UIBase
 	private eBossModeType _selectBossType = eBossModeType.BossModeType_Original;
 	private bool _initialized = false;
 	private bool _lockAttackButton = false;
+	private bool _requested = false;
 
 	public void Initialize()
 	{
+		// Entering asks for the boss data once; its reply (cGC_USER_GAME_DATA_BOSS_RES_HANDLER) calls Initialize again.
+		if (!_requested)
+		{
+			_requested = true;
+			Singleton<NetManager>.Instance.SendPacket(ePacketOpcode.CG_USER_GAME_DATA_BOSS_REQ, ePacketOpcode.GC_USER_GAME_DATA_BOSS_RES, new cCG_USER_GAME_DATA_BOSS_REQ(), false);
+		}
 		_initialized = true;
 
 		SetVisibleSubUI(true);
@@ -63,6 +70,7 @@ public class UI_BossLobby : UIBase
 	void OnDisable()
 	{
 		_lockAttackButton = false;
+		_requested = false;
 
 		if (Singleton<BossManager>.IsExistInstance())
 		{

@@ -22,7 +22,6 @@ public class ToolsDebugTests
     [Fact]
     public void E1_BenzeneDebugConsole()
     {
-        EngineLoop.Reset();
         var server = new StandInServers.GameServer();
         var gateway = new StandInServers.PlatformGateway(game: server) { Env = "dev" };
         server.Start(); gateway.Start();
@@ -61,7 +60,6 @@ public class ToolsDebugTests
     [Fact]
     public void E3_NetworkTestConsole()
     {
-        EngineLoop.Reset();
         using var host = StartTests.NewHost();
         Assert.True(host.RunUntil(() => Application.loadedLevelName == "Title"));
         Singleton<SceneManager>.Instance.LoadSceneByName("Console");
@@ -74,41 +72,38 @@ public class ToolsDebugTests
             foreach (var t in taps) Tap(host, t);
             Assert.True(host.RunUntil(() => Messages(typeof(TestNetworkUI), ui, "logs").Any(m => m.Contains(logged)), 600), "not logged: " + logged);
         }
-        try
-        {
-            Expect("Benzene Login succeed", "벤젠로그인", "기본");
-            Expect("127.0.0.1:12000에 연결되었습니다", "서버연결", "로컬");
-            Expect("packet=GC_USER_LOGIN_RES, result=RESULT_SUCCESS", "로비접속");
-            Expect("packet=GC_USER_CREATE_GAME_DATA_RES, result=RESULT_SUCCESS", "계정생성");
-            Expect("packet=GC_USER_GAME_DATA_GENERAL_RES, result=RESULT_SUCCESS", "유저데이터조회");
-            Expect("packet=GC_GACHA_LIST_RES, result=RESULT_SUCCESS", "가차창", "일반조회");
-            Tap(host, "닫기");
-            Tap(host, "치트");
-            Type(typeof(TestNetworkUI).GetField("cheatInfo", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ui), "ruby", "777");
-            Expect("packet=GC_DEV_CHEAT_RES, result=RESULT_SUCCESS", "치트적용");
-            Assert.True(host.RunUntil(() => net.session.user.ruby == 777));
-            Expect("packet=GC_MAIL_READ_RES", "메일읽기", "읽기");
-            Tap(host, "게임시작"); Type(ui, "ps_strStageNo", "1");
-            Expect("packet=GC_SCENARIO_BEGIN_STAGE_RES", "게임시작");
-            Expect("packet=GC_SCENARIO_FINISH_STAGE_RES", "게임종료", "게임종료");
-            Expect("packet=GC_SCENARIO_FRIEND_LIST_RES", "소셜창", "친구조회");
-            Tap(host, "닫기");
-            Expect("packet=GC_USER_GAME_DATA_CASTLE_DEFENSE_RES, result=RESULT_SUCCESS", "수성전창", "기본정보");
-            Expect("packet=GC_CASTLE_DEFENSE_BEGIN_RES", "게임시작");
-            Tap(host, "닫기");
-            Expect("packet=GC_USER_GAME_DATA_GAMBLE_RES, result=RESULT_SUCCESS", "겜블창", "기본정보");
-            Expect("packet=GC_GAMBLE_BEGIN_RES", "게임시작");
-            Tap(host, "닫기");
-            Expect("packet=GC_ACHIEVEMENT_LIST_RES, result=RESULT_SUCCESS", "업적/일일과제", "조회");
-            Tap(host, "닫기");
-            Expect("packet=GC_USER_GAME_DATA_BOSS_RES, result=RESULT_SUCCESS", "보스창", "기본정보");
-            Expect("packet=GC_BOSS_GET_RANKING_LIST_RES", "랭킹조회");
-            Tap(host, "닫기");
-            Expect("packet=GC_DEV_TED_TEST_RES", "AlexTest", "AlexTest");
-            net.SendDevCommand("help");
-            Expect("packet=GC_DEVEL_COMMAND_RES");
-        }
-        finally { File.WriteAllLines("/tmp/e3.txt", Messages(typeof(TestNetworkUI), ui, "logs")); }
+        Expect("Benzene Login succeed", "벤젠로그인", "기본");
+        Expect("127.0.0.1:12000에 연결되었습니다", "서버연결", "로컬");
+        Expect("packet=GC_USER_LOGIN_RES, result=RESULT_SUCCESS", "로비접속");
+        Expect("packet=GC_USER_CREATE_GAME_DATA_RES, result=RESULT_SUCCESS", "계정생성");
+        Expect("packet=GC_USER_GAME_DATA_GENERAL_RES, result=RESULT_SUCCESS", "유저데이터조회");
+        Expect("packet=GC_GACHA_LIST_RES, result=RESULT_SUCCESS", "가차창", "일반조회");
+        Tap(host, "닫기");
+        Tap(host, "치트");
+        Type(typeof(TestNetworkUI).GetField("cheatInfo", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ui), "ruby", "777"); // typed likewise
+        Expect("packet=GC_DEV_CHEAT_RES, result=RESULT_SUCCESS", "치트적용");
+        Assert.True(host.RunUntil(() => net.session.user.ruby == 777));
+        Expect("packet=GC_MAIL_READ_RES", "메일읽기", "읽기");
+        Tap(host, "게임시작");
+        Type(ui, "ps_strStageNo", "1"); // typed into the window's text field, which the stand-in does not draw
+        Expect("packet=GC_SCENARIO_BEGIN_STAGE_RES", "게임시작");
+        Expect("packet=GC_SCENARIO_FINISH_STAGE_RES", "게임종료", "게임종료");
+        Expect("packet=GC_SCENARIO_FRIEND_LIST_RES", "소셜창", "친구조회");
+        Tap(host, "닫기");
+        Expect("packet=GC_USER_GAME_DATA_CASTLE_DEFENSE_RES, result=RESULT_SUCCESS", "수성전창", "기본정보");
+        Expect("packet=GC_CASTLE_DEFENSE_BEGIN_RES", "게임시작");
+        Tap(host, "닫기");
+        Expect("packet=GC_USER_GAME_DATA_GAMBLE_RES, result=RESULT_SUCCESS", "겜블창", "기본정보");
+        Expect("packet=GC_GAMBLE_BEGIN_RES", "게임시작");
+        Tap(host, "닫기");
+        Expect("packet=GC_ACHIEVEMENT_LIST_RES, result=RESULT_SUCCESS", "업적/일일과제", "조회");
+        Tap(host, "닫기");
+        Expect("packet=GC_USER_GAME_DATA_BOSS_RES, result=RESULT_SUCCESS", "보스창", "기본정보");
+        Expect("packet=GC_BOSS_GET_RANKING_LIST_RES", "랭킹조회");
+        Tap(host, "닫기");
+        Expect("packet=GC_DEV_TED_TEST_RES", "AlexTest", "AlexTest");
+        net.SendDevCommand("help");
+        Expect("packet=GC_DEVEL_COMMAND_RES");
     }
 
     // E2: for a user the server flags as a tester, the global menu carries the developer shortcuts:
@@ -116,7 +111,6 @@ public class ToolsDebugTests
     [Fact]
     public void E2_DeveloperShortcuts()
     {
-        EngineLoop.Reset();
         UI_BookShelf.BookShelfDevelop = true;
         try
         {
@@ -139,15 +133,25 @@ public class ToolsDebugTests
             host.Frames(2);
             Assert.Null(panel.GetComponent<ProjectA_Cheat>());
 
-            File.WriteAllText("/tmp/e2a.txt", (UnityEngine.Object.FindObjectOfType<UI_BookShelf_Dev>() != null) + " " + (UnityEngine.Object.FindObjectOfType<UI_BookShelf>() != null) + " " + (Singleton<UIManager>.Instance.GetUI<UI_ScenarioLobby>("ScenarioLobby") != null));
-            Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickScenarioEnter")));
-            host.RunUntil(() => GameObject.Find("BookShelf Trace") is GameObject g && g.GetComponent<UILabel>().text.Contains("ThemeIndex: 1"));
-            var tr = EngineLoop.AllObjects().FirstOrDefault(o => o.name == "BookShelf Trace");
-            File.WriteAllText("/tmp/e2a.txt", (tr != null) + " " + tr?.activeInHierarchy + " [" + tr?.GetComponent<UILabel>().text + "] " + GameFramework.Instance.GetGameModeType() + " " + ((GameModeLobby)GameFramework.Instance.GetGameMode()).CurrentMode);
-            File.WriteAllText("/tmp/e2.txt", GameObject.Find("BookShelf Trace").GetComponent<UILabel>().text);
+            // The trace (UI_BookShelf.BookShelfDevelop) writes the shelf's state on its label under the
+            // scenario lobby view each frame; keypad 4 pushes the shelf left.
+            var trace = EngineLoop.AllObjects().First(o => o.name == "BookShelf Trace").GetComponent<UILabel>();
+            Assert.StartsWith("ThemeIndex: 1\nDirection: None\n", trace.text);
+            EngineLoop.PressKey(KeyCode.Keypad4); host.Frame();
+            Assert.StartsWith("ThemeIndex: 1\nDirection: Left\n", trace.text);
 
             for (int i = 0; i < 5; i++) { Assert.True(UIStandIn.Tap("OnShop")); host.Frame(); }
             Assert.True(host.RunUntil(() => Application.loadedLevelName == "Console" && UnityEngine.Object.FindObjectOfType<TestNetworkUI>() != null));
+
+            // The terms overlay shows the terms screen's addresses and web views.
+            Tap(host, "약관동의");
+            Assert.NotNull(Singleton<UIManager>.Instance.GetUI<UI_TermsService>("TermsService"));
+            var overlay = new GameObject("TermsService_Develop").AddComponent<UI_TermsService_Develop>();
+            overlay.label = overlay.gameObject.AddComponent<UILabel>();
+            overlay.objContents = overlay.gameObject;
+            host.Frame();
+            Assert.StartsWith("CountryCode: Empty", overlay.label.text);
+            Assert.Contains("Terms init: False  vis: False", overlay.label.text);
         }
         finally { UI_BookShelf.BookShelfDevelop = false; }
     }

@@ -306,6 +306,7 @@ public class EventDelegate
 		{
 			object v = i < pars.Length && pars[i] != null ? pars[i].value : null;
 			System.Type pt = ps[i].ParameterType;
+			if (v is GameObject pg && typeof(Component).IsAssignableFrom(pt)) v = pg.GetComponent(pt);
 			if (v == null && pt.IsValueType) v = System.Activator.CreateInstance(pt);
 			else if (v != null && !pt.IsInstanceOfType(v) && v is System.IConvertible) v = System.Convert.ChangeType(v, pt);
 			args[i] = v;

@@ -103,9 +103,9 @@ public class UIButton : UIButtonColor
 	{
 		get
 		{
-			if (!enabled || !mEnabled) return false;
+			if (!enabled) return false;
 			Collider c = GetComponent<Collider>();
-			return c == null || c.enabled;
+			return c != null ? c.enabled : mEnabled;
 		}
 		set
 		{

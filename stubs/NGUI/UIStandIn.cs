@@ -33,6 +33,7 @@ public static class UIStandIn
 		foreach (UILabel l in Object.FindObjectsOfType<UILabel>())
 			if (l.enabled && l.text.Length > 0 && !Under<UIInput>(l.transform)) Add(l, "label " + l.name + ": " + l.text.Replace("\n", "\\n"), owners, lines);
 		foreach (UIInput i in Object.FindObjectsOfType<UIInput>()) Add(i, "input " + i.name + ": " + i.value, owners, lines);
+		foreach (UIProgressBar b in Object.FindObjectsOfType<UIProgressBar>()) Add(b, "slider " + b.name + ": " + b.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture), owners, lines);
 		foreach (Transform t in Object.FindObjectsOfType<Transform>())
 			if (t.GetComponent<UIInput>() == null && TakesClick(t.gameObject))
 			{

@@ -15,7 +15,7 @@ namespace StandInServers
 {
     public class GameServer
     {
-        public const int RegenSecs = 600;
+        public int RegenSecs = 600;   // seconds to the next scroll/sword/free ticket in every reply (tests may shorten it)
         public static GameServer LastCreated;
         public readonly ServerState State;
         public int Port;
@@ -41,7 +41,8 @@ namespace StandInServers
         // The folder of the repo's Resources/ that holds the client's StoreData table, if any.
         static string FindDataDir()
         {
-            for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+            foreach (var start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+            for (var d = new DirectoryInfo(start); d != null; d = d.Parent)
             {
                 string res = Path.Combine(d.FullName, "Resources");
                 if (!Directory.Exists(res) || !Directory.Exists(Path.Combine(d.FullName, "src"))) continue;
@@ -159,9 +160,12 @@ namespace StandInServers
             remainingSecsForSendingGift = GiftWait(o.giftSentAt), remainingSecsForRequestingScroll = GiftWait(o.scrollRequestedAt),
             totalHighestScore = o.stages.Sum(s => s.highestScore),
             unlockedStageInfoList = o.stages.Select(s => new { s.stageGuid, s.highestScore }).ToArray(),
-            socialNotice = new { noticeType = 0, noticeValue = 0L, noticeValue2 = 0L },
+            socialNotice = new { noticeType = o.noticeType, noticeValue = o.noticeValue, noticeValue2 = o.noticeValue2 },
         };
         object GameFriend(OtherUser o) => new { userIdx = o.userIdx, playerName = o.playerName, portraitGuid = o.userPortraitGuid, totalClearingResultMark = o.stages.Sum(s => s.bestClearingTypeEver), remainingSecsForSendingGift = GiftWait(o.giftSentAt) };
+        // The week's castle-defense map (DefRotationMapData) and the score-challenge stage (StageData's Bonus row) when the state names none.
+        int CdStage() => P.cdStageNo != 0 ? P.cdStageNo : DataTables.Int(State.Tables.Row("DefRotationMapData", 1), "stageid");
+        int GambleStage() => P.gambleStageGuid != 0 ? P.gambleStageGuid : DataTables.Int(State.Tables.Rows("StageData").FirstOrDefault(r => DataTables.Str(r, "stagetype") == "Bonus"), "id");
         int LastStageOrder() => P.stages.Where(s => s.bestClearingTypeEver > 0).Select(s => s.stageGuid).DefaultIfEmpty(0).Max();
 
         // A store row (the client's StoreData): pays its price (ruby) and grants what it names.
@@ -270,20 +274,20 @@ namespace StandInServers
             h[10007] = r => new { scenarioInventoryInfo = Inventory(), unlockedStageInfoList = P.stages, itemTutorialStep = P.itemTutorialStep, extendItemSlotCount = P.extendItemSlotCount, scenarioBookRewardGuidList = P.scenarioBookRewardGuidList };
             h[10009] = r => new
             {
-                leagueNo = P.leagueNo, defGrade = P.defGrade, needCal = P.cdNeedCal, rank = P.cdRank, score = P.cdScore, wave = P.cdWave, stageNo = P.cdStageNo,
+                leagueNo = P.leagueNo, defGrade = P.defGrade, needCal = P.cdNeedCal, rank = P.cdRank, score = P.cdScore, wave = P.cdWave, stageNo = CdStage(),
                 weekBuffRaceID = P.weekBuffRaceID, weekBuffID = P.weekBuffID, remainNextCalSecs = 7L * 86400, unitList = P.units, itemList = P.ItemList(),
                 legionLevel = P.legionLevel, legionExp = P.legionExp, legionGrade = P.legionGrade, remainNextWeekCalSecs = 7L * 86400,
                 weekTotalScore = P.weekTotalScore, weekTotalBaseScore = P.weekTotalBaseScore, defLeagueCode = P.defLeagueCode, openedDefGrades = P.openedDefGrades,
             };
             h[10011] = r => new
             {
-                needCal = P.gambleNeedCal, canPlay = P.gambleCanPlay, rank = P.gambleRank, bestScore = P.gambleBestScore, stageGuid = P.gambleStageGuid,
+                needCal = P.gambleNeedCal, canPlay = P.gambleCanPlay, rank = P.gambleRank, bestScore = P.gambleBestScore, stageGuid = GambleStage(),
                 accumulatedRuby = P.gambleAccumulatedRuby, remainNextCalSecs = 7L * 86400, remainNextStartSecs = 0L, percent = 0L, rewardRuby = 0L,
                 rewardItemGuid = 0, rewardItemCount = 0, groupList = new object[0],
             };
             h[10013] = r => new
             {
-                leagueNumber = 1, remainingTimeForNextOpenInSecs = 0, originalBossRotationGuid = 1, scenarioBossRotationGuid = 1,
+                leagueNumber = 1, remainingTimeForNextOpenInSecs = 7 * 86400, originalBossRotationGuid = 1, scenarioBossRotationGuid = 1,
                 originalRewardGroupList = new object[0], scenarioRewardGroupList = new object[0], needCalOriginalBoss = P.bossNeedCal[1], needCalScenarioBoss = P.bossNeedCal[2],
                 originalBossLeagueGradeGuid = 1, scenarioBossLeagueGradeGuid = 1, originalBossBestClearTime = P.bossBestClearTime[1], scenarioBossBestClearTime = P.bossBestClearTime[2],
                 originalRank = P.bossBestClearTime[1] > 0 ? 1L : 0L, scenarioRank = P.bossBestClearTime[2] > 0 ? 1L : 0L, originalTotalUserCount = 1L, scenarioTotalUserCount = 1L,
@@ -292,7 +296,7 @@ namespace StandInServers
             h[10015] = r => new
             {
                 scroll = P.scroll, remainingTimeForNextScrollInSecs = RegenSecs, defSword = P.defSword, remainingTimeForNextDefSwordInSecs = RegenSecs,
-                contentActivationList = P.contentActivationList, castleDefenceNeedCal = P.cdNeedCal, castleDefenseRank = P.cdRank, castleDefenseStageNo = P.cdStageNo,
+                contentActivationList = P.contentActivationList, castleDefenceNeedCal = P.cdNeedCal, castleDefenseRank = P.cdRank, castleDefenseStageNo = CdStage(),
                 weekBuffRaceID = P.weekBuffRaceID, weekBuffID = P.weekBuffID, remainNextCalSecs = 7L * 86400, legionLevel = P.legionLevel, legionExp = P.legionExp,
                 legionGrade = P.legionGrade, needCalGamble = P.gambleNeedCal, canPlayGamble = P.gambleCanPlay, remainNextCalGambleSecs = 7L * 86400, remainNextStartGambleSecs = 0L,
             };
@@ -307,7 +311,14 @@ namespace StandInServers
                 if (a.bRewarded) return Err(952); // ACHIEVEMENT_ALREADY_REWARDED
                 a.bRewarded = true; a.timeAchievementRewarded = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
                 var row = State.Tables.Row("AchievementData", guid);
-                if (row != null) State.Grant(DataTables.Int(row, "reward_val1"), DataTables.Int(row, "reward_val2"), null);
+                // As the client reads the table: reward_val1 is the amount of a currency, or the id of an item (reward_val2 its count).
+                int val1 = DataTables.Int(row, "reward_val1");
+                switch (DataTables.Str(row, "rewardtype"))
+                {
+                    case "Ruby": P.ruby += val1; break;
+                    case "Scroll": P.scroll = (short)(P.scroll + val1); break;
+                    case "Item": State.Grant(val1, Math.Max(1, DataTables.Int(row, "reward_val2")), null); break;
+                }
                 return new { achievementGuid = guid, finalRuby = P.ruby, finalScroll = P.scroll, finalDefSword = P.defSword };
             };
 
@@ -431,6 +442,14 @@ namespace StandInServers
                     if (P.gachaFreeTicket <= 0) return Err(1200); // GACHA_NOT_ENOUGH_FREE_TICKET
                     P.gachaFreeTicket--;
                 }
+                else if (r.B("bUseRuby"))
+                {
+                    // The client prices a ruby draw as its ticket in the store table.
+                    var row = State.Tables.Rows("StoreData").FirstOrDefault(x => DataTables.Str(x, "type").Equals(type == 2 ? "RareTicket" : "NormalTicket", StringComparison.OrdinalIgnoreCase));
+                    int cost = DataTables.Int(row, "price");
+                    if (P.ruby < cost) return Err(1203); // GACHA_NOT_ENOUGH_RUBY
+                    P.ruby -= cost;
+                }
                 var board = GachaBoard(type);
                 int n = type == 2 ? P.premiumPurchaseCount++ : P.purchaseCount++;
                 var gained = new List<ItemInfo>();
@@ -514,7 +533,7 @@ namespace StandInServers
 
             // ---- castle defense ----
             object Members() => new[] { Self(Math.Max(1, P.cdRank), P.cdScore, P.cdWave) };
-            h[11000] = r => new { finalDefSword = P.defSword, remainingTimeForNextDefSwordInSecs = RegenSecs, castleDefenseStageNo = P.cdStageNo, weekBuffRaceID = P.weekBuffRaceID, weekBuffID = P.weekBuffID, defGrade = P.defGrade, defLeagueCode = P.defLeagueCode };
+            h[11000] = r => P.defSword <= 0 ? Err(1001) /* CASTLE_DEFENSE_NOT_ENOUGH_SWORD */ : new { finalDefSword = --P.defSword, remainingTimeForNextDefSwordInSecs = RegenSecs, castleDefenseStageNo = CdStage(), weekBuffRaceID = P.weekBuffRaceID, weekBuffID = P.weekBuffID, defGrade = P.defGrade, defLeagueCode = P.defLeagueCode };
             h[11002] = r =>
             {
                 long score = r.L("score"), before = P.cdScore; int wave = r.I("wave");
@@ -557,7 +576,7 @@ namespace StandInServers
             h[11016] = r => { P.cdTutorialFinished = true; return new { }; };
 
             // ---- score challenge (gamble) ----
-            h[11500] = r => new { finalRuby = P.ruby, stageGuid = P.gambleStageGuid, rewardGroupList = new object[0] };
+            h[11500] = r => new { finalRuby = P.ruby, stageGuid = GambleStage(), rewardGroupList = new object[0] };
             h[11502] = r =>
             {
                 long score = r.L("score"), before = P.gambleBestScore;
@@ -569,7 +588,8 @@ namespace StandInServers
             h[11504] = r => { P.gambleNeedCal = false; return new { rank = P.gambleRank, rankScore = P.gambleBestScore, totalUserCount = 1L, finalRuby = P.ruby, percent = 0, rewardRuby = 0L, rewardItemGuid = 0, rewardItemCount = 0, bRewardMail = false, finalItemList = P.ItemList() }; };
 
             // ---- boss ----
-            h[12000] = r => { P.bossMode = Math.Clamp(r.I("bossModeType"), 0, 3); return new { finalBossTicket = P.bossTicket }; };
+            h[12000] = r => { if (P.bossTicket <= 0) return Err(1302); // BOSS_NOT_ENOUGH_TICKET
+                P.bossMode = Math.Clamp(r.I("bossModeType"), 0, 3); P.bossTicket--; return new { finalBossTicket = P.bossTicket }; };
             h[12002] = r =>
             {
                 int t = r.I("clearTimeInMillisecs"), m = P.bossMode, best = P.bossBestClearTime[m];

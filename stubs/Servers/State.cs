@@ -29,6 +29,7 @@ namespace StandInServers
         public bool facebookFriend, gameFriend, requester, requested;
         public List<UnlockedStage> stages = new List<UnlockedStage>();
         public DateTime giftSentAt = DateTime.MinValue, scrollRequestedAt = DateTime.MinValue;
+        public int noticeType; public long noticeValue, noticeValue2;   // the friend's news (SocialNewsData id), 0 = none
     }
 
     public class PlayerState

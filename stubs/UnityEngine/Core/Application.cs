@@ -67,6 +67,7 @@ namespace UnityEngine
         {
             if (EngineLoop.QuitRequested) return;
             EngineLoop.SendToAll("OnApplicationQuit");
+            PlayerPrefs.Save();
             EngineLoop.QuitRequested = true;
         }
         public static void OpenURL(string url) => Debug.Log("[Application.OpenURL] " + url);

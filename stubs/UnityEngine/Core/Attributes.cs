@@ -32,8 +32,26 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call) => m_calls.Add(call);
         public void RemoveListener(UnityAction<T0> call) => m_calls.Remove(call);
         public void RemoveAllListeners() => m_calls.Clear();
-        public int GetPersistentEventCount() => 0;
-        public void Invoke(T0 arg0) { foreach (var c in m_calls.ToArray()) c(arg0); }
+        // Calls wired in the scene/prefab: a target object and a method taking T0 or nothing.
+        [Serializable] public class PersistentCall { public Object m_Target; public string m_MethodName; }
+        [SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+        public int GetPersistentEventCount() => m_PersistentCalls.Count;
+        public void Invoke(T0 arg0)
+        {
+            foreach (var p in m_PersistentCalls.ToArray())
+            {
+                var targets = p.m_Target is GameObject go ? go.GetComponents<Component>() : new Object[] { p.m_Target };
+                foreach (var t in targets)
+                {
+                    if (t == null) continue;
+                    var m = t.GetType().GetMethod(p.m_MethodName, new[] { typeof(T0) });
+                    if (m != null) { m.Invoke(t, new object[] { arg0 }); break; }
+                    m = t.GetType().GetMethod(p.m_MethodName, Type.EmptyTypes);
+                    if (m != null) { m.Invoke(t, null); break; }
+                }
+            }
+            foreach (var c in m_calls.ToArray()) c(arg0);
+        }
     }
 }
 

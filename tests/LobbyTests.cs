@@ -1,0 +1,176 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// C1, D1, D2, D6, D12: the lobby hub, shop, gacha, quests and regenerating currencies, each from the
+// start (sign-up or login) by taps, against the stand-in servers.
+public class LobbyTests
+{
+    // The game server reads the client's tables (store, gacha, achievements) from Resources/.
+    static GameHost Lobby(out StandInServers.ServerState state)
+    {
+        var host = LoginTests.SignUpToLobby("Hero1", out state);
+        host.Server.DataDir ??= Path.Combine(host.Root, "Resources", "7.GameDatas");
+        return host;
+    }
+
+    // A new start of the program on the same device save and server: logs in to the lobby.
+    static GameHost Relogin(GameHost old, StandInServers.ServerState state, int regenSecs = 600)
+    {
+        string save = old.SaveDir;
+        old.Dispose();
+        var host = new GameHost(save, true, state) { Out = TextWriter.Null };
+        host.Server.RegenSecs = regenSecs;
+        host.Server.DataDir ??= Path.Combine(host.Root, "Resources", "7.GameDatas");
+        host.Start();
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("TouchToStart")));
+        Assert.True(host.RunUntil(LoginTests.InLobby));
+        return host;
+    }
+
+    // Stages 1 and 2 cleared: the lobby tutorial is over and the gacha is open.
+    static void ClearTwoStages(StandInServers.ServerState state)
+    {
+        lock (state)
+        {
+            state.Player.stages[0].bestClearingTypeEver = 1;
+            state.Player.stages.Add(new StandInServers.UnlockedStage { stageGuid = 2, bestClearingTypeEver = 1 });
+            state.Player.stages.Add(new StandInServers.UnlockedStage { stageGuid = 3 });
+        }
+    }
+
+    static string Label(string name) => Object.FindObjectsOfType<UILabel>().Where(l => l.name == name && l.gameObject.activeInHierarchy).Select(l => l.text).LastOrDefault();
+    static string Label(Component view, string name) => view.GetComponentsInChildren<UILabel>().Where(l => l.name == name).Select(l => l.text).FirstOrDefault();
+    static bool Sent(GameHost host, ePacketOpcode op) { lock (host.Server.State) return host.Server.Received.Any(r => r.opcode == (int)op); }
+
+    [Fact]
+    public void LobbyShowsServerDataSwitchesModesAndOpensDailyEvents()
+    {
+        var host = Lobby(out var state);
+        try
+        {
+            Assert.Equal("1,000", Label("labelRubyCount"));
+            Assert.Contains("1", Label("_StageNumber"));
+            Assert.True(GameObject.Find("Lobby/Scenario/_ArrayScroll_2").activeSelf); // 5 scrolls fill the 3 icons
+            var lobby = Object.FindObjectOfType<GameModeLobby>();
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("OnTouch"), 600)); // the lobby tutorial's guide box
+            Assert.True(UIStandIn.Tap("OnClickBossEnter"));
+            Assert.True(host.RunUntil(() => lobby.CurrentMode == GameModeLobby.LobbyMode.BossLobby && !lobby.IsMoving, 600));
+
+            // A later start, after the tutorial, with a weekly attendance event on the platform.
+            ClearTwoStages(state);
+            lock (state) state.AttendEventsJson = "{\"attendevent\":{\"1\":{\"eventidx\":1,\"attendtype\":2,\"maxachievecount\":7,\"userachievecount\":1,\"itemnos\":[1,1,1,1,1,1,1],\"itemcounts\":[10,10,10,10,10,10,30],\"sendrewardflag\":true,\"userreceiveflag\":1}}}";
+            host = Relogin(host, state);
+            Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_USER_GAME_DATA_SIMPLE_REQ)));
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("OnTodayClose"))); // the notice popup comes first
+            Assert.True(host.RunUntil(() => Singleton<UIManager>.Instance.GetUI<UI_DailyEvents>() != null));
+            Assert.Equal("1", Label("_LabelDailyNumber"));
+        }
+        finally { host.Dispose(); }
+    }
+
+    [Fact]
+    public void ShopBuysForRubyAndCashPurchaseIsUnpaid()
+    {
+        var host = Lobby(out var state);
+        try
+        {
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("OnTouch"), 600));
+            Assert.True(UIStandIn.Tap("OnShop"));
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("Shop/_slotInfo_2/_UIButton"))); // item shop
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("_Button")));                    // the bomb, 5 ruby
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickBuy_PayRuby")));
+            Assert.True(host.RunUntil(() => Label("labelRubyCount") == "995"));
+            Assert.True(Sent(host, ePacketOpcode.CG_PURCHASE_STORE_ITEM_REQ));
+            Assert.Equal("1", Label(Singleton<UIManager>.Instance.GetUI<UI_CommonReceiveItem>("CommonReceiveItem"), "labelCount")); // the received item
+            lock (state) Assert.Equal(995, state.Player.ruby);
+
+            Assert.True(UIStandIn.Tap("OnClickBack"));
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("Shop/_slotInfo_0/_UIButton"))); // ruby shop: cash items
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("originUI_ShopRubySlot(Clone)")));
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickBuy_PayCash")));
+            string failed = Singleton<GameDataManager>.Instance.messageDataHandler.GetMessage(MessageData.ePURCHASE_FAIL);
+            Assert.True(host.RunUntil(() => Label("uiMessageLabel") == failed));
+            Assert.Contains(BenzenePluginStandIn.Instance.Purchases, p => p.StartsWith("ruby_")); // a Ruby row's product id
+
+            // Too little ruby: the next start has 3, the item costs 5.
+            lock (state) state.Player.ruby = 3;
+            ClearTwoStages(state);
+            host = Relogin(host, state);
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("OnShop")));
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("Shop/_slotInfo_2/_UIButton")));
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("_Button")));
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickBuy_PayRuby")));
+            string notEnough = Singleton<GameDataManager>.Instance.messageDataHandler.GetMessage(14);
+            Assert.True(host.RunUntil(() => Label("uiMessageLabel") == notEnough));
+        }
+        finally { host.Dispose(); }
+    }
+
+    [Fact]
+    public void QuestListShowsAchievementsAndFinishedOneIsClaimed()
+    {
+        using var host = Lobby(out var state);
+        Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_ACHIEVEMENT_LIST_REQ)));
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnTouch"), 600));
+        // The server reports achievement 3 (20 stage clears, 3 scrolls) as done.
+        lock (state) state.Player.achievements.Add(new StandInServers.AchievementInfo { achievementGuid = 3, achievementValue = 20, bDone = true });
+        host.Server.Notify((int)ePacketOpcode.GC_ACHIEVEMENT_LIST_UPDATED_NFY, new { AchievementInfoList = state.Player.achievements });
+        host.Frames(10);
+        Assert.True(UIStandIn.Tap("OnQuest"));
+        Assert.True(host.RunUntil(() => Object.FindObjectsOfType<UIQuestItemRenderer>().Any(r => r._achievementInfo?.packetData?.achievementGuid == 3)));
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("ButtonReceive")));
+        Assert.True(host.RunUntil(() => Singleton<UIManager>.Instance.GetUI<UI_RewardPopup>() != null));
+        Assert.True(Sent(host, ePacketOpcode.CG_ACHIEVEMENT_REWARD_REQ));
+        var popup = Singleton<UIManager>.Instance.GetUI<UI_RewardPopup>();
+        Assert.True(host.RunUntil(() => popup.GetComponentsInChildren<UILabel>().Any(l => l.name == "labelreceiveCount" && l.text == "+3")));
+        lock (state) Assert.Equal(8, state.Player.scroll);
+        Assert.True(Object.FindObjectsOfType<UIQuestItemRenderer>().First(r => r._achievementInfo?.packetData?.achievementGuid == 3)._achievementInfo.reciveReward);
+    }
+
+    [Fact]
+    public void GachaDrawsAndShowsTheItem()
+    {
+        var host = Lobby(out var state);
+        try
+        {
+            Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_GACHA_LIST_REQ)));
+            ClearTwoStages(state);
+            host = Relogin(host, state);
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("OnShop")));
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("Shop/_slotInfo_1/_UIButton")));
+            Assert.True(host.RunUntil(() => Singleton<GachaManager>.Instance.gachaInfo_NormalList.Count > 0));
+            Assert.True(UIStandIn.Tap("gachaButton_Normal/button"));
+            var gacha = Singleton<UIManager>.Instance.GetUI<UI_ShopGacha>();
+            Assert.True(gacha.lockGacha);                         // the wheel spins
+            Assert.True(host.RunUntil(() => !gacha.lockGacha, 1200)); // and stops
+            Assert.True(Sent(host, ePacketOpcode.CG_GACHA_PURCHASE_REQ));
+            var result = Singleton<UIManager>.Instance.GetUI<UI_CommonReceiveItem>("CommonReceiveItem");
+            Assert.Equal("300", Label(result, "labelCount"));        // the first normal prize: 300 gold
+            Assert.Equal("990", Label("labelRubyCount"));           // a draw costs a normal ticket's price
+        }
+        finally { host.Dispose(); }
+    }
+
+    [Fact]
+    public void ScrollsAndSwordsRegenerateAndScheduleNotifications()
+    {
+        var host = Lobby(out var state);
+        try
+        {
+            ClearTwoStages(state);
+            host = Relogin(host, state, regenSecs: 3);
+            var notes = BenzenePluginStandIn.Instance.Notifications;
+            Assert.Contains(notes, n => n.StartsWith((int)LocalNotificationReservedType.FullScroll + "|" + (int)LocalNotificationType.LN_FullScroll + "|"));
+            Assert.Contains(notes, n => n.StartsWith((int)LocalNotificationReservedType.FullSword + "|" + (int)LocalNotificationType.LN_FullSword + "|"));
+            Assert.Equal(5, ScrollManager.Instance.scroll);
+            Assert.Equal(5, CastleDefenseManager.Instance.GetSword());
+            int before = notes.Count;
+            Assert.True(host.RunUntil(() => ScrollManager.Instance.scroll == 6 && CastleDefenseManager.Instance.GetSword() == 6, 300));
+            Assert.True(ScrollManager.Instance.GetRemainTime() > 500); // the next one starts a full interval
+            Assert.True(notes.Count > before);                         // and the full-time notices are set again
+        }
+        finally { host.Dispose(); }
+    }
+}

@@ -1,0 +1,162 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// C2 scenario lobby and stage entry, C3 stage battle, C8 tutorials, C9 cinematics, C10 scenario dialogs.
+public class ScenarioTests
+{
+    static GameHost SignUp(string name, System.Action<StandInServers.PlayerState> setup = null)
+    {
+        var host = StartTests.NewHost();
+        // Under the test runner the server cannot find the data tables from its own folder.
+        host.Server.DataDir = Path.Combine(host.Root, "Resources", "7.GameDatas");
+        setup?.Invoke(host.Server.State.Player);
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("TouchToStart")));
+        Assert.True(host.RunUntil(() => UIStandIn.Type("inputAccount", name)));
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("buttonCreate")));
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("buttonNicknameConfirm")));
+        Assert.True(host.RunUntil(LoginTests.InLobby));
+        return host;
+    }
+
+    // A touch on this very object (list rows share their names), delivered as the NGUI touch stand-in does.
+    static bool Tap(GameObject go) => (bool)typeof(UICamera).GetMethod("Touch", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { go });
+    static T View<T>() where T : Component => Object.FindObjectsOfType<T>().FirstOrDefault(v => v.gameObject.activeInHierarchy);
+    static bool Sent(GameHost host, int op) => host.Server.Received.Any(r => r.Item1 == op);
+    static string Text(int id) => GameDataManager.Instance.textDataHandler.GetText(id);
+
+    // Lobby → scenario lobby (its tutorial box closed) → the pin of the stage → UI_StageEnter.
+    static void OpenStageEnter(GameHost host, int stageId)
+    {
+        if (View<UI_ScenarioLobby>() == null) Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickScenarioEnter")));
+        Assert.True(host.RunUntil(() => View<UI_ScenarioLobby>() != null));
+        host.Frames(30);
+        if (View<UI_TutorialBox>() != null) Assert.True(UIStandIn.Tap("OnTouch"));
+        Assert.True(host.RunUntil(() => Object.FindObjectsOfType<UI_MapSpot>().Any(s => s.StageID == stageId)));
+        Assert.True(Tap(Object.FindObjectsOfType<UI_MapSpot>().First(s => s.StageID == stageId).transform.Find("Pin").gameObject));
+        Assert.True(host.RunUntil(() => View<UI_StageEnter>() != null));
+    }
+
+    // After CG_SCENARIO_BEGIN_STAGE_RES the stage scene loads when the zoom clip of the select-stage camera
+    // ends; the engine stand-in plays no clip events, so the test sends that clip's event.
+    static void BeginStage(GameHost host, string scene)
+    {
+        Assert.True(UIStandIn.Tap("OnEnterStage"));
+        Assert.True(host.RunUntil(() => Sent(host, 10500) && View<UI_StageEnter>() == null));
+        UIManager.Instance.uiSelectStage3dCamera.SendMessage("OnAnimationComplete");
+        Assert.True(host.RunUntil(() => Application.loadedLevelName == scene && GameFramework.Instance.GetGameModeType() == GameModeType.Stage));
+    }
+
+    // C8: the lobby's first-visit tutorial runs its box step and its completion step; once stage 1 has been
+    // begun, a second start of the program does not play it again.
+    [Fact]
+    public void LobbyFirstVisitTutorialRunsAndItsCompletionIsKept()
+    {
+        using var host = SignUp("Tutor1");
+        Assert.True(host.RunUntil(() => View<UI_TutorialBox>() != null));
+        Assert.Equal(Text(80061), View<UI_TutorialBox>().labelDesc.text);
+        Assert.True(PlayDataManager.Instance.IsTutorialMode);
+        Assert.True(UIStandIn.Tap("OnTouch"));
+        Assert.True(host.RunUntil(() => View<UI_TutorialBox>() == null && !PlayDataManager.Instance.IsTutorialMode));
+        OpenStageEnter(host, 1);
+        BeginStage(host, "Stage_001");
+        Assert.True(TutorialManager.Instance.IsTutorialComplete_ScenarioGuide1());
+        string output = LoginTests.RunHostProcess(host.SaveDir, "frames 400", "tap TouchToStart", "frames 1500", "quit");
+        Assert.Contains("[scene] LobbyScene", output);
+        Assert.DoesNotContain("[view] TutorialBox", output);
+    }
+
+    // C2: scenario lobby views (star chest, ranking), a stage pin opens UI_StageEnter with its items and friend
+    // ranking; with no scroll it offers the heart store; after buying, the stage begins and its scene loads.
+    [Fact]
+    public void ScenarioLobbyStageEnterRefusesWithoutScrollThenBeginsStage()
+    {
+        using var host = SignUp("Hero2", p =>
+        {
+            p.scroll = 0; p.stages[0].bestClearingTypeEver = 3;
+            p.stages.Add(new StandInServers.UnlockedStage { stageGuid = 2, bestClearingTypeEver = 3 });
+        });
+        var player = host.Server.State.Player;
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickScenarioEnter")));
+        Assert.True(host.RunUntil(() => View<UI_ScenarioLobby>() != null));
+        host.Frames(30);
+        // The played-scenario list replays stage 1's prologue in UI_Dialog.
+        Assert.True(UIStandIn.Tap("OnShowPlayedScenario"));
+        Assert.True(host.RunUntil(() => Object.FindObjectsOfType<UIScenarioPlayerSlot>().Any(x => x.transform.parent.name == "draggablePanelScenario" && x.buttonPrologue.isEnabled)));
+        host.Frames(30);
+        Assert.True(Tap(Object.FindObjectsOfType<UIScenarioPlayerSlot>().First(x => x.transform.parent.name == "draggablePanelScenario" && x.buttonPrologue.isEnabled).buttonPrologue.gameObject));
+        Assert.True(host.RunUntil(() => View<UI_Dialog>() != null));
+        Assert.True(host.RunUntil(() => !UIStandIn.Tap("TouchArea") || View<UI_Dialog>() == null));
+        Assert.True(UIStandIn.Tap("OnClose"));
+        Assert.True(host.RunUntil(() => View<UI_ScenarioPlayer>() == null));
+
+        var chest = Object.FindObjectsOfType<UIBookRewardGroupData>().First(r => r.buttonCollider.enabled && r.gameObject.activeInHierarchy);
+        Assert.True(Tap(chest.buttonItem.gameObject));
+        Assert.True(host.RunUntil(() => player.scenarioBookRewardGuidList.Contains(chest.dataId) && View<UI_RewardPopup>() != null));
+        Assert.True(UIStandIn.Tap("OnScenarioRanking"));
+        Assert.True(host.RunUntil(() => View<UI_ScenarioRanking>()?.GetComponentsInChildren<UILabel>().Any(l => l.text == "StandInFriend1") == true));
+        OpenStageEnter(host, 1);
+        Assert.Contains(View<UI_StageEnter>().GetComponentsInChildren<UILabel>(), l => l.name == "labelStageName" && l.text.Contains("Village Road"));
+        Assert.True(host.RunUntil(() => View<UI_StageRanking>()?.GetComponentsInChildren<UILabel>().Any(l => l.text == "StandInFriend1") == true));
+        Assert.True(UIStandIn.Tap("OnEnterStage"));
+        Assert.True(host.RunUntil(() => View<UI_CommonItemPurchase>() != null));
+        Assert.False(Sent(host, 10500));
+        Assert.True(UIStandIn.Tap("OnClickBuy"));
+        Assert.True(host.RunUntil(() => ScrollManager.Instance.scroll > 0 && View<UI_CommonItemPurchase>() == null));
+        BeginStage(host, "Stage_001");
+        Assert.Equal(1, player.Stage(1).challengeCount);
+    }
+
+    // C10: ScenarioData parses into frames of each kind; stage 1's prologue plays them in UI_Dialog when the stage
+    // loads (background, BGM, talk, effect, fades, wait-next, terminate) and its seen flag is saved.
+    [Fact]
+    public void StagePrologueDialogPlaysItsFramesAndSavesSeenFlag()
+    {
+        using var host = SignUp("Reader1", p => p.stages[0].bestClearingTypeEver = 3);
+        var scene = ScenarioDataManager.Instance.GetSceneDataByID(1, 1);
+        Assert.Equal(new[] { FrameDataType.SceneTitle, FrameDataType.BgImage, FrameDataType.Bgm, FrameDataType.Talk, FrameDataType.Effect, FrameDataType.Fade,
+            FrameDataType.Fade, FrameDataType.Talk, FrameDataType.WaitNext, FrameDataType.Terminate, FrameDataType.Talk }, scene.frameDataList.Select(f => f.type));
+        OpenStageEnter(host, 1);
+        BeginStage(host, "Stage_001");
+        var dialog = UIManager.Instance.Dialog;
+        var frames = new System.Collections.Generic.List<int>();
+        var talkers = new System.Collections.Generic.HashSet<string>();
+        bool bg = false, bgm = false, fx = false; int n = 0;
+        dialog.dialogChangeFrameEvent += frames.Add;
+        Assert.True(host.RunUntil(() =>
+        {
+            if (View<UI_Dialog>() == null) return true;
+            talkers.Add(dialog.labelCharacterName.text);
+            bg |= dialog.textureBg.mainTexture?.name == "BG_Village";
+            bgm |= SoundManager.Instance.CurrentBGMName == "BGM_Stage02";
+            fx |= GameObject.Find("FX_Prefab_UI_ScenarioStar(Clone)") != null;
+            if (++n % 20 == 0) UIStandIn.Tap("TouchArea");
+            return false;
+        }));
+        Assert.Equal(new[] { 5, 6, 2, 7, 8, 9, 3, 10, 11, 4 }, frames.SkipWhile(f => f == 1));
+        Assert.True(bg && bgm && fx);
+        Assert.Superset(new System.Collections.Generic.HashSet<string> { "마을 주민", "대장" }, talkers);
+        Assert.True(ScenarioDataManager.Instance.HasSeenScenario(1, ScenarioSeenType.Prologue));
+        Assert.True(File.Exists(Path.Combine(host.SaveDir, "ScenarioSeenData.txt")));
+        Assert.True(host.RunUntil(() => View<UI_VictoryCondition>() != null));
+    }
+
+    [Fact]
+    public void Explore()
+    {
+        var log = new StreamWriter("/tmp/j4-explore.log") { AutoFlush = true };
+        System.Console.SetError(log);
+        using var host = SignUp("Hero1", p => { p.stages[0].bestClearingTypeEver = 3; });
+        host.Out = log;
+        OpenStageEnter(host, 1);
+        BeginStage(host, "Stage_001");
+        Assert.True(host.RunUntil(() => View<UI_Dialog>()?.labelTalk.text.Length > 0));
+        Assert.True(UIStandIn.Tap("objectSkip"));
+        Assert.True(host.RunUntil(() => View<UI_VictoryCondition>() != null));
+        host.Frames(60);
+        log.WriteLine("== victory condition");
+        UIStandIn.Tap("OnClose");
+        for (int i = 0; i < 5; i++) { host.Frames(60); log.WriteLine("== " + i); UIStandIn.Dump(log); }
+    }
+}
