@@ -63,6 +63,29 @@ public class ModeTests
         && Singleton<StageManager>.Instance.stageMode == mode;
 
     [Fact]
+    public void ExploreBarracks()
+    {
+        using var host = ToMode("OnClickCastleDefenseEnter", GameModeLobby.LobbyMode.CastleDefenseLobby, out var state, heroSlot: 0);
+        var err = new StringWriter(); var olderr = System.Console.Error; System.Console.SetError(err);
+        try {
+        Dbg(host, "b0");
+        Assert.True(UIStandIn.Tap("OnClickBarracks"));
+        host.Frames(60); Dbg(host, "b1");
+        host.RunUntil(() => UIStandIn.Tap("OnTouch"), 30); host.Frames(30); Dbg(host, "b2");
+        var card = GameObject.Find("Unit_1").GetComponent<UI_UnitCard>();
+        var slot = GameObject.Find("Active_1").GetComponent<UI_UnitCard>();
+        System.IO.File.AppendAllText("/tmp/j3/b2.txt", $"card {card.IsUnEquipCard} {card.IsEmptyCard} slot {slot.IsEmptyCard} {slot.IsEquipCard}\n");
+        card.OnNotify_Press();
+        UnitCardDragManager.Instance.OnEquipCardListener(card, slot);
+        host.Frames(30); Dbg(host, "b3");
+        Assert.True(UIStandIn.Tap("Unit_1") || UIStandIn.Tap("Active_1"));
+        host.Frames(30); Dbg(host, "b4");
+        Assert.True(UIStandIn.Tap("OnModeSelect"));
+        host.Frames(30); Dbg(host, "b5");
+        } finally { System.Console.SetError(olderr); File.WriteAllText("/tmp/j3/b-err.txt", err.ToString()); }
+    }
+
+    [Fact]
     public void CastleDefenseLobbyOpensAndBeginSendsBeginAndLoadsStage()
     {
         using var host = ToMode("OnClickCastleDefenseEnter", GameModeLobby.LobbyMode.CastleDefenseLobby, out var state);

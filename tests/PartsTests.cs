@@ -21,3 +21,27 @@ public class PartsTests
         Assert.Equal(0, boss.originalBossLeagueGradeGuid);
     }
 }
+
+// Every UI name of the UI Root's path table opens as a view carrying a UIBase, through
+// UIManager.CreateUI in the running program (views of a stage's objects are left to the stage).
+public class ViewTests
+{
+    [Fact]
+    public void EveryRegisteredViewOpens()
+    {
+        using var host = StartTests.NewHost(servers: false);
+        Assert.True(host.RunUntil(() => UnityEngine.Application.loadedLevelName == "Title", 2000));
+        var ui = Singleton<UIManager>.Instance;
+        var failed = new System.Collections.Generic.List<string>();
+        foreach (var path in ui.uiPathArray)
+        {
+            if (ui.GetUI<UIBase>(path.uiName) != null) continue;
+            UIBase view = null;
+            try { view = ui.CreateUI(path.uiName, false); } catch (System.Exception e) { failed.Add(path.uiName + ": " + e.Message); continue; }
+            if (view == null) failed.Add(path.uiName);
+            else ui.DestroyUI(path.uiName);
+            host.Frames(1);
+        }
+        Assert.Empty(failed);
+    }
+}

@@ -157,6 +157,12 @@ public class ScenarioTests
         host.Frames(60);
         log.WriteLine("== victory condition");
         UIStandIn.Tap("OnClose");
+        host.Frames(60);
+        UIStandIn.Dump(log);
+        log.WriteLine("== start " + UIStandIn.Tap("OnStartGame"));
+        host.Frames(30);
+        StageManager.Instance.SetScore(StageManager.Instance.currentStageData.heroScore);
+        StageManager.Instance.PlayForceClear(ScoreType.Hero, true);
         for (int i = 0; i < 5; i++) { host.Frames(60); log.WriteLine("== " + i); UIStandIn.Dump(log); }
     }
 }
