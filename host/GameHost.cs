@@ -59,6 +59,7 @@ public class GameHost : IDisposable
         }
         EngineLoop.SceneLoaded += name => Out.WriteLine("[scene] " + name);
         BenzenePluginStandIn.Install();
+        Facebook.Unity.FB.LogOut(); // a new process starts with no Facebook sign-in
         // The plug-in's reply object is made once per process by a static initializer.
         System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(BenzeneUnityPluginController).TypeHandle);
         if (GameObject.Find("BenzeneUnityPluginController") == null)

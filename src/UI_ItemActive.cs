@@ -75,12 +75,12 @@ public class UI_ItemActive : UIBase
     }
 
     /// <summary>
-    /// Outside CastleDefense nothing is built here, so itemActiveInfos stays all null and the fx
+    /// In CastleDefense nothing is built here, so itemActiveInfos stays all null and the fx
     /// infos are never created.
     /// </summary>
     void Awake()
     {
-        if (Singleton<StageManager>.Instance.stageMode != StageMode.CastleDefense)
+        if (Singleton<StageManager>.Instance.stageMode == StageMode.CastleDefense)
         {
             return;
         }
@@ -435,7 +435,7 @@ public class UI_ItemActive : UIBase
 
                         FxBehaviour fx = Singleton<FxManager>.Instance.PlayFx(_buttonFxInfo, uiIcon.transform.position, uiIcon.transform.rotation);
 
-                        if (Singleton<StageManager>.Instance.stageMode == StageMode.CastleDefense)
+                        if (Singleton<StageManager>.Instance.stageMode != StageMode.CastleDefense)
                         {
                             cCG_SCENARIO_USE_ITEM_REQ useItemReq = new cCG_SCENARIO_USE_ITEM_REQ();
                             // The free item spends the points instead of a slot count, and reports

@@ -65,7 +65,8 @@ public class LobbyTests
             Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_USER_GAME_DATA_SIMPLE_REQ)));
             Assert.True(host.RunUntil(() => UIStandIn.Tap("OnTodayClose"))); // the notice popup comes first
             Assert.True(host.RunUntil(() => Singleton<UIManager>.Instance.GetUI<UI_DailyEvents>() != null));
-            Assert.Equal("1", Label("_LabelDailyNumber"));
+            var days = Singleton<UIManager>.Instance.GetUI<UI_DailyEvents>().GetComponentsInChildren<UILabel>().Where(l => l.name == "_LabelDailyNumber").Select(l => l.text);
+            Assert.Equal(new[] { "1", "2", "3", "4", "5", "6", "7" }, days.OrderBy(d => d).ToArray()); // the event's 7 days
         }
         finally { host.Dispose(); }
     }

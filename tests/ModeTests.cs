@@ -11,7 +11,7 @@ public class ModeTests
     // GameConstant's activation stage order numbers; stage 3 opened the knight (StageData newheroopen 201)
     // and the castle has the default gate and an archer. The client fetches its data again as after a
     // stage, then visits the scenario lobby and comes back, which plays the lobby's content-open effects.
-    static GameHost ToMainLobby(out StandInServers.ServerState state, int n = 6, int heroSlot = 1)
+    static GameHost ToMainLobby(out StandInServers.ServerState state, int n = 6, int heroSlot = 1, System.Action<StandInServers.PlayerState> more = null)
     {
         var host = LoginTests.SignUpToLobby("Hero1", out state);
         host.Server.DataDir ??= Path.Combine(host.Root, "Resources", "7.GameDatas");
@@ -27,15 +27,18 @@ public class ModeTests
             state.Player.units.Add(new StandInServers.CastleDefenseUnit { unitNo = 1, unitType = (int)DefUnitType.Hero, slot = heroSlot });
             state.Player.units.Add(new StandInServers.CastleDefenseUnit { unitNo = 4, unitType = (int)DefUnitType.Gate, slot = 20 });
             state.Player.units.Add(new StandInServers.CastleDefenseUnit { unitNo = 5, unitType = (int)DefUnitType.Archer, slot = 31 });
+            more?.Invoke(state.Player);
         }
         int before = host.Server.Requests;
         Singleton<NetManager>.Instance.SendPacket(ePacketOpcode.CG_USER_GAME_DATA_SCENARIO_MODE_REQ, ePacketOpcode.GC_USER_GAME_DATA_SCENARIO_MODE_RES, new cCG_USER_GAME_DATA_SCENARIO_MODE_REQ());
         Singleton<NetManager>.Instance.SendPacket(ePacketOpcode.CG_USER_GAME_DATA_CASTLE_DEFENSE_REQ, ePacketOpcode.GC_USER_GAME_DATA_CASTLE_DEFENSE_RES, new cCG_USER_GAME_DATA_CASTLE_DEFENSE_REQ());
-        Assert.True(host.RunUntil(() => host.Server.Requests >= before + 2));
+        Assert.True(host.RunUntil(() => host.Server.Requests >= before + 2 && Singleton<PlayDataManager>.Instance.IsCleardStage(n - 1)
+            && Singleton<NetDataManager>.Instance.CastleDefense.unitArray.Length == 3));
         host.Frames(5);
         Singleton<SceneManager>.Instance.LoadSceneByName(Singleton<SceneManager>.Instance.settingVariable.lobbySceneName);
         host.Frames(5);
-        Assert.True(host.RunUntil(LoginTests.InLobby));
+        Assert.True(host.RunUntil(() => LoginTests.InLobby() && In(GameModeLobby.LobbyMode.MainLobby)));
+        host.Frames(30);
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickScenarioEnter")));
         Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.ScenarioLobby)));
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnModeSelect")));
@@ -46,9 +49,9 @@ public class ModeTests
 
     // Taps the lobby's button of a mode, waits for the camera path to end in that sub-lobby and closes
     // the mode's first tutorial box.
-    static GameHost ToMode(string button, GameModeLobby.LobbyMode mode, out StandInServers.ServerState state, int heroSlot = 1)
+    static GameHost ToMode(string button, GameModeLobby.LobbyMode mode, out StandInServers.ServerState state, int heroSlot = 1, System.Action<StandInServers.PlayerState> more = null)
     {
-        var host = ToMainLobby(out state, heroSlot: heroSlot);
+        var host = ToMainLobby(out state, heroSlot: heroSlot, more: more);
         Assert.True(host.RunUntil(() => UIStandIn.Tap(button)));
         Assert.True(host.RunUntil(() => In(mode)));
         host.RunUntil(() => UIStandIn.Tap("OnTouch"), 60);
@@ -62,89 +65,205 @@ public class ModeTests
     static bool InStage(string scene, StageMode mode) => Application.loadedLevelName == scene && GameFramework.Instance.GetGameModeType() == GameModeType.Stage
         && Singleton<StageManager>.Instance.stageMode == mode;
 
+    static string Message(int id) => Singleton<GameDataManager>.Instance.messageDataHandler.GetMessage(id);
+    static string ShownMessage() { var m = Object.FindObjectsOfType<UI_MessageBox>().FirstOrDefault(x => x.gameObject.activeInHierarchy); return m == null ? null : m.uiMessageLabel.text; }
+
+    // C4: the barracks equip the knight (the card's press, then the drag manager's drop on the first hero
+    // slot) and closing sends the slots; the knight's level-up checks stones (too few: message 124), then
+    // rubies, asks, and sends LEVEL_MAX_UP; the league ranking shows.
     [Fact]
-    public void ExploreBarracks()
+    public void CastleDefenseBarracksRankingAndLevelUp()
     {
-        using var host = ToMode("OnClickCastleDefenseEnter", GameModeLobby.LobbyMode.CastleDefenseLobby, out var state, heroSlot: 0);
-        var err = new StringWriter(); var olderr = System.Console.Error; System.Console.SetError(err);
-        try {
-        Dbg(host, "b0");
+        using var host = ToMode("OnClickCastleDefenseEnter", GameModeLobby.LobbyMode.CastleDefenseLobby, out var state, heroSlot: 0,
+            more: p => { p.leagueNo = 1; p.defGrade = 1; p.cdScore = 777; p.units[0].exp = 100; });
+        Assert.True(Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_TOTAL_RANKING_INFO_REQ));
+        Assert.True(UIStandIn.Tap("OnClickRanking"));
+        Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_CastleDefenseRanking>() != null));
+        host.Frames(30);
+        Assert.Contains(Object.FindObjectsOfType<UICastleDefenseRankingSlot>(), x => x.labelName.text == "Hero1" && x.labelScore.text.Contains("777"));
+        Assert.True(UIStandIn.Tap("OnNotify_Close"));
+        host.Frames(30);
         Assert.True(UIStandIn.Tap("OnClickBarracks"));
-        host.Frames(60); Dbg(host, "b1");
-        host.RunUntil(() => UIStandIn.Tap("OnTouch"), 30); host.Frames(30); Dbg(host, "b2");
+        host.Frames(60);
+        host.RunUntil(() => UIStandIn.Tap("OnTouch"), 30); host.Frames(30);
         var card = GameObject.Find("Unit_1").GetComponent<UI_UnitCard>();
         var slot = GameObject.Find("Active_1").GetComponent<UI_UnitCard>();
-        System.IO.File.AppendAllText("/tmp/j3/b2.txt", $"card {card.IsUnEquipCard} {card.IsEmptyCard} slot {slot.IsEmptyCard} {slot.IsEquipCard}\n");
         card.OnNotify_Press();
         UnitCardDragManager.Instance.OnEquipCardListener(card, slot);
-        host.Frames(30); Dbg(host, "b3");
-        Assert.True(UIStandIn.Tap("Unit_1") || UIStandIn.Tap("Active_1"));
-        host.Frames(30); Dbg(host, "b4");
+        host.Frames(10);
+        Assert.True(UIStandIn.Tap("Active_1"));
+        host.Frames(30);
+        Assert.True(UIStandIn.Tap("btnLevelupStone"));
+        host.Frames(10);
+        Assert.Equal(Message(124), ShownMessage());
+        Assert.True(UIStandIn.Tap("OnClickOk"));
+        host.Frames(10);
+        Assert.True(UIStandIn.Tap("btnLevelupRuby"));
+        host.Frames(10);
+        Assert.True(UIStandIn.Tap("OnClickYes"));
+        Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_LEVEL_MAX_UP_REQ)));
+        host.Frames(30);
+        lock (state) Assert.Equal(990, state.Player.ruby);
+        // Back to the main lobby closes the barracks, which sends the new slots.
+        Assert.True(UIStandIn.Tap("CastleDefenseUnitGrowth/OnNotify_Close")); host.Frames(10);
+        Assert.True(UIStandIn.Tap("UnitInfoSimpleView/OnNotify_Close")); host.Frames(10);
         Assert.True(UIStandIn.Tap("OnModeSelect"));
-        host.Frames(30); Dbg(host, "b5");
-        } finally { System.Console.SetError(olderr); File.WriteAllText("/tmp/j3/b-err.txt", err.ToString()); }
+        Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_UPDATE_UNIT_REQ) && In(GameModeLobby.LobbyMode.MainLobby)));
+        lock (state) Assert.Equal(1, state.Player.units.First(u => u.unitNo == 1).slot);
+        // The league closes: the lobby's castle-defense button shows the ranking with the reward.
+        lock (state) state.Player.cdNeedCal = true;
+        int before = host.Server.Requests;
+        Singleton<NetManager>.Instance.SendPacket(ePacketOpcode.CG_USER_GAME_DATA_CASTLE_DEFENSE_REQ, ePacketOpcode.GC_USER_GAME_DATA_CASTLE_DEFENSE_RES, new cCG_USER_GAME_DATA_CASTLE_DEFENSE_REQ());
+        Assert.True(host.RunUntil(() => host.Server.Requests > before && Singleton<CastleDefenseManager>.Instance.leagueState == LeagueState.Close));
+        host.Frames(10);
+        Assert.True(UIStandIn.Tap("OnClickCastleDefenseEnter"));
+        host.Frames(60);
+        Assert.True(UIStandIn.Tap("objRewardButton"));
+        Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_GET_REWARD_REQ) && Object.FindObjectOfType<UI_RewardPopup>() != null));
     }
 
+    // C5: begin spends a sword (CG_CASTLE_DEFENSE_BEGIN_REQ) and loads the castle-defense stage; giving up
+    // (pause exit, yes) ends it through StageManager's fail, which sends CG_CASTLE_DEFENSE_FINISH_REQ and
+    // opens the result; back in the lobby without swords, enter offers to buy them (message 100).
     [Fact]
-    public void CastleDefenseLobbyOpensAndBeginSendsBeginAndLoadsStage()
+    public void CastleDefenseBeginLoadsStageAndFinishOpensResult()
     {
-        using var host = ToMode("OnClickCastleDefenseEnter", GameModeLobby.LobbyMode.CastleDefenseLobby, out var state);
+        using var host = ToMode("OnClickCastleDefenseEnter", GameModeLobby.LobbyMode.CastleDefenseLobby, out var state, more: p => p.defSword = 1);
         Assert.NotNull(Object.FindObjectOfType<UI_CastleDefenseLobby>());
-        Assert.Equal(5, Singleton<CastleDefenseManager>.Instance.GetSword());
+        Assert.Equal(1, Singleton<CastleDefenseManager>.Instance.GetSword());
         Assert.Contains(Singleton<NetDataManager>.Instance.CastleDefense.unitArray, u => u != null && u.unitNo == 1 && u.slot == 1);
         Assert.True(UIStandIn.Tap("_EnterButton"));
         Assert.True(host.RunUntil(() => InStage("Stage_Defense_001", StageMode.CastleDefense)));
         Assert.True(Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_BEGIN_REQ));
-        host.Frames(300);
-        File.WriteAllText("/tmp/j3/c4-play.txt", Singleton<StageManager>.Instance.GetPlayType() + " " + Singleton<StageManager>.Instance.IsPlaying());
-        Dbg(host, "c4-stage");
+        Assert.Equal(0, Singleton<CastleDefenseManager>.Instance.GetSword());
+        // The stage's waves (the stand-in scene's WaveRoot): reaching wave 1's clear score (DefWaveData)
+        // within its perfect time moves to wave 2 with the Perfect feedback.
+        var sm = Singleton<StageManager>.Instance;
+        Assert.True(host.RunUntil(() => sm.IsPlaying() && sm.GetCurrentWaveInfo() != null, 600));
+        File.WriteAllText("/tmp/j3/w0.txt", sm.GetPlayType() + " " + sm.GetCurrentWaveIndex() + " " + sm.GetCurrentWaveInfo()?.id);
+        sm.AddScore(Singleton<GameDataManager>.Instance.DefWaveDataHandler.GetData(1).clearScore);
+        Assert.True(host.RunUntil(() => sm.GetCurrentWaveIndex() == 1 && Object.FindObjectOfType<UI_DefWaveFeedback>() != null));
+        File.WriteAllText("/tmp/j3/w1.txt", sm.GetPlayType() + " " + sm.GetCurrentWaveIndex() + " " + sm.GetCurrentWaveInfo()?.id);
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickPauseExit")));
-        host.Frames(10); Dbg(host, "c4-exit");
-        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickYes"), 100));
-        host.Frames(200); Dbg(host, "c4-finish");
+        Assert.Equal(Message(1624), ShownMessage());
+        Assert.True(UIStandIn.Tap("OnClickYes"));
+        Assert.True(Singleton<StageManager>.Instance.StagePlayGiveUp);
+        Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_FINISH_REQ) && Object.FindObjectOfType<UI_CastleDefenseResult>() != null));
+        host.Frames(30);
+        Assert.True(UIStandIn.Tap("OnOk"));
+        Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.CastleDefenseLobby)));
+        host.Frames(30);
+        Assert.True(UIStandIn.Tap("_EnterButton"));
+        host.Frames(5);
+        var swords = Singleton<GameDataManager>.Instance.storeDataHandler.FindFirstStoreDataByType(StoreItemType.DefenseSoldier);
+        Assert.Equal(string.Format(Message(100), swords.price), ShownMessage());
     }
 
-    static void Dbg(GameHost host, string name)
-    {
-        var w = new StringWriter(); UIStandIn.Dump(w);
-        w.WriteLine("RECV " + string.Join(" ", host.Server.Received.Select(r => r.opcode)));
-        File.WriteAllText("/tmp/j3/" + name + ".txt", w.ToString());
-    }
-
+    // C6: the boss lobby asks for CG_USER_GAME_DATA_BOSS_REQ and shows the tickets; the deck (UI_BossHeroes)
+    // takes the knight and sends CG_BOSS_UPDATE_DECK_REQ on close; the ranking asks CG_BOSS_GET_RANKING_LIST_REQ;
+    // attack spends a ticket and loads the boss stage, whose clear sends CG_BOSS_FINISH_ATTACK_REQ and opens
+    // UI_BossResult; back in the lobby without tickets, attack offers the ticket; a closed round's reward
+    // (UI_BossChallengeCalculation) sends CG_BOSS_GET_RANKING_REWARD_REQ.
     [Fact]
-    public void BossLobbyOpensWithTicketsAndAttackSpendsTicketAndLoadsStage()
+    public void BossLobbyDeckRankingAttackAndReward()
     {
-        using var host = ToMode("OnClickBossEnter", GameModeLobby.LobbyMode.BossLobby, out var state);
+        using var host = ToMode("OnClickBossEnter", GameModeLobby.LobbyMode.BossLobby, out var state, heroSlot: 0);
         var ui = Object.FindObjectOfType<UI_BossLobby>();
         Assert.True(host.RunUntil(() => ui.labelBossTicket.text.StartsWith("3/")));
         Assert.True(Sent(host, ePacketOpcode.CG_USER_GAME_DATA_BOSS_REQ));
+        Assert.True(UIStandIn.Tap("OnClickDeck"));
+        host.Frames(30);
+        host.RunUntil(() => UIStandIn.Tap("OnTouch"), 30); host.Frames(10);
+        var card = GameObject.Find("Unit_1").GetComponent<UI_UnitCard>();
+        var slot = GameObject.Find("Active_1").GetComponent<UI_UnitCard>();
+        card.OnNotify_Press();
+        UnitCardDragManager.Instance.OnEquipCardListener(card, slot);
+        host.Frames(10);
+        Assert.True(UIStandIn.Tap("BossHeroes/OnClose"));
+        Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_BOSS_UPDATE_DECK_REQ)));
+        host.Frames(10);
+        lock (state) Assert.Contains(state.Player.bossDeck, d => d.unitNo == 1);
+        Assert.True(UIStandIn.Tap("OnClickRanking"));
+        Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_BOSS_GET_RANKING_LIST_REQ) && Object.FindObjectOfType<UI_BossRanking>() != null));
+        host.Frames(10);
+        Assert.True(UIStandIn.Tap("BossRanking/OnClose"));
+        host.Frames(10);
         Assert.True(host.RunUntil(() => UIStandIn.Tap("_AttackButton")));
         Assert.True(host.RunUntil(() => InStage("Stage_Boss_001", StageMode.Boss)));
         Assert.True(Sent(host, ePacketOpcode.CG_BOSS_BEGIN_ATTACK_REQ));
         Assert.Equal(2, Singleton<BossManager>.Instance.GetBossTicket());
         host.Frames(30);
         Singleton<StageManager>.Instance.Invoke("StageClear", 0f);
-        host.Frames(200); Dbg(host, "c6-finish");
+        Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_BOSS_FINISH_ATTACK_REQ) && Object.FindObjectOfType<UI_BossResult>() != null));
+        host.Frames(30);
+        lock (state) state.Player.bossTicket = 0;
+        Assert.True(UIStandIn.Tap("OnClickCancel"));
+        Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.BossLobby) && Singleton<BossManager>.Instance.GetBossTicket() == 0));
+        host.RunUntil(() => UIStandIn.Tap("OnTouch"), 30);
+        host.Frames(30);
+        Assert.True(UIStandIn.Tap("_AttackButton"));
+        host.Frames(5);
+        var ticket = Singleton<GameDataManager>.Instance.storeDataHandler.FindFirstStoreDataByType(StoreItemType.BossTicket);
+        Assert.StartsWith(Singleton<GameDataManager>.Instance.textDataHandler.GetText(448, ticket.price), ShownMessage());
+        Assert.True(UIStandIn.Tap("OnClickNo"));
+        // The round closes: the lobby's data shows the pending reward; the lobby button then opens the calculation.
+        lock (state) state.Player.bossNeedCal[1] = true;
+        Assert.True(UIStandIn.Tap("OnModeSelect"));
+        Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.MainLobby)));
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickBossEnter")));
+        Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.BossLobby) && Singleton<NetDataManager>.Instance.Boss.needCalOriginalBoss));
+        Assert.True(UIStandIn.Tap("OnModeSelect"));
+        Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.MainLobby)));
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickBossEnter")));
+        Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_BossChallengeCalculation>() != null));
+        host.Frames(10);
+        Assert.True(UIStandIn.Tap("OnClickOriginalReward"));
+        Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_BOSS_GET_RANKING_REWARD_REQ) && Object.FindObjectOfType<UI_RewardPopup>() != null));
     }
 
+    // C7: the score-challenge lobby asks CG_USER_GAME_DATA_GAMBLE_REQ and shows the best score and the reward
+    // grade (top percent); start sends CG_GAMBLE_BEGIN_REQ and loads the stage; exit (yes) sends
+    // CG_GAMBLE_FINISH_REQ and opens the result; after the week closes, the lobby button opens the
+    // calculation, whose OK sends CG_GAMBLE_GET_REWARD_REQ and shows the reward popup.
     [Fact]
-    public void ScoreChallengeLobbyShowsBestScoreAndBeginLoadsStage()
+    public void ScoreChallengeBeginFinishAndWeeklyReward()
     {
-        using var host = ToMainLobby(out var state);
-        lock (state) state.Player.gambleBestScore = 4321;
+        using var host = ToMainLobby(out var state, more: p => { p.gambleBestScore = 4321; p.gambleRank = 1; });
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickScoreChallengeEnter")));
         Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.ScoreChallengeLobby)));
         host.RunUntil(() => UIStandIn.Tap("OnTouch"), 60);
         var ui = Object.FindObjectOfType<UI_GambleLobby>();
         Assert.True(host.RunUntil(() => ui.labelBestScore.text == "4,321"));
+        Assert.Equal(Singleton<GameDataManager>.Instance.textDataHandler.GetText(10041, 1L), ui.labelRank.text);
+        Assert.Equal(GambleRewardGrade.Grade1, Singleton<GambleManager>.Instance.GetRewardGradeByPercent((int)Singleton<NetDataManager>.Instance.Gamble.percent));
+        Assert.True(Sent(host, ePacketOpcode.CG_USER_GAME_DATA_GAMBLE_REQ));
         Assert.True(host.RunUntil(() => UIStandIn.Tap("_EnterButton")));
         Assert.True(host.RunUntil(() => InStage("Stage_Gamble_001", StageMode.Gamble)));
         Assert.True(Sent(host, ePacketOpcode.CG_GAMBLE_BEGIN_REQ));
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickPauseExit")));
-        host.Frames(10); Dbg(host, "c7-exit");
-        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickYes"), 100));
-        host.Frames(200); Dbg(host, "c7-finish");
+        Assert.Equal(Message(1624), ShownMessage());
+        Assert.True(UIStandIn.Tap("OnClickYes"));
+        Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_GAMBLE_FINISH_REQ) && Object.FindObjectOfType<UI_GambleResult>() != null));
+        host.Frames(10);
+        Assert.True(UIStandIn.Tap("GambleResult/OnClickOk"));
+        Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.ScoreChallengeLobby)));
+        host.RunUntil(() => UIStandIn.Tap("OnTouch"), 60);
+        host.Frames(10);
+        lock (state) state.Player.gambleNeedCal = true;
+        Assert.True(UIStandIn.Tap("OnModeSelect"));
+        Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.MainLobby)));
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickScoreChallengeEnter")));
+        Assert.True(host.RunUntil(() => Singleton<NetDataManager>.Instance.Gamble.needCal));
+        Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.ScoreChallengeLobby)));
+        Assert.True(UIStandIn.Tap("OnModeSelect"));
+        Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.MainLobby)));
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickScoreChallengeEnter")));
+        Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_ScoreChallengeCalculation>() != null));
+        host.Frames(10);
+        Assert.True(UIStandIn.Tap("ScoreChallengeCalculation/OnClickOk"));
+        Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_GAMBLE_GET_REWARD_REQ) && Object.FindObjectOfType<UI_RewardPopup>() != null));
     }
+
 }
 
 // C5 and C7 rules through the game's own classes, in a started program (engine and data tables loaded).

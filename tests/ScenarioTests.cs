@@ -12,11 +12,15 @@ public class ScenarioTests
         // Under the test runner the server cannot find the data tables from its own folder.
         host.Server.DataDir = Path.Combine(host.Root, "Resources", "7.GameDatas");
         setup?.Invoke(host.Server.State.Player);
-        Assert.True(host.RunUntil(() => UIStandIn.Tap("TouchToStart")));
-        Assert.True(host.RunUntil(() => UIStandIn.Type("inputAccount", name)));
-        Assert.True(host.RunUntil(() => UIStandIn.Tap("buttonCreate")));
-        Assert.True(host.RunUntil(() => UIStandIn.Tap("buttonNicknameConfirm")));
-        Assert.True(host.RunUntil(LoginTests.InLobby));
+        try
+        {
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("TouchToStart")));
+            Assert.True(host.RunUntil(() => UIStandIn.Type("inputAccount", name)));
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("buttonCreate")));
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("buttonNicknameConfirm")));
+            Assert.True(host.RunUntil(LoginTests.InLobby));
+        }
+        catch { host.Dispose(); throw; }
         return host;
     }
 
@@ -38,14 +42,18 @@ public class ScenarioTests
         Assert.True(host.RunUntil(() => View<UI_StageEnter>() != null));
     }
 
-    // After CG_SCENARIO_BEGIN_STAGE_RES the stage scene loads when the zoom clip of the select-stage camera
-    // ends; the engine stand-in plays no clip events, so the test sends that clip's event.
+    // After CG_SCENARIO_BEGIN_STAGE_RES the stage scene loads (from the lobby, when the select-stage camera's
+    // Zoom_01 clip sends its end event).
     static void BeginStage(GameHost host, string scene)
     {
+        int begun = host.Server.Received.Count(r => r.Item1 == 10500);
+        string loaded = null;
+        System.Action<string> onLoaded = n => loaded = n;
+        UnityEngine.StandIn.EngineLoop.SceneLoaded += onLoaded;
         Assert.True(UIStandIn.Tap("OnEnterStage"));
-        Assert.True(host.RunUntil(() => Sent(host, 10500) && View<UI_StageEnter>() == null));
-        UIManager.Instance.uiSelectStage3dCamera.SendMessage("OnAnimationComplete");
-        Assert.True(host.RunUntil(() => Application.loadedLevelName == scene && GameFramework.Instance.GetGameModeType() == GameModeType.Stage));
+        Assert.True(host.RunUntil(() => host.Server.Received.Count(r => r.Item1 == 10500) > begun && View<UI_StageEnter>() == null));
+        Assert.True(host.RunUntil(() => loaded == scene && GameFramework.Instance.GetGameModeType() == GameModeType.Stage));
+        UnityEngine.StandIn.EngineLoop.SceneLoaded -= onLoaded;
     }
 
     // C8: the lobby's first-visit tutorial runs its box step and its completion step; once stage 1 has been
@@ -142,27 +150,71 @@ public class ScenarioTests
         Assert.True(host.RunUntil(() => View<UI_VictoryCondition>() != null));
     }
 
-    [Fact]
-    public void Explore()
+    // The stage HUD: the victory condition closes, then the start button starts play.
+    static void StartPlay(GameHost host)
     {
-        var log = new StreamWriter("/tmp/j4-explore.log") { AutoFlush = true };
-        System.Console.SetError(log);
-        using var host = SignUp("Hero1", p => { p.stages[0].bestClearingTypeEver = 3; });
-        host.Out = log;
+        Assert.True(host.RunUntil(() => View<UI_VictoryCondition>() != null));
+        Assert.True(UIStandIn.Tap("OnClose"));
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnStartGame")));
+        Assert.True(host.RunUntil(() => StageManager.Instance.IsPlaying()));
+    }
+
+    static int LastClearingType(GameHost host) =>
+        System.Text.Json.JsonDocument.Parse(host.Server.Received.Last(r => r.Item1 == 10510).Item2).RootElement.GetProperty("clearingType").GetInt32();
+
+    // C3: the stand-in Stage_001 scene holds the Stage and launcher objects. An item slot sends
+    // CG_SCENARIO_USE_ITEM_REQ. Declining reinforcement fails the stage: CG_SCENARIO_FINISH_STAGE_REQ carries
+    // clearing type 0 and its handler opens UI_Defeat; retry begins the stage again; a clear with the hero
+    // score sends clearing type 2 and the handler opens UI_Victory.
+    [Fact]
+    public void StageFinishSendsClearingGradeAndHandlerOpensDefeatThenVictory()
+    {
+        using var host = SignUp("Fighter1", p => { p.stages[0].bestClearingTypeEver = 3; p.AddItem(UI_ItemActive.Scenario_ItemRage, 2); });
         OpenStageEnter(host, 1);
         BeginStage(host, "Stage_001");
         Assert.True(host.RunUntil(() => View<UI_Dialog>()?.labelTalk.text.Length > 0));
         Assert.True(UIStandIn.Tap("objectSkip"));
-        Assert.True(host.RunUntil(() => View<UI_VictoryCondition>() != null));
-        host.Frames(60);
-        log.WriteLine("== victory condition");
-        UIStandIn.Tap("OnClose");
-        host.Frames(60);
-        UIStandIn.Dump(log);
-        log.WriteLine("== start " + UIStandIn.Tap("OnStartGame"));
-        host.Frames(30);
+        StartPlay(host);
+        // The rage potion's slot uses the item: CG_SCENARIO_USE_ITEM_REQ, and the server's count drops.
+        Assert.True(UIStandIn.Tap("item1"));
+        Assert.True(host.RunUntil(() => Sent(host, 10502) && host.Server.State.Player.ItemCount(UI_ItemActive.Scenario_ItemRage) == 1));
+        host.Frames(150);
+        StageManager.Instance.OnReinforcementNo();
+        Assert.True(host.RunUntil(() => View<UI_Defeat>() != null));
+        Assert.Equal(0, LastClearingType(host));
+
+        Assert.True(UIStandIn.Tap("OnRetry"));
+        Assert.True(host.RunUntil(() => View<UI_StageEnter>() != null));
+        BeginStage(host, "Stage_001");
+        StartPlay(host);
         StageManager.Instance.SetScore(StageManager.Instance.currentStageData.heroScore);
         StageManager.Instance.PlayForceClear(ScoreType.Hero, true);
-        for (int i = 0; i < 5; i++) { host.Frames(60); log.WriteLine("== " + i); UIStandIn.Dump(log); }
+        Assert.True(host.RunUntil(() => View<UI_Victory>() != null));
+        Assert.Equal(2, LastClearingType(host));
+        Assert.Equal(2, host.Server.State.Player.Stage(1).challengeCount);
+    }
+
+    // C9: credits from the options screen load the credit scene, whose CinematicProcessor opens UI_Cinematic; when
+    // its cutscene ends the lobby loads again. In stage 2 the stand-in scene's CinematicObj chain runs: its start
+    // puts the game camera at the path's start, a dialog plays, and the dialog's end ends the cinematic.
+    [Fact]
+    public void CreditsCinematicAndStageCinematicChain()
+    {
+        using var host = SignUp("Viewer1", p => { p.stages[0].bestClearingTypeEver = 3; p.stages.Add(new StandInServers.UnlockedStage { stageGuid = 2 }); });
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnSetting")));
+        host.Frames(10);
+        Assert.True(UIStandIn.Tap("OnNotify_CHangeTabInfo") && UIStandIn.Tap("OnNotify_Credit"));
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickYes")));
+        Assert.True(host.RunUntil(() => Application.loadedLevelName == "Credit" && View<UI_Cinematic>() != null));
+        Assert.True(host.RunUntil(() => LoginTests.InLobby()));
+
+        OpenStageEnter(host, 2);
+        BeginStage(host, "Stage_002");
+        // Stage 2 first plays its item-guide tutorial box.
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnTouch") || View<UI_Dialog>()?.labelTalk.text.Length > 0));
+        Assert.True(host.RunUntil(() => View<UI_Dialog>()?.labelTalk.text.Length > 0));
+        Assert.Equal(new Vector3(0, 5, -20), CameraManager.Instance.GetGameCamera().transform.position);
+        Assert.True(UIStandIn.Tap("objectSkip"));
+        Assert.True(host.RunUntil(() => View<UI_VictoryCondition>() != null));
     }
 }

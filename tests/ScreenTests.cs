@@ -14,12 +14,26 @@ public class ScreenTests
     static UILabel Label(string name) => Object.FindObjectsOfType<UILabel>().FirstOrDefault(l => l.name == name && l.gameObject.activeInHierarchy);
 
     // The stand-in server reads the client's tables (what a mail's item is) from the checkout's Resources.
-    static GameHost Lobby(string name, out StandInServers.ServerState state)
+    static GameHost Lobby(string name, out StandInServers.ServerState state, StandInServers.ServerState given = null)
     {
         UnityEngine.StandIn.EngineLoop.Reset();
         System.Console.SetError(Errors = new StringWriter());
-        var host = LoginTests.SignUpToLobby(name, out state);
+        Facebook.Unity.FB.LogOut();   // a fresh device: no Facebook session left from an earlier start in this process
+        if (given == null)
+        {
+            var h = LoginTests.SignUpToLobby(name, out state);
+            h.Server.DataDir = Path.Combine(h.Root, "Resources", "7.GameDatas");
+            return h;
+        }
+        // The same sign-up, against servers whose platform state was set up first.
+        var host = new GameHost(Directory.CreateTempSubdirectory("projecta-screens-").FullName, true, state = given) { Out = TextWriter.Null };
         host.Server.DataDir = Path.Combine(host.Root, "Resources", "7.GameDatas");
+        host.Start();
+        Ok(host.RunUntil(() => UIStandIn.Tap("TouchToStart")));
+        Ok(host.RunUntil(() => UIStandIn.Type("inputAccount", name)));
+        Ok(host.RunUntil(() => UIStandIn.Tap("buttonCreate")));
+        Ok(host.RunUntil(() => UIStandIn.Tap("buttonNicknameConfirm")));
+        Ok(host.RunUntil(LoginTests.InLobby));
         return host;
     }
 
@@ -145,5 +159,115 @@ public class ScreenTests
         Ok(host.RunUntil(() => UIStandIn.Tap("OnRequestScroll")));
         Ok(host.RunUntil(() => UIStandIn.Tap("toggleCheck")) && UIStandIn.Tap("rqeuestButton"));
         Ok(host.RunUntil(() => Sent(host, ePacketOpcode.CG_FACEBOOK_FRIEND_REQUEST_SCROLL_REQ)));
+    }
+
+    static void ConnectFacebook(GameHost host)
+    {
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnFriend")));
+        Ok(host.RunUntil(() => UIStandIn.Tap("buttonConnectFb")));
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnClickYes")));
+        Ok(host.RunUntil(() => Screen().Contains("label labelFriendName: StandInFriend2")));
+        Ok(UIStandIn.Tap("OnClose"));
+    }
+
+    // D5: with the Facebook friends in, the achievement ranking lists the friends and the player by
+    // rank, the friend progress map places their portraits, the scenario ranking lists scores and a
+    // stage's entry shows its friend ranking.
+    [Fact]
+    public void D5_Rankings()
+    {
+        using var host = Lobby("Ranker", out var state);
+        ConnectFacebook(host);
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnRanking")));
+        Ok(host.RunUntil(() => Screen().Contains("label labelRanking: 3")));
+        string screen = Screen();
+        Assert.Contains("label labelFriendName: StandInFriend1", screen);
+        Assert.Contains("label labelFriendName: Ranker", screen);
+        Ok(UIStandIn.Tap("OnTabScenFriendProgressRanking"));
+        Ok(host.RunUntil(() => Object.FindObjectsOfType<UITexture>().Count(t => t.name.StartsWith("texFriendUserPic")) >= 2));
+        Ok(UIStandIn.Tap("OnClose"));
+        UIStandIn.Tap("OnTouch");   // the lobby's first-time guide box
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnClickScenarioEnter")));
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnScenarioRanking")));
+        Ok(host.RunUntil(() => Screen().Contains("label labelUserName: StandInFriend2")));
+        Assert.Contains("label labelTotalScore: 1,200", Screen());
+        // A stage's pin on the map opens the stage entry with its friend ranking.
+        host.Frames(60);
+        UIStandIn.Tap("OnTouch");   // the scenario lobby's guide box
+        Ok(host.RunUntil(() => UIStandIn.Tap("Pin")));
+        Ok(host.RunUntil(() => Object.FindObjectOfType<UI_StageRanking>() != null && Screen().Contains("label labelName: StandInFriend1")));
+        Assert.Contains("label labelScore: 1,200", Screen());
+    }
+
+    // D7: the platform's attendance and mission events: the event button shows its "new" badge and
+    // opens the board, the attendance calendar lists its days, a mission reward is claimed through the
+    // platform (the badge goes); the two public-notice pushes run in the scenario lobby's ticker.
+    [Fact]
+    public void D7_EventsAttendanceAndLineNotice()
+    {
+        var given = new StandInServers.ServerState();
+        given.ClientEventsJson = given.AttendEventsJson = "{\"attendevent\":{\"0\":{\"eventidx\":1,\"attendtype\":2,\"maxachievecount\":7,\"userachievecount\":1," +
+            "\"itemnos\":[2,2,2,2,2,2,3],\"itemcounts\":[10,10,10,10,20,20,1],\"sendrewardflag\":true,\"userreceiveflag\":1}}}";
+        given.GroupEventsJson = "{\"1\":{\"groupidx\":1,\"grouptype\":5,\"title\":\"Stand-in mission\",\"info\":\"Clear stages\",\"begindate\":\"2026-01-01T00:00:00Z\"," +
+            "\"enddate\":\"2099-12-31T00:00:00Z\",\"imglink\":\"\",\"eventdoc\":{\"0\":{\"eidx\":11,\"info\":\"Clear stage 1\",\"rewardinfo\":\"10 ruby\"," +
+            "\"missionimglink\":\"http://127.0.0.1:2999/portrait/11.png\",\"usercount\":1,\"eventcount\":1,\"receiveflag\":2}}}}";
+        using var host = Lobby("Eventful", out var state, given);
+        var events = Singleton<NetDataManager>.Instance.ClientEvent;
+        Ok(host.RunUntil(() => events.attendevent.Count > 0 && events.missionevent.Count > 0));
+        // The event button carries the "new" badge while a mission reward waits.
+        Ok(host.RunUntil(() => Screen().Contains("label newEvent: NEW")));
+        Ok(UIStandIn.Tap("buttonEvent"));
+        // The board's first row is the attendance calendar, the second the mission event.
+        Ok(host.RunUntil(() => UIStandIn.Tap("UI Root(Clone)/Camera/topStaticUI/EventListBoard/_OriginSlot(Clone)")));
+        Ok(host.RunUntil(() => Screen().Contains("label _LabelDailyNumber: 7") && Label("_LabelRewardName")?.text == Singleton<GameDataManager>.Instance.itemDataHandler.GetItemData(2).name));
+        Ok(UIStandIn.Tap("OnClickClose"));
+        host.Frames(5);
+        Ok(UIStandIn.Tap("_OriginSlot(Clone)"));
+        Ok(host.RunUntil(() => Label("_LabelContent")?.text == "Clear stage 1" && UIStandIn.Tap("_ReceiveButton")));
+        Ok(host.RunUntil(() => state.ReceivedEvents.Contains(11) && Screen().Contains("tap _ComplateButton (disabled)")));
+        Ok(UIStandIn.Tap("OnClickClose"));
+        host.Frames(5);
+        Ok(UIStandIn.Tap("OnClickClose"));
+        host.Frames(5);
+        Ok(!Screen().Contains("label newEvent: NEW"));
+        UIStandIn.Tap("OnTouch");
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnClickScenarioEnter")));
+        // The scenario lobby's first-time guide box holds the game's time until it is touched.
+        Ok(host.RunUntil(() => Object.FindObjectOfType<UI_ScenarioLobby>() != null));
+        host.Frames(60);
+        Ok(UIStandIn.Tap("OnTouch") && host.RunUntil(() => Time.timeScale == 1f));
+        host.Server.Notify((int)ePacketOpcode.GC_PUBLIC_NOTICE_STAGE_CLEARING_RESULT_MARK_COMPLETED_NFY, new { playerName = "StandInFriend1", stageGuid = 1 });
+        host.Server.Notify((int)ePacketOpcode.GC_PUBLIC_NOTICE_THEME_CLEARING_RESULT_MARK_COMPLETED_NFY, new { playerName = "StandInFriend2", themeGuid = 1 });
+        var pub = Singleton<GameDataManager>.Instance.publicNoticeDataHandler;
+        string stage = pub.GetText((int)EPublicNoticeType.StageClearResultMarkCompleted, "StandInFriend1", Singleton<GameDataManager>.Instance.StageTable.GetStageData(1).name);
+        string theme = pub.GetText((int)EPublicNoticeType.ThemeClearResultMarkCompleted, "StandInFriend2", 1);
+        Ok(host.RunUntil(() => Label("labelNotifyMessage")?.text == stage || Label("labelNotifyMessage")?.text == theme));
+    }
+
+    // D10: Options > account: the signed-up player is linked to the IDP; logging out shows "link",
+    // logging in again (CG_VALRARIX_LOGIN_REQ) finds the IDP already linked to another game account,
+    // which is offered for switching; confirming with the typed word links it (CG_VALRARIX_MAPPING_REQ)
+    // and the game restarts at the title.
+    [Fact]
+    public void D10_IdpLogoutLoginSwitchAndLink()
+    {
+        using var host = Lobby("Linked", out var state);
+        var text = Singleton<GameDataManager>.Instance.textDataHandler;
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnSetting")));
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnNotify_CHangeTabInfo")));
+        Ok(host.RunUntil(() => Label("labelVALRARIX_Connect")?.text == text.GetText(3132)));
+        Ok(UIStandIn.Tap("OnNotify_VALRARIX"));
+        Ok(host.RunUntil(() => Label("labelVALRARIX_Connect").text == text.GetText(3131)));
+        lock (state) state.IdpLinkedAccount = state.Others[2];
+        Ok(UIStandIn.Tap("OnNotify_VALRARIX"));
+        Ok(host.RunUntil(() => Label("labelUserName")?.text == state.Others[2].playerName));
+        Ok(Sent(host, ePacketOpcode.CG_VALRARIX_LOGIN_REQ));
+        Ok(UIStandIn.Tap("OnClickYes"));
+        Ok(host.RunUntil(() => UIStandIn.Type("inputText", text.GetText(54))));
+        Ok(UIStandIn.Tap("OnClickYes"));
+        Ok(host.RunUntil(() => Label("uiMessageLabel")?.text == Message(1601)));
+        Ok(Sent(host, ePacketOpcode.CG_VALRARIX_MAPPING_REQ) && state.IdpLinkedAccount == null);
+        Ok(UIStandIn.Tap("OnClickOk"));
+        Ok(host.RunUntil(() => Application.loadedLevelName == "Title" && Object.FindObjectOfType<UI_Title>() != null));
     }
 }

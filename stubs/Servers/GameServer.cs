@@ -166,6 +166,13 @@ namespace StandInServers
         // The week's castle-defense map (DefRotationMapData) and the score-challenge stage (StageData's Bonus row) when the state names none.
         int CdStage() => P.cdStageNo != 0 ? P.cdStageNo : DataTables.Int(State.Tables.Row("DefRotationMapData", 1), "stageid");
         int GambleStage() => P.gambleStageGuid != 0 ? P.gambleStageGuid : DataTables.Int(State.Tables.Rows("StageData").FirstOrDefault(r => DataTables.Str(r, "stagetype") == "Bonus"), "id");
+        // A boss round's reward groups: the rotation row's two record times (BossAttackRotationData, seconds) and everyone else.
+        object[] BossGroups(int rotation)
+        {
+            var row = State.Tables.Row("BossAttackRotationData", rotation);
+            return new object[] { new { percentage = 10, clearTimeInMillisecs = DataTables.Int(row, "recordtime1") * 1000 },
+                new { percentage = 50, clearTimeInMillisecs = DataTables.Int(row, "recordtime2") * 1000 }, new { percentage = 100, clearTimeInMillisecs = 0 } };
+        }
         int LastStageOrder() => P.stages.Where(s => s.bestClearingTypeEver > 0).Select(s => s.stageGuid).DefaultIfEmpty(0).Max();
 
         // A store row (the client's StoreData): pays its price (ruby) and grants what it names.
@@ -250,9 +257,11 @@ namespace StandInServers
                 string lmid = r.S("lmid");
                 if (string.IsNullOrEmpty(r.S("authtoken2"))) return Err(902); // IDPLOGIN_NO_AUTH_TOKEN
                 P.lmid = lmid;
+                if (State.IdpLinkedAccount is OtherUser o)
+                    return new { bExistAccount = true, userIdx = o.userIdx, playerName = o.playerName, ruby = 0L, lastStageOrderNumber = o.stages.Count, strEncAuth2 = r.S("authtoken2"), legionLevel = (short)1, legionExp = 0, legionGrade = 0 };
                 return new { bExistAccount = false, userIdx = P.userIdx, playerName = P.playerName, ruby = P.ruby, lastStageOrderNumber = LastStageOrder(), strEncAuth2 = r.S("authtoken2"), legionLevel = P.legionLevel, legionExp = P.legionExp, legionGrade = P.legionGrade };
             };
-            h[10068] = r => { P.lmid = r.S("lmid"); return new { }; };
+            h[10068] = r => { P.lmid = r.S("lmid"); State.IdpLinkedAccount = null; return new { }; };
             h[10062] = r =>
             {
                 string code = r.S("code");
@@ -282,13 +291,13 @@ namespace StandInServers
             h[10011] = r => new
             {
                 needCal = P.gambleNeedCal, canPlay = P.gambleCanPlay, rank = P.gambleRank, bestScore = P.gambleBestScore, stageGuid = GambleStage(),
-                accumulatedRuby = P.gambleAccumulatedRuby, remainNextCalSecs = 7L * 86400, remainNextStartSecs = 0L, percent = 0L, rewardRuby = 0L,
+                accumulatedRuby = P.gambleAccumulatedRuby, remainNextCalSecs = 7L * 86400, remainNextStartSecs = 0L, percent = P.gambleRank > 0 ? 1L : 0L /* the only ranked player is in the top 1 % */, rewardRuby = 0L,
                 rewardItemGuid = 0, rewardItemCount = 0, groupList = new object[0],
             };
             h[10013] = r => new
             {
                 leagueNumber = 1, remainingTimeForNextOpenInSecs = 7 * 86400, originalBossRotationGuid = 1, scenarioBossRotationGuid = 1,
-                originalRewardGroupList = new object[0], scenarioRewardGroupList = new object[0], needCalOriginalBoss = P.bossNeedCal[1], needCalScenarioBoss = P.bossNeedCal[2],
+                originalRewardGroupList = BossGroups(1), scenarioRewardGroupList = BossGroups(2), needCalOriginalBoss = P.bossNeedCal[1], needCalScenarioBoss = P.bossNeedCal[2],
                 originalBossLeagueGradeGuid = 1, scenarioBossLeagueGradeGuid = 1, originalBossBestClearTime = P.bossBestClearTime[1], scenarioBossBestClearTime = P.bossBestClearTime[2],
                 originalRank = P.bossBestClearTime[1] > 0 ? 1L : 0L, scenarioRank = P.bossBestClearTime[2] > 0 ? 1L : 0L, originalTotalUserCount = 1L, scenarioTotalUserCount = 1L,
                 deckUnitInfoList = P.bossDeck, bossTicket = P.bossTicket,
@@ -569,9 +578,16 @@ namespace StandInServers
             h[11014] = r =>
             {
                 var u = P.units.FirstOrDefault(x => x.unitNo == r.I("unitNo"));
-                if (u == null) return Err(8);
+                if (u == null) return Err(1006);   // CASTLE_DEFENSE_UNIT_NOT_EXIST
+                // The cost of the next level (DefUnitLevelUpData) in rubies or in level-up stones (the TranscendentalStone item).
+                var cost = State.Tables.Rows("DefUnitLevelUpData").FirstOrDefault(x => DataTables.Int(x, "lv") == u.level + 1);
+                int ruby = r.B("bUseRuby") ? DataTables.Int(cost, "ruby") : 0, stones = r.B("bUseRuby") ? 0 : DataTables.Int(cost, "stone");
+                int stoneGuid = DataTables.Int(State.Tables.Rows("ItemData").FirstOrDefault(x => DataTables.Str(x, "type") == "TranscendentalStone"), "id");
+                if (P.ruby < ruby) return Err(1010);                 // CASTLE_DEFENSE_NOT_ENOUGH_RUBY
+                if (P.ItemCount(stoneGuid) < stones) return Err(1011); // CASTLE_DEFENSE_NOT_ENOUGH_STONE
+                P.ruby -= ruby; P.AddItem(stoneGuid, -stones);
                 u.levelMax++;
-                return new { unitInfo = u, usedRuby = 0L, finalRuby = P.ruby, stoneItem = new ItemInfo(), legionLevel = P.legionLevel, legionExp = P.legionExp, legionGrade = P.legionGrade };
+                return new { unitInfo = u, usedRuby = (long)ruby, finalRuby = P.ruby, stoneItem = new ItemInfo { itemGuid = stoneGuid, itemCount = P.ItemCount(stoneGuid) }, legionLevel = P.legionLevel, legionExp = P.legionExp, legionGrade = P.legionGrade };
             };
             h[11016] = r => { P.cdTutorialFinished = true; return new { }; };
 
@@ -585,7 +601,7 @@ namespace StandInServers
                 P.gambleLastScore = score; P.gambleRank = 1;
                 return new { score, beforeRank = 1L, afterRank = 1L, beforeRankScore = before, afterRankScore = P.gambleBestScore, bRenewalRecord = renewal, beforePercent = 0, afterPercent = 0, groupList = new object[0] };
             };
-            h[11504] = r => { P.gambleNeedCal = false; return new { rank = P.gambleRank, rankScore = P.gambleBestScore, totalUserCount = 1L, finalRuby = P.ruby, percent = 0, rewardRuby = 0L, rewardItemGuid = 0, rewardItemCount = 0, bRewardMail = false, finalItemList = P.ItemList() }; };
+            h[11504] = r => { P.gambleNeedCal = false; return new { rank = P.gambleRank, rankScore = P.gambleBestScore, totalUserCount = 1L, finalRuby = P.ruby, percent = P.gambleRank > 0 ? 1 : 0, rewardRuby = 0L, rewardItemGuid = 0, rewardItemCount = 0, bRewardMail = false, finalItemList = P.ItemList() }; };
 
             // ---- boss ----
             h[12000] = r => { if (P.bossTicket <= 0) return Err(1302); // BOSS_NOT_ENOUGH_TICKET

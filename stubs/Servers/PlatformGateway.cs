@@ -1,5 +1,5 @@
 // Stand-in for the publisher's platform ("Benzene") HTTP gateway and its bootstrap config file: the config
-// (gameserver and patch pointing here), the patch header, mail list and count, events and attendance,
+// (gameserver and patch pointing here), the patch header, the terms pages, mail list and count, events and attendance,
 // notices, logs, push settings, coupons and device-link codes, with the gateway's envelope
 // {"code":n,"data":hex(AES(key, json))}. Shares the player's state with GameServer.
 using System;
@@ -117,6 +117,7 @@ namespace StandInServers
                 if (path.EndsWith("/patch_header_aos.json"))
                     return (200, "application/json", "{\"url\":\"" + BaseUrl + "/patch/" + ResourceVersion + "/\"}");
                 if (path.StartsWith("/notice/") && path.EndsWith(".txt")) return (200, "text/plain", "");
+                if (path.StartsWith("/eula/")) return (200, "text/html", "<html><body>" + path + "</body></html>");   // terms and privacy pages
                 if (path.StartsWith("/portrait/")) return (200, "image/png", null);
                 if (path.StartsWith("/bento/api/")) { Received.Add((path, string.Join("&", form.Select(kv => kv.Key + "=" + kv.Value)))); return (200, "text/plain", "ok"); }
 
@@ -182,6 +183,13 @@ namespace StandInServers
                     {
                         int idx = int.TryParse(Q("eventidx"), out int e) ? e : 0;
                         bool first = State.ReceivedEvents.Add(idx);
+                        // The group events list that reward as received from now on.
+                        if (JsonNode.Parse(State.GroupEventsJson) is JsonObject groups)
+                        {
+                            foreach (var doc in groups.Select(g => g.Value?["eventdoc"] as JsonObject).Where(d => d != null).SelectMany(d => d.Select(x => x.Value)))
+                                if (doc?["eidx"]?.GetValue<int>() == idx) doc["receiveflag"] = 1;
+                            State.GroupEventsJson = groups.ToJsonString();
+                        }
                         return Json(0, "{\"eidx\":" + idx + ",\"receiveflag\":" + (first ? 1 : 0) + "}", key);
                     }
                     case "/event/couponuse":

@@ -133,6 +133,7 @@ namespace StandInServers
         public Dictionary<string, DateTime> DeviceLinkCodes = new Dictionary<string, DateTime>();
         public HashSet<string> UsedCoupons = new HashSet<string>();
         public HashSet<string> ValidCoupons = new HashSet<string> { "STANDIN" };
+        public OtherUser IdpLinkedAccount;   // another game account the platform's IDP login is already linked to (tests set it)
         public HashSet<int> ReceivedEvents = new HashSet<int>();
         public List<string> Logs = new List<string>();
         public string PortraitBaseUrl = "http://127.0.0.1:2999/portrait/";

@@ -1,5 +1,6 @@
-// Stand-in for gree's unity-webview WebViewObject (terms pages): no page is shown; LoadURL reports the page loaded (an empty URL as an error).
+// Stand-in for gree's unity-webview WebViewObject (terms pages): no page is shown; LoadURL fetches the page and reports it loaded, or the fetch error.
 using System;
+using System.Collections;
 using UnityEngine;
 
 public class WebViewObject : MonoBehaviour
@@ -19,6 +20,13 @@ public class WebViewObject : MonoBehaviour
     public void LoadURL(string url)
     {
         if (string.IsNullOrEmpty(url)) m_error?.Invoke("empty url");
-        else m_loaded?.Invoke(url);
+        else StartCoroutine(Fetch(url));
+    }
+
+    IEnumerator Fetch(string url)
+    {
+        var w = new WWW(url);
+        yield return w;
+        if (string.IsNullOrEmpty(w.error)) m_loaded?.Invoke(url); else m_error?.Invoke(w.error);
     }
 }

@@ -95,6 +95,7 @@ namespace UnityEngine.StandIn
             Each("FixedUpdate");
             TickCoroutines(2);
             Each("Update");
+            Animator.FireDueEvents();
             foreach (var e in s_invokes.ToArray())
             {
                 if (!s_invokes.Contains(e) || s_time < e.due) continue;

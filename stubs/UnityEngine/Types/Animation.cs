@@ -10,11 +10,15 @@ namespace UnityEngine
 
     public class Motion : Object { }
 
+    [Serializable] public sealed class AnimationEvent { public float time; public string functionName = ""; }
+
     public sealed class AnimationClip : Motion
     {
         [SerializeField] float m_Length = 1f;
+        [SerializeField] AnimationEvent[] m_Events = new AnimationEvent[0];
         public AnimationClip() { }
         public float length => m_Length;
+        public AnimationEvent[] events => m_Events ?? new AnimationEvent[0];
         public WrapMode wrapMode { get; set; }
         public void SampleAnimation(GameObject go, float time) { }
     }
@@ -170,8 +174,19 @@ namespace UnityEngine
         }
         float Norm => float.IsNaN(m_stateStart) ? 0f : m_stateNorm + (Now - m_stateStart) * m_speed / StateLength();
         void Fold() { if (float.IsNaN(m_stateStart)) m_stateStart = Now; m_stateNorm = Norm; m_stateStart = Now; }
+        // Clip events of the entered state are sent to this object (SendMessage) when the state's time reaches them.
+        static readonly List<(Animator a, float due, string fn)> s_events = new List<(Animator, float, string)>();
+        internal static void FireDueEvents()
+        {
+            foreach (var e in s_events.ToArray())
+                if (IsNull(e.a)) s_events.Remove(e);
+                else if (e.a.Now >= e.due) { s_events.Remove(e); if (e.a.isActiveAndEnabled) e.a.gameObject.SendMessage(e.fn, SendMessageOptions.DontRequireReceiver); }
+        }
         void Enter(string name, int hash, float normalizedTime)
         {
+            s_events.RemoveAll(e => e.a == this);
+            if (m_Controller != null && name != null) foreach (var c in m_Controller.animationClips)
+                if (c != null && c.name == name) foreach (var ev in c.events) s_events.Add((this, Now + (ev.time - (float.IsNaN(normalizedTime) || float.IsInfinity(normalizedTime) ? 0f : normalizedTime * StateLength())) / Math.Max(m_speed, 0.0001f), ev.functionName));
             m_stateName = name ?? "";
             m_stateHash = name != null ? StringToHash(name) : hash;
             m_stateFull = name != null ? StringToHash("Base Layer." + name) : hash;
@@ -212,7 +227,13 @@ namespace UnityEngine
             m_params[id] = (n, t, v);
         }
         float Get(int id) => m_params.TryGetValue(id, out var p) ? p.value : 0f;
-        public void SetBool(string name, bool v) => Set(name, StringToHash(name), AnimatorControllerParameterType.Bool, v ? 1 : 0);
+        // As for triggers, a bool turned on enters the state of its name when the controller has a clip of that name.
+        public void SetBool(string name, bool v)
+        {
+            bool was = GetBool(name);
+            Set(name, StringToHash(name), AnimatorControllerParameterType.Bool, v ? 1 : 0);
+            if (v && !was && m_Controller != null && Array.Exists(m_Controller.animationClips, c => c != null && c.name == name)) Enter(name, 0, 0f);
+        }
         public bool GetBool(string name) => Get(StringToHash(name)) != 0;
         public void SetInteger(string name, int v) => Set(name, StringToHash(name), AnimatorControllerParameterType.Int, v);
         public int GetInteger(string name) => (int)Get(StringToHash(name));
