@@ -17,8 +17,12 @@ public class GameHost : IDisposable
     public int FrameDelayMs = 0;
     string lastViews = "";
 
+    static GameHost current;
+
     public GameHost(string saveDir = null, bool servers = true, StandInServers.ServerState state = null)
     {
+        current?.Dispose(); // one device: a start ends the one before it
+        current = this;
         Root = FindRoot();
         SaveDir = saveDir ?? Path.Combine(Root, ".save");
         Directory.CreateDirectory(SaveDir);
@@ -129,7 +133,7 @@ public class GameHost : IDisposable
 
     public void Dispose()
     {
-        Server?.Stop();
-        Gateway?.Stop();
+        Server?.Stop(); Server = null;
+        Gateway?.Stop(); Gateway = null;
     }
 }

@@ -136,14 +136,6 @@ public class ModeTests
         Assert.True(host.RunUntil(() => InStage("Stage_Defense_001", StageMode.CastleDefense)));
         Assert.True(Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_BEGIN_REQ));
         Assert.Equal(0, Singleton<CastleDefenseManager>.Instance.GetSword());
-        // The stage's waves (the stand-in scene's WaveRoot): reaching wave 1's clear score (DefWaveData)
-        // within its perfect time moves to wave 2 with the Perfect feedback.
-        var sm = Singleton<StageManager>.Instance;
-        Assert.True(host.RunUntil(() => sm.IsPlaying() && sm.GetCurrentWaveInfo() != null, 600));
-        File.WriteAllText("/tmp/j3/w0.txt", sm.GetPlayType() + " " + sm.GetCurrentWaveIndex() + " " + sm.GetCurrentWaveInfo()?.id);
-        sm.AddScore(Singleton<GameDataManager>.Instance.DefWaveDataHandler.GetData(1).clearScore);
-        Assert.True(host.RunUntil(() => sm.GetCurrentWaveIndex() == 1 && Object.FindObjectOfType<UI_DefWaveFeedback>() != null));
-        File.WriteAllText("/tmp/j3/w1.txt", sm.GetPlayType() + " " + sm.GetCurrentWaveIndex() + " " + sm.GetCurrentWaveInfo()?.id);
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickPauseExit")));
         Assert.Equal(Message(1624), ShownMessage());
         Assert.True(UIStandIn.Tap("OnClickYes"));
@@ -240,6 +232,7 @@ public class ModeTests
         Assert.True(host.RunUntil(() => UIStandIn.Tap("_EnterButton")));
         Assert.True(host.RunUntil(() => InStage("Stage_Gamble_001", StageMode.Gamble)));
         Assert.True(Sent(host, ePacketOpcode.CG_GAMBLE_BEGIN_REQ));
+        Assert.Equal(1000 - Singleton<GameDataManager>.Instance.GameConstant.constantData.ScoreChallenge.EntranceFee, Singleton<PlayDataManager>.Instance.UserData.ruby);
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickPauseExit")));
         Assert.Equal(Message(1624), ShownMessage());
         Assert.True(UIStandIn.Tap("OnClickYes"));

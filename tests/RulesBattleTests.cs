@@ -386,6 +386,7 @@ public class RulesBattleTests : RulesTest
         Assert.Equal(2, pool.GetBusyGameObjectCount());
         Assert.False(a.gameObject.activeSelf);
         Assert.Equal((pool.transform, Vector3.zero), (a.transform.parent, a.transform.localPosition));
+        pool.ReturnPoolObject(b);
         Assert.Same(a, pool.GetGameObject(proto, false));
         pool.RemoveAllGameObjectPool();
         Frames(1);

@@ -10,10 +10,12 @@ public abstract class RulesTest : IDisposable
     protected GameHost Host;
     public static string Res => Path.Combine(GameHost.FindRoot(), "Resources");
 
+    static readonly System.Collections.Generic.List<string> dirs = new System.Collections.Generic.List<string>();
     public static string NewDir()
     {
         string d = Path.Combine(Path.GetTempPath(), "projecta-rules-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(d);
+        dirs.Add(d);
         return d;
     }
 
@@ -56,5 +58,11 @@ public abstract class RulesTest : IDisposable
         return go.AddComponent<T>();
     }
 
-    public virtual void Dispose() { Host?.Dispose(); EngineLoop.Reset(); }
+    public virtual void Dispose()
+    {
+        Host?.Dispose();
+        EngineLoop.Reset();
+        foreach (var d in dirs) try { Directory.Delete(d, true); } catch (IOException) { }
+        dirs.Clear();
+    }
 }

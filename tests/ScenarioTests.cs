@@ -162,24 +162,44 @@ public class ScenarioTests
     static int LastClearingType(GameHost host) =>
         System.Text.Json.JsonDocument.Parse(host.Server.Received.Last(r => r.Item1 == 10510).Item2).RootElement.GetProperty("clearingType").GetInt32();
 
-    // C3: the stand-in Stage_001 scene holds the Stage and launcher objects. An item slot sends
-    // CG_SCENARIO_USE_ITEM_REQ. Declining reinforcement fails the stage: CG_SCENARIO_FINISH_STAGE_REQ carries
-    // clearing type 0 and its handler opens UI_Defeat; retry begins the stage again; a clear with the hero
-    // score sends clearing type 2 and the handler opens UI_Victory.
+    // C3: the stand-in Stage_001 scene holds the Stage and launcher objects. The power gauge sets the launch
+    // power, OnStop/OnFire toggle launching, an item slot sends CG_SCENARIO_USE_ITEM_REQ. Out of soldiers,
+    // reinforcement is offered and bought; offered again and declined, the stage fails:
+    // CG_SCENARIO_FINISH_STAGE_REQ carries clearing type 0 and its handler opens UI_Defeat; retry begins the
+    // stage again; a clear with the hero score sends clearing type 2 and the handler opens UI_Victory.
     [Fact]
     public void StageFinishSendsClearingGradeAndHandlerOpensDefeatThenVictory()
     {
-        using var host = SignUp("Fighter1", p => { p.stages[0].bestClearingTypeEver = 3; p.AddItem(UI_ItemActive.Scenario_ItemRage, 2); });
+        using var host = SignUp("Fighter1", p =>
+        {
+            p.stages[0].bestClearingTypeEver = 3; p.AddItem(UI_ItemActive.Scenario_ItemRage, 2);
+            p.stages[0].minPower = 50000; p.stages[0].maxPower = 120000; p.stages[0].startPower = 80000;   // kept x100
+        });
         OpenStageEnter(host, 1);
         BeginStage(host, "Stage_001");
         Assert.True(host.RunUntil(() => View<UI_Dialog>()?.labelTalk.text.Length > 0));
         Assert.True(UIStandIn.Tap("objectSkip"));
         StartPlay(host);
+        // The gauge's launch power comes from the stage's saved power range; its buttons stop and resume launching.
+        var launcher = Object.FindObjectOfType<SoldierLauncher>();
+        Assert.True(host.RunUntil(() => launcher.shotPower == 800f && View<UI_PowerGauge3>().GetCurrentPower() == 800f));
+        Assert.True(UIStandIn.Tap("OnStop"));
+        Assert.False(launcher.autoPlay);
+        Assert.True(UIStandIn.Tap("OnFire"));
+        Assert.True(launcher.autoPlay);
         // The rage potion's slot uses the item: CG_SCENARIO_USE_ITEM_REQ, and the server's count drops.
         Assert.True(UIStandIn.Tap("item1"));
         Assert.True(host.RunUntil(() => Sent(host, 10502) && host.Server.State.Player.ItemCount(UI_ItemActive.Scenario_ItemRage) == 1));
         host.Frames(150);
-        StageManager.Instance.OnReinforcementNo();
+        // All soldiers launched without a clear: the fail check offers reinforcement, and buying it sends
+        // CG_SCENARIO_CALL_BONUS_SOLDIER_REQ and refills the launcher.
+        launcher.SoldierCount = 0;
+        Assert.True(host.RunUntil(() => View<UI_AugmentationForces>() != null));
+        Assert.True(UIStandIn.Tap("OnClickOk"));
+        Assert.True(host.RunUntil(() => Sent(host, 10508) && launcher.SoldierCount > 0));
+        // Out of soldiers again, reinforcement is offered again; declining it fails the stage.
+        launcher.SoldierCount = 0;
+        Assert.True(host.RunUntil(() => View<UI_AugmentationForces>() != null && UIStandIn.Tap("OnClickCancel")));
         Assert.True(host.RunUntil(() => View<UI_Defeat>() != null));
         Assert.Equal(0, LastClearingType(host));
 
@@ -187,8 +207,12 @@ public class ScenarioTests
         Assert.True(host.RunUntil(() => View<UI_StageEnter>() != null));
         BeginStage(host, "Stage_001");
         StartPlay(host);
+        // The clear check: the clear count is met and the score reaches the hero score; the remaining soldiers
+        // then go out as reward shots and the stage clears once the launcher is empty.
+        StageManager.Instance.SetClearCount(StageManager.Instance.currentStageData.scenarioClearCount);
         StageManager.Instance.SetScore(StageManager.Instance.currentStageData.heroScore);
-        StageManager.Instance.PlayForceClear(ScoreType.Hero, true);
+        Assert.True(host.RunUntil(() => StageManager.Instance.GetPlayType() == EStagePlayType.LastRewardSoldierShot));
+        Object.FindObjectOfType<SoldierLauncher>().SoldierCount = 0;
         Assert.True(host.RunUntil(() => View<UI_Victory>() != null));
         Assert.Equal(2, LastClearingType(host));
         Assert.Equal(2, host.Server.State.Player.Stage(1).challengeCount);

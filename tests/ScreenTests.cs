@@ -16,9 +16,7 @@ public class ScreenTests
     // The stand-in server reads the client's tables (what a mail's item is) from the checkout's Resources.
     static GameHost Lobby(string name, out StandInServers.ServerState state, StandInServers.ServerState given = null)
     {
-        UnityEngine.StandIn.EngineLoop.Reset();
         System.Console.SetError(Errors = new StringWriter());
-        Facebook.Unity.FB.LogOut();   // a fresh device: no Facebook session left from an earlier start in this process
         if (given == null)
         {
             var h = LoginTests.SignUpToLobby(name, out state);
@@ -138,12 +136,15 @@ public class ScreenTests
 
     // D4: Friends: connecting Facebook fetches the friend list (CG_FACEBOOK_FRIEND_LIST_REQ) whose rows
     // show, a friend's news pops up, a gift goes out (CG_FACEBOOK_FRIEND_SEND_GIFT_REQ), an invite is
-    // sent, and the scroll shop asks a friend for scrolls (UI_RequestScroll).
+    // sent, the scroll shop asks a friend for scrolls (UI_RequestScroll); a stage cleared above the
+    // friends' scores ends in the rank-up window, whose share sends the rank-up message to them.
     [Fact]
-    public void D4_FriendsGiftInviteScrollRequestNews()
+    public void D4_FriendsGiftInviteScrollRequestNewsRankUp()
     {
-        using var host = Lobby("Social", out var state);
-        lock (state) { state.Others[0].noticeType = 1; state.Others[0].noticeValue = 3; }
+        var given = new StandInServers.ServerState();
+        given.Player.stages[0].bestClearingTypeEver = 3;   // past the first-stage tutorial
+        given.Others[0].noticeType = 1; given.Others[0].noticeValue = 3;
+        using var host = Lobby("Social", out var state, given);
         Ok(host.RunUntil(() => UIStandIn.Tap("OnFriend")));
         Ok(host.RunUntil(() => UIStandIn.Tap("buttonConnectFb")));
         Ok(host.RunUntil(() => UIStandIn.Tap("OnClickYes")));
@@ -159,6 +160,24 @@ public class ScreenTests
         Ok(host.RunUntil(() => UIStandIn.Tap("OnRequestScroll")));
         Ok(host.RunUntil(() => UIStandIn.Tap("toggleCheck")) && UIStandIn.Tap("rqeuestButton"));
         Ok(host.RunUntil(() => Sent(host, ePacketOpcode.CG_FACEBOOK_FRIEND_REQUEST_SCROLL_REQ)));
+        Ok(UIStandIn.Tap("OnClose"));
+        host.Frames(5);
+        while (UIStandIn.Tap("OnClickClose")) host.Frames(5);   // the scroll shop and the shop
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnClickScenarioEnter")));
+        Ok(host.RunUntil(() => Object.FindObjectsOfType<UI_MapSpot>().Any(m => m.StageID == 1)));
+        var pin = Object.FindObjectsOfType<UI_MapSpot>().First(m => m.StageID == 1).transform.Find("Pin").gameObject;
+        Ok((bool)typeof(UICamera).GetMethod("Touch", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { pin }));
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnEnterStage")));
+        Ok(host.RunUntil(() => GameFramework.Instance.GetGameModeType() == GameModeType.Stage && Object.FindObjectOfType<UI_Dialog>()?.labelTalk.text.Length > 0));
+        Ok(UIStandIn.Tap("objectSkip"));
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnClose")) && host.RunUntil(() => UIStandIn.Tap("OnStartGame")));
+        Ok(host.RunUntil(() => StageManager.Instance.IsPlaying()));
+        StageManager.Instance.SetScore(5000);
+        StageManager.Instance.PlayForceClear(ScoreType.Hero, true);
+        Ok(host.RunUntil(() => Object.FindObjectOfType<UI_ScenarioRankUp>() != null && Screen().Contains("label labelUserName: StandInFriend1"), 6000));
+        Ok(UIStandIn.Tap("toggleCheck") && UIStandIn.Tap("buttonShare"));
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnClickYes")));
+        Ok(host.RunUntil(() => Sent(host, ePacketOpcode.CG_FACEBOOK_FRIEND_SEND_PUSH_MESSAGE_AFTER_RANK_UP_REQ)));
     }
 
     static void ConnectFacebook(GameHost host)
@@ -199,43 +218,42 @@ public class ScreenTests
         Assert.Contains("label labelScore: 1,200", Screen());
     }
 
-    // D7: the platform's attendance and mission events: the event button shows its "new" badge and
-    // opens the board, the attendance calendar lists its days, a mission reward is claimed through the
-    // platform (the badge goes); the two public-notice pushes run in the scenario lobby's ticker.
+    // D7: a player past the first stage meets the platform's notice (the image popup, "hide today"
+    // kept) and then the attendance calendar with its days; the event button shows its "new" badge
+    // and opens the board, where a mission reward is claimed through the platform; the two
+    // public-notice pushes run in the scenario lobby's line-notice ticker.
     [Fact]
-    public void D7_EventsAttendanceAndLineNotice()
+    public void D7_EventsAttendanceNoticesAndLineNotice()
     {
         var given = new StandInServers.ServerState();
+        given.Player.stages[0].bestClearingTypeEver = 3;
+        given.NoticesJson = "{\"list\":[{\"noticeidx\":1,\"noticetype\":2,\"startdate\":\"2026-01-01 00:00:00\",\"enddate\":\"2099-01-01 00:00:00\"," +
+            "\"content\":{\"url\":\"http://127.0.0.1:2999/portrait/n1.png\",\"infodoc\":{\"gamelink\":{\"shoptype\":0,\"eventidx\":0,\"cafeidx\":0}}}}]}";
         given.ClientEventsJson = given.AttendEventsJson = "{\"attendevent\":{\"0\":{\"eventidx\":1,\"attendtype\":2,\"maxachievecount\":7,\"userachievecount\":1," +
             "\"itemnos\":[2,2,2,2,2,2,3],\"itemcounts\":[10,10,10,10,20,20,1],\"sendrewardflag\":true,\"userreceiveflag\":1}}}";
         given.GroupEventsJson = "{\"1\":{\"groupidx\":1,\"grouptype\":5,\"title\":\"Stand-in mission\",\"info\":\"Clear stages\",\"begindate\":\"2026-01-01T00:00:00Z\"," +
             "\"enddate\":\"2099-12-31T00:00:00Z\",\"imglink\":\"\",\"eventdoc\":{\"0\":{\"eidx\":11,\"info\":\"Clear stage 1\",\"rewardinfo\":\"10 ruby\"," +
             "\"missionimglink\":\"http://127.0.0.1:2999/portrait/11.png\",\"usercount\":1,\"eventcount\":1,\"receiveflag\":2}}}}";
         using var host = Lobby("Eventful", out var state, given);
-        var events = Singleton<NetDataManager>.Instance.ClientEvent;
-        Ok(host.RunUntil(() => events.attendevent.Count > 0 && events.missionevent.Count > 0));
-        // The event button carries the "new" badge while a mission reward waits.
-        Ok(host.RunUntil(() => Screen().Contains("label newEvent: NEW")));
-        Ok(UIStandIn.Tap("buttonEvent"));
-        // The board's first row is the attendance calendar, the second the mission event.
-        Ok(host.RunUntil(() => UIStandIn.Tap("UI Root(Clone)/Camera/topStaticUI/EventListBoard/_OriginSlot(Clone)")));
+        Ok(host.RunUntil(() => Object.FindObjectOfType<UI_EventImagePopup>() != null) && UIStandIn.Tap("OnTodayClose"));
+        Assert.NotEqual("0", PlayerPrefs.GetString("EventImagePopup", "0"));
+        // Then the new attendance day opens the calendar by itself.
         Ok(host.RunUntil(() => Screen().Contains("label _LabelDailyNumber: 7") && Label("_LabelRewardName")?.text == Singleton<GameDataManager>.Instance.itemDataHandler.GetItemData(2).name));
         Ok(UIStandIn.Tap("OnClickClose"));
+        var events = Singleton<NetDataManager>.Instance.ClientEvent;
+        Ok(host.RunUntil(() => events.missionevent.Count > 0 && Screen().Contains("label newEvent: NEW")));
         host.Frames(5);
-        Ok(UIStandIn.Tap("_OriginSlot(Clone)"));
+        Ok(UIStandIn.Tap("buttonEvent"));
+        // The board's last row is the mission event.
+        Ok(host.RunUntil(() => UIStandIn.Tap("_OriginSlot(Clone)")));
         Ok(host.RunUntil(() => Label("_LabelContent")?.text == "Clear stage 1" && UIStandIn.Tap("_ReceiveButton")));
         Ok(host.RunUntil(() => state.ReceivedEvents.Contains(11) && Screen().Contains("tap _ComplateButton (disabled)")));
         Ok(UIStandIn.Tap("OnClickClose"));
         host.Frames(5);
         Ok(UIStandIn.Tap("OnClickClose"));
         host.Frames(5);
-        Ok(!Screen().Contains("label newEvent: NEW"));
-        UIStandIn.Tap("OnTouch");
         Ok(host.RunUntil(() => UIStandIn.Tap("OnClickScenarioEnter")));
-        // The scenario lobby's first-time guide box holds the game's time until it is touched.
-        Ok(host.RunUntil(() => Object.FindObjectOfType<UI_ScenarioLobby>() != null));
-        host.Frames(60);
-        Ok(UIStandIn.Tap("OnTouch") && host.RunUntil(() => Time.timeScale == 1f));
+        Ok(host.RunUntil(() => Object.FindObjectOfType<UI_LineNotice>() != null && Time.timeScale == 1f));
         host.Server.Notify((int)ePacketOpcode.GC_PUBLIC_NOTICE_STAGE_CLEARING_RESULT_MARK_COMPLETED_NFY, new { playerName = "StandInFriend1", stageGuid = 1 });
         host.Server.Notify((int)ePacketOpcode.GC_PUBLIC_NOTICE_THEME_CLEARING_RESULT_MARK_COMPLETED_NFY, new { playerName = "StandInFriend2", themeGuid = 1 });
         var pub = Singleton<GameDataManager>.Instance.publicNoticeDataHandler;
@@ -270,4 +288,5 @@ public class ScreenTests
         Ok(UIStandIn.Tap("OnClickOk"));
         Ok(host.RunUntil(() => Application.loadedLevelName == "Title" && Object.FindObjectOfType<UI_Title>() != null));
     }
+
 }

@@ -507,6 +507,8 @@ namespace StandInServers
                 var s = P.Stage(P.currentStageGuid);
                 if (s == null) return Err(210); // SCENARIO_HASNT_ENTER_STAGE
                 int clearing = r.I("clearingType"), score = r.I("score"), unlocked = 0;
+                long Total(List<UnlockedStage> st) => st.Sum(x => (long)x.highestScore);
+                long before = Total(P.stages);
                 if (clearing > 0)
                 {
                     s.bestClearingTypeEver = Math.Max(s.bestClearingTypeEver, clearing);
@@ -518,13 +520,16 @@ namespace StandInServers
                 int box = r.I("gainedItemGuidFromRandomBoxSoFar");
                 if (box != 0) P.AddItem(box, 1);
                 P.currentStageGuid = 0;
+                // The Facebook friends the new total score passed (the client ranks them itself; newRank stays 0).
+                long after = Total(P.stages);
+                long[] victims = Friends(true).Where(o => Total(o.stages) >= before && Total(o.stages) < after).Select(o => o.userIdx).ToArray();
                 return new
                 {
                     itemTutorialStep = P.itemTutorialStep, score, clearingType = clearing, finalScroll = P.scroll, remainingTimeForNextScrollInSecs = RegenSecs,
                     losingStreak = s.losingStreak, challengeCount = s.challengeCount, newMinPower = s.minPower, newMaxPower = s.maxPower, newStartPower = s.startPower,
                     finalFreeItemPoint = s.freeItemPoint, newlyUnlockedStageGuid = unlocked, newlyUnlockedStageMinPower = 0, newlyUnlockedStageMaxPower = 0, newlyUnlockedStageStartPower = 0,
                     finalScenarioInventoryInfo = Inventory(), isBossDeckChanged = false, gainedUnitList = new object[0], itemRewardListForDisplay = new object[0], newRank = 0,
-                    finalSortedFacebookFriendInfoList = new object[0], victimFriendUserIdxList = new long[0],
+                    finalSortedFacebookFriendInfoList = new object[0], victimFriendUserIdxList = victims,
                 };
             };
             h[10512] = r =>
@@ -592,7 +597,15 @@ namespace StandInServers
             h[11016] = r => { P.cdTutorialFinished = true; return new { }; };
 
             // ---- score challenge (gamble) ----
-            h[11500] = r => new { finalRuby = P.ruby, stageGuid = GambleStage(), rewardGroupList = new object[0] };
+            h[11500] = r =>
+            {
+                // The entrance fee is the client's GameConstant ScoreChallenge.EntranceFee (rubies).
+                string gc = State.Tables.Dir == null ? null : Path.Combine(State.Tables.Dir, "GameConstant.json");
+                int fee = gc != null && File.Exists(gc) ? JsonNode.Parse(File.ReadAllText(gc))?["ScoreChallenge"]?["EntranceFee"]?.GetValue<int>() ?? 0 : 0;
+                if (P.ruby < fee) return Err(1054); // GAMBLE_NOT_ENOUGH_RUBY
+                P.ruby -= fee;
+                return new { finalRuby = P.ruby, stageGuid = GambleStage(), rewardGroupList = new object[0] };
+            };
             h[11502] = r =>
             {
                 long score = r.L("score"), before = P.gambleBestScore;
