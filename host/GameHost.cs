@@ -29,6 +29,7 @@ public class GameHost : IDisposable
         if (servers)
         {
             Server = new StandInServers.GameServer(state: state); Server.Start();
+            if (Server.DataDir == null) Server.DataDir = Path.Combine(Root, "Resources", "7.GameDatas");
             Gateway = new StandInServers.PlatformGateway(game: Server); Gateway.Start();
         }
     }
@@ -124,6 +125,7 @@ public class GameHost : IDisposable
                 UIStandIn.Dump(Out);
                 return true;
             case "quit":
+                Application.Quit();
                 return false;
             default:
                 Out.WriteLine("commands: tap NAME | type NAME TEXT | frames N | screen | quit");

@@ -416,30 +416,7 @@ public class UI_BossLobby : UIBase
 
 	private void PlayTweens(GameObject target, bool visible)
 	{
-		UITweener.ActionType play = visible ? UITweener.ActionType.Type5 : UITweener.ActionType.Type4;
-		UITweener.ActionType skip = visible ? UITweener.ActionType.Type4 : UITweener.ActionType.Type5;
-
-		UITweener[] tweens = target.GetComponents<UITweener>();
-		for (int i = 0; i < tweens.Length; i++)
-		{
-			if (tweens[i].actionType == skip)
-			{
-				tweens[i].enabled = false;
-			}
-			else if (tweens[i].actionType == play)
-			{
-				tweens[i].SetValidActionType(true);
-				tweens[i].ResetToBeginning();
-				tweens[i].PlayForward();
-			}
-			else if (visible)
-			{
-				tweens[i].PlayForward();
-			}
-			else
-			{
-				tweens[i].PlayReverse();
-			}
-		}
+		UI_CastleDefenseLobby.PlayTweens(target, visible ? UITweener.ActionType.Type5 : UITweener.ActionType.Type4,
+			visible ? UITweener.ActionType.Type4 : UITweener.ActionType.Type5, !visible);
 	}
 }

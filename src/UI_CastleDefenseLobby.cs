@@ -687,7 +687,7 @@ public class UI_CastleDefenseLobby : UIBase
 	/// restart from their beginning, and all others play in reverse when hiding or forward when
 	/// showing.
 	/// </summary>
-	private void PlayTweens(GameObject target, UITweener.ActionType play, UITweener.ActionType skip, bool reverse)
+	public static void PlayTweens(GameObject target, UITweener.ActionType play, UITweener.ActionType skip, bool reverse)
 	{
 		UITweener[] tweens = target.GetComponents<UITweener>();
 		for (int i = 0; i < tweens.Length; i++)
