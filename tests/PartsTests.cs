@@ -45,3 +45,46 @@ public class ViewTests
         Assert.Empty(failed);
     }
 }
+
+// G1/issue 8: the start loads every shipped table through GameDataManager's own handlers with no
+// load error; one value read from each format (tab-separated, JSON, XML).
+public class ShippedDataTests
+{
+    [Fact]
+    public void EveryTableLoadsAtStart()
+    {
+        var errors = new StringWriter();
+        var stderr = System.Console.Error;
+        System.Console.SetError(errors);
+        try
+        {
+            using var host = StartTests.NewHost(servers: false);
+            Assert.True(host.RunUntil(() => UnityEngine.Application.loadedLevelName == "Title", 2000));
+        }
+        finally { System.Console.SetError(stderr); }
+        Assert.DoesNotContain("[error]", errors.ToString());
+        var data = Singleton<GameDataManager>.Instance;
+        foreach (var p in typeof(GameDataManager).GetProperties())
+            if (p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(GenericDataHandler<>))
+                Assert.True((int)p.PropertyType.GetMethod("GetCount").Invoke(p.GetValue(data), null) > 0, p.Name);
+        Assert.Equal("Stage_001", data.StageTable.GetStageData(1).sceneName);
+        Assert.Equal(99, data.GameConstant.GetMaxCurrency(ItemType.Scroll));
+        Assert.NotNull(data.unitPrefabDataHandler.GetUnitPrefabData("pfPlayer_1"));
+    }
+
+    // Issue 5: the effect table is looked up by name with the entry's index as its id, and plays a
+    // copy of its prefab; MathUtil's tables wrap negative angles.
+    [Fact]
+    public void FxLookupPlaysAndMathTablesWrap()
+    {
+        using var host = StartTests.NewHost(servers: false);
+        host.Frames(2);
+        var fx = Singleton<FxManager>.Instance;
+        var info = fx.FindFxInfo("FX_Prefab_Unit_PowerGauge");
+        Assert.Equal(2, info.id);
+        Assert.Null(fx.FindFxInfo("NoSuchFx"));
+        Assert.NotNull(fx.PlayFx(info, UnityEngine.Vector3.zero, UnityEngine.Quaternion.identity));
+        Assert.Equal(0.5f, MathUtil.SinTable(30f), 4);
+        Assert.Equal(MathUtil.SinTable(330f), MathUtil.SinTable(-30f));
+    }
+}
