@@ -479,7 +479,7 @@ namespace StandInServers
                 if (s == null) return Err(201); // SCENARIO_NOT_UNLOCKED_STAGE
                 P.currentStageGuid = guid;
                 s.challengeCount++;
-                return new { scroll = P.scroll, remainingTimeForNextScrollInSecs = RegenSecs, challengeCount = s.challengeCount, itemGuidFromRandomBox = 0, minChallengeCountForBonusSoldier = 0 };
+                return new { scroll = P.scroll, remainingTimeForNextScrollInSecs = RegenSecs, challengeCount = s.challengeCount, itemGuidFromRandomBox = P.randomBoxItemGuid, minChallengeCountForBonusSoldier = 0 };
             };
             h[10502] = r =>
             {

@@ -49,6 +49,7 @@ namespace StandInServers
         public SortedDictionary<int, int> items = new SortedDictionary<int, int>();
         public List<UnlockedStage> stages = new List<UnlockedStage> { new UnlockedStage { stageGuid = 1 } };
         public int itemTutorialStep, currentStageGuid;
+        public int randomBoxItemGuid;   // the item the stage's random box gives (CG_SCENARIO_BEGIN_STAGE_RES.itemGuidFromRandomBox); 0 = no box
         public sbyte extendItemSlotCount;
         public List<int> scenarioBookRewardGuidList = new List<int>();
         // castle defense

@@ -1,0 +1,43 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// C3 stage battle: the random box.
+public class StageTests
+{
+    // The scenario tests' own steps: sign-up to the lobby, the stage pin to UI_StageEnter, the begin to the stage scene.
+    static object Call(string name, params object[] a) => typeof(ScenarioTests).GetMethod(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, a);
+    static T View<T>() where T : Component => Object.FindObjectsOfType<T>().FirstOrDefault(v => v.gameObject.activeInHierarchy);
+
+    // The begin answer names the box's item (Rage, 101); the stand-in Stage_001's RandomBox appears once the stage
+    // time passes the stage's randomboxtime; a lethal hit kills it: UI_ItemNotify shows the item, the Rage slot's
+    // count rises, CG_SCENARIO_GAINED_ITEM_FROM_RANDOM_BOX_REQ is sent and its answer handled.
+    [Fact]
+    public void RandomBoxGivesItsItem()
+    {
+        using var host = (GameHost)Call("SignUp", "Boxer1", (System.Action<StandInServers.PlayerState>)(p =>
+            { p.stages[0].bestClearingTypeEver = 3; p.AddItem(UI_ItemActive.Scenario_ItemRage, 1); p.randomBoxItemGuid = UI_ItemActive.Scenario_ItemRage; }));
+        Call("OpenStageEnter", host, 1);
+        Call("BeginStage", host, "Stage_001");
+        Assert.True(host.RunUntil(() => View<UI_Dialog>()?.labelTalk.text.Length > 0));
+        Assert.True(UIStandIn.Tap("objectSkip"));
+        Call("StartPlay", host);
+        var box = StageManager.Instance.stage.GetComponentsInChildren<RandomBox>(true).Single();
+        Assert.True(host.RunUntil(() => box.gameObject.activeSelf, 2000));
+        var rage = View<UI_ItemActive>().itemActiveInfos.First(i => i.buffData?.id == UI_ItemActive.Scenario_ItemRage);
+        int count = rage.count;
+        box.TakeDamage(0, new DamageInfo { damage = box.GetMaxHP() });
+        Assert.True(host.RunUntil(() => host.Server.Received.Any(r => r.Item1 == 10504) && View<UI_ItemNotify>() != null));
+        Assert.Equal(GameDataManager.Instance.textDataHandler.GetText(91101), View<UI_ItemNotify>().labelItemTitle.text);   // "Rage Potion"
+        Assert.Equal(count + 1, rage.count);
+        // The next request goes out only once the box's answer is handled: the clear's finish carries the box's item
+        // and the server grants it.
+        StageManager.Instance.SetClearCount(StageManager.Instance.currentStageData.scenarioClearCount);
+        StageManager.Instance.SetScore(StageManager.Instance.currentStageData.heroScore);
+        Assert.True(host.RunUntil(() => StageManager.Instance.GetPlayType() == EStagePlayType.LastRewardSoldierShot));
+        Object.FindObjectOfType<SoldierLauncher>().SoldierCount = 0;
+        Assert.True(host.RunUntil(() => View<UI_Victory>() != null));
+        Assert.Contains("\"gainedItemGuidFromRandomBoxSoFar\":101", host.Server.Received.Last(r => r.Item1 == 10510).Item2);
+        Assert.Equal(2, host.Server.State.Player.ItemCount(UI_ItemActive.Scenario_ItemRage));
+    }
+}
