@@ -62,7 +62,8 @@ public class GameHost : IDisposable
                 return url;
             };
         }
-        EngineLoop.SceneLoaded += name => Out.WriteLine("[scene] " + name);
+        EngineLoop.SceneLoaded -= PrintScene; // once per process, for whichever start is current
+        EngineLoop.SceneLoaded += PrintScene;
         BenzenePluginStandIn.Install();
         Facebook.Unity.FB.LogOut(); // a new process starts with no Facebook sign-in
         // The plug-in's reply object is made once per process by a static initializer.
@@ -73,6 +74,8 @@ public class GameHost : IDisposable
         GameFramework.Instance.OnChangedModeListenter += mode => Out.WriteLine("[mode] " + mode);
         new GameObject("ProjectAInitialize").AddComponent<ProjectAInitialize>();
     }
+
+    static void PrintScene(string name) => current?.Out.WriteLine("[scene] " + name);
 
     public void Frame()
     {

@@ -7,13 +7,7 @@ using Xunit;
 // start (sign-up or login) by taps, against the stand-in servers.
 public class LobbyTests
 {
-    // The game server reads the client's tables (store, gacha, achievements) from Resources/.
-    static GameHost Lobby(out StandInServers.ServerState state)
-    {
-        var host = LoginTests.SignUpToLobby("Hero1", out state);
-        host.Server.DataDir ??= Path.Combine(host.Root, "Resources", "7.GameDatas");
-        return host;
-    }
+    static GameHost Lobby(out StandInServers.ServerState state) => LoginTests.SignUpToLobby("Hero1", out state);
 
     // A new start of the program on the same device save and server: logs in to the lobby.
     static GameHost Relogin(GameHost old, StandInServers.ServerState state, int regenSecs = 600)
@@ -22,7 +16,6 @@ public class LobbyTests
         old.Dispose();
         var host = new GameHost(save, true, state) { Out = TextWriter.Null };
         host.Server.RegenSecs = regenSecs;
-        host.Server.DataDir ??= Path.Combine(host.Root, "Resources", "7.GameDatas");
         host.Start();
         Assert.True(host.RunUntil(() => UIStandIn.Tap("TouchToStart")));
         Assert.True(host.RunUntil(LoginTests.InLobby));

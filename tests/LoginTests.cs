@@ -19,10 +19,13 @@ public class LoginTests
         return output;
     }
 
-    public static GameHost SignUpToLobby(string name, out StandInServers.ServerState state)
+    // given: servers whose state was set up first; setup: the new player's server state before sign-up.
+    public static GameHost SignUpToLobby(string name, out StandInServers.ServerState state,
+        StandInServers.ServerState given = null, System.Action<StandInServers.PlayerState> setup = null)
     {
-        var host = StartTests.NewHost();
+        var host = StartTests.NewHost(state: given);
         state = host.Server.State;
+        setup?.Invoke(state.Player);
         Assert.True(host.RunUntil(() => UIStandIn.Tap("TouchToStart")));
         Assert.True(host.RunUntil(() => UIStandIn.Type("inputAccount", name)));
         Assert.True(host.RunUntil(() => UIStandIn.Tap("buttonCreate")));

@@ -14,7 +14,6 @@ public class ModeTests
     static GameHost ToMainLobby(out StandInServers.ServerState state, int n = 6, int heroSlot = 1, System.Action<StandInServers.PlayerState> more = null)
     {
         var host = LoginTests.SignUpToLobby("Hero1", out state);
-        host.Server.DataDir ??= Path.Combine(host.Root, "Resources", "7.GameDatas");
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnTouch")));   // the lobby tutorial's box
         lock (state)
         {

@@ -6,23 +6,7 @@ using Xunit;
 // C2 scenario lobby and stage entry, C3 stage battle, C8 tutorials, C9 cinematics, C10 scenario dialogs.
 public class ScenarioTests
 {
-    static GameHost SignUp(string name, System.Action<StandInServers.PlayerState> setup = null)
-    {
-        var host = StartTests.NewHost();
-        // Under the test runner the server cannot find the data tables from its own folder.
-        host.Server.DataDir = Path.Combine(host.Root, "Resources", "7.GameDatas");
-        setup?.Invoke(host.Server.State.Player);
-        try
-        {
-            Assert.True(host.RunUntil(() => UIStandIn.Tap("TouchToStart")));
-            Assert.True(host.RunUntil(() => UIStandIn.Type("inputAccount", name)));
-            Assert.True(host.RunUntil(() => UIStandIn.Tap("buttonCreate")));
-            Assert.True(host.RunUntil(() => UIStandIn.Tap("buttonNicknameConfirm")));
-            Assert.True(host.RunUntil(LoginTests.InLobby));
-        }
-        catch { host.Dispose(); throw; }
-        return host;
-    }
+    static GameHost SignUp(string name, System.Action<StandInServers.PlayerState> setup = null) => LoginTests.SignUpToLobby(name, out _, setup: setup);
 
     // A touch on this very object (list rows share their names), delivered as the NGUI touch stand-in does.
     static bool Tap(GameObject go) => (bool)typeof(UICamera).GetMethod("Touch", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { go });

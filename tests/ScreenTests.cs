@@ -13,26 +13,10 @@ public class ScreenTests
     static bool Sent(GameHost host, ePacketOpcode op) { lock (host.Server.Received) return host.Server.Received.Any(r => r.opcode == (int)op); }
     static UILabel Label(string name) => Object.FindObjectsOfType<UILabel>().FirstOrDefault(l => l.name == name && l.gameObject.activeInHierarchy);
 
-    // The stand-in server reads the client's tables (what a mail's item is) from the checkout's Resources.
     static GameHost Lobby(string name, out StandInServers.ServerState state, StandInServers.ServerState given = null)
     {
         System.Console.SetError(Errors = new StringWriter());
-        if (given == null)
-        {
-            var h = LoginTests.SignUpToLobby(name, out state);
-            h.Server.DataDir = Path.Combine(h.Root, "Resources", "7.GameDatas");
-            return h;
-        }
-        // The same sign-up, against servers whose platform state was set up first.
-        var host = new GameHost(Directory.CreateTempSubdirectory("projecta-screens-").FullName, true, state = given) { Out = TextWriter.Null };
-        host.Server.DataDir = Path.Combine(host.Root, "Resources", "7.GameDatas");
-        host.Start();
-        Ok(host.RunUntil(() => UIStandIn.Tap("TouchToStart")));
-        Ok(host.RunUntil(() => UIStandIn.Type("inputAccount", name)));
-        Ok(host.RunUntil(() => UIStandIn.Tap("buttonCreate")));
-        Ok(host.RunUntil(() => UIStandIn.Tap("buttonNicknameConfirm")));
-        Ok(host.RunUntil(LoginTests.InLobby));
-        return host;
+        return LoginTests.SignUpToLobby(name, out state, given);
     }
 
     // D3: a platform mail with 100 rubies is listed; claiming it sends CG_MAIL_READ_REQ and the balance shows 1,100.

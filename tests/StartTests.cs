@@ -7,10 +7,10 @@ using Xunit;
 // Awake/Start/OnLevelWasLoaded and the PreTitle scene.
 public class StartTests
 {
-    public static GameHost NewHost(bool servers = true)
+    public static GameHost NewHost(bool servers = true, StandInServers.ServerState state = null)
     {
         string dir = Path.Combine(Path.GetTempPath(), "projecta-test-" + System.Guid.NewGuid().ToString("N"));
-        var host = new GameHost(dir, servers) { Out = TextWriter.Null };
+        var host = new GameHost(dir, servers, state) { Out = TextWriter.Null };
         host.Start();
         return host;
     }
