@@ -45,8 +45,8 @@ public class GameHost : IDisposable
     }
 
     // The first scene: the GameFramework object (with its manager settings and the main camera)
-    // and ProjectAInitialize, which loads PreTitle.
-    public void Start()
+    // and ProjectAInitialize, which loads PreTitle. A named scene is loaded instead, as the editor's Play does.
+    public void Start(string scene = null)
     {
         string res = Path.Combine(Root, "Resources");
         // A start in a process that already ran one begins from an empty world, as a new process would.
@@ -70,6 +70,7 @@ public class GameHost : IDisposable
         System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(BenzeneUnityPluginController).TypeHandle);
         if (GameObject.Find("BenzeneUnityPluginController") == null)
             new GameObject("BenzeneUnityPluginController").AddComponent<BenzeneUnityPluginController>();
+        if (scene != null) { Application.LoadLevel(scene); return; }
         UnityEngine.Object.Instantiate(Resources.Load("StandIn/GameFramework")).name = "GameFramework";
         GameFramework.Instance.OnChangedModeListenter += mode => Out.WriteLine("[mode] " + mode);
         new GameObject("ProjectAInitialize").AddComponent<ProjectAInitialize>();

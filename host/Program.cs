@@ -11,7 +11,8 @@ public static class Program
         int d = Array.IndexOf(args, "--data");
         using var host = new GameHost(d >= 0 && d + 1 < args.Length ? args[d + 1] : null, servers);
         if (Array.IndexOf(args, "--log") >= 0) UnityEngine.StandIn.EngineLoop.Log = Console.Out;
-        host.Start();
+        int s = Array.IndexOf(args, "--scene");
+        host.Start(s >= 0 && s + 1 < args.Length ? args[s + 1] : null);
         host.FrameDelayMs = 10;
         // Typed lines are read on their own thread; frames go on between them.
         var lines = new BlockingCollection<string>();

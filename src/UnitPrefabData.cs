@@ -338,6 +338,21 @@ public class UnitPrefabDataHandler : DataHandlerBase
 	
 	private void SaveXml(string fileName)
 	{
+		XmlDocument xmlDoc = new XmlDocument();
+		xmlDoc.AppendChild(xmlDoc.CreateXmlDeclaration("1.0", "utf-8", null));
+
+		XmlElement rootElement = xmlDoc.CreateElement("UnitPrefabList");
+		rootElement.SetAttribute("Version", UnitPrefabDataHandler.DataVersion.ToString());
+		xmlDoc.AppendChild(rootElement);
+
+		foreach (UnitPrefabData data in this._unitPrefabDataDic.Values)
+		{
+			XmlElement element = xmlDoc.CreateElement("UnitPrefab");
+			data.Save(xmlDoc, element);
+			rootElement.AppendChild(element);
+		}
+
+		xmlDoc.Save(Application.dataPath + "/Resources/" + fileName + ".xml");
 	}
 	
 	public override bool XML_Parser(XmlNode rootNode)

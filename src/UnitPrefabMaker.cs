@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 
 using UnityEditor;
@@ -18,8 +19,25 @@ public class UnitPrefabMaker : MonoBehaviour
 
     public void CreatePrefab()
     {
-	
+		// Each model under fbxFilePath becomes a prefab of its name under prefabFilePath (both below
+		// the Assets folder), with the colliders of its saved data and its unit properties.
+		foreach (string fbxFile in Directory.GetFiles(Application.dataPath + "/" + fbxFilePath, "*.fbx"))
+		{
+			GameObject model = AssetDatabase.LoadAssetAtPath<GameObject>("Assets/" + fbxFilePath + "/" + Path.GetFileName(fbxFile));
+			GameObject dstObject = (GameObject) Instantiate(model);
+			dstObject.name = model.name;
 
+			UnitPrefabData unitPrefabData = _unitPrefabDataMaker.GetUnitPrefabData(dstObject);
+			if (unitPrefabData != null)
+				CreateUnitPrefabCollider(dstObject, unitPrefabData);
+
+			ProjectA.Util.GetOrAddComponent<ActionProperty>(dstObject);
+			SetModelProperty(dstObject);
+			SetPhysics2DProperty(dstObject);
+
+			PrefabUtility.CreatePrefab("Assets/" + prefabFilePath + "/" + dstObject.name + ".prefab", dstObject);
+			DestroyImmediate(dstObject);
+		}
     }
 
 	public void SetModelProperty(GameObject dstObject)
