@@ -352,7 +352,9 @@ public class UnitPrefabDataHandler : DataHandlerBase
 			rootElement.AppendChild(element);
 		}
 
-		xmlDoc.Save(Application.dataPath + "/Resources/" + fileName + ".xml");
+		// UTF-8 without a byte order mark, which XmlDocument.LoadXml would not take from the text.
+		using (var writer = new System.IO.StreamWriter(Application.dataPath + "/Resources/" + fileName + ".xml", false, new System.Text.UTF8Encoding(false)))
+			xmlDoc.Save(writer);
 	}
 	
 	public override bool XML_Parser(XmlNode rootNode)

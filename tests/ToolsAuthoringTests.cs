@@ -8,30 +8,38 @@ using Xunit;
 // F1-F2: the authoring tools, run on inputs made in a temp folder that stands as their Resources root.
 public class ToolsAuthoringTests
 {
+    // A Resources folder in a temp folder, which stands as the Assets folder (Application.dataPath).
     static string TempRoot(string name)
     {
         EngineLoop.Reset();
-        string root = Directory.CreateTempSubdirectory("projecta-" + name + "-").FullName;
+        string root = Path.Combine(Directory.CreateTempSubdirectory("projecta-" + name + "-").FullName, "Resources");
+        Directory.CreateDirectory(root);
         EngineLoop.Init(root, Path.Combine(root, ".save"));
         return root;
     }
 
-    // The game's Resources folder seen through links, with the unit prefabs and their data replaced by the test's.
+    static void Link(string from, string to, string skip)
+    {
+        Directory.CreateDirectory(to);
+        foreach (var e in Directory.EnumerateFileSystemEntries(from).Where(e => Path.GetFileName(e) != skip))
+            if (Directory.Exists(e)) Directory.CreateSymbolicLink(Path.Combine(to, Path.GetFileName(e)), e);
+            else File.CreateSymbolicLink(Path.Combine(to, Path.GetFileName(e)), e);
+    }
+
+    // The game's Resources folder seen through links, with the unit prefabs and their data replaced by the test's;
+    // what the tools write goes to the temp folder.
     static void LinkGameResources(string root)
     {
         string real = Path.Combine(GameHost.FindRoot(), "Resources");
-        void Link(string from, string to, string skip)
-        {
-            Directory.CreateDirectory(to);
-            foreach (var e in Directory.EnumerateFileSystemEntries(from).Where(e => Path.GetFileName(e) != skip))
-                if (Directory.Exists(e)) Directory.CreateSymbolicLink(Path.Combine(to, Path.GetFileName(e)), e);
-                else File.CreateSymbolicLink(Path.Combine(to, Path.GetFileName(e)), e);
-        }
-        foreach (var dir in Directory.EnumerateDirectories(real).Where(d => !d.EndsWith("1.Prefabs") && !d.EndsWith("7.GameDatas")))
+        foreach (var dir in Directory.EnumerateDirectories(real).Where(d => !d.EndsWith("1.Prefabs") && !d.EndsWith("7.GameDatas") && !d.EndsWith("StandIn")))
             Directory.CreateSymbolicLink(Path.Combine(root, Path.GetFileName(dir)), dir);
         Link(Path.Combine(real, "1.Prefabs"), Path.Combine(root, "1.Prefabs"), "2.Unit");
         Link(Path.Combine(real, "7.GameDatas"), Path.Combine(root, "7.GameDatas"), "UnitPrefabData.xml");
+        Link(Path.Combine(real, "StandIn"), Path.Combine(root, "StandIn"), "Units");
     }
+
+    // The start in a tool's scene (as `--scene NAME` does).
+    static void LoadScene(string name) { Application.LoadLevel(name); EngineLoop.RunFrame(); EngineLoop.RunFrame(); }
 
     static void Write(string root, string path, string text)
     {
@@ -41,49 +49,58 @@ public class ToolsAuthoringTests
 
     static void Tap(string button) { EngineLoop.PendingGuiTap = button; EngineLoop.RunFrame(); Assert.Null(EngineLoop.PendingGuiTap); }
 
-    // F1: the data maker records each unit prefab's actions and colliders; the prefab maker's helpers
-    // set the model and physics properties; the action viewer lists the unit prefabs and plays an action.
+    // F1 in its scenes: "Make Prefabs" makes unit prefabs from the scene's models with the colliders of
+    // their saved data; "Make UnitPrefabData" writes the prefabs' data, which the game reads back; the
+    // action viewer lists the unit prefabs and plays an action of two of them.
     [Fact]
     public void F1_UnitPrefabAuthoring()
     {
         string root = TempRoot("f1");
         LinkGameResources(root);
-        Write(root, "1.Prefabs/2.Unit/3.Player/pfTester.prefab", @"{""name"":""pfTester"",""components"":[{""type"":""ActionProperty""},{""type"":""ModelProperty""}],
-            ""children"":[{""name"":""Body"",""components"":[{""type"":""MeshRenderer""},{""type"":""BoxCollider2D"",""fields"":{""size"":{""x"":2,""y"":3},""offset"":{""x"":0,""y"":1.5}}}]}]}");
+        Write(root, "1.Prefabs/2.Unit/3.Player/pfTester.prefab", @"{""name"":""pfTester"",""components"":[{""type"":""ActionProperty""},{""type"":""ModelProperty""}]}");
         Write(root, "7.GameDatas/UnitPrefabData.xml", @"<UnitPrefabList Version=""1""><UnitPrefab Id=""1"" Name=""pfTester""><ActionList>
-            <Action Name=""Attack"" Duration=""0.5"" /></ActionList><Collider2DList /></UnitPrefab></UnitPrefabList>");
+            <Action Name=""Attack"" Duration=""0.5"" /></ActionList><Collider2DList /></UnitPrefab>
+            <UnitPrefab Id=""21"" Name=""pfOrc_1""><ActionList><Action Name=""Hit"" Duration=""0.5"" /></ActionList><Collider2DList>
+            <Collider2D Name=""Body"" Collider2DType=""Box"" SizeX=""1"" SizeY=""1.5"" CenterX=""0"" CenterY=""0.75"" /></Collider2DList></UnitPrefab></UnitPrefabList>");
 
-        var maker = new GameObject("UnitPrefabMaker").AddComponent<UnitPrefabMaker>();
-        var dataMaker = maker.GetComponent<UnitPrefabDataMaker>();
-        dataMaker.prefabPath = "1.Prefabs/2.Unit/3.Player";
+        LoadScene("UnitPrefabMaker");
+        Tap("Make Prefabs");
+        var orc = Resources.Load<GameObject>("StandIn/Units/pfOrc_1");
+        var body = orc.transform.Find("Body");
+        Assert.Equal(("Main", body.GetComponent<Renderer>()), (orc.GetComponent<ModelProperty>().modelParts[0].modelPartsName, orc.GetComponent<ModelProperty>().modelParts[0].renderers.Single()));
+        var collider = Assert.IsType<BoxCollider2D>(orc.GetComponent<Physics2DProperty>().physics2DParts[0].collider2DExtends.Single().collider2D);
+        Assert.Equal((body.gameObject, new Vector2(1, 1.5f), new Vector2(0, 0.75f), false), (collider.gameObject, collider.size, collider.offset, collider.enabled));
+        Assert.NotNull(orc.GetComponent<ActionProperty>());
+        Assert.Empty(Resources.Load<GameObject>("StandIn/Units/pfOrc_2").GetComponent<Physics2DProperty>().collider2DExes);
+
         Tap("Make UnitPrefabData");
-        var data = dataMaker.GetUnitPrefabData(new GameObject("pfTester"));
-        Assert.Equal(new[] { "Attack" }, data._actionInfoList.Select(a => a.name));
-        var box = Assert.IsType<Collider2DData_Box>(Assert.Single(data._collider2DDataList));
-        Assert.Equal(("Body", new Vector2(2, 3), new Vector2(0, 1.5f)), (box.name, box.size, box.center));
+        string xml = File.ReadAllText(Path.Combine(root, "7.GameDatas/UnitPrefabData.xml"));
+        Assert.StartsWith("<?xml version=\"1.0\" encoding=\"utf-8\"?>", xml);
+        Assert.Contains("<UnitPrefabList Version=\"1\">", xml);
+        ResourceStore.ClearCache();
+        var data = new UnitPrefabDataHandler(EDataType.XML, "7.GameDatas/UnitPrefabData");
+        Assert.Equal(new[] { "Attack" }, data.GetUnitPrefabData("pfTester")._actionInfoList.Select(a => a.name));
+        var orcData = data.GetUnitPrefabData("pfOrc_1");
+        Assert.Equal((21, "Hit"), (orcData.id, orcData._actionInfoList.Single().name));
+        var box = Assert.IsType<Collider2DData_Box>(Assert.Single(orcData._collider2DDataList));
+        Assert.Equal(("Body", new Vector2(1, 1.5f), new Vector2(0, 0.75f)), (box.name, box.size, box.center));
+        Assert.Empty(data.GetUnitPrefabData("pfOrc_2")._collider2DDataList);
 
-        var unit = new GameObject("Unit");
-        var bone = new GameObject("Body");
-        bone.transform.SetParent(unit.transform);
-        var renderer = bone.AddComponent<MeshRenderer>();
-        maker.CreateUnitPrefabCollider(unit, data);
-        maker.SetModelProperty(unit);
-        maker.SetPhysics2DProperty(unit);
-        var model = unit.GetComponent<ModelProperty>();
-        Assert.Equal(("Main", renderer), (model.modelParts[0].modelPartsName, model.modelParts[0].renderers.Single()));
-        var physics = unit.GetComponent<Physics2DProperty>();
-        var collider = Assert.IsType<BoxCollider2D>(physics.physics2DParts[0].collider2DExtends.Single().collider2D);
-        Assert.Equal((new Vector2(2, 3), false), (collider.size, collider.enabled));
-
-        // The viewer runs beside the game framework, as in the scene it was placed in.
-        UnityEngine.Object.Instantiate(Resources.Load("StandIn/GameFramework"));
-        var viewer = new GameObject("ActionEditorViewer").AddComponent<ActionEditorViewer>();
+        // The viewer's scene holds the game framework beside it; the made orc stands as a creature.
+        Write(root, "1.Prefabs/2.Unit/2.Creature/pfOrc_1.prefab", File.ReadAllText(Path.Combine(root, "StandIn/Units/pfOrc_1.prefab")));
+        ResourceStore.ClearCache();
+        LoadScene("ActionEditorViewer");
+        Player Selected() => UnityEngine.Object.FindObjectsOfType<Player>().Single();
         Tap("Attack");
-        var player = UnityEngine.Object.FindObjectsOfType<Player>().Single();
+        var player = Selected();
+        Assert.Equal("pfTester(Clone)", player.transform.GetChild(0).name);
         Assert.True(player.IsPlayAction());
         for (int i = 0; i < 20; i++) EngineLoop.RunFrame();
         Assert.False(player.IsPlayAction());
-        Tap("pfTester");
+        Tap("pfOrc_1");
+        Tap("Hit");
+        Assert.Equal("pfOrc_1(Clone)", Selected().transform.GetChild(0).name);
+        Assert.True(Selected().IsPlayAction());
     }
 
     // F2: the file and asset utilities on inputs made here.

@@ -44,6 +44,7 @@ namespace UnityEditor
             string file = AssetDatabase.FullPath(path);
             var root = Node(go, go);
             root["name"] = Path.GetFileNameWithoutExtension(file);
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllText(file, root.ToJsonString(new JsonSerializerOptions { WriteIndented = true }));
             ResourceStore.ClearCache();
             return AssetDatabase.LoadAssetAtPath<GameObject>(path);
