@@ -103,7 +103,7 @@ public class ToolsAuthoringTests
         Assert.True(Selected().IsPlayAction());
     }
 
-    // F2: the file and asset utilities on inputs made here.
+    // F2: the file and asset utilities on inputs made here, and the scene-side helpers in their scene.
     [Fact]
     public void F2_FileAndAssetUtilities()
     {
@@ -120,15 +120,15 @@ public class ToolsAuthoringTests
         Assert.Equal("skipped", File.ReadAllText(Path.Combine(root, "files/c/x.prefab")));
         Assert.Contains("* Dest: " + Path.Combine(root, "files/a/x.txt"), File.ReadAllText(Path.Combine(root, "files/ReplaceFiles.txt")));
 
-        // Collider2DGenerator outlines the mesh's 8 corners with 6 points (the middle pair by height is dropped).
-        var gen = new GameObject("Collider2DGenerator").AddComponent<Collider2DGenerator>();
-        var corners = new[] { new Vector3(-3, 0), new Vector3(3, 0), new Vector3(-1, -2), new Vector3(1, -2.5f), new Vector3(-1, 2.5f), new Vector3(1, 2), new Vector3(-2, 1), new Vector3(2, -1) };
-        gen.meshFilter = gen.gameObject.AddComponent<MeshFilter>();
-        gen.meshFilter.sharedMesh = new Mesh { vertices = corners.Concat(corners).ToArray() };
-        gen.ColliderTrans = gen.transform;
-        gen.polygonCollider2D = gen.gameObject.AddComponent<PolygonCollider2D>();
-        EngineLoop.RunFrame();
-        Assert.Equal(new[] { new Vector2(-3, 0), new Vector2(-1, -2), new Vector2(1, -2.5f), new Vector2(3, 0), new Vector2(1, 2), new Vector2(-1, 2.5f) }, gen.polygonCollider2D.GetPath(0));
+        // The helpers' scene: Collider2DGenerator outlines its mesh's 8 corners with 6 points (the middle pair by
+        // height is dropped), MeshUVConverter maps its quad's UVs onto cell 3 of a 2x2 sheet (bottom right), and
+        // ExportShaderParamController sets _BlendFactor from its x (-0.5 gives 50) on its siblings' renderers.
+        Directory.CreateSymbolicLink(Path.Combine(root, "StandIn"), Path.Combine(GameHost.FindRoot(), "Resources", "StandIn"));
+        LoadScene("AssetHelpers");
+        Assert.Equal(new[] { new Vector2(-2, 0.5f), new Vector2(-1, -1), new Vector2(1, -1.25f), new Vector2(2, 0.5f), new Vector2(1, 2.25f), new Vector2(-1, 2) },
+            UnityEngine.Object.FindObjectOfType<Collider2DGenerator>().polygonCollider2D.GetPath(0));
+        Assert.Equal(new[] { new Vector2(0.5f, 0), new Vector2(1, 0), new Vector2(0.5f, 0.5f), new Vector2(1, 0.5f) }, GameObject.Find("Sheet").GetComponent<MeshFilter>().mesh.uv);
+        Assert.Equal(50f, GameObject.Find("Blend/Body").GetComponent<Renderer>().material.GetFloat("_BlendFactor"));
 
         // FarseerTriangulator splits a square into two triangles of its corners.
         var square = new[] { new Vector2(0, 0), new Vector2(2, 0), new Vector2(2, 2), new Vector2(0, 2) };
@@ -150,15 +150,6 @@ public class ToolsAuthoringTests
         var bezier = new GameObject("BezierCurveMaker").AddComponent<BezierCurveMaker>();
         var points = new[] { bezier.startPos }.Concat(bezier.controlPos).Append(bezier.endPos).ToArray();
         Assert.Equal(new Vector3(0.75f, 0.5f, 0), Interpolate.Bezier(Interpolate.Ease(bezier.easeType), points, 0.5f, 1f));
-
-        // MeshUVConverter maps the mesh's UVs onto cell 3 of a 2x2 sheet (bottom right).
-        var sheet = new GameObject("Sheet");
-        sheet.SetActive(false);
-        sheet.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new Vector3[4], uv = new[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(0, 1), new Vector2(1, 1) } };
-        var uv = sheet.AddComponent<MeshUVConverter>();
-        uv.Tiling = new Vector2(2, 2); uv.index = 3;
-        sheet.SetActive(true);
-        Assert.Equal(new[] { new Vector2(0.5f, 0), new Vector2(1, 0), new Vector2(0.5f, 0.5f), new Vector2(1, 0.5f) }, sheet.GetComponent<MeshFilter>().mesh.uv);
 
         // SpriteCombiner brings its renderer and mesh filter; SpriteSortOrderMaker holds sprite names per order (from a prefab).
         var combiner = new GameObject("SpriteCombiner").AddComponent<SpriteCombiner>();
