@@ -29,7 +29,6 @@ namespace UnityEngine.StandIn
         static readonly HashSet<KeyCode> s_pressNext = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> s_keysDown = new HashSet<KeyCode>(), s_keysUp = new HashSet<KeyCode>();
         static (string name, bool additive, AsyncOperation op)? s_pendingScene;
-        internal static System.Diagnostics.Stopwatch s_clock = System.Diagnostics.Stopwatch.StartNew();
         internal static float s_time, s_unscaledTime, s_deltaTime, s_unscaledDelta, s_timeScale = 1f, s_levelLoadTime;
         internal static int s_frame;
         public const float FrameTime = 1f / 30f;

@@ -14,7 +14,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) { this.name = name; Lifecycle.InitGameObject(this); }
-        public GameObject(string name, params Type[] components) : this(name) { foreach (var t in components) AddComponent(t); }
 
         public Transform transform => m_transform;
         public GameObject gameObject => this;
@@ -23,7 +22,6 @@ namespace UnityEngine
         public bool CompareTag(string tag) => m_tag == tag;
         public bool isStatic { get; set; }
         public bool activeSelf => m_activeSelf;
-        public bool active { get => activeInHierarchy; set => SetActive(value); }
         public bool activeInHierarchy
         {
             get { if (!m_inScene) return false; for (var t = m_transform; t != null; t = t.m_parent) if (!t.m_go.m_activeSelf) return false; return true; }
@@ -36,18 +34,13 @@ namespace UnityEngine
             bool now = activeInHierarchy;
             if (was != now) { if (now) Lifecycle.Activate(this); else Lifecycle.Deactivate(this); }
         }
-        public void SetActiveRecursively(bool state) { foreach (var t in m_transform.AllDescendants(true)) t.m_go.SetActive(state); }
 
         // components
         public Component AddComponent(Type componentType) => Lifecycle.AddComponent(this, componentType);
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-        public Component AddComponent(string className) => AddComponent(Lifecycle.FindType(className));
 
-        internal IEnumerable<Component> Live() { foreach (var c in m_components.ToArray()) if (!c.m_destroyed) yield return c; }
         public Component GetComponent(Type type) { foreach (var c in m_components) if (!c.m_destroyed && type.IsInstanceOfType(c)) return c; return null; }
         public T GetComponent<T>() { var c = GetComponent(typeof(T)); return c == null ? default : (T)(object)c; }
-        public Component GetComponent(string type) { foreach (var c in m_components) if (!c.m_destroyed && (c.GetType().Name == type || c.GetType().FullName == type)) return c; return null; }
-        public Component[] GetComponents(Type type) { var l = new List<Component>(); foreach (var c in m_components) if (!c.m_destroyed && type.IsInstanceOfType(c)) l.Add(c); return l.ToArray(); }
         public T[] GetComponents<T>() { var l = new List<T>(); GetComponents(l); return l.ToArray(); }
         public void GetComponents<T>(List<T> results) { results.Clear(); foreach (var c in m_components) if (!c.m_destroyed && c is T t) results.Add(t); }
 
@@ -56,25 +49,15 @@ namespace UnityEngine
             foreach (var t in m_transform.AllDescendants(includeInactive))
                 foreach (var c in t.m_go.m_components) if (!c.m_destroyed && type.IsInstanceOfType(c)) yield return c;
         }
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
         public Component GetComponentInChildren(Type type, bool includeInactive) { foreach (var c in InChildren(type, includeInactive)) return c; return null; }
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) { var c = GetComponentInChildren(typeof(T), includeInactive); return c == null ? default : (T)(object)c; }
-        public Component[] GetComponentsInChildren(Type type) => GetComponentsInChildren(type, false);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) => new List<Component>(InChildren(type, includeInactive)).ToArray();
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); GetComponentsInChildren(includeInactive, l); return l.ToArray(); }
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); foreach (var c in InChildren(typeof(T), includeInactive)) results.Add((T)(object)c); }
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
 
         public Component GetComponentInParent(Type type) { for (var t = m_transform; t != null; t = t.m_parent) { var c = t.m_go.GetComponent(type); if (c != null) return c; } return null; }
         public T GetComponentInParent<T>() { var c = GetComponentInParent(typeof(T)); return c == null ? default : (T)(object)c; }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var l = new List<T>();
-            for (var t = m_transform; t != null; t = t.m_parent) if (includeInactive || t.m_go.activeInHierarchy) foreach (var c in t.m_go.m_components) if (!c.m_destroyed && c is T x) l.Add(x);
-            return l.ToArray();
-        }
 
         // messages
         public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
@@ -85,20 +68,6 @@ namespace UnityEngine
             bool got = activeInHierarchy && Lifecycle.Send(this, methodName, value);
             if (!got && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool got = false;
-            for (var t = m_transform; t != null; t = t.m_parent) if (t.m_go.activeInHierarchy) got |= Lifecycle.Send(t.m_go, methodName, value);
-            if (!got && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) => SendMessageUpwards(methodName, null, options);
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool got = false;
-            foreach (var t in m_transform.AllDescendants(false)) got |= Lifecycle.Send(t.m_go, methodName, parameter);
-            if (!got && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
 
         // lookup
         public static GameObject Find(string name)
@@ -118,7 +87,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) { foreach (var go in EngineLoop.SceneObjects()) if (go.m_tag == tag && go.activeInHierarchy) return go; return null; }
         public static GameObject[] FindGameObjectsWithTag(string tag) { var l = new List<GameObject>(); foreach (var go in EngineLoop.SceneObjects()) if (go.m_tag == tag && go.activeInHierarchy) l.Add(go); return l.ToArray(); }
 

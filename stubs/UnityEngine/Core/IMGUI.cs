@@ -7,40 +7,23 @@ namespace UnityEngine
     public sealed class Event
     {
         internal static Event s_current = new Event { type = EventType.Repaint };
-        public static Event current => s_current;
         public EventType type { get; set; }
-        public KeyCode keyCode { get; set; }
-        public Vector2 mousePosition { get; set; }
-        public int button { get; set; }
-        public char character { get; set; }
-        public void Use() { type = EventType.Used; }
     }
-    public class GUIStyleState { public Texture2D background { get; set; } public Color textColor { get; set; } = Color.white; }
+    public class GUIStyleState { public Texture2D background { get; set; } }
     public class GUIStyle
     {
         public GUIStyle() { }
-        public GUIStyle(GUIStyle other) { if (other != null) { name = other.name; alignment = other.alignment; fontSize = other.fontSize; wordWrap = other.wordWrap; richText = other.richText; fixedWidth = other.fixedWidth; } }
         public string name { get; set; } = "";
         public GUIStyleState normal { get; set; } = new GUIStyleState();
-        public GUIStyleState hover { get; set; } = new GUIStyleState();
-        public GUIStyleState active { get; set; } = new GUIStyleState();
         public TextAnchor alignment { get; set; }
         public int fontSize { get; set; }
         public float fixedWidth { get; set; }
-        public bool wordWrap { get; set; }
-        public bool richText { get; set; } = true;
-        public static GUIStyle none => new GUIStyle();
     }
     public class GUIContent
     {
         public string text { get; set; } = "";
         public string tooltip { get; set; } = "";
-        public Texture image { get; set; }
-        public GUIContent() { }
-        public GUIContent(string text) { this.text = text; }
         public GUIContent(string text, string tooltip) { this.text = text; this.tooltip = tooltip; }
-        public GUIContent(Texture image) { this.image = image; }
-        public static GUIContent none => new GUIContent();
     }
     public sealed class GUISkin : ScriptableObject
     {
@@ -60,13 +43,6 @@ namespace UnityEngine
         }
     }
     public sealed class GUILayoutOption { internal GUILayoutOption() { } }
-    public class GUIUtility
-    {
-        public static int hotControl { get; set; }
-        public static int keyboardControl { get; set; }
-        public static Vector2 ScreenToGUIPoint(Vector2 p) => p;
-        public static Vector2 GUIToScreenPoint(Vector2 p) => p;
-    }
 
     public class GUI
     {
@@ -77,8 +53,6 @@ namespace UnityEngine
         public static Color contentColor { get; set; } = Color.white;
         public static Color backgroundColor { get; set; } = Color.white;
         public static bool enabled { get; set; } = true;
-        public static bool changed { get; set; }
-        public static int depth { get; set; }
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 
         internal static bool Tapped(string text)
@@ -108,83 +82,44 @@ namespace UnityEngine
         }
         internal static Rect AddWindow(int id, Rect rect, WindowFunction func) { if (func != null) s_windows.Add((id, func)); return rect; }
         public static bool Button(Rect position, string text) => Tapped(text);
-        public static bool Button(Rect position, string text, GUIStyle style) => Tapped(text);
-        public static bool Button(Rect position, GUIContent content) => Tapped(content?.text);
-        public static bool Button(Rect position, GUIContent content, GUIStyle style) => Tapped(content?.text);
-        public static bool Button(Rect position, Texture image) => false;
-        public static bool Button(Rect position, Texture image, GUIStyle style) => false;
-        public static bool RepeatButton(Rect position, string text) => Tapped(text);
         public static void Label(Rect position, string text) { }
         public static void Label(Rect position, string text, GUIStyle style) { }
         public static void Label(Rect position, GUIContent content) { }
         public static void Label(Rect position, GUIContent content, GUIStyle style) { }
         public static void Label(Rect position, Texture image) { }
-        public static void Box(Rect position, string text) { }
-        public static void Box(Rect position, string text, GUIStyle style) { }
-        public static void DrawTexture(Rect position, Texture image) { }
-        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
         public static string TextField(Rect position, string text) => text;
         public static string TextField(Rect position, string text, int maxLength) => text;
         public static string TextField(Rect position, string text, GUIStyle style) => text;
-        public static string TextArea(Rect position, string text) => text;
         public static bool Toggle(Rect position, bool value, string text) => Tapped(text) ? !value : value;
-        public static bool Toggle(Rect position, bool value, GUIContent content) => Tapped(content?.text) ? !value : value;
-        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) => Tapped(text) ? !value : value;
         public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) => AddWindow(id, clientRect, func);
-        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text, GUIStyle style) => AddWindow(id, clientRect, func);
-        public static Rect Window(int id, Rect clientRect, WindowFunction func, GUIContent content) => AddWindow(id, clientRect, func);
-        public static void DragWindow() { }
         public static void DragWindow(Rect position) { }
-        public static void BringWindowToFront(int windowID) { }
-        public static void FocusWindow(int windowID) { }
-        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) => scrollPosition;
-        public static void EndScrollView() { }
-        public static void BeginGroup(Rect position) { }
-        public static void EndGroup() { }
     }
-    public enum ScaleMode { StretchToFill = 0, ScaleAndCrop = 1, ScaleToFit = 2 }
 
     public class GUILayout
     {
         static readonly GUILayoutOption s_option = new GUILayoutOption();
-        public static bool Button(string text, params GUILayoutOption[] options) => GUI.Tapped(text);
-        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) => GUI.Tapped(text);
         public static bool Button(GUIContent content, params GUILayoutOption[] options) => GUI.Tapped(content?.text);
-        public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] options) => GUI.Tapped(content?.text);
-        public static bool Button(Texture image, params GUILayoutOption[] options) => false;
         public static void Label(string text, params GUILayoutOption[] options) { }
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
         public static void Label(GUIContent content, params GUILayoutOption[] options) { }
         public static void Label(Texture image, params GUILayoutOption[] options) { }
-        public static void Box(string text, params GUILayoutOption[] options) { }
-        public static bool Toggle(bool value, string text, params GUILayoutOption[] options) => GUI.Tapped(text) ? !value : value;
         public static bool Toggle(bool value, GUIContent content, params GUILayoutOption[] options) => GUI.Tapped(content?.text) ? !value : value;
         public static string TextField(string text, params GUILayoutOption[] options) => text;
         public static string TextField(string text, int maxLength, params GUILayoutOption[] options) => text;
-        public static string TextArea(string text, params GUILayoutOption[] options) => text;
         public static void Space(float pixels) { }
         public static void FlexibleSpace() { }
         public static void BeginHorizontal(params GUILayoutOption[] options) { }
-        public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { }
         public static void EndHorizontal() { }
         public static void BeginVertical(params GUILayoutOption[] options) { }
         public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
         public static void EndVertical() { }
         public static void BeginArea(Rect screenRect) { }
-        public static void BeginArea(Rect screenRect, GUIStyle style) { }
         public static void EndArea() { }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) => scrollPosition;
-        public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle style, params GUILayoutOption[] options) => scrollPosition;
         public static void EndScrollView() { }
         public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options) => GUI.AddWindow(id, screenRect, func);
-        public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, GUIContent content, params GUILayoutOption[] options) => GUI.AddWindow(id, screenRect, func);
         public static GUILayoutOption Width(float width) => s_option;
         public static GUILayoutOption Height(float height) => s_option;
-        public static GUILayoutOption MinWidth(float w) => s_option;
-        public static GUILayoutOption MaxWidth(float w) => s_option;
-        public static GUILayoutOption MinHeight(float h) => s_option;
-        public static GUILayoutOption MaxHeight(float h) => s_option;
         public static GUILayoutOption ExpandWidth(bool expand) => s_option;
-        public static GUILayoutOption ExpandHeight(bool expand) => s_option;
     }
 }

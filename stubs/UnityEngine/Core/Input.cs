@@ -6,11 +6,8 @@ namespace UnityEngine
     public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
     public enum KeyCode
@@ -30,22 +27,8 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) => EngineLoop.s_keysUp.Contains(key);
         public static bool GetKey(string name) => false;
         public static bool GetKeyDown(string name) => false;
-        public static bool GetKeyUp(string name) => false;
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-        public static bool GetButton(string name) => false;
-        public static bool GetButtonDown(string name) => false;
-        public static bool GetButtonUp(string name) => false;
-        public static float GetAxis(string name) => 0f;
-        public static float GetAxisRaw(string name) => 0f;
-        public static Vector3 mousePosition => Vector3.zero;
-        public static bool anyKey => EngineLoop.s_keysDown.Count > 0;
-        public static bool anyKeyDown => EngineLoop.s_keysDown.Count > 0;
         public static int touchCount => 0;
         public static Touch[] touches => new Touch[0];
         public static Touch GetTouch(int index) => touches[index];
-        public static bool multiTouchEnabled { get; set; }
-        public static bool touchSupported => true;
     }
 }

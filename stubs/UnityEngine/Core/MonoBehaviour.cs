@@ -9,7 +9,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool m_awoken, m_started, m_enableCalled;
-        public bool useGUILayout { get; set; } = true;
 
         internal void OnEnabledChanged()
         {
@@ -18,15 +17,12 @@ namespace UnityEngine
             else if (!m_enabled && m_enableCalled) { m_enableCalled = false; Lifecycle.Call(this, "OnDisable"); }
         }
 
-        public static void print(object message) => Debug.Log(message);
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) return null;
             if (m_go == null || !m_go.activeInHierarchy) { Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!"); return null; }
             return Coroutine.Start(this, routine, null);
         }
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) => StartCoroutine(routine);
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
         public Coroutine StartCoroutine(string methodName, object value)
         {
@@ -61,25 +57,14 @@ namespace UnityEngine
         public bool MoveNext() => keepWaiting;
         public virtual void Reset() { }
     }
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float m_until;
-        public WaitForSecondsRealtime(float time) { m_until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting => Time.realtimeSinceStartup < m_until;
-    }
-    public sealed class WaitUntil : CustomYieldInstruction { readonly Func<bool> m_p; public WaitUntil(Func<bool> predicate) { m_p = predicate; } public override bool keepWaiting => !m_p(); }
-    public sealed class WaitWhile : CustomYieldInstruction { readonly Func<bool> m_p; public WaitWhile(Func<bool> predicate) { m_p = predicate; } public override bool keepWaiting => m_p(); }
 
     public class AsyncOperation : YieldInstruction
     {
         internal bool m_done;
-        internal int m_readyFrame;
         public bool isDone => m_done;
         public float progress => m_done ? 1f : allowSceneActivation ? 0f : 0.9f;
-        public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
     }
-    public class ResourceRequest : AsyncOperation { internal Object m_asset; public Object asset => m_asset; }
 
     public sealed class Coroutine : YieldInstruction
     {

@@ -16,7 +16,6 @@ namespace UnityEngine
     {
         readonly List<KeyValuePair<string, string>> m_fields = new List<KeyValuePair<string, string>>();
         public void AddField(string fieldName, string value) => m_fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
         public Dictionary<string, string> headers => new Dictionary<string, string> { ["Content-Type"] = "application/x-www-form-urlencoded" };
         public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", m_fields.Select(kv => WWW.EscapeURL(kv.Key) + "=" + WWW.EscapeURL(kv.Value))));
     }
@@ -33,7 +32,6 @@ namespace UnityEngine
 
         public WWW(string url) : this(url, (byte[])null, null) { }
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
@@ -63,16 +61,13 @@ namespace UnityEngine
         public bool isDone => m_done;
         public override bool keepWaiting => !m_done;
         public float progress => m_done ? 1f : 0f;
-        public float uploadProgress => m_done ? 1f : 0f;
         public string error => m_done ? m_error : null;
         public byte[] bytes => m_done ? m_bytes : new byte[0];
-        public int bytesDownloaded => bytes.Length;
         public string text => m_done ? m_text ??= Encoding.UTF8.GetString(m_bytes) : "";
         public Texture2D texture => m_texture ??= new Texture2D(2, 2) { name = url };
         public void Dispose() { }
 
         public static string EscapeURL(string s) => WebUtility.UrlEncode(s ?? "");
-        public static string UnEscapeURL(string s) => WebUtility.UrlDecode(s ?? "");
     }
 
     public class AndroidJavaObject : IDisposable
@@ -82,14 +77,8 @@ namespace UnityEngine
         internal object m_impl => m_own ?? AndroidNative.Get(m_className);
         public AndroidJavaObject(string className, params object[] args) { m_className = className; }
         internal AndroidJavaObject(object impl) { m_own = impl; m_className = impl?.GetType().Name; }
-        public void Call(string methodName, params object[] args) => AndroidNative.Invoke(m_impl, methodName, args, typeof(void));
-        public T Call<T>(string methodName, params object[] args) => (T)AndroidNative.Invoke(m_impl, methodName, args, typeof(T));
         public void CallStatic(string methodName, params object[] args) => AndroidNative.Invoke(m_impl, methodName, args, typeof(void));
         public T CallStatic<T>(string methodName, params object[] args) => (T)AndroidNative.Invoke(m_impl, methodName, args, typeof(T));
-        public T Get<T>(string fieldName) => (T)AndroidNative.GetMember(m_impl, fieldName, typeof(T));
-        public T GetStatic<T>(string fieldName) => (T)AndroidNative.GetMember(m_impl, fieldName, typeof(T));
-        public void Set<T>(string fieldName, T val) => AndroidNative.SetMember(m_impl, fieldName, val);
-        public void SetStatic<T>(string fieldName, T val) => AndroidNative.SetMember(m_impl, fieldName, val);
         public void Dispose() { }
     }
     public class AndroidJavaClass : AndroidJavaObject
@@ -130,23 +119,6 @@ namespace UnityEngine.StandIn
             var conv = args.Select((a, i) => a == null || ps[i].ParameterType.IsInstanceOfType(a) ? a : a is AndroidJavaObject ajo ? ajo.m_impl : Convert.ChangeType(a, ps[i].ParameterType)).ToArray();
             try { return Result(m.Invoke(m.IsStatic ? null : impl, conv), ret); }
             catch (TargetInvocationException e) when (e.InnerException != null) { throw e.InnerException; }
-        }
-        internal static object GetMember(object impl, string name, Type t)
-        {
-            if (impl == null) return Default(t);
-            var flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
-            var f = impl.GetType().GetField(name, flags);
-            if (f != null) return Result(f.GetValue(f.IsStatic ? null : impl), t);
-            var p = impl.GetType().GetProperty(name, flags);
-            return p != null ? Result(p.GetValue(impl), t) : Default(t);
-        }
-        internal static void SetMember(object impl, string name, object v)
-        {
-            if (impl == null) return;
-            var flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
-            var f = impl.GetType().GetField(name, flags);
-            if (f != null) { f.SetValue(f.IsStatic ? null : impl, v); return; }
-            impl.GetType().GetProperty(name, flags)?.SetValue(impl, v);
         }
     }
 }

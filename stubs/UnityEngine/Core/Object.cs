@@ -31,7 +31,6 @@ namespace UnityEngine
         public static void Destroy(Object obj) => Destroy(obj, 0f);
         public static void Destroy(Object obj, float t) { if (!IsNull(obj)) EngineLoop.QueueDestroy(obj, t); }
         public static void DestroyObject(Object obj) => Destroy(obj, 0f);
-        public static void DestroyObject(Object obj, float t) => Destroy(obj, t);
         public static void DestroyImmediate(Object obj) => DestroyImmediate(obj, false);
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { if (!IsNull(obj)) EngineLoop.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target)
@@ -44,14 +43,10 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original) => StandIn.Serializer.Instantiate(original, null, false, null, null);
         public static Object Instantiate(Object original, Transform parent) => StandIn.Serializer.Instantiate(original, parent, false, null, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => StandIn.Serializer.Instantiate(original, parent, instantiateInWorldSpace, null, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => StandIn.Serializer.Instantiate(original, null, true, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => StandIn.Serializer.Instantiate(original, parent, true, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
 
         public static Object FindObjectOfType(Type type) { foreach (var o in EngineLoop.FindObjects(type)) return o; return null; }
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
@@ -67,34 +62,13 @@ namespace UnityEngine
         public override string name { get => m_go != null ? m_go.name : base.name; set { if (m_go != null) m_go.name = value; else base.name = value; } }
         public string tag { get => m_go.tag; set => m_go.tag = value; }
         public bool CompareTag(string tag) => m_go.CompareTag(tag);
-        public Component GetComponent(Type type) => m_go.GetComponent(type);
         public T GetComponent<T>() => m_go.GetComponent<T>();
-        public Component GetComponent(string type) => m_go.GetComponent(type);
         public T[] GetComponents<T>() => m_go.GetComponents<T>();
-        public Component[] GetComponents(Type type) => m_go.GetComponents(type);
-        public void GetComponents<T>(List<T> results) => m_go.GetComponents(results);
         public T GetComponentInChildren<T>() => m_go.GetComponentInChildren<T>();
-        public T GetComponentInChildren<T>(bool includeInactive) => m_go.GetComponentInChildren<T>(includeInactive);
-        public Component GetComponentInChildren(Type type) => m_go.GetComponentInChildren(type);
-        public Component GetComponentInChildren(Type type, bool includeInactive) => m_go.GetComponentInChildren(type, includeInactive);
         public T[] GetComponentsInChildren<T>() => m_go.GetComponentsInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => m_go.GetComponentsInChildren<T>(includeInactive);
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) => m_go.GetComponentsInChildren(includeInactive, result);
-        public void GetComponentsInChildren<T>(List<T> result) => m_go.GetComponentsInChildren(false, result);
-        public Component[] GetComponentsInChildren(Type type) => m_go.GetComponentsInChildren(type);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) => m_go.GetComponentsInChildren(type, includeInactive);
         public T GetComponentInParent<T>() => m_go.GetComponentInParent<T>();
-        public Component GetComponentInParent(Type type) => m_go.GetComponentInParent(type);
-        public T[] GetComponentsInParent<T>() => m_go.GetComponentsInParent<T>();
-        public T[] GetComponentsInParent<T>(bool includeInactive) => m_go.GetComponentsInParent<T>(includeInactive);
         public void SendMessage(string methodName) => m_go.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => m_go.SendMessage(methodName, value);
-        public void SendMessage(string methodName, SendMessageOptions options) => m_go.SendMessage(methodName, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => m_go.SendMessage(methodName, value, options);
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => m_go.SendMessageUpwards(methodName, value, options);
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) => m_go.SendMessageUpwards(methodName, null, options);
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => m_go.BroadcastMessage(methodName, parameter, options);
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => m_go.BroadcastMessage(methodName, null, options);
     }
 
     public class Behaviour : Component
@@ -111,7 +85,6 @@ namespace UnityEngine
     public class ScriptableObject : Object
     {
         public static ScriptableObject CreateInstance(Type type) { var so = (ScriptableObject)Activator.CreateInstance(type, true); Lifecycle.Call(so, "Awake"); Lifecycle.Call(so, "OnEnable"); return so; }
-        public static ScriptableObject CreateInstance(string className) => CreateInstance(Lifecycle.FindType(className));
         public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
     }
 
@@ -120,7 +93,6 @@ namespace UnityEngine
         internal byte[] m_bytes = Array.Empty<byte>();
         internal string m_text;
         public TextAsset() { }
-        public TextAsset(string text) { m_text = text ?? ""; m_bytes = System.Text.Encoding.UTF8.GetBytes(m_text); }
         public string text => m_text ??= System.Text.Encoding.UTF8.GetString(m_bytes);
         public byte[] bytes => m_bytes;
         public override string ToString() => text;

@@ -102,7 +102,6 @@ namespace UnityEngine
             return Normalize(new Quaternion(c.x, c.y, c.z, 1f + d));
         }
 
-        public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
             var f = forward.normalized;
@@ -137,7 +136,6 @@ namespace UnityEngine
             float wa = MathF.Sin((1 - t) * th) / s, wb = MathF.Sin(t * th) / s;
             return Normalize(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
         }
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
         public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
         {
             if (Dot(a, b) < 0) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
@@ -181,7 +179,6 @@ namespace UnityEngine
             }
         }
 
-        public static Matrix4x4 zero => default;
         public static Matrix4x4 identity => new Matrix4x4 { m00 = 1, m11 = 1, m22 = 1, m33 = 1 };
 
         public Vector4 GetColumn(int c) => new Vector4(this[0, c], this[1, c], this[2, c], this[3, c]);
@@ -200,21 +197,6 @@ namespace UnityEngine
             a.m20 * v.x + a.m21 * v.y + a.m22 * v.z + a.m23 * v.w,
             a.m30 * v.x + a.m31 * v.y + a.m32 * v.z + a.m33 * v.w);
 
-        public Vector3 MultiplyPoint(Vector3 p)
-        {
-            var r = this * new Vector4(p.x, p.y, p.z, 1f);
-            float w = r.w == 0 ? 1f : 1f / r.w;
-            return new Vector3(r.x * w, r.y * w, r.z * w);
-        }
-        public Vector3 MultiplyPoint3x4(Vector3 p) => new Vector3(
-            m00 * p.x + m01 * p.y + m02 * p.z + m03,
-            m10 * p.x + m11 * p.y + m12 * p.z + m13,
-            m20 * p.x + m21 * p.y + m22 * p.z + m23);
-        public Vector3 MultiplyVector(Vector3 v) => new Vector3(
-            m00 * v.x + m01 * v.y + m02 * v.z,
-            m10 * v.x + m11 * v.y + m12 * v.z,
-            m20 * v.x + m21 * v.y + m22 * v.z);
-
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
         {
             var r = Quaternion.Normalize(q);
@@ -227,32 +209,6 @@ namespace UnityEngine
                 m03 = pos.x, m13 = pos.y, m23 = pos.z, m33 = 1
             };
         }
-
-        public Matrix4x4 inverse => Inverse(this);
-        public static Matrix4x4 Inverse(Matrix4x4 m)
-        {
-            var a = new float[4, 8];
-            for (int r = 0; r < 4; r++) { for (int c = 0; c < 4; c++) a[r, c] = m[r, c]; a[r, 4 + r] = 1; }
-            for (int c = 0; c < 4; c++)
-            {
-                int p = c;
-                for (int r = c + 1; r < 4; r++) if (MathF.Abs(a[r, c]) > MathF.Abs(a[p, c])) p = r;
-                if (MathF.Abs(a[p, c]) < 1e-12f) return zero;
-                if (p != c) for (int k = 0; k < 8; k++) (a[p, k], a[c, k]) = (a[c, k], a[p, k]);
-                float d = a[c, c];
-                for (int k = 0; k < 8; k++) a[c, k] /= d;
-                for (int r = 0; r < 4; r++)
-                {
-                    if (r == c) continue;
-                    float f = a[r, c];
-                    if (f != 0) for (int k = 0; k < 8; k++) a[r, k] -= f * a[c, k];
-                }
-            }
-            var res = new Matrix4x4();
-            for (int r = 0; r < 4; r++) for (int c = 0; c < 4; c++) res[r, c] = a[r, 4 + c];
-            return res;
-        }
-
 
         public static bool operator ==(Matrix4x4 a, Matrix4x4 b) => a.Equals(b);
         public static bool operator !=(Matrix4x4 a, Matrix4x4 b) => !a.Equals(b);
