@@ -12,9 +12,7 @@ public class BetterList<T>
 {
 	public T[] buffer = new T[8];
 	public int size;
-	public T this[int i] { get { return buffer[i]; } set { buffer[i] = value; } }
 	public void Add(T item) { if (size == buffer.Length) System.Array.Resize(ref buffer, size * 2); buffer[size++] = item; }
-	public void Clear() { size = 0; }
 }
 
 public static class RealTime
@@ -233,7 +231,6 @@ public class EventDelegate
 		[System.NonSerialized] public System.Type expectedType = typeof(void);
 		[System.NonSerialized] object mValue;
 		public Parameter() { }
-		public Parameter(Object obj, string field) { this.obj = obj; this.field = field; }
 		public Parameter(object val) { mValue = val; }
 		public object value
 		{
@@ -265,8 +262,6 @@ public class EventDelegate
 	public EventDelegate(Callback call) { mCachedCallback = call; if (call != null) { mTarget = call.Target as MonoBehaviour; mMethodName = call.Method.Name; } }
 	public EventDelegate(MonoBehaviour target, string methodName) { mTarget = target; mMethodName = methodName; }
 
-	public MonoBehaviour target { get { return mTarget; } }
-	public string methodName { get { return mMethodName; } }
 	public bool isValid { get { return mCachedCallback != null || (mTarget != null && !string.IsNullOrEmpty(mMethodName)); } }
 
 	MethodInfo Method()
@@ -389,10 +384,4 @@ public class EventDelegate
 		return false;
 	}
 
-	public static bool Remove(List<EventDelegate> list, EventDelegate ev)
-	{
-		if (list == null) return false;
-		for (int i = 0; i < list.Count; ++i) if (list[i] != null && list[i].Equals(ev)) { list.RemoveAt(i); return true; }
-		return false;
-	}
 }

@@ -69,7 +69,6 @@ public class UIButtonColor : UIWidgetContainer
 	[System.NonSerialized] bool mInitDone;
 	[System.NonSerialized] UIWidget mWidget;
 
-	public State state { get { return mState; } set { SetState(value, false); } }
 	public Color defaultColor { get { Init(); return mDefaultColor; } set { Init(); mDefaultColor = value; } }
 
 	void Init()
@@ -344,8 +343,6 @@ public class UIInput : MonoBehaviour
 // Nothing is heard: audio is not played.
 public class UIPlaySound : MonoBehaviour
 {
-	public AudioClip audioClip;
-	public float volume = 1f;
 	public void Play() { }
 }
 

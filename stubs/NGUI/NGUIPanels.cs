@@ -271,7 +271,6 @@ public class UICenterOnChild : MonoBehaviour
 public class UIWrapContent : MonoBehaviour
 {
 	public int itemSize = 100;
-	public bool cullContent = true;
 
 	// Lays the children out one item size apart along the scroll view's direction.
 	public void WrapContent()

@@ -86,15 +86,6 @@ public class TweenRotation : UITweener
 		value = Quaternion.Euler(new Vector3(Mathf.Lerp(from.x, to.x, factor), Mathf.Lerp(from.y, to.y, factor), Mathf.Lerp(from.z, to.z, factor)));
 	}
 
-	public static TweenRotation Begin(GameObject go, float duration, Quaternion rot)
-	{
-		TweenRotation comp = UITweener.Begin<TweenRotation>(go, duration);
-		comp.from = comp.value.eulerAngles;
-		comp.to = rot.eulerAngles;
-		if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
-		return comp;
-	}
-
 	public override void SetStartToCurrentValue() { from = value.eulerAngles; }
 	public override void SetEndToCurrentValue() { to = value.eulerAngles; }
 }
@@ -109,15 +100,6 @@ public class TweenHeight : UITweener
 	public int value { get { return cachedWidget != null ? cachedWidget.height : 0; } set { if (cachedWidget != null) cachedWidget.height = value; } }
 
 	protected override void OnUpdate(float factor, bool isFinished) { value = Mathf.RoundToInt(from * (1f - factor) + to * factor); }
-
-	public static TweenHeight Begin(UIWidget widget, float duration, int height)
-	{
-		TweenHeight comp = UITweener.Begin<TweenHeight>(widget.gameObject, duration);
-		comp.from = widget.height;
-		comp.to = height;
-		if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
-		return comp;
-	}
 
 	public override void SetStartToCurrentValue() { from = value; }
 	public override void SetEndToCurrentValue() { to = value; }

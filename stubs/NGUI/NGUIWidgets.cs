@@ -216,8 +216,6 @@ public class UI2DSprite : UIBasicSprite
 	[SerializeField] Sprite mSprite;
 	[System.NonSerialized] public Sprite nextSprite;
 
-	public Sprite sprite2D { get { return mSprite; } set { mSprite = value; } }
-
 	protected override void OnUpdate()
 	{
 		if (nextSprite != null) { mSprite = nextSprite; nextSprite = null; }
