@@ -5,7 +5,6 @@ namespace UnityStandardAssets.ImageEffects
 {
     public class MotionBlur : MonoBehaviour
     {
-        public float blurAmount = 0.8f;
     }
 
     public class BlurOptimized : MonoBehaviour
