@@ -66,15 +66,6 @@ namespace StandInServers
             return Frame(opcode, Array.Empty<byte>(), body);
         }
 
-        // Client -> server, as NetManager.BeginSend builds it (JSON plus a trailing NUL); for tests.
-        public static byte[] EncodeRequest(int opcode, string token, string json, string key)
-        {
-            byte[] s = Encoding.UTF8.GetBytes(json), body = new byte[s.Length + 1];
-            s.CopyTo(body, 0);
-            if (!Plain.Contains(opcode)) body = Aes(key, body, true);
-            return Frame(opcode, Encoding.UTF8.GetBytes(token ?? ""), body);
-        }
-
         // frame = one whole frame including its 4-byte length.
         public static (int opcode, string token, string json) DecodeRequest(byte[] frame, string key)
         {
