@@ -65,6 +65,8 @@ public class GameHost : IDisposable
         EngineLoop.SceneLoaded -= PrintScene; // once per process, for whichever start is current
         EngineLoop.SceneLoaded += PrintScene;
         BenzenePluginStandIn.Install();
+        var servers = Server?.State;
+        BenzenePluginStandIn.RecordPaid = servers == null ? null : id => { lock (servers) servers.PaidProducts.Add(id); };
         Facebook.Unity.FB.LogOut(); // a new process starts with no Facebook sign-in
         // The plug-in's reply object is made once per process by a static initializer.
         System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(BenzeneUnityPluginController).TypeHandle);

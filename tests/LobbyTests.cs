@@ -10,12 +10,11 @@ public class LobbyTests
     static GameHost Lobby(out StandInServers.ServerState state) => LoginTests.SignUpToLobby("Hero1", out state);
 
     // A new start of the program on the same device save and server: logs in to the lobby.
-    static GameHost Relogin(GameHost old, StandInServers.ServerState state, int regenSecs = 600)
+    static GameHost Relogin(GameHost old, StandInServers.ServerState state)
     {
         string save = old.SaveDir;
         old.Dispose();
         var host = new GameHost(save, true, state) { Out = TextWriter.Null };
-        host.Server.RegenSecs = regenSecs;
         host.Start();
         Assert.True(host.RunUntil(() => UIStandIn.Tap("TouchToStart")));
         Assert.True(host.RunUntil(LoginTests.InLobby));
@@ -51,15 +50,15 @@ public class LobbyTests
             Assert.True(UIStandIn.Tap("OnClickBossEnter"));
             Assert.True(host.RunUntil(() => lobby.CurrentMode == GameModeLobby.LobbyMode.BossLobby && !lobby.IsMoving, 600));
 
-            // A later start, after the tutorial, with a weekly attendance event on the platform.
+            // A later start, after the tutorial, with the platform's weekly attendance event.
             ClearTwoStages(state);
-            lock (state) state.AttendEventsJson = "{\"attendevent\":{\"1\":{\"eventidx\":1,\"attendtype\":2,\"maxachievecount\":7,\"userachievecount\":1,\"itemnos\":[1,1,1,1,1,1,1],\"itemcounts\":[10,10,10,10,10,10,30],\"sendrewardflag\":true,\"userreceiveflag\":1}}}";
             host = Relogin(host, state);
             Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_USER_GAME_DATA_SIMPLE_REQ)));
             Assert.True(host.RunUntil(() => UIStandIn.Tap("OnTodayClose"))); // the notice popup comes first
             Assert.True(host.RunUntil(() => Singleton<UIManager>.Instance.GetUI<UI_DailyEvents>() != null));
             var days = Singleton<UIManager>.Instance.GetUI<UI_DailyEvents>().GetComponentsInChildren<UILabel>().Where(l => l.name == "_LabelDailyNumber").Select(l => l.text);
             Assert.Equal(new[] { "1", "2", "3", "4", "5", "6", "7" }, days.OrderBy(d => d).ToArray()); // the event's 7 days
+            lock (state) Assert.Single(state.Mails, m => m.itemid == 2 && m.itemcount == 10);              // today's (day 1) reward, mailed once
         }
         finally { host.Dispose(); }
     }
@@ -87,6 +86,18 @@ public class LobbyTests
             string failed = Singleton<GameDataManager>.Instance.messageDataHandler.GetMessage(MessageData.ePURCHASE_FAIL);
             Assert.True(host.RunUntil(() => Label("uiMessageLabel") == failed));
             Assert.Contains(BenzenePluginStandIn.Instance.Purchases, p => p.StartsWith("ruby_")); // a Ruby row's product id
+            lock (state) Assert.Equal(995, state.Player.ruby);
+            // Paid (the billing switch only a test sets): the game server grants the row once billing recorded it.
+            BenzenePluginStandIn.BillingPaid = true;
+            try
+            {
+                Assert.True(UIStandIn.Tap("OnClickOk"));
+                Assert.True(host.RunUntil(() => UIStandIn.Tap("originUI_ShopRubySlot(Clone)")));
+                Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickBuy_PayCash")));
+                Assert.True(host.RunUntil(() => Label("labelRubyCount") == "1,055"));   // 995 + the first row's 60
+            }
+            finally { BenzenePluginStandIn.BillingPaid = false; }
+            lock (state) Assert.Empty(state.PaidProducts);
 
             // Too little ruby: the next start has 3, the item costs 5.
             lock (state) state.Player.ruby = 3;
@@ -154,14 +165,17 @@ public class LobbyTests
         try
         {
             ClearTwoStages(state);
-            host = Relogin(host, state, regenSecs: 3);
+            // The next scroll and sword are 30 s away (GameConstant's interval is 600 s).
+            lock (state) state.Player.scrollRegenFrom = state.Player.defSwordRegenFrom = System.DateTime.UtcNow.AddSeconds(30 - 600);
+            host = Relogin(host, state);
             var notes = BenzenePluginStandIn.Instance.Notifications;
             Assert.Contains(notes, n => n.StartsWith((int)LocalNotificationReservedType.FullScroll + "|" + (int)LocalNotificationType.LN_FullScroll + "|"));
             Assert.Contains(notes, n => n.StartsWith((int)LocalNotificationReservedType.FullSword + "|" + (int)LocalNotificationType.LN_FullSword + "|"));
             Assert.Equal(5, ScrollManager.Instance.scroll);
             Assert.Equal(5, CastleDefenseManager.Instance.GetSword());
             int before = notes.Count;
-            Assert.True(host.RunUntil(() => ScrollManager.Instance.scroll == 6 && CastleDefenseManager.Instance.GetSword() == 6, 300));
+            Assert.InRange(ScrollManager.Instance.GetRemainTime(), 1, 30);
+            Assert.True(host.RunUntil(() => ScrollManager.Instance.scroll == 6 && CastleDefenseManager.Instance.GetSword() == 6, 2400));
             Assert.True(ScrollManager.Instance.GetRemainTime() > 500); // the next one starts a full interval
             Assert.True(notes.Count > before);                         // and the full-time notices are set again
         }

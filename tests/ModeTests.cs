@@ -119,6 +119,9 @@ public class ModeTests
         host.Frames(60);
         Assert.True(UIStandIn.Tap("objRewardButton"));
         Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_GET_REWARD_REQ) && Object.FindObjectOfType<UI_RewardPopup>() != null));
+        int league = Singleton<GameDataManager>.Instance.DefLeagueDataHandler.FindLeagueReward(1, 1);   // grade 1, rank 1
+        Assert.True(league > 0);
+        lock (state) Assert.Equal(990 + league, state.Player.ruby);
     }
 
     // C5: begin spends a sword (CG_CASTLE_DEFENSE_BEGIN_REQ) and loads the castle-defense stage; giving up
@@ -208,8 +211,11 @@ public class ModeTests
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickBossEnter")));
         Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_BossChallengeCalculation>() != null));
         host.Frames(10);
+        string shown = Object.FindObjectOfType<UI_BossChallengeCalculation>().originalSlot.lbRewardCount.text;   // the client's own reckoning
         Assert.True(UIStandIn.Tap("OnClickOriginalReward"));
         Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_BOSS_GET_RANKING_REWARD_REQ) && Object.FindObjectOfType<UI_RewardPopup>() != null));
+        Assert.NotEqual("0", shown);
+        lock (state) Assert.Equal(1000 + long.Parse(shown), state.Player.ruby);
     }
 
     // C7: the score-challenge lobby asks CG_USER_GAME_DATA_GAMBLE_REQ and shows the best score and the reward
@@ -254,6 +260,9 @@ public class ModeTests
         host.Frames(10);
         Assert.True(UIStandIn.Tap("ScoreChallengeCalculation/OnClickOk"));
         Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_GAMBLE_GET_REWARD_REQ) && Object.FindObjectOfType<UI_RewardPopup>() != null));
+        int fee = Singleton<GameDataManager>.Instance.GameConstant.constantData.ScoreChallenge.EntranceFee;
+        Assert.Equal(fee, Singleton<NetDataManager>.Instance.Gamble.rewardRuby);   // the top group takes the week's pot, the one fee paid
+        lock (state) Assert.Equal(1000, state.Player.ruby);
     }
 
 }

@@ -109,7 +109,7 @@ public class PlatformTests
 
     // B4: the platform SDK from the start, for a player past the first stage: config (zone in the version),
     // device login, the mail count (a count makes the client fetch the list), client logs kept by the gateway,
-    // login/attendance events, notices (their popup), push events (local notifications) and Options' push switch.
+    // login/attendance events and notices (the platform's own, their popup), push events (local notifications) and Options' push switch.
     [Fact]
     public void PlatformServicesCalledAndAnswersUsed()
     {
@@ -121,8 +121,6 @@ public class PlatformTests
             state.Player.stages[0].bestClearingTypeEver = 3;
             state.Player.stages.Add(new StandInServers.UnlockedStage { stageGuid = 2 });
             state.AddMail(1, 2, 100, "GM", "hello");
-            state.AttendEventsJson = "{\"attendevent\":{\"0\":{\"eventidx\":1,\"attendtype\":2,\"maxachievecount\":7,\"userachievecount\":1,\"itemnos\":[2],\"itemcounts\":[10],\"sendrewardflag\":true,\"userreceiveflag\":1}}}";
-            state.NoticesJson = "{\"list\":[{\"noticeidx\":5,\"noticetype\":1,\"startdate\":\"2026-01-01 00:00:00\",\"enddate\":\"2099-01-01 00:00:00\"}]}";
             state.PushEventsJson = "{\"1\":{\"pushdate\":\"2099-01-01 09:00:00\",\"pushdata\":{\"noti_id\":7,\"title\":\"Come back\",\"message\":\"Rubies wait\",\"eidx\":3}}}";
         }
         Assert.True(host.RunUntil(() => UIStandIn.Tap("TouchToStart")));

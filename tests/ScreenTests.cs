@@ -50,6 +50,7 @@ public class ScreenTests
         Ok(UIStandIn.Tap("OnClickOk"));
         Ok(UIStandIn.Type("labelCouponCode", "standin") && UIStandIn.Tap("OnNotify_RegisterCoupon"));
         Ok(host.RunUntil(() => Label("uiMessageLabel")?.text == Message(127)));
+        lock (state) Assert.Contains(state.Mails, m => m.msg == "coupon STANDIN" && m.itemid == 2 && m.itemcount == 10);   // the coupon's reward, in the mailbox
         Ok(UIStandIn.Tap("OnClickOk"));
         Ok(UIStandIn.Tap("OnNotify_Terms"));
         Assert.Contains(Benzene.TermsPageUrl, BenzenePluginStandIn.Instance.WebPages);
@@ -96,8 +97,9 @@ public class ScreenTests
         Ok(UIStandIn.Type("inputCode", code) && UIStandIn.Tap("OnNotify_CheckCode"));
         Ok(host.RunUntil(() => Label("labelPlayerInfo")?.text == "Linker"));
         Ok(UIStandIn.Tap("OnNotify_DeviceLinkConfirm"));
-        Ok(host.RunUntil(() => Label("uiMessageLabel") != null && Sent(host, ePacketOpcode.CG_DEVICELINK_END_REQ)));
+        Ok(host.RunUntil(() => Label("uiMessageLabel")?.text == Message(67) && Sent(host, ePacketOpcode.CG_DEVICELINK_END_REQ)));
         Ok(Sent(host, ePacketOpcode.CG_DEVICELINK_CHECKCODE_REQ));
+        lock (state) Assert.Empty(state.DeviceLinkCodes);   // the issued code is used up
     }
 
     // B5: Options > language > English: confirmed, it is saved, the title comes back and the lobby
@@ -127,13 +129,13 @@ public class ScreenTests
     {
         var given = new StandInServers.ServerState();
         given.Player.stages[0].bestClearingTypeEver = 3;   // past the first-stage tutorial
-        given.Others[0].noticeType = 1; given.Others[0].noticeValue = 3;
         using var host = Lobby("Social", out var state, given);
         Ok(host.RunUntil(() => UIStandIn.Tap("OnFriend")));
         Ok(host.RunUntil(() => UIStandIn.Tap("buttonConnectFb")));
         Ok(host.RunUntil(() => UIStandIn.Tap("OnClickYes")));
         Ok(host.RunUntil(() => Screen().Contains("label labelFriendName: StandInFriend2")));
         Ok(Sent(host, ePacketOpcode.CG_FACEBOOK_FRIEND_LIST_REQ));
+        Ok(host.RunUntil(() => Label("labelRubyCount")?.text == "1,010"));   // the link's reward, GameConstant's FacebookLinkingRewardRuby
         Ok(host.RunUntil(() => Label("_news")?.text == Singleton<GameDataManager>.Instance.textDataHandler.GetText(99601, 3, 0)));
         Ok(UIStandIn.Tap("OnClickClose") && UIStandIn.Tap("buttonSend"));
         Ok(host.RunUntil(() => Sent(host, ePacketOpcode.CG_FACEBOOK_FRIEND_SEND_GIFT_REQ) && Label("labelRemainTime") != null));
@@ -184,7 +186,7 @@ public class ScreenTests
         Ok(host.RunUntil(() => UIStandIn.Tap("OnRanking")));
         Ok(host.RunUntil(() => Screen().Contains("label labelRanking: 3")));
         string screen = Screen();
-        Assert.Contains("label labelFriendName: StandInFriend1", screen);
+        Assert.Single(screen.Split('\n'), l => l.Contains("label labelFriendName: StandInFriend1"));   // each friend once
         Assert.Contains("label labelFriendName: Ranker", screen);
         Ok(UIStandIn.Tap("OnTabScenFriendProgressRanking"));
         Ok(host.RunUntil(() => Object.FindObjectsOfType<UITexture>().Count(t => t.name.StartsWith("texFriendUserPic")) >= 2));
@@ -211,13 +213,6 @@ public class ScreenTests
     {
         var given = new StandInServers.ServerState();
         given.Player.stages[0].bestClearingTypeEver = 3;
-        given.NoticesJson = "{\"list\":[{\"noticeidx\":1,\"noticetype\":2,\"startdate\":\"2026-01-01 00:00:00\",\"enddate\":\"2099-01-01 00:00:00\"," +
-            "\"content\":{\"url\":\"http://127.0.0.1:2999/portrait/n1.png\",\"infodoc\":{\"gamelink\":{\"shoptype\":0,\"eventidx\":0,\"cafeidx\":0}}}}]}";
-        given.ClientEventsJson = given.AttendEventsJson = "{\"attendevent\":{\"0\":{\"eventidx\":1,\"attendtype\":2,\"maxachievecount\":7,\"userachievecount\":1," +
-            "\"itemnos\":[2,2,2,2,2,2,3],\"itemcounts\":[10,10,10,10,20,20,1],\"sendrewardflag\":true,\"userreceiveflag\":1}}}";
-        given.GroupEventsJson = "{\"1\":{\"groupidx\":1,\"grouptype\":5,\"title\":\"Stand-in mission\",\"info\":\"Clear stages\",\"begindate\":\"2026-01-01T00:00:00Z\"," +
-            "\"enddate\":\"2099-12-31T00:00:00Z\",\"imglink\":\"\",\"eventdoc\":{\"0\":{\"eidx\":11,\"info\":\"Clear stage 1\",\"rewardinfo\":\"10 ruby\"," +
-            "\"missionimglink\":\"http://127.0.0.1:2999/portrait/11.png\",\"usercount\":1,\"eventcount\":1,\"receiveflag\":2}}}}";
         using var host = Lobby("Eventful", out var state, given);
         Ok(host.RunUntil(() => Object.FindObjectOfType<UI_EventImagePopup>() != null) && UIStandIn.Tap("OnTodayClose"));
         Assert.NotEqual("0", PlayerPrefs.GetString("EventImagePopup", "0"));
@@ -232,6 +227,8 @@ public class ScreenTests
         Ok(host.RunUntil(() => UIStandIn.Tap("_OriginSlot(Clone)")));
         Ok(host.RunUntil(() => Label("_LabelContent")?.text == "Clear stage 1" && UIStandIn.Tap("_ReceiveButton")));
         Ok(host.RunUntil(() => state.ReceivedEvents.Contains(11) && Screen().Contains("tap _ComplateButton (disabled)")));
+        lock (state) Assert.Contains(state.Mails, m => m.msg == "event 11" && m.itemid == 2 && m.itemcount == 10);   // the mission's reward, in the mailbox
+        lock (state) Assert.Contains(state.Mails, m => m.msg == "attendance" && m.itemid == 2 && m.itemcount == 10); // and day 1's attendance reward
         Ok(UIStandIn.Tap("OnClickClose"));
         host.Frames(5);
         Ok(UIStandIn.Tap("OnClickClose"));
@@ -271,6 +268,9 @@ public class ScreenTests
         Ok(Sent(host, ePacketOpcode.CG_VALRARIX_MAPPING_REQ) && state.IdpLinkedAccount == null);
         Ok(UIStandIn.Tap("OnClickOk"));
         Ok(host.RunUntil(() => Application.loadedLevelName == "Title" && Object.FindObjectOfType<UI_Title>() != null));
+        // The next login answers the linked account.
+        Ok(host.RunUntil(() => UIStandIn.Tap("TouchToStart")));
+        Ok(host.RunUntil(() => LoginTests.InLobby() && Singleton<PlayDataManager>.Instance.UserData.playerName == "StandInPlayer3"));
     }
 
 }

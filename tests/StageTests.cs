@@ -16,9 +16,11 @@ public class StageTests
     public void RandomBoxGivesItsItem()
     {
         using var host = (GameHost)Call("SignUp", "Boxer1", (System.Action<StandInServers.PlayerState>)(p =>
-            { p.stages[0].bestClearingTypeEver = 3; p.AddItem(UI_ItemActive.Scenario_ItemRage, 1); p.randomBoxItemGuid = UI_ItemActive.Scenario_ItemRage; }));
+            { p.stages[0].bestClearingTypeEver = 3; p.AddItem(UI_ItemActive.Scenario_ItemRage, 1); }));
+        lock (host.Server.State) host.Server.State.Random = new System.Random(14);   // its draws: a box (4 < 30 %), then Rage (92 of Buff 50, Buff 30, Item 101 20)
         Call("OpenStageEnter", host, 1);
         Call("BeginStage", host, "Stage_001");
+        Assert.Equal(UI_ItemActive.Scenario_ItemRage, PlayDataManager.Instance.ScenarioBeginItemGuidFromRandomBox);
         Assert.True(host.RunUntil(() => View<UI_Dialog>()?.labelTalk.text.Length > 0));
         Assert.True(UIStandIn.Tap("objectSkip"));
         Call("StartPlay", host);
@@ -28,10 +30,11 @@ public class StageTests
         int count = rage.count;
         box.TakeDamage(0, new DamageInfo { damage = box.GetMaxHP() });
         Assert.True(host.RunUntil(() => host.Server.Received.Any(r => r.Item1 == 10504) && View<UI_ItemNotify>() != null));
+        Assert.True(host.RunUntil(() => host.Server.State.Player.ItemCount(UI_ItemActive.Scenario_ItemRage) == 2));   // granted by the box's own request
         Assert.Equal(GameDataManager.Instance.textDataHandler.GetText(91101), View<UI_ItemNotify>().labelItemTitle.text);   // "Rage Potion"
         Assert.Equal(count + 1, rage.count);
-        // The next request goes out only once the box's answer is handled: the clear's finish carries the box's item
-        // and the server grants it.
+        // The next request goes out only once the box's answer is handled: the clear's finish carries the box's item,
+        // which the server does not grant twice.
         StageManager.Instance.SetClearCount(StageManager.Instance.currentStageData.scenarioClearCount);
         StageManager.Instance.SetScore(StageManager.Instance.currentStageData.heroScore);
         Assert.True(host.RunUntil(() => StageManager.Instance.GetPlayType() == EStagePlayType.LastRewardSoldierShot));

@@ -14,6 +14,8 @@ public class BenzenePluginStandIn
     // Test-only switch: when set, a purchase succeeds with BillingData as its data; otherwise billing answers unpaid.
     public static bool BillingPaid;
     public static string BillingData = "";
+    // Where billing records a paid purchase (its product id) for the game server to grant; the host points it at the stand-in servers.
+    public static System.Action<string> RecordPaid;
 
     // The platform's sign-in values (the stand-in gateway and game server use the same ones).
     public string GameToken = "STANDIN-GAMETOKEN-0001", SecretKey = "StandInSecret16!", Ncode = "STANDIN-NCODE-0001";
@@ -64,7 +66,7 @@ public class BenzenePluginStandIn
     public void benzene_purchase(int handle, string productId)
     {
         Purchases.Add(productId);
-        if (BillingPaid) Reply(handle, true, 0, "SUCCESS", BillingData);
+        if (BillingPaid) { RecordPaid?.Invoke(productId); Reply(handle, true, 0, "SUCCESS", BillingData); }
         else Reply(handle, false, -1, "unpaid", "");
     }
     public void benzene_getItemsInfo(int handle, string[] itemList) => Reply(handle, true, 0, "SUCCESS", "[]");

@@ -15,7 +15,6 @@ namespace StandInServers
 {
     public class GameServer
     {
-        public int RegenSecs = 600;   // seconds to the next scroll/sword/free ticket in every reply (tests may shorten it)
         public static GameServer LastCreated;
         public readonly ServerState State;
         public int Port;
@@ -115,6 +114,7 @@ namespace StandInServers
                 // A resend after the client's 10 s timeout gets the same answer again, not a second purchase.
                 if (last.reply != null && last.op == op && last.body == json && op != 10001 && op != 10003 && op != 10066) return last.reply;
                 var req = new Req(json);
+                Regenerate();
                 JsonObject body;
                 if (handlers.TryGetValue(op, out var h)) body = JsonSerializer.SerializeToNode(h(req), Opts).AsObject();
                 else body = new JsonObject { ["resultCode"] = 2 };
@@ -148,6 +148,31 @@ namespace StandInServers
 
         static object Err(int code) => new { resultCode = code };
 
+        // ---- regenerating currencies: what came back since each began to regenerate, at GameConstant's
+        // interval and amount, up to its maximum; at the maximum the timer waits ----
+        int Const(string group, string name) => State.Tables.Constant(group, name);
+        int ScrollInterval => Const("Player", "DefaultScrollRegenIntervalInSecs");
+        int SwordInterval => Const("Player", "DefaultDefSwordRegenIntervalInSecs");
+        void Regenerate()
+        {
+            var now = DateTime.UtcNow;
+            P.scroll = (short)Regen(P.scroll, ref P.scrollRegenFrom, ScrollInterval, 1, Const("Currency", "MaxScroll"), now);
+            P.defSword = Regen(P.defSword, ref P.defSwordRegenFrom, SwordInterval, Const("Player", "DefSwordRegenAmount"), Const("Currency", "MaxDefSword"), now);
+        }
+        static int Regen(int count, ref DateTime from, int interval, int amount, int max, DateTime now)
+        {
+            if (count >= max || interval <= 0) { from = now; return count; }
+            long n = (long)((now - from).TotalSeconds / interval);
+            from = from.AddSeconds(n * interval);
+            count = (int)Math.Min(max, count + n * Math.Max(1, amount));
+            if (count >= max) from = now;
+            return count;
+        }
+        // Seconds to the next one (0 at the maximum).
+        static int Left(int count, DateTime from, int interval, int max) => count >= max ? 0 : Math.Max(1, interval - (int)(DateTime.UtcNow - from).TotalSeconds);
+        int ScrollLeft => Left(P.scroll, P.scrollRegenFrom, ScrollInterval, Const("Currency", "MaxScroll"));
+        int SwordLeft => Left(P.defSword, P.defSwordRegenFrom, SwordInterval, Const("Currency", "MaxDefSword"));
+
         // ---- pieces of the replies, built from the state ----
         object Inventory() => new { scenarioItemInfoList = P.ItemList() };
         object Self(long rank, long score, int wave) => new { userIdx = P.userIdx, playerName = P.playerName, rank, wave, score, userPortraitGuid = P.userPortraitGuid };
@@ -173,18 +198,45 @@ namespace StandInServers
             return new object[] { new { percentage = 10, clearTimeInMillisecs = DataTables.Int(row, "recordtime1") * 1000 },
                 new { percentage = 50, clearTimeInMillisecs = DataTables.Int(row, "recordtime2") * 1000 }, new { percentage = 100, clearTimeInMillisecs = 0 } };
         }
+        // The stage's random box (StageData randomboxprobability %, then its RandomBoxData row by rate): the item it
+        // holds, 0 for none or a buff (the begin answer names items only).
+        int DrawRandomBox(int stageGuid)
+        {
+            var stage = State.Tables.Row("StageData", stageGuid);
+            if (State.Random.Next(100) >= DataTables.Int(stage, "randomboxprobability")) return 0;
+            var box = State.Tables.Row("RandomBoxData", DataTables.Int(stage, "randomboxlistid"));
+            var slots = Enumerable.Range(1, 10).Select(i => (type: DataTables.Str(box, "type_" + i), id: DataTables.Int(box, "id_" + i), rate: DataTables.Int(box, "rate_" + i))).Where(x => x.rate > 0).ToList();
+            int roll = State.Random.Next(Math.Max(1, slots.Sum(x => x.rate)));
+            foreach (var x in slots) { if (roll < x.rate) return x.type == "Item" ? x.id : 0; roll -= x.rate; }
+            return 0;
+        }
+        // The score challenge's week: the only ranked player is in the top 1 %; the reward groups are the client's grade
+        // bounds (GambleManager: top 1, 3, 5, 30, 70, 100 %), each with the lowest best score in it, and the top group
+        // takes the week's pot of entrance fees.
+        int GamblePercent() => P.gambleRank > 0 ? 1 : 0;
+        (int percent, long score, long ruby)[] GambleGroupValues() => new[] { 1, 3, 5, 30, 70, 100 }
+            .Select(b => (b, GamblePercent() > 0 ? P.gambleBestScore : 0L, b == 1 ? P.gambleAccumulatedRuby : 0L)).ToArray();
+        object[] GambleGroups() => GambleGroupValues().Select(g => (object)new { percent = g.percent, score = g.score, ruby = g.ruby, itemGuid = 0, itemCount = 0 }).ToArray();
         int LastStageOrder() => P.stages.Where(s => s.bestClearingTypeEver > 0).Select(s => s.stageGuid).DefaultIfEmpty(0).Max();
 
-        // A store row (the client's StoreData): pays its price (ruby) and grants what it names.
+        // A store row (the client's StoreData): pays its price in its payment (ruby, or gold: the Gold item's count;
+        // a Cash row only through billing, paid = true) and grants what it names.
         int ApplyStore(Dictionary<string, string> row, bool paid, List<ItemInfo> gained)
         {
             if (row == null) return 400; // STORE_THE_PRODUCT_DOESNT_EXIST
             int price = DataTables.Int(row, "price"), number = DataTables.Int(row, "number"), val1 = DataTables.Int(row, "type_val1");
             string payment = DataTables.Str(row, "payment");
+            if (!paid && payment == "Cash") return 403; // STORE_INVALID_ACCESS_TO_THE_PRODUCT
             if (!paid && payment == "Ruby")
             {
                 if (P.ruby < price) return 402; // STORE_NOT_ENOUGH_RUBY_FOR_THE_PRODUCT
                 P.ruby -= price;
+            }
+            if (!paid && payment == "Gold")
+            {
+                int gold = DataTables.Int(State.Tables.Rows("ItemData").FirstOrDefault(x => DataTables.Str(x, "type") == "Gold"), "id");
+                if (gold == 0 || P.ItemCount(gold) < price) return 401; // STORE_NOT_ENOUGH_GOLD_FOR_THE_PRODUCT
+                P.AddItem(gold, -price);
             }
             switch (DataTables.Str(row, "type").ToLowerInvariant())
             {
@@ -193,7 +245,7 @@ namespace StandInServers
                 case "support_item_slot": P.extendItemSlotCount = 1; break;
                 case "def_sword": P.defSword += number; break;
                 case "bossticket": P.bossTicket += number; break;
-                case "add_soldier": case "gold": case "vip": case "roulette": case "themeopen": case "add_conqsoldier": break;
+                case "add_soldier": case "vip": case "roulette": case "themeopen": case "add_conqsoldier": break;
                 default: if (val1 != 0) { P.AddItem(val1, number); gained?.Add(new ItemInfo { itemGuid = val1, itemCount = number }); } break;
             }
             return 0;
@@ -261,7 +313,19 @@ namespace StandInServers
                     return new { bExistAccount = true, userIdx = o.userIdx, playerName = o.playerName, ruby = 0L, lastStageOrderNumber = o.stages.Count, strEncAuth2 = r.S("authtoken2"), legionLevel = (short)1, legionExp = 0, legionGrade = 0 };
                 return new { bExistAccount = false, userIdx = P.userIdx, playerName = P.playerName, ruby = P.ruby, lastStageOrderNumber = LastStageOrder(), strEncAuth2 = r.S("authtoken2"), legionLevel = P.legionLevel, legionExp = P.legionExp, legionGrade = P.legionGrade };
             };
-            h[10068] = r => { P.lmid = r.S("lmid"); State.IdpLinkedAccount = null; return new { }; };
+            h[10068] = r =>
+            {
+                // Linking to the account the IDP already holds switches this device to it: the next login answers it.
+                if (State.IdpLinkedAccount is OtherUser o)
+                {
+                    State.Others.Remove(o);
+                    State.Others.Add(new OtherUser { userIdx = P.userIdx, playerName = P.playerName, userPortraitGuid = P.userPortraitGuid, stages = P.stages });
+                    State.Player = new PlayerState { created = true, userIdx = o.userIdx, playerName = o.playerName, userPortraitGuid = o.userPortraitGuid, ruby = 0 };
+                    if (o.stages.Count > 0) P.stages = o.stages;
+                }
+                P.lmid = r.S("lmid"); State.IdpLinkedAccount = null;
+                return new { };
+            };
             h[10062] = r =>
             {
                 string code = r.S("code");
@@ -269,14 +333,26 @@ namespace StandInServers
                 if (until < DateTime.UtcNow) return Err(1400);                                      // DEVICE_LINK_TIME_EXPIRED
                 return new { code, userIdx = P.userIdx, playerName = P.playerName, ruby = P.ruby, scroll = P.scroll, lastStageOrderNumber = LastStageOrder() };
             };
-            h[10064] = r => { State.DeviceLinkCodes.Remove(r.S("code")); return new { }; };
-            h[10074] = r => { P.userPortraitGuid = r.I("userPortraitGuid"); return new { userPortraitGuid = P.userPortraitGuid }; };
+            h[10064] = r =>
+            {
+                string code = r.S("code");
+                if (!State.DeviceLinkCodes.TryGetValue(code, out var until)) return Err(8);      // USER_NOT_FOUND
+                if (until < DateTime.UtcNow) return Err(1400);                                      // DEVICE_LINK_TIME_EXPIRED
+                State.DeviceLinkCodes.Remove(code);
+                return new { };
+            };
+            h[10074] = r =>
+            {
+                if (State.Tables.Row("UserPortraitData", r.I("userPortraitGuid")) == null) return Err(108); // USER_NOT_EXISTING_USER_PORTRAIT
+                P.userPortraitGuid = r.I("userPortraitGuid");
+                return new { userPortraitGuid = P.userPortraitGuid };
+            };
 
             // ---- user data ----
             h[10005] = r => new
             {
                 userIdx = P.userIdx, playerName = P.playerName, userPortraitGuid = P.userPortraitGuid, ruby = P.ruby, scroll = P.scroll,
-                remainingTimeForNextScrollInSecs = RegenSecs, defSword = P.defSword, remainingTimeForNextDefSwordInSecs = RegenSecs, bossTicket = P.bossTicket,
+                remainingTimeForNextScrollInSecs = ScrollLeft, defSword = P.defSword, remainingTimeForNextDefSwordInSecs = SwordLeft, bossTicket = P.bossTicket,
                 AchievementInfoList = P.achievements, waitingTimeForGainingGameFriendGiftInSecs = 0, hasLinkedToFacebook = P.hasLinkedToFacebook,
                 pushList = P.pushList, contentActivationList = P.contentActivationList,
             };
@@ -291,8 +367,8 @@ namespace StandInServers
             h[10011] = r => new
             {
                 needCal = P.gambleNeedCal, canPlay = P.gambleCanPlay, rank = P.gambleRank, bestScore = P.gambleBestScore, stageGuid = GambleStage(),
-                accumulatedRuby = P.gambleAccumulatedRuby, remainNextCalSecs = 7L * 86400, remainNextStartSecs = 0L, percent = P.gambleRank > 0 ? 1L : 0L /* the only ranked player is in the top 1 % */, rewardRuby = 0L,
-                rewardItemGuid = 0, rewardItemCount = 0, groupList = new object[0],
+                accumulatedRuby = P.gambleAccumulatedRuby, remainNextCalSecs = 7L * 86400, remainNextStartSecs = 0L, percent = (long)GamblePercent(), rewardRuby = 0L,
+                rewardItemGuid = 0, rewardItemCount = 0, groupList = GambleGroups(),
             };
             h[10013] = r => new
             {
@@ -304,7 +380,7 @@ namespace StandInServers
             };
             h[10015] = r => new
             {
-                scroll = P.scroll, remainingTimeForNextScrollInSecs = RegenSecs, defSword = P.defSword, remainingTimeForNextDefSwordInSecs = RegenSecs,
+                scroll = P.scroll, remainingTimeForNextScrollInSecs = ScrollLeft, defSword = P.defSword, remainingTimeForNextDefSwordInSecs = SwordLeft,
                 contentActivationList = P.contentActivationList, castleDefenceNeedCal = P.cdNeedCal, castleDefenseRank = P.cdRank, castleDefenseStageNo = CdStage(),
                 weekBuffRaceID = P.weekBuffRaceID, weekBuffID = P.weekBuffID, remainNextCalSecs = 7L * 86400, legionLevel = P.legionLevel, legionExp = P.legionExp,
                 legionGrade = P.legionGrade, needCalGamble = P.gambleNeedCal, canPlayGamble = P.gambleCanPlay, remainNextCalGambleSecs = 7L * 86400, remainNextStartGambleSecs = 0L,
@@ -316,7 +392,8 @@ namespace StandInServers
             {
                 int guid = r.I("achievementGuid");
                 var a = P.achievements.FirstOrDefault(x => x.achievementGuid == guid);
-                if (a == null) P.achievements.Add(a = new AchievementInfo { achievementGuid = guid, bDone = true });
+                if (a == null) return Err(950);   // ACHIEVEMENT_NOT_EXIST
+                if (!a.bDone) return Err(951);    // ACHIEVEMENT_NOT_DONE
                 if (a.bRewarded) return Err(952); // ACHIEVEMENT_ALREADY_REWARDED
                 a.bRewarded = true; a.timeAchievementRewarded = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
                 var row = State.Tables.Row("AchievementData", guid);
@@ -340,11 +417,20 @@ namespace StandInServers
                 if (rc != 0) return Err(rc);
                 return new
                 {
-                    purchasedStoreGuid = guid, finalRuby = P.ruby, finalScroll = P.scroll, remainingTimeForNextScrollInSecs = RegenSecs, finalDefSword = P.defSword,
-                    remainingTimeForNextDefSwordInSecs = RegenSecs, finalBossTicket = P.bossTicket, finalScenarioInventoryInfo = Inventory(), gainedItemList = gained,
+                    purchasedStoreGuid = guid, finalRuby = P.ruby, finalScroll = P.scroll, remainingTimeForNextScrollInSecs = ScrollLeft, finalDefSword = P.defSword,
+                    remainingTimeForNextDefSwordInSecs = SwordLeft, finalBossTicket = P.bossTicket, finalScenarioInventoryInfo = Inventory(), gainedItemList = gained,
                 };
             };
-            h[10060] = r => { int rc = ApplyStore(State.Tables.Row("StoreData", r.I("nStoreID")), true, null); return rc != 0 ? Err(rc) : new { ruby = P.ruby }; };
+            h[10060] = r =>
+            {
+                // Only a purchase that billing recorded as paid, once.
+                var row = State.Tables.Row("StoreData", r.I("nStoreID"));
+                string paid = new[] { "aos_productid", "ios_productid", "one_productid" }.Select(c => DataTables.Str(row, c)).FirstOrDefault(State.PaidProducts.Contains);
+                if (row != null && paid == null) return Err(403); // STORE_INVALID_ACCESS_TO_THE_PRODUCT
+                int rc = ApplyStore(row, true, null);
+                if (rc == 0) State.PaidProducts.Remove(paid);
+                return rc != 0 ? Err(rc) : new { ruby = P.ruby };
+            };
             h[10054] = r =>
             {
                 long idx = r.L("mailIdx");
@@ -355,14 +441,20 @@ namespace StandInServers
                 State.Grant(m.itemid, m.itemcount, gained);
                 return new
                 {
-                    mailType = m.mailtype, mailIdx = idx, finalRuby = P.ruby, finalScroll = P.scroll, remainingTimeForNextScrollInSecs = RegenSecs, gainedItemList = gained,
-                    waitingTimeForGainingGameFriendGiftInSecs = 0, finalDefSword = P.defSword, remainingTimeForNextDefSwordInSecs = RegenSecs, finalBossTicket = P.bossTicket,
+                    mailType = m.mailtype, mailIdx = idx, finalRuby = P.ruby, finalScroll = P.scroll, remainingTimeForNextScrollInSecs = ScrollLeft, gainedItemList = gained,
+                    waitingTimeForGainingGameFriendGiftInSecs = 0, finalDefSword = P.defSword, remainingTimeForNextDefSwordInSecs = SwordLeft, finalBossTicket = P.bossTicket,
                     gainedUnitList = new object[0], legionLevel = P.legionLevel, legionExp = P.legionExp, legionGrade = P.legionGrade,
                 };
             };
 
             // ---- facebook and friends ----
-            h[10028] = r => { P.hasLinkedToFacebook = true; return new { rubyReward = 0L, finalRuby = P.ruby }; };
+            h[10028] = r =>
+            {
+                // The first link earns GameConstant's Friend.FacebookLinkingRewardRuby.
+                long reward = P.facebookLinkRewarded ? 0 : Const("Friend", "FacebookLinkingRewardRuby");
+                P.hasLinkedToFacebook = P.facebookLinkRewarded = true; P.ruby += reward;
+                return new { rubyReward = reward, finalRuby = P.ruby };
+            };
             h[10056] = r => P.hasLinkedToFacebook ? new { nickname = P.playerName, profilePicture = State.PortraitBaseUrl + P.userIdx + ".png" } : Err(800); // FACEBOOK_YOU_ARENT_LOGGED_IN_FACEBOOK
             h[10030] = r => !P.hasLinkedToFacebook ? Err(800) : new { facebookFriendInfoList = Friends(true).Select(FacebookFriend).ToArray(), lastRewardedFacebookFriendCount = (sbyte)0 };
             h[10032] = h[10040] = r =>
@@ -416,7 +508,7 @@ namespace StandInServers
             };
             h[10052] = r => new
             {
-                scenarioFriendInfoList = State.Others.Where(o => o.gameFriend || o.facebookFriend && P.hasLinkedToFacebook)
+                scenarioFriendInfoList = Friends(false)
                     .Select(o => new { userIdx = o.userIdx, playerName = o.playerName, userPortraitGuid = o.userPortraitGuid, unlockedStageInfoList = o.stages.Select(s => new { s.stageGuid, s.highestScore }).ToArray() }).ToArray()
             };
 
@@ -432,7 +524,7 @@ namespace StandInServers
                 }
                 return new
                 {
-                    finalRuby = P.ruby, usedTicketItem = used, finalGachaFreeTicket = P.gachaFreeTicket, remainingTimeForNextGachaFreeTicketInSecs = RegenSecs,
+                    finalRuby = P.ruby, usedTicketItem = used, finalGachaFreeTicket = P.gachaFreeTicket, remainingTimeForNextGachaFreeTicketInSecs = Const("Gacha", "DefaultGachaFreeTicketUseIntervalInSecs"),
                     remainingTimeForNextGachaInSecs = 86400, normalList = GachaBoard(1).Select(g => new { g.itemNo, g.itemCount }).ToArray(),
                     premiumList = GachaBoard(2).Select(g => new { g.itemNo, g.itemCount }).ToArray(), purchaseCount = P.purchaseCount, premiumPurchaseCount = P.premiumPurchaseCount, purchaseMaxCount = 99,
                 };
@@ -465,7 +557,7 @@ namespace StandInServers
                 if (board.Count > 0) { var g = board[n % board.Count]; State.Grant(g.itemNo, g.itemCount, gained); }
                 return new
                 {
-                    finalGachaFreeTicket = P.gachaFreeTicket, remainingTimeForNextGachaFreeTicketInSecs = RegenSecs, finalRuby = P.ruby, usedTicketItem = used, gainedItemList = gained,
+                    finalGachaFreeTicket = P.gachaFreeTicket, remainingTimeForNextGachaFreeTicketInSecs = Const("Gacha", "DefaultGachaFreeTicketUseIntervalInSecs"), finalRuby = P.ruby, usedTicketItem = used, gainedItemList = gained,
                     gainedUnitList = new object[0], purchaseCount = P.purchaseCount, premiumPurchaseCount = P.premiumPurchaseCount, purchaseMaxCount = 99,
                     legionLevel = P.legionLevel, legionExp = P.legionExp, legionGrade = P.legionGrade,
                 };
@@ -477,9 +569,12 @@ namespace StandInServers
                 int guid = r.I("stageGuid");
                 var s = P.Stage(guid);
                 if (s == null) return Err(201); // SCENARIO_NOT_UNLOCKED_STAGE
+                if (P.scroll <= 0) return Err(200); // SCENARIO_NOT_ENOUGH_SCROLL
+                P.scroll--;
                 P.currentStageGuid = guid;
                 s.challengeCount++;
-                return new { scroll = P.scroll, remainingTimeForNextScrollInSecs = RegenSecs, challengeCount = s.challengeCount, itemGuidFromRandomBox = P.randomBoxItemGuid, minChallengeCountForBonusSoldier = 0 };
+                P.randomBoxItemGuid = DrawRandomBox(guid);
+                return new { scroll = P.scroll, remainingTimeForNextScrollInSecs = ScrollLeft, challengeCount = s.challengeCount, itemGuidFromRandomBox = P.randomBoxItemGuid, minChallengeCountForBonusSoldier = 0 };
             };
             h[10502] = r =>
             {
@@ -488,7 +583,13 @@ namespace StandInServers
                 if (item != 0) { if (P.ItemCount(item) <= 0) return Err(208); P.AddItem(item, -1); } // SCENARIO_NOT_ENOUGH_SCENARIO_ITEM
                 return new { itemTutorialStep = P.itemTutorialStep };
             };
-            h[10504] = r => new { };
+            h[10504] = r =>
+            {
+                if (P.randomBoxItemGuid == 0) return Err(224); // SCENARIO_ONLY_ONE_ITEM_FROM_RANDOM_BOX_ALLOWED
+                P.AddItem(P.randomBoxItemGuid, 1);
+                P.randomBoxItemGuid = 0;
+                return new { };
+            };
             h[10506] = r =>
             {
                 int rc = ApplyStore(KioskStore(r.I("kioskGuid")), false, null);
@@ -517,15 +618,13 @@ namespace StandInServers
                     if (P.Stage(s.stageGuid + 1) == null) { P.stages.Add(new UnlockedStage { stageGuid = s.stageGuid + 1 }); unlocked = s.stageGuid + 1; }
                 }
                 else s.losingStreak++;
-                int box = r.I("gainedItemGuidFromRandomBoxSoFar");
-                if (box != 0) P.AddItem(box, 1);
-                P.currentStageGuid = 0;
+                P.currentStageGuid = 0; P.randomBoxItemGuid = 0;   // the box's item came with its own request
                 // The Facebook friends the new total score passed (the client ranks them itself; newRank stays 0).
                 long after = Total(P.stages);
                 long[] victims = Friends(true).Where(o => Total(o.stages) >= before && Total(o.stages) < after).Select(o => o.userIdx).ToArray();
                 return new
                 {
-                    itemTutorialStep = P.itemTutorialStep, score, clearingType = clearing, finalScroll = P.scroll, remainingTimeForNextScrollInSecs = RegenSecs,
+                    itemTutorialStep = P.itemTutorialStep, score, clearingType = clearing, finalScroll = P.scroll, remainingTimeForNextScrollInSecs = ScrollLeft,
                     losingStreak = s.losingStreak, challengeCount = s.challengeCount, newMinPower = s.minPower, newMaxPower = s.maxPower, newStartPower = s.startPower,
                     finalFreeItemPoint = s.freeItemPoint, newlyUnlockedStageGuid = unlocked, newlyUnlockedStageMinPower = 0, newlyUnlockedStageMaxPower = 0, newlyUnlockedStageStartPower = 0,
                     finalScenarioInventoryInfo = Inventory(), isBossDeckChanged = false, gainedUnitList = new object[0], itemRewardListForDisplay = new object[0], newRank = 0,
@@ -547,7 +646,7 @@ namespace StandInServers
 
             // ---- castle defense ----
             object Members() => new[] { Self(Math.Max(1, P.cdRank), P.cdScore, P.cdWave) };
-            h[11000] = r => P.defSword <= 0 ? Err(1001) /* CASTLE_DEFENSE_NOT_ENOUGH_SWORD */ : new { finalDefSword = --P.defSword, remainingTimeForNextDefSwordInSecs = RegenSecs, castleDefenseStageNo = CdStage(), weekBuffRaceID = P.weekBuffRaceID, weekBuffID = P.weekBuffID, defGrade = P.defGrade, defLeagueCode = P.defLeagueCode };
+            h[11000] = r => P.defSword <= 0 ? Err(1001) /* CASTLE_DEFENSE_NOT_ENOUGH_SWORD */ : new { finalDefSword = --P.defSword, remainingTimeForNextDefSwordInSecs = SwordLeft, castleDefenseStageNo = CdStage(), weekBuffRaceID = P.weekBuffRaceID, weekBuffID = P.weekBuffID, defGrade = P.defGrade, defLeagueCode = P.defLeagueCode };
             h[11002] = r =>
             {
                 long score = r.L("score"), before = P.cdScore; int wave = r.I("wave");
@@ -558,11 +657,19 @@ namespace StandInServers
                 {
                     needCal = P.cdNeedCal, score, wave = (short)wave, weekTotalScore = P.weekTotalScore, weekTotalBaseScore = P.weekTotalBaseScore, weekTotalPercent = 0,
                     lastWeekTotalRewardStep = 0L, weekTotalRewardStepList = new int[0], beforeRank = 1L, beforeRankScore = before, afterRank = 1L, afterRankScore = P.cdScore,
-                    finalDefSword = P.defSword, remainingTimeForNextDefSwordInSecs = RegenSecs, bRenewalRecord = renewal, victimUserIdxList = r.A("victimUserIdxList").Select(e => (long)e.GetDouble()).ToArray(),
+                    finalDefSword = P.defSword, remainingTimeForNextDefSwordInSecs = SwordLeft, bRenewalRecord = renewal, victimUserIdxList = r.A("victimUserIdxList").Select(e => (long)e.GetDouble()).ToArray(),
                     gainedItemList = new object[0], gainedWeekAccumulateItemList = new object[0], gainedUnitList = new object[0], finalItemList = P.ItemList(), userList = Members(),
                 };
             };
-            h[11004] = r => { P.cdNeedCal = false; return new { rank = Math.Max(1, P.cdRank), rankScore = P.cdScore, totalUserCount = 1L, wave = P.cdWave, finalRuby = P.ruby, finalDefSword = P.defSword, remainingTimeForNextDefSwordInSecs = RegenSecs, bRewardMail = false }; };
+            h[11004] = r =>
+            {
+                if (!P.cdNeedCal) return Err(1000); // CASTLE_DEFENSE_NEED_NOT_CALCULATE
+                P.cdNeedCal = false;
+                // The league's reward for the rank, as the client reads DefLeagueData: r1..r8 of the player's grade (past 8: r8).
+                long rank = P.cdScore > 0 ? Math.Max(1, P.cdRank) : 0;
+                if (rank > 0) P.ruby += DataTables.Int(State.Tables.Row("DefLeagueData", P.defGrade), "r" + Math.Min(rank, 8));
+                return new { rank, rankScore = P.cdScore, totalUserCount = 1L, wave = P.cdWave, finalRuby = P.ruby, finalDefSword = P.defSword, remainingTimeForNextDefSwordInSecs = SwordLeft, bRewardMail = false };
+            };
             h[11006] = r => new { userList = Members() };
             h[11008] = r =>
             {
@@ -579,7 +686,7 @@ namespace StandInServers
                 P.AddItem(no, -count);
                 return new { unitList = new object[0], itemNo = no, itemCount = P.ItemCount(no), finalItemList = P.ItemList(), legionLevel = P.legionLevel, legionExp = P.legionExp, legionGrade = P.legionGrade };
             };
-            h[11012] = r => new { finalDefSword = P.defSword, remainingTimeForNextDefSwordInSecs = RegenSecs, selectedUserIdxList = r.A("selectedUserIdxList").Select(e => (long)e.GetDouble()).ToArray() };
+            h[11012] = r => new { finalDefSword = P.defSword, remainingTimeForNextDefSwordInSecs = SwordLeft, selectedUserIdxList = r.A("selectedUserIdxList").Select(e => (long)e.GetDouble()).ToArray() };
             h[11014] = r =>
             {
                 var u = P.units.FirstOrDefault(x => x.unitNo == r.I("unitNo"));
@@ -599,12 +706,10 @@ namespace StandInServers
             // ---- score challenge (gamble) ----
             h[11500] = r =>
             {
-                // The entrance fee is the client's GameConstant ScoreChallenge.EntranceFee (rubies).
-                string gc = State.Tables.Dir == null ? null : Path.Combine(State.Tables.Dir, "GameConstant.json");
-                int fee = gc != null && File.Exists(gc) ? JsonNode.Parse(File.ReadAllText(gc))?["ScoreChallenge"]?["EntranceFee"]?.GetValue<int>() ?? 0 : 0;
+                int fee = Const("ScoreChallenge", "EntranceFee");   // rubies
                 if (P.ruby < fee) return Err(1054); // GAMBLE_NOT_ENOUGH_RUBY
-                P.ruby -= fee;
-                return new { finalRuby = P.ruby, stageGuid = GambleStage(), rewardGroupList = new object[0] };
+                P.ruby -= fee; P.gambleAccumulatedRuby += fee;   // the week's pot
+                return new { finalRuby = P.ruby, stageGuid = GambleStage(), rewardGroupList = GambleGroups() };
             };
             h[11502] = r =>
             {
@@ -612,9 +717,16 @@ namespace StandInServers
                 bool renewal = score > P.gambleBestScore;
                 if (renewal) P.gambleBestScore = score;
                 P.gambleLastScore = score; P.gambleRank = 1;
-                return new { score, beforeRank = 1L, afterRank = 1L, beforeRankScore = before, afterRankScore = P.gambleBestScore, bRenewalRecord = renewal, beforePercent = 0, afterPercent = 0, groupList = new object[0] };
+                return new { score, beforeRank = before > 0 ? 1L : 0L, afterRank = 1L, beforeRankScore = before, afterRankScore = P.gambleBestScore, bRenewalRecord = renewal, beforePercent = before > 0 ? 1 : 0, afterPercent = GamblePercent(), groupList = GambleGroups() };
             };
-            h[11504] = r => { P.gambleNeedCal = false; return new { rank = P.gambleRank, rankScore = P.gambleBestScore, totalUserCount = 1L, finalRuby = P.ruby, percent = P.gambleRank > 0 ? 1 : 0, rewardRuby = 0L, rewardItemGuid = 0, rewardItemCount = 0, bRewardMail = false, finalItemList = P.ItemList() }; };
+            h[11504] = r =>
+            {
+                if (!P.gambleNeedCal) return Err(1050); // GAMBLE_NEED_NOT_CALCULATE
+                P.gambleNeedCal = false;
+                long reward = GambleGroupValues().Where(g => GamblePercent() > 0 && g.percent >= GamblePercent()).Select(g => g.ruby).FirstOrDefault();
+                P.ruby += reward; P.gambleAccumulatedRuby -= reward;
+                return new { rank = P.gambleRank, rankScore = P.gambleBestScore, totalUserCount = 1L, finalRuby = P.ruby, percent = GamblePercent(), rewardRuby = reward, rewardItemGuid = 0, rewardItemCount = 0, bRewardMail = false, finalItemList = P.ItemList() };
+            };
 
             // ---- boss ----
             h[12000] = r => { if (P.bossTicket <= 0) return Err(1302); // BOSS_NOT_ENOUGH_TICKET
@@ -625,7 +737,19 @@ namespace StandInServers
                 if (t > 0 && (best == 0 || t < best)) P.bossBestClearTime[m] = t;
                 return new { clearTimeInMillisecs = t, gainedRuby = 0L, finalRuby = P.ruby, gainedItemGuid = 0, gainedItemCount = 0, finalInventoryInfo = Inventory(), oldRanking = best > 0 ? 1L : 0L, newRanking = 1L, totalRankingUserCount = 1L };
             };
-            h[12004] = r => { int m = Math.Clamp(r.I("bossModeType"), 0, 3); P.bossNeedCal[m] = false; return new { bossModeType = m, gainedRuby = 0L, isRewardSentToMailbox = false, finalRuby = P.ruby }; };
+            h[12004] = r =>
+            {
+                int m = Math.Clamp(r.I("bossModeType"), 0, 3);
+                if (!P.bossNeedCal[m]) return Err(1305); // BOSS_NO_LEAGUE_REWARD_TO_GET
+                P.bossNeedCal[m] = false;
+                // As the client reads BossAttackRankingRewardData of the league grade (1): the rank percent (the rank itself
+                // while fewer than 100 play) within r1end, r2end or r3end earns r1, r2 or r3 rubies; no record, no rank.
+                var row = State.Tables.Row("BossAttackRankingRewardData", 1);
+                int percent = P.bossBestClearTime[m] > 0 ? 1 : 0;
+                long gained = percent == 0 ? 0 : DataTables.Int(row, percent <= DataTables.Int(row, "r1end") ? "r1" : percent <= DataTables.Int(row, "r2end") ? "r2" : "r3");
+                P.ruby += gained;
+                return new { bossModeType = m, gainedRuby = gained, isRewardSentToMailbox = false, finalRuby = P.ruby };
+            };
             h[12006] = r =>
             {
                 int m = Math.Clamp(r.I("bossModeType"), 0, 3);

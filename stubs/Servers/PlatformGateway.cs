@@ -104,6 +104,14 @@ namespace StandInServers
             return f;
         }
 
+        // Mails an event's rewards (its itemnos/itemcounts from index first, count of them).
+        void MailRewards(JsonNode e, int first, int count, string msg)
+        {
+            if (e?["itemnos"] is not JsonArray items || e["itemcounts"] is not JsonArray counts) return;
+            for (int i = Math.Max(0, first); i < items.Count && i < counts.Count && i - first < count; i++)
+                State.AddMail(1, items[i].GetValue<int>(), counts[i].GetValue<int>(), "GM", msg);
+        }
+
         (int, string, string) Json(int code, string dataJson, string key) =>
             (200, "application/json", "{\"code\":" + code + ",\"data\":" + (key != null ? "\"" + Codec.HexAes(key, dataJson) + "\"" : dataJson) + "}");
 
@@ -175,7 +183,15 @@ namespace StandInServers
                         return Json(0, o.ToJsonString(), key);
                     }
                     case "/event/getclientevent": return Json(0, State.ClientEventsJson, key);
-                    case "/event/checkattendevent": return Json(0, State.AttendEventsJson, key);
+                    case "/event/checkattendevent":
+                    {
+                        // Today's attendance reward (the day userachievecount names) goes to the mailbox once a day.
+                        if (JsonNode.Parse(State.AttendEventsJson)?["attendevent"] is JsonObject attend)
+                            foreach (var e in attend.Select(x => x.Value).Where(e => e?["sendrewardflag"]?.GetValue<bool>() == true))
+                                if (State.AttendRewarded.Add(e["eventidx"] + ":" + DateTime.UtcNow.ToString("yyyy-MM-dd")))
+                                    MailRewards(e, (int)e["userachievecount"] - 1, 1, "attendance");
+                        return Json(0, State.AttendEventsJson, key);
+                    }
                     case "/event/getclientgroupevent": return Json(0, State.GroupEventsJson, key);
                     case "/event/getpushevent": return Json(0, State.PushEventsJson, key);
                     case "/notice/mylist": return Json(0, State.NoticesJson, key);
@@ -183,11 +199,11 @@ namespace StandInServers
                     {
                         int idx = int.TryParse(Q("eventidx"), out int e) ? e : 0;
                         bool first = State.ReceivedEvents.Add(idx);
-                        // The group events list that reward as received from now on.
+                        // The group events list that reward as received from now on; its items go to the mailbox.
                         if (JsonNode.Parse(State.GroupEventsJson) is JsonObject groups)
                         {
                             foreach (var doc in groups.Select(g => g.Value?["eventdoc"] as JsonObject).Where(d => d != null).SelectMany(d => d.Select(x => x.Value)))
-                                if (doc?["eidx"]?.GetValue<int>() == idx) doc["receiveflag"] = 1;
+                                if (doc?["eidx"]?.GetValue<int>() == idx) { doc["receiveflag"] = 1; if (first) MailRewards(doc, 0, int.MaxValue, "event " + idx); }
                             State.GroupEventsJson = groups.ToJsonString();
                         }
                         return Json(0, "{\"eidx\":" + idx + ",\"receiveflag\":" + (first ? 1 : 0) + "}", key);
@@ -196,8 +212,9 @@ namespace StandInServers
                     {
                         string c = Q("couponid").Trim();
                         if (State.UsedCoupons.Contains(c)) return Json(15100, "{}", key);   // Coupon_AlreadyCode1
-                        if (!State.ValidCoupons.Contains(c)) return Json(15098, "{}", key); // Coupon_NotFindCode
+                        if (!State.Coupons.TryGetValue(c, out var reward)) return Json(15098, "{}", key); // Coupon_NotFindCode
                         State.UsedCoupons.Add(c);
+                        State.AddMail(1, reward.itemGuid, reward.itemCount, "GM", "coupon " + c);
                         return Json(0, "{}", key);
                     }
                     case "/ispush/put":

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 
 namespace StandInServers
 {
@@ -41,7 +42,9 @@ namespace StandInServers
         public long ruby = 1000;
         public short scroll = 5;
         public int defSword = 5, bossTicket = 3;
-        public bool hasLinkedToFacebook;
+        // When the scroll and the castle-defense sword began to regenerate (the next one comes an interval after it).
+        public DateTime scrollRegenFrom = DateTime.UtcNow, defSwordRegenFrom = DateTime.UtcNow;
+        public bool hasLinkedToFacebook, facebookLinkRewarded;
         public List<AchievementInfo> achievements = new List<AchievementInfo>();
         public List<PushInfo> pushList = Enumerable.Range(1, 6).Select(i => new PushInfo { pushType = i, pushValue = 1 }).ToList();
         public int[] contentActivationList = Enumerable.Repeat(1, 9).ToArray();
@@ -49,7 +52,7 @@ namespace StandInServers
         public SortedDictionary<int, int> items = new SortedDictionary<int, int>();
         public List<UnlockedStage> stages = new List<UnlockedStage> { new UnlockedStage { stageGuid = 1 } };
         public int itemTutorialStep, currentStageGuid;
-        public int randomBoxItemGuid;   // the item the stage's random box gives (CG_SCENARIO_BEGIN_STAGE_RES.itemGuidFromRandomBox); 0 = no box
+        public int randomBoxItemGuid;   // the item drawn for the stage's random box at its begin, until the box's request grants it; 0 = none
         public sbyte extendItemSlotCount;
         public List<int> scenarioBookRewardGuidList = new List<int>();
         // castle defense
@@ -111,6 +114,18 @@ namespace StandInServers
             return cache[name] = rows;
         }
 
+        // A value of the client's GameConstant.json (group, name), 0 when absent.
+        public int Constant(string group, string name)
+        {
+            if (constants == null)
+            {
+                string path = Dir == null ? null : Path.Combine(Dir, "GameConstant.json");
+                constants = path != null && File.Exists(path) ? JsonNode.Parse(File.ReadAllText(path)) : new JsonObject();
+            }
+            return constants[group]?[name] is JsonValue v && v.TryGetValue(out int n) ? n : 0;
+        }
+        JsonNode constants;
+
         public Dictionary<string, string> Row(string name, int id) => Rows(name).FirstOrDefault(r => r.TryGetValue("id", out var v) && v == id.ToString());
         public static int Int(Dictionary<string, string> r, string col) => r != null && r.TryGetValue(col, out var v) && int.TryParse(v, out int n) ? n : 0;
         public static string Str(Dictionary<string, string> r, string col) => r != null && r.TryGetValue(col, out var v) ? v : "";
@@ -127,19 +142,34 @@ namespace StandInServers
         public long NextMailIdx = 1;
         public List<OtherUser> Others = new List<OtherUser>
         {
-            new OtherUser { userIdx = 1001, playerName = "StandInFriend1", userPortraitGuid = 1, facebookFriend = true, gameFriend = true, stages = { new UnlockedStage { stageGuid = 1, highestScore = 1200 } } },
-            new OtherUser { userIdx = 1002, playerName = "StandInFriend2", userPortraitGuid = 2, facebookFriend = true, gameFriend = true },
+            // Facebook friends and game friends are apart (the client lists both side by side). Friend1's news: it cleared stage 3 (SocialNewsData 1).
+            new OtherUser { userIdx = 1001, playerName = "StandInFriend1", userPortraitGuid = 1, facebookFriend = true, stages = { new UnlockedStage { stageGuid = 1, highestScore = 1200 } }, noticeType = 1, noticeValue = 3 },
+            new OtherUser { userIdx = 1002, playerName = "StandInFriend2", userPortraitGuid = 2, facebookFriend = true },
             new OtherUser { userIdx = 1003, playerName = "StandInPlayer3", userPortraitGuid = 3 },
+            new OtherUser { userIdx = 1004, playerName = "StandInFriend4", userPortraitGuid = 4, gameFriend = true },
         };
         public Dictionary<string, DateTime> DeviceLinkCodes = new Dictionary<string, DateTime>();
         public HashSet<string> UsedCoupons = new HashSet<string>();
-        public HashSet<string> ValidCoupons = new HashSet<string> { "STANDIN" };
+        public Dictionary<string, ItemInfo> Coupons = new Dictionary<string, ItemInfo> { ["STANDIN"] = new ItemInfo { itemGuid = 2, itemCount = 10 } };   // code -> reward
+        public List<string> PaidProducts = new List<string>();   // product ids the billing stand-in recorded as paid and not yet granted
+        public Random Random = new Random();   // the random box's draw (tests may seed it)
         public OtherUser IdpLinkedAccount;   // another game account the platform's IDP login is already linked to (tests set it)
         public HashSet<int> ReceivedEvents = new HashSet<int>();
+        public HashSet<string> AttendRewarded = new HashSet<string>();   // "eventidx:day" of the attendance rewards mailed
         public List<string> Logs = new List<string>();
         public string PortraitBaseUrl = "http://127.0.0.1:2999/portrait/";
-        // Platform event and notice payloads as the gateway answers them (JSON objects); tests may set them.
-        public string AttendEventsJson = "{}", ClientEventsJson = "{}", GroupEventsJson = "{}", PushEventsJson = "{}", NoticesJson = "{\"list\":[]}";
+        // Platform event and notice payloads as the gateway answers them (JSON objects); tests may set them. By default:
+        // a weekly attendance event (today is its first day), a mission event whose reward is 10 rubies, and an image notice.
+        public string AttendEventsJson = "{\"attendevent\":{\"0\":{\"eventidx\":1,\"attendtype\":2,\"maxachievecount\":7,\"userachievecount\":1," +
+            "\"itemnos\":[2,2,2,2,2,2,3],\"itemcounts\":[10,10,10,10,20,20,1],\"sendrewardflag\":true,\"userreceiveflag\":1}}}";
+        public string ClientEventsJson, PushEventsJson = "{}";
+        public string GroupEventsJson = "{\"1\":{\"groupidx\":1,\"grouptype\":5,\"title\":\"Stand-in mission\",\"info\":\"Clear stages\",\"begindate\":\"2026-01-01T00:00:00Z\"," +
+            "\"enddate\":\"2099-12-31T00:00:00Z\",\"imglink\":\"\",\"eventdoc\":{\"0\":{\"eidx\":11,\"info\":\"Clear stage 1\",\"rewardinfo\":\"10 ruby\",\"itemnos\":[2],\"itemcounts\":[10]," +
+            "\"missionimglink\":\"http://127.0.0.1:2999/portrait/11.png\",\"usercount\":1,\"eventcount\":1,\"receiveflag\":2}}}}";
+        public string NoticesJson = "{\"list\":[{\"noticeidx\":1,\"noticetype\":2,\"startdate\":\"2026-01-01 00:00:00\",\"enddate\":\"2099-01-01 00:00:00\"," +
+            "\"content\":{\"url\":\"http://127.0.0.1:2999/portrait/n1.png\",\"infodoc\":{\"gamelink\":{\"shoptype\":0,\"eventidx\":0,\"cafeidx\":0}}}}]}";
+
+        public ServerState() { ClientEventsJson = AttendEventsJson; }
 
         public Mail AddMail(int mailtype, int itemid, int itemcount, string sender = "GM", string msg = "")
         {
