@@ -94,7 +94,7 @@ public class LobbyTests
                 Assert.True(UIStandIn.Tap("OnClickOk"));
                 Assert.True(host.RunUntil(() => UIStandIn.Tap("originUI_ShopRubySlot(Clone)")));
                 Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickBuy_PayCash")));
-                Assert.True(host.RunUntil(() => Label("labelRubyCount") == "1,055"));   // 995 + the first row's 60
+                Assert.True(host.RunUntil(() => { lock (state) return state.Player.ruby == 995 + 330; }));   // the tapped row, StoreData 2
             }
             finally { BenzenePluginStandIn.BillingPaid = false; }
             lock (state) Assert.Empty(state.PaidProducts);

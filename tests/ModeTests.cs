@@ -201,7 +201,7 @@ public class ModeTests
         Assert.StartsWith(Singleton<GameDataManager>.Instance.textDataHandler.GetText(448, ticket.price), ShownMessage());
         Assert.True(UIStandIn.Tap("OnClickNo"));
         // The round closes: the lobby's data shows the pending reward; the lobby button then opens the calculation.
-        lock (state) state.Player.bossNeedCal[1] = true;
+        lock (state) { state.Player.bossNeedCal[1] = true; state.Player.bossBestClearTime[1] = 95000; }   // its recorded time ranks the player
         Assert.True(UIStandIn.Tap("OnModeSelect"));
         Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.MainLobby)));
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickBossEnter")));

@@ -161,7 +161,7 @@ public class ScreenTests
         StageManager.Instance.SetScore(5000);
         StageManager.Instance.PlayForceClear(ScoreType.Hero, true);
         Ok(host.RunUntil(() => Object.FindObjectOfType<UI_ScenarioRankUp>() != null && Screen().Contains("label labelUserName: StandInFriend1"), 6000));
-        Ok(UIStandIn.Tap("toggleCheck") && UIStandIn.Tap("buttonShare"));
+        Ok(UIStandIn.Tap("slot0/toggleCheck") && UIStandIn.Tap("buttonShare"));   // StandInFriend1
         Ok(host.RunUntil(() => UIStandIn.Tap("OnClickYes")));
         Ok(host.RunUntil(() => Sent(host, ePacketOpcode.CG_FACEBOOK_FRIEND_SEND_PUSH_MESSAGE_AFTER_RANK_UP_REQ)));
     }

@@ -508,7 +508,8 @@ namespace StandInServers
             };
             h[10052] = r => new
             {
-                scenarioFriendInfoList = Friends(false)
+                // Game friends not already in the Facebook list (the client lists both side by side).
+                scenarioFriendInfoList = Friends(false).Where(o => !(o.facebookFriend && P.hasLinkedToFacebook))
                     .Select(o => new { userIdx = o.userIdx, playerName = o.playerName, userPortraitGuid = o.userPortraitGuid, unlockedStageInfoList = o.stages.Select(s => new { s.stageGuid, s.highestScore }).ToArray() }).ToArray()
             };
 

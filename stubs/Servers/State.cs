@@ -142,9 +142,9 @@ namespace StandInServers
         public long NextMailIdx = 1;
         public List<OtherUser> Others = new List<OtherUser>
         {
-            // Facebook friends and game friends are apart (the client lists both side by side). Friend1's news: it cleared stage 3 (SocialNewsData 1).
-            new OtherUser { userIdx = 1001, playerName = "StandInFriend1", userPortraitGuid = 1, facebookFriend = true, stages = { new UnlockedStage { stageGuid = 1, highestScore = 1200 } }, noticeType = 1, noticeValue = 3 },
-            new OtherUser { userIdx = 1002, playerName = "StandInFriend2", userPortraitGuid = 2, facebookFriend = true },
+            // Friend1 has news (type 1, value 3).
+            new OtherUser { userIdx = 1001, playerName = "StandInFriend1", userPortraitGuid = 1, facebookFriend = true, gameFriend = true, stages = { new UnlockedStage { stageGuid = 1, highestScore = 1200 } }, noticeType = 1, noticeValue = 3 },
+            new OtherUser { userIdx = 1002, playerName = "StandInFriend2", userPortraitGuid = 2, facebookFriend = true, gameFriend = true },
             new OtherUser { userIdx = 1003, playerName = "StandInPlayer3", userPortraitGuid = 3 },
             new OtherUser { userIdx = 1004, playerName = "StandInFriend4", userPortraitGuid = 4, gameFriend = true },
         };
