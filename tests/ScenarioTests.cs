@@ -98,6 +98,8 @@ public class ScenarioTests
         Assert.True(host.RunUntil(() => ScrollManager.Instance.scroll > 0 && View<UI_CommonItemPurchase>() == null));
         BeginStage(host, "Stage_001");
         Assert.Equal(1, player.Stage(1).challengeCount);
+        Assert.Equal(4, player.scroll);                     // the 5 bought, one spent by the begin
+        Assert.Equal(4, ScrollManager.Instance.scroll);
     }
 
     // C10: ScenarioData parses into frames of each kind; stage 1's prologue plays them in UI_Dialog when the stage
@@ -200,6 +202,7 @@ public class ScenarioTests
         Assert.True(host.RunUntil(() => View<UI_Victory>() != null));
         Assert.Equal(2, LastClearingType(host));
         Assert.Equal(2, host.Server.State.Player.Stage(1).challengeCount);
+        Assert.Equal(3, host.Server.State.Player.scroll);   // each begin spent one of the 5
     }
 
     // C9: credits from the options screen load the credit scene, whose CinematicProcessor opens UI_Cinematic; when
