@@ -189,7 +189,7 @@ namespace StandInServers
                         if (JsonNode.Parse(State.AttendEventsJson)?["attendevent"] is JsonObject attend)
                             foreach (var e in attend.Select(x => x.Value).Where(e => e?["sendrewardflag"]?.GetValue<bool>() == true))
                                 if (State.AttendRewarded.Add(e["eventidx"] + ":" + DateTime.UtcNow.ToString("yyyy-MM-dd")))
-                                    MailRewards(e, (int)e["userachievecount"] - 1, 1, "attendance");
+                                    MailRewards(e, (e["userachievecount"]?.GetValue<int>() ?? 0) - 1, 1, "attendance");
                         return Json(0, State.AttendEventsJson, key);
                     }
                     case "/event/getclientgroupevent": return Json(0, State.GroupEventsJson, key);

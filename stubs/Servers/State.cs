@@ -142,7 +142,7 @@ namespace StandInServers
         public long NextMailIdx = 1;
         public List<OtherUser> Others = new List<OtherUser>
         {
-            // Friend1 has news (type 1, value 3).
+            // Friend1 has news (type 1, value 3); Friend4 is a game friend who is not on Facebook.
             new OtherUser { userIdx = 1001, playerName = "StandInFriend1", userPortraitGuid = 1, facebookFriend = true, gameFriend = true, stages = { new UnlockedStage { stageGuid = 1, highestScore = 1200 } }, noticeType = 1, noticeValue = 3 },
             new OtherUser { userIdx = 1002, playerName = "StandInFriend2", userPortraitGuid = 2, facebookFriend = true, gameFriend = true },
             new OtherUser { userIdx = 1003, playerName = "StandInPlayer3", userPortraitGuid = 3 },
