@@ -88,7 +88,8 @@ public enum ESFormatType
 	DecimalPoint2,
 	Comma_DecimalPoint1,
 	Comma_DecimalPoint2,
-	NONE = Default, COMMA = Comma,
+	NONE = Default,
+	COMMA = Comma,
 }
 
 public enum EOperatorType

@@ -217,7 +217,10 @@ public class MissionEvent : GroupEvent
 		public int usercount;
 		public int eventcount;
 		public int receiveflag;
-		public static class ReceiveFlag { public const int Ready = 2; }
+		public static class ReceiveFlag
+		{
+			public const int Ready = 2;
+		}
 	}
 
 	//keyvalue unique(tostring)
@@ -236,7 +239,10 @@ public class InAppEvent : GroupEvent {
 		public int[] itemnos;
 		public int[] itemcounts;
 		public int receiveflag;
-		public static class ReceiveFlag { public const int Ready = 2; }
+		public static class ReceiveFlag
+		{
+			public const int Ready = 2;
+		}
 	}
 
 	public int shoptype;

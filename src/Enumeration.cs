@@ -49,7 +49,10 @@ public enum TimeFlag
 	/// 4 | 8 | 16 | 32 = 60, which is D through S without Yr or Mo.
 	/// </summary>
 	DHMS = 60,
-	DAY = D, HOUR = H, MINUTE = M, SECOND = S
+	DAY = D,
+	HOUR = H,
+	MINUTE = M,
+	SECOND = S
 }
 
 public enum TimeFormatType
@@ -71,7 +74,8 @@ public enum TouchDragDir
 	None,
 	Left,
 	Right,
-	LEFT = Left, RIGHT = Right
+	LEFT = Left,
+	RIGHT = Right
 }
 
 public enum TouchType
@@ -91,7 +95,8 @@ public enum TriggerConditionBuffType
 {
 	BuffId,
 	BuffMixGroup,
-	Buff = BuffId, HaveBuff = BuffId
+	Buff = BuffId,
+	HaveBuff = BuffId
 }
 
 public enum TryReconnectState
@@ -262,11 +267,26 @@ public enum UI_Sound
 	/// member.
 	/// </summary>
 	UI_Sound_Count,
-	GET_ITEM = IG_SE_GetItem, DIRECT_CARD = UI_Popup_HighLight1, SHOW_RESULT = UI_VictoryStamp, CHAPTEROPEN = UI_NewWay,
-	STAGEOPEN = UI_NewStageOpen, BUFF_HERO = UI_EquipItem, STAGE_START = UI_StageClear, VICTORY_FIRE = UI_VictoryFire,
-	WIN_LOSE = UI_StageDefeat, USERLEVELUP = UI_LevelUP, SUBJUGATION_WIND = UI_Dragon_Swing, SUBJUGATION_ROCK = IG_SE_ShootSoldier,
-	REMOVE_EQUIP_ITEM = UI_RemoveItem, GUILD_RAID_RANKING_SLIDE = UI_ConqRankingSlide, TREASURE_OPEN = UI_ModeStart, SKILLRING = UI_Popup_Normal1,
-	REFORGERESULT = UI_ConqRewardRolling, REFORGESTATSUP = UI_ConqReward1, REFORGESTATNOCHANGE = UI_ConqReward2, REFORGESTATSDOWN = UI_ConqReward3
+	GET_ITEM = IG_SE_GetItem,
+	DIRECT_CARD = UI_Popup_HighLight1,
+	SHOW_RESULT = UI_VictoryStamp,
+	CHAPTEROPEN = UI_NewWay,
+	STAGEOPEN = UI_NewStageOpen,
+	BUFF_HERO = UI_EquipItem,
+	STAGE_START = UI_StageClear,
+	VICTORY_FIRE = UI_VictoryFire,
+	WIN_LOSE = UI_StageDefeat,
+	USERLEVELUP = UI_LevelUP,
+	SUBJUGATION_WIND = UI_Dragon_Swing,
+	SUBJUGATION_ROCK = IG_SE_ShootSoldier,
+	REMOVE_EQUIP_ITEM = UI_RemoveItem,
+	GUILD_RAID_RANKING_SLIDE = UI_ConqRankingSlide,
+	TREASURE_OPEN = UI_ModeStart,
+	SKILLRING = UI_Popup_Normal1,
+	REFORGERESULT = UI_ConqRewardRolling,
+	REFORGESTATSUP = UI_ConqReward1,
+	REFORGESTATNOCHANGE = UI_ConqReward2,
+	REFORGESTATSDOWN = UI_ConqReward3
 }
 
 /// <summary>

@@ -89,9 +89,8 @@ public class FileReplacerRecent {
     }
 
     private void BuildFileSet() {
-        // Backslash separators assume Windows-style full paths; with other separators no file
-        // counts as localized.
-        string withLocalizeStr = "\\Localize\\";
+        // The Localize folder between the platform's separators, as FileInfo.FullName writes them.
+        string withLocalizeStr = Path.DirectorySeparatorChar + "Localize" + Path.DirectorySeparatorChar;
 
         ArrayList fileSetList = new ArrayList();
 

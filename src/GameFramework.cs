@@ -42,7 +42,12 @@ public class GameFramework : Singleton<GameFramework>
 
     public int GetDirtyVersion() { return _dirtyVersion; }
     public void SetDirtyVersion(int dirty) { _dirtyVersion = dirty; }
-    public static class DirtyVersion { public const int None = 0, DownOldApk = 1, DownOldResource = 2; }
+    public static class DirtyVersion
+    {
+        public const int None = 0;
+        public const int DownOldApk = 1;
+        public const int DownOldResource = 2;
+    }
     public ProjectA.ResourceType GetResourceType() { return _resourceType; }
 
     public string GetVersion()

@@ -165,7 +165,15 @@ public class cCastleDefenseUnit
 	public short levelMax;
 	public int exp;
 	public int slot;
-	public void CopyFrom(cCastleDefenseUnit src) { unitNo = src.unitNo; unitType = src.unitType; level = src.level; levelMax = src.levelMax; exp = src.exp; slot = src.slot; }
+	public void CopyFrom(cCastleDefenseUnit src)
+	{
+		unitNo = src.unitNo;
+		unitType = src.unitType;
+		level = src.level;
+		levelMax = src.levelMax;
+		exp = src.exp;
+		slot = src.slot;
+	}
 }
 /// <summary>
 /// Carries only unitNo and slot. The full unit state lives in cCastleDefenseUnit.

@@ -55,9 +55,6 @@ public static class  TransformExtentions
 	}
 
 	/// <summary>
-	/// Destroys every child of trans (at the end of the frame, as Object.Destroy does).
-	/// </summary>
-	/// <summary>
 	/// The T on the child at index, or null when there is no such child.
 	/// </summary>
 	public static T FindChild_Component<T>(this Transform trans, int index) where T : Component
@@ -65,6 +62,9 @@ public static class  TransformExtentions
 		return (index >= 0 && index < trans.childCount) ? trans.GetChild(index).GetComponent<T>() : null;
 	}
 
+	/// <summary>
+	/// Destroys every child of trans (at the end of the frame, as Object.Destroy does).
+	/// </summary>
 	public static void DestroyChilds(this Transform trans)
 	{
 		for (int i = trans.childCount - 1; i >= 0; --i)

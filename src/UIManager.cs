@@ -6,7 +6,12 @@ using UnityEngine;
 
 public class UIManager : Singleton<UIManager>
 {
-	public enum eUI { EventListBoard, EventImagePopup, DailyEvents }
+	public enum eUI
+	{
+		EventListBoard,
+		EventImagePopup,
+		DailyEvents
+	}
 	/// <summary>
 	/// Ratio of the scrolling user area on the lobby screen times the scroll ratio of the motion
 	/// blur camera: 1 / 6.6 * 1.05 ≈ 0.159, so a 100 unit lobby camera move shifts the motion blur

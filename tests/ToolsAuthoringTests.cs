@@ -95,12 +95,16 @@ public class ToolsAuthoringTests
         // FileReplacerRecent copies the newest of same-name files over the older ones and logs it.
         Write(root, "files/a/x.txt", "old"); Write(root, "files/b/x.txt", "new"); Write(root, "files/c/x.prefab", "skipped");
         File.SetLastWriteTime(Path.Combine(root, "files/a/x.txt"), DateTime.Now.AddDays(-1));
+        // A newer file of another locale does not overwrite a localized one.
+        Write(root, "files/Localize/kor/y.txt", "kor"); Write(root, "files/Localize/eng/y.txt", "eng");
+        File.SetLastWriteTime(Path.Combine(root, "files/Localize/kor/y.txt"), DateTime.Now.AddDays(-1));
         var replacer = new FileReplacerRecent();
         Assert.True(replacer.BuildFileData(Path.Combine(root, "files")));
         replacer.ReplaceFiles();
         replacer.BuildLogFile();
         Assert.Equal("new", File.ReadAllText(Path.Combine(root, "files/a/x.txt")));
         Assert.Equal("skipped", File.ReadAllText(Path.Combine(root, "files/c/x.prefab")));
+        Assert.Equal("kor", File.ReadAllText(Path.Combine(root, "files/Localize/kor/y.txt")));
         Assert.Contains("* Dest: " + Path.Combine(root, "files/a/x.txt"), File.ReadAllText(Path.Combine(root, "files/ReplaceFiles.txt")));
 
         // Collider2DGenerator outlines the mesh's 8 corners with 6 points (the middle pair by height is dropped).

@@ -95,6 +95,7 @@ namespace ProjectA
 
 		public const string PF_UIAtlas = "12.UIAtlas";
 #endif
-		public const string prefab_ui = PF_UI, s = "/";
+		public const string prefab_ui = PF_UI;
+		public const string s = "/";
 	}
 }
