@@ -25,7 +25,6 @@ public class UI_BossLobby : UIBase
 
 	public GameObject _PanelBossInfo = null;
 	public GameObject _PanelMyInfo = null;
-	public bool _playHideLobby = false;
 
 	private eBossModeType _selectBossType = eBossModeType.BossModeType_Original;
 	private bool _initialized = false;
@@ -391,32 +390,25 @@ public class UI_BossLobby : UIBase
 		return (null != gameMode) && gameMode.IsMoving;
 	}
 
-	/// <summary>
-	/// Hiding tweens the panels out and onFinishedHidePanel turns them off; showing turns them on
-	/// and tweens them in (the same Type4/Type5 tweens as the castle-defense lobby).
-	/// </summary>
 	public void SetVisibleSubUI(bool visible)
 	{
-		_playHideLobby = !visible;
-		if (visible)
+		SetVisiblePanels(visible, _PanelBossInfo, _PanelMyInfo);
+	}
+
+	/// <summary>
+	/// Showing turns the panels on and tweens them in, hiding tweens them out, with the castle-defense
+	/// lobby's Type4/Type5 tweens; the score-challenge lobby's panels use it too.
+	/// </summary>
+	public static void SetVisiblePanels(bool visible, params GameObject[] panels)
+	{
+		foreach (GameObject panel in panels)
 		{
-			_PanelBossInfo.SetActive(true);
-			_PanelMyInfo.SetActive(true);
+			if (visible)
+			{
+				panel.SetActive(true);
+			}
+			UI_CastleDefenseLobby.PlayTweens(panel, visible ? UITweener.ActionType.Type5 : UITweener.ActionType.Type4,
+				visible ? UITweener.ActionType.Type4 : UITweener.ActionType.Type5, !visible);
 		}
-		PlayTweens(_PanelBossInfo, visible);
-		PlayTweens(_PanelMyInfo, visible);
-	}
-
-	public void onFinishedHidePanel()
-	{
-		_PanelBossInfo.SetActive(false);
-		_PanelMyInfo.SetActive(false);
-		_playHideLobby = false;
-	}
-
-	private void PlayTweens(GameObject target, bool visible)
-	{
-		UI_CastleDefenseLobby.PlayTweens(target, visible ? UITweener.ActionType.Type5 : UITweener.ActionType.Type4,
-			visible ? UITweener.ActionType.Type4 : UITweener.ActionType.Type5, !visible);
 	}
 }

@@ -21,7 +21,6 @@ public class UI_GambleLobby : UIBase
 
 	public GameObject _PanelMyInfo = null;
 	public GameObject _PanelRewardInfo = null;
-	public bool _playHideLobby = false;
 
 	private bool _lockEnterButton = false;
 
@@ -194,32 +193,8 @@ public class UI_GambleLobby : UIBase
 	{
 	}
 
-	/// <summary>
-	/// Hiding tweens the panels out and onFinishedHidePanel turns them off; showing turns them on
-	/// and tweens them in (the same Type4/Type5 tweens as the castle-defense lobby).
-	/// </summary>
 	public void SetVisibleSubUI(bool visible)
 	{
-		_playHideLobby = !visible;
-		if (visible)
-		{
-			_PanelMyInfo.SetActive(true);
-			_PanelRewardInfo.SetActive(true);
-		}
-		PlayTweens(_PanelMyInfo, visible);
-		PlayTweens(_PanelRewardInfo, visible);
-	}
-
-	public void onFinishedHidePanel()
-	{
-		_PanelMyInfo.SetActive(false);
-		_PanelRewardInfo.SetActive(false);
-		_playHideLobby = false;
-	}
-
-	private void PlayTweens(GameObject target, bool visible)
-	{
-		UI_CastleDefenseLobby.PlayTweens(target, visible ? UITweener.ActionType.Type5 : UITweener.ActionType.Type4,
-			visible ? UITweener.ActionType.Type4 : UITweener.ActionType.Type5, !visible);
+		UI_BossLobby.SetVisiblePanels(visible, _PanelMyInfo, _PanelRewardInfo);
 	}
 }

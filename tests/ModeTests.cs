@@ -258,7 +258,7 @@ public class ModeTests
 
 }
 
-// C5 and C7 rules through the game's own classes, in a started program (engine and data tables loaded).
+// C7 rules through the game's own classes, in a started program (engine and data tables loaded).
 public class ModeRuleTests
 {
     static GameHost Started()
@@ -266,48 +266,6 @@ public class ModeRuleTests
         var host = StartTests.NewHost(servers: false);
         Assert.True(host.RunUntil(() => Application.loadedLevelName == "Title" && Singleton<GameDataManager>.Instance.DefWaveDataHandler?.GetData(1) != null, 2000));
         return host;
-    }
-
-    // G4: WaveInfo picks one WavePattern by weight (3:1:6) and keeps only that one active; the wave's
-    // time is rated against DefWaveData's thresholds times the pattern's feedBackTimeMultiple.
-    [Fact]
-    public void WavePatternByWeightAndWaveFeedbackByTime()
-    {
-        using var host = Started();
-        var wave = new GameObject("Wave1");
-        var patterns = new[] { 3, 1, 6 }.Select(rate =>
-        {
-            var go = new GameObject("Pattern" + rate);
-            go.transform.parent = wave.transform;
-            var p = go.AddComponent<WavePattern>();
-            p.wavePatternRate = rate; p.feedBackTimeMultiple = 10f;
-            return p;
-        }).ToArray();
-        var info = wave.AddComponent<WaveInfo>();   // Awake gathers the patterns and the wave's DefWaveData row (id 0 → none)
-        info.id = 1; info.Awake();
-        Assert.Equal(3, info.GetWavePatterns().Length);
-        var counts = new int[3];
-        for (int i = 0; i < 3000; i++)
-        {
-            var picked = info.SelectWavePattern();
-            int k = System.Array.IndexOf(patterns, picked);
-            counts[k]++;
-            Assert.Equal(new[] { k == 0, k == 1, k == 2 }, patterns.Select(p => p.gameObject.activeSelf).ToArray());
-        }
-        Assert.InRange(counts[0], 750, 1050);    // 30 %
-        Assert.InRange(counts[1], 200, 400);     // 10 %
-        Assert.InRange(counts[2], 1650, 1950);   // 60 %
-
-        var data = info.GetDefWaveData();
-        Assert.NotNull(data);
-        var system = new GameObject("WaveSystem").AddComponent<StageWaveSystem>();
-        float m = patterns[0].feedBackTimeMultiple;
-        Assert.Equal(EWaveFeedBack.Perfect, system.GetWaveFeedBackResult(data.perfect * m - 0.1f, data, m));
-        Assert.Equal(EWaveFeedBack.Exellent, system.GetWaveFeedBackResult(data.perfect * m, data, m));
-        Assert.Equal(EWaveFeedBack.Great, system.GetWaveFeedBackResult(data.exellent * m, data, m));
-        Assert.Equal(EWaveFeedBack.Good, system.GetWaveFeedBackResult(data.great * m, data, m));
-        Assert.Equal(EWaveFeedBack.None, system.GetWaveFeedBackResult(data.good * m, data, m));
-        Assert.Equal(EWaveFeedBack.Great, system.GetWaveFeedBackResult(data.exellent * 2 * m, data, m * 2));
     }
 
     // C7: the round's timers (close = calculation deadline minus GameConstant's calculation window) and

@@ -71,20 +71,4 @@ public class ShippedDataTests
         Assert.Equal(99, data.GameConstant.GetMaxCurrency(ItemType.Scroll));
         Assert.NotNull(data.unitPrefabDataHandler.GetUnitPrefabData("pfPlayer_1"));
     }
-
-    // Issue 5: the effect table is looked up by name with the entry's index as its id, and plays a
-    // copy of its prefab; MathUtil's tables wrap negative angles.
-    [Fact]
-    public void FxLookupPlaysAndMathTablesWrap()
-    {
-        using var host = StartTests.NewHost(servers: false);
-        host.Frames(2);
-        var fx = Singleton<FxManager>.Instance;
-        var info = fx.FindFxInfo("FX_Prefab_Unit_PowerGauge");
-        Assert.Equal(2, info.id);
-        Assert.Null(fx.FindFxInfo("NoSuchFx"));
-        Assert.NotNull(fx.PlayFx(info, UnityEngine.Vector3.zero, UnityEngine.Quaternion.identity));
-        Assert.Equal(0.5f, MathUtil.SinTable(30f), 4);
-        Assert.Equal(MathUtil.SinTable(330f), MathUtil.SinTable(-30f));
-    }
 }

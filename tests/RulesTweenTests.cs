@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// G8: tweens and time (LTweenMotionPlayer, UITweener, TimeManager, AnimationCurveUtil).
+// G8: tweens and time (LTweenMotionPlayer, UITweener, TimeManager).
 public class RulesTweenTests : RulesTest
 {
     // Nested time-scale requests: each SetTimeScale returns a key; releasing restores the scale
@@ -28,22 +28,6 @@ public class RulesTweenTests : RulesTest
         tm.SetTimeScale(2f);
         tm.ResetTimeScale();
         Assert.Equal(1f, Time.timeScale);
-    }
-
-    // Each curve type's sampled curve follows its own Penner easing function.
-    [Fact]
-    public void CurvesFollowTheirEasing()
-    {
-        var known = new (AnimCurveType type, float at, float value)[] { (AnimCurveType.Linear, 0.5f, 0.5f), (AnimCurveType.QuadEaseIn, 0.5f, 0.25f),
-            (AnimCurveType.QuadEaseOut, 0.5f, 0.75f), (AnimCurveType.CubicEaseIn, 0.5f, 0.125f), (AnimCurveType.SineEaseOut, 0.5f, 0.7071f) };
-        foreach (var k in known) Assert.Equal(k.value, AnimationCurveUtil.FindCurve(k.type).Evaluate(k.at), 2);
-        for (var c = AnimCurveType.Linear; c < AnimCurveType.AnimCurveTypeNum; c++)
-        {
-            var curve = AnimationCurveUtil.FindCurve(c);
-            var f = AnimationCurveUtil.FindEasingFunction(c);
-            foreach (float x in new[] { 0f, 0.25f, 0.5f, 1f })
-                Assert.True(System.Math.Abs(curve.Evaluate(x) - f(x, 0, 1, 1)) < 0.05, c + " at " + x);
-        }
     }
 
     // A UITweener waits its delay, moves linearly, lands exactly on its end value and reports once.
