@@ -75,16 +75,10 @@ public class UI_ItemActive : UIBase
     }
 
     /// <summary>
-    /// In CastleDefense nothing is built here, so itemActiveInfos stays all null and the fx
-    /// infos are never created.
+    /// Every mode that opens the bar builds it here: the scenario stage and castle defense.
     /// </summary>
     void Awake()
     {
-        if (Singleton<StageManager>.Instance.stageMode == StageMode.CastleDefense)
-        {
-            return;
-        }
-
         _buttonFxInfo = new FxInfo(buttonFxName);
         _buttonFxInfo.GetID();
 
@@ -435,7 +429,7 @@ public class UI_ItemActive : UIBase
 
                         FxBehaviour fx = Singleton<FxManager>.Instance.PlayFx(_buttonFxInfo, uiIcon.transform.position, uiIcon.transform.rotation);
 
-                        if (Singleton<StageManager>.Instance.stageMode != StageMode.CastleDefense)
+                        if (Singleton<StageManager>.Instance.stageMode == StageMode.CastleDefense)
                         {
                             cCG_SCENARIO_USE_ITEM_REQ useItemReq = new cCG_SCENARIO_USE_ITEM_REQ();
                             // The free item spends the points instead of a slot count, and reports
@@ -492,7 +486,7 @@ public class UI_ItemActive : UIBase
                             }
 
                             // Using any item restarts the remaining cool time on every slot.
-                            itemActiveInfos[j].uiIcon.PlayRemainCoolTime(itemActiveInfos[i].buffData.time);
+                            itemActiveInfos[j].uiIcon.PlayRemainCoolTime(itemActiveInfos[j].buffData.time);
                         }
 
                         if (null != useItemEvent)

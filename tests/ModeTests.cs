@@ -127,7 +127,8 @@ public class ModeTests
     [Fact]
     public void CastleDefenseBeginLoadsStageAndFinishOpensResult()
     {
-        using var host = ToMode("OnClickCastleDefenseEnter", GameModeLobby.LobbyMode.CastleDefenseLobby, out var state, more: p => p.defSword = 1);
+        using var host = ToMode("OnClickCastleDefenseEnter", GameModeLobby.LobbyMode.CastleDefenseLobby, out var state,
+            more: p => { p.defSword = 1; p.itemTutorialStep = 2; p.AddItem(UI_ItemActive.Scenario_ItemRage, 1); });
         Assert.NotNull(Object.FindObjectOfType<UI_CastleDefenseLobby>());
         Assert.Equal(1, Singleton<CastleDefenseManager>.Instance.GetSword());
         Assert.Contains(Singleton<NetDataManager>.Instance.CastleDefense.unitArray, u => u != null && u.unitNo == 1 && u.slot == 1);
@@ -135,6 +136,16 @@ public class ModeTests
         Assert.True(host.RunUntil(() => InStage("Stage_Defense_001", StageMode.CastleDefense)));
         Assert.True(Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_BEGIN_REQ));
         Assert.Equal(0, Singleton<CastleDefenseManager>.Instance.GetSword());
+        // The item bar as StageWaveSystem opens it when a hero's active skill comes up (the stand-in stage has no
+        // waves, so the test opens it and starts the play): it builds the three items, locks those whose item-tutorial stage is not done yet (rage's is),
+        // lifts the icons and their colliders by 125, and a use sends CG_SCENARIO_USE_ITEM_REQ.
+        var bar = (UI_ItemActive)Singleton<UIManager>.Instance.CreateUI("ItemActive", true, true, null, true);
+        Assert.Equal(new[] { false, true, true }, bar.itemActiveInfos.Select(i => i.uiIcon.IsLock()));
+        Assert.Equal((125f, 125f), (bar.itemActiveInfos[0].uiIcon.transform.localPosition.y, bar.itemIconParentArray[0].GetComponent<BoxCollider>().center.y));
+        Assert.True(host.RunUntil(() => Singleton<StageManager>.Instance.GetSoldierLauncher() != null));
+        Singleton<StageManager>.Instance.PlayStart();   // as the waves would on their start
+        Assert.True(UIStandIn.Tap("item1"));
+        Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_SCENARIO_USE_ITEM_REQ) && state.Player.ItemCount(UI_ItemActive.Scenario_ItemRage) == 0));
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickPauseExit")));
         Assert.Equal(Message(1624), ShownMessage());
         Assert.True(UIStandIn.Tap("OnClickYes"));

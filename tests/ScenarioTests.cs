@@ -147,10 +147,11 @@ public class ScenarioTests
         System.Text.Json.JsonDocument.Parse(host.Server.Received.Last(r => r.Item1 == 10510).Item2).RootElement.GetProperty("clearingType").GetInt32();
 
     // C3: the stand-in Stage_001 scene holds the Stage and launcher objects. The power gauge sets the launch
-    // power, OnStop/OnFire toggle launching, an item slot sends CG_SCENARIO_USE_ITEM_REQ. Out of soldiers,
-    // reinforcement is offered and bought; offered again and declined, the stage fails:
-    // CG_SCENARIO_FINISH_STAGE_REQ carries clearing type 0 and its handler opens UI_Defeat; retry begins the
-    // stage again; a clear with the hero score sends clearing type 2 and the handler opens UI_Victory.
+    // power, OnStop/OnFire toggle launching, an item slot spends the item on the stage's item bar. Out of
+    // soldiers, reinforcement is offered and bought; offered again and declined, the stage fails:
+    // CG_SCENARIO_FINISH_STAGE_REQ carries clearing type 0 and the bar's item counts (the server keeps them)
+    // and its handler opens UI_Defeat; retry begins the stage again; a clear with the hero score sends
+    // clearing type 2 and the handler opens UI_Victory.
     [Fact]
     public void StageFinishSendsClearingGradeAndHandlerOpensDefeatThenVictory()
     {
@@ -171,9 +172,13 @@ public class ScenarioTests
         Assert.False(launcher.autoPlay);
         Assert.True(UIStandIn.Tap("OnFire"));
         Assert.True(launcher.autoPlay);
-        // The rage potion's slot uses the item: CG_SCENARIO_USE_ITEM_REQ, and the server's count drops.
+        // The rage potion's slot (built by the bar in the scenario stage) uses the item: the bar's count drops;
+        // CG_SCENARIO_USE_ITEM_REQ is castle defense's.
+        var rage = View<UI_ItemActive>().itemActiveInfos[0];
+        Assert.Equal((UI_ItemActive.Scenario_ItemRage, 2), (rage.buffData.id, rage.count));
         Assert.True(UIStandIn.Tap("item1"));
-        Assert.True(host.RunUntil(() => Sent(host, 10502) && host.Server.State.Player.ItemCount(UI_ItemActive.Scenario_ItemRage) == 1));
+        Assert.True(host.RunUntil(() => rage.count == 1));
+        Assert.False(Sent(host, 10502));
         host.Frames(150);
         // All soldiers launched without a clear: the fail check offers reinforcement, and buying it sends
         // CG_SCENARIO_CALL_BONUS_SOLDIER_REQ and refills the launcher.
@@ -186,6 +191,7 @@ public class ScenarioTests
         Assert.True(host.RunUntil(() => View<UI_AugmentationForces>() != null && UIStandIn.Tap("OnClickCancel")));
         Assert.True(host.RunUntil(() => View<UI_Defeat>() != null));
         Assert.Equal(0, LastClearingType(host));
+        Assert.Equal(1, host.Server.State.Player.ItemCount(UI_ItemActive.Scenario_ItemRage));
 
         Assert.True(UIStandIn.Tap("OnRetry"));
         Assert.True(host.RunUntil(() => View<UI_StageEnter>() != null));

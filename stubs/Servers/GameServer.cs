@@ -517,6 +517,9 @@ namespace StandInServers
                     if (P.Stage(s.stageGuid + 1) == null) { P.stages.Add(new UnlockedStage { stageGuid = s.stageGuid + 1 }); unlocked = s.stageGuid + 1; }
                 }
                 else s.losingStreak++;
+                // The item bar's counts in IngameItemType's order (rage, bomb, lightning): what the stage used is spent.
+                int k = 0;
+                foreach (var c in r.A("kioskItemCountList")) { int item = new[] { 101, 111, 121 }[k++]; P.AddItem(item, Math.Min(0, c.GetInt32() - P.ItemCount(item))); }
                 int box = r.I("gainedItemGuidFromRandomBoxSoFar");
                 if (box != 0) P.AddItem(box, 1);
                 P.currentStageGuid = 0;
