@@ -9,19 +9,8 @@ public class TweenPanelClipRegion : UITweener
 	public Vector4 from;
 	public Vector4 to;
 
-	private UIPanel _panel;
-
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		if (null == _panel)
-		{
-			_panel = GetComponent<UIPanel>();
-			if (null == _panel)
-			{
-				enabled = false;
-				return;
-			}
-		}
-		_panel.baseClipRegion = Vector4.LerpUnclamped(from, to, factor);
+		GetComponent<UIPanel>().baseClipRegion = Vector4.LerpUnclamped(from, to, factor);
 	}
 }

@@ -10,20 +10,8 @@ public class TweenShaderColor : UITweener
 	public Color from = Color.white;
 	public Color to = Color.white;
 
-	private Material _material;
-
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		if (null == _material)
-		{
-			Renderer ren = GetComponent<Renderer>();
-			if (null == ren)
-			{
-				enabled = false;
-				return;
-			}
-			_material = ren.material;
-		}
-		_material.SetColor(propertyName, Color.LerpUnclamped(from, to, factor));
+		GetComponent<Renderer>().material.SetColor(propertyName, Color.LerpUnclamped(from, to, factor));
 	}
 }

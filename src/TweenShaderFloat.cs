@@ -10,20 +10,8 @@ public class TweenShaderFloat : UITweener
 	public float from = 0f;
 	public float to = 1f;
 
-	private Material _material;
-
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		if (null == _material)
-		{
-			Renderer ren = GetComponent<Renderer>();
-			if (null == ren)
-			{
-				enabled = false;
-				return;
-			}
-			_material = ren.material;
-		}
-		_material.SetFloat(propertyName, from * (1f - factor) + to * factor);
+		GetComponent<Renderer>().material.SetFloat(propertyName, from * (1f - factor) + to * factor);
 	}
 }
