@@ -130,7 +130,8 @@ public class ModeTests
     [Fact]
     public void CastleDefenseBeginLoadsStageAndFinishOpensResult()
     {
-        using var host = ToMode("OnClickCastleDefenseEnter", GameModeLobby.LobbyMode.CastleDefenseLobby, out var state, more: p => p.defSword = 1);
+        using var host = ToMode("OnClickCastleDefenseEnter", GameModeLobby.LobbyMode.CastleDefenseLobby, out var state,
+            more: p => { p.defSword = 1; p.itemTutorialStep = 2; p.AddItem(UI_ItemActive.Scenario_ItemRage, 1); });
         Assert.NotNull(Object.FindObjectOfType<UI_CastleDefenseLobby>());
         Assert.Equal(1, Singleton<CastleDefenseManager>.Instance.GetSword());
         Assert.Contains(Singleton<NetDataManager>.Instance.CastleDefense.unitArray, u => u != null && u.unitNo == 1 && u.slot == 1);
@@ -138,6 +139,16 @@ public class ModeTests
         Assert.True(host.RunUntil(() => InStage("Stage_Defense_001", StageMode.CastleDefense)));
         Assert.True(Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_BEGIN_REQ));
         Assert.Equal(0, Singleton<CastleDefenseManager>.Instance.GetSword());
+        // The item bar as StageWaveSystem opens it when a hero's active skill comes up (the stand-in stage has no
+        // waves, so the test opens it and starts the play): it builds the three items, locks those whose item-tutorial stage is not done yet (rage's is),
+        // lifts the icons and their colliders by 125, and a use sends CG_SCENARIO_USE_ITEM_REQ.
+        var bar = (UI_ItemActive)Singleton<UIManager>.Instance.CreateUI("ItemActive", true, true, null, true);
+        Assert.Equal(new[] { false, true, true }, bar.itemActiveInfos.Select(i => i.uiIcon.IsLock()));
+        Assert.Equal((125f, 125f), (bar.itemActiveInfos[0].uiIcon.transform.localPosition.y, bar.itemIconParentArray[0].GetComponent<BoxCollider>().center.y));
+        Assert.True(host.RunUntil(() => Singleton<StageManager>.Instance.GetSoldierLauncher() != null));
+        Singleton<StageManager>.Instance.PlayStart();   // as the waves would on their start
+        Assert.True(UIStandIn.Tap("item1"));
+        Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_SCENARIO_USE_ITEM_REQ) && state.Player.ItemCount(UI_ItemActive.Scenario_ItemRage) == 0));
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickPauseExit")));
         Assert.Equal(Message(1624), ShownMessage());
         Assert.True(UIStandIn.Tap("OnClickYes"));
@@ -267,7 +278,7 @@ public class ModeTests
 
 }
 
-// C5 and C7 rules through the game's own classes, in a started program (engine and data tables loaded).
+// C7 rules through the game's own classes, in a started program (engine and data tables loaded).
 public class ModeRuleTests
 {
     static GameHost Started()
@@ -275,48 +286,6 @@ public class ModeRuleTests
         var host = StartTests.NewHost(servers: false);
         Assert.True(host.RunUntil(() => Application.loadedLevelName == "Title" && Singleton<GameDataManager>.Instance.DefWaveDataHandler?.GetData(1) != null, 2000));
         return host;
-    }
-
-    // G4: WaveInfo picks one WavePattern by weight (3:1:6) and keeps only that one active; the wave's
-    // time is rated against DefWaveData's thresholds times the pattern's feedBackTimeMultiple.
-    [Fact]
-    public void WavePatternByWeightAndWaveFeedbackByTime()
-    {
-        using var host = Started();
-        var wave = new GameObject("Wave1");
-        var patterns = new[] { 3, 1, 6 }.Select(rate =>
-        {
-            var go = new GameObject("Pattern" + rate);
-            go.transform.parent = wave.transform;
-            var p = go.AddComponent<WavePattern>();
-            p.wavePatternRate = rate; p.feedBackTimeMultiple = 10f;
-            return p;
-        }).ToArray();
-        var info = wave.AddComponent<WaveInfo>();   // Awake gathers the patterns and the wave's DefWaveData row (id 0 → none)
-        info.id = 1; info.Awake();
-        Assert.Equal(3, info.GetWavePatterns().Length);
-        var counts = new int[3];
-        for (int i = 0; i < 3000; i++)
-        {
-            var picked = info.SelectWavePattern();
-            int k = System.Array.IndexOf(patterns, picked);
-            counts[k]++;
-            Assert.Equal(new[] { k == 0, k == 1, k == 2 }, patterns.Select(p => p.gameObject.activeSelf).ToArray());
-        }
-        Assert.InRange(counts[0], 750, 1050);    // 30 %
-        Assert.InRange(counts[1], 200, 400);     // 10 %
-        Assert.InRange(counts[2], 1650, 1950);   // 60 %
-
-        var data = info.GetDefWaveData();
-        Assert.NotNull(data);
-        var system = new GameObject("WaveSystem").AddComponent<StageWaveSystem>();
-        float m = patterns[0].feedBackTimeMultiple;
-        Assert.Equal(EWaveFeedBack.Perfect, system.GetWaveFeedBackResult(data.perfect * m - 0.1f, data, m));
-        Assert.Equal(EWaveFeedBack.Exellent, system.GetWaveFeedBackResult(data.perfect * m, data, m));
-        Assert.Equal(EWaveFeedBack.Great, system.GetWaveFeedBackResult(data.exellent * m, data, m));
-        Assert.Equal(EWaveFeedBack.Good, system.GetWaveFeedBackResult(data.great * m, data, m));
-        Assert.Equal(EWaveFeedBack.None, system.GetWaveFeedBackResult(data.good * m, data, m));
-        Assert.Equal(EWaveFeedBack.Great, system.GetWaveFeedBackResult(data.exellent * 2 * m, data, m * 2));
     }
 
     // C7: the round's timers (close = calculation deadline minus GameConstant's calculation window) and

@@ -619,6 +619,9 @@ namespace StandInServers
                     if (P.Stage(s.stageGuid + 1) == null) { P.stages.Add(new UnlockedStage { stageGuid = s.stageGuid + 1 }); unlocked = s.stageGuid + 1; }
                 }
                 else s.losingStreak++;
+                // The item bar's counts in IngameItemType's order (rage, bomb, lightning): what the stage used is spent.
+                int k = 0;
+                foreach (var c in r.A("kioskItemCountList")) { int item = new[] { 101, 111, 121 }[k++]; P.AddItem(item, Math.Min(0, c.GetInt32() - P.ItemCount(item))); }
                 P.currentStageGuid = 0; P.randomBoxItemGuid = 0;   // the box's item came with its own request
                 // The Facebook friends the new total score passed (the client ranks them itself; newRank stays 0).
                 long after = Total(P.stages);
