@@ -135,6 +135,14 @@ public class ModeTests
         Assert.True(host.RunUntil(() => InStage("Stage_Defense_001", StageMode.CastleDefense)));
         Assert.True(Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_BEGIN_REQ));
         Assert.Equal(0, Singleton<CastleDefenseManager>.Instance.GetSword());
+        // The scene's WaveRoot runs its first wave behind the equipped gate; the score meter shows wave 1, and
+        // the first wave's clear score moves the waves and the meter on to wave 2.
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnStartGame")));
+        Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_WaveScoremeter>()?.labelWave.text == "1" && Singleton<StageManager>.Instance.IsPlaying()));
+        Assert.Equal((0, 1), (Singleton<StageManager>.Instance.GetCurrentWaveIndex(), Singleton<StageManager>.Instance.GetCurrentWaveInfo().id));
+        Assert.False(Singleton<StageManager>.Instance.IsWaveGateDead());
+        Singleton<StageManager>.Instance.SetScore(Singleton<GameDataManager>.Instance.DefWaveDataHandler.GetData(1).clearScore);
+        Assert.True(host.RunUntil(() => Singleton<StageManager>.Instance.GetCurrentWaveIndex() == 1 && Object.FindObjectOfType<UI_WaveScoremeter>().labelWave.text == "2"));
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickPauseExit")));
         Assert.Equal(Message(1624), ShownMessage());
         Assert.True(UIStandIn.Tap("OnClickYes"));
@@ -183,7 +191,13 @@ public class ModeTests
         Assert.True(host.RunUntil(() => InStage("Stage_Boss_001", StageMode.Boss)));
         Assert.True(Sent(host, ePacketOpcode.CG_BOSS_BEGIN_ATTACK_REQ));
         Assert.Equal(2, Singleton<BossManager>.Instance.GetBossTicket());
-        host.Frames(30);
+        // The loading ends (PF_BossRoot's soldiers are made) and the boss timer counts down.
+        Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_SceneLoading>() == null && UIStandIn.Tap("OnClose")));
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnStartGame")));
+        Assert.True(host.RunUntil(() => Singleton<StageManager>.Instance.IsPlaying() && Object.FindObjectOfType<UI_BossScoremeter>() != null));
+        var timer = Object.FindObjectOfType<UI_BossScoremeter>().labelRemainTime;
+        string before = timer.text;
+        Assert.True(host.RunUntil(() => timer.text != before));
         Singleton<StageManager>.Instance.Invoke("StageClear", 0f);
         Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_BOSS_FINISH_ATTACK_REQ) && Object.FindObjectOfType<UI_BossResult>() != null));
         host.Frames(30);

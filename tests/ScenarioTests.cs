@@ -131,7 +131,18 @@ public class ScenarioTests
         Assert.Superset(new System.Collections.Generic.HashSet<string> { "마을 주민", "대장" }, talkers);
         Assert.True(ScenarioDataManager.Instance.HasSeenScenario(1, ScenarioSeenType.Prologue));
         Assert.True(File.Exists(Path.Combine(host.SaveDir, "ScenarioSeenData.txt")));
-        Assert.True(host.RunUntil(() => View<UI_VictoryCondition>() != null));
+        // C3: play starts; the pause's give-up asks (message 634) and fails the stage: UI_Defeat, whose lobby
+        // button loads the lobby on the scenario lobby.
+        StartPlay(host);
+        Assert.True(UIStandIn.Tap("OnClickPauseButton"));
+        Assert.True(host.RunUntil(() => View<UI_ScenarioPause>() != null));
+        host.Frames(30);
+        Assert.True(UIStandIn.Tap("OnNotify_GiveUp"));
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickYes")));
+        Assert.True(host.RunUntil(() => View<UI_Defeat>() != null));
+        Assert.Equal(0, LastClearingType(host));
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("buttonGotoLobby")));
+        Assert.True(host.RunUntil(InScenarioLobby));
     }
 
     // The stage HUD: the victory condition closes, then the start button starts play.
@@ -143,6 +154,9 @@ public class ScenarioTests
         Assert.True(host.RunUntil(() => StageManager.Instance.IsPlaying()));
     }
 
+    static bool InScenarioLobby() => Application.loadedLevelName == "LobbyScene" && GameFramework.Instance.GetGameModeType() == GameModeType.ScenarioLobby
+        && Object.FindObjectOfType<UI_GlobalMenu>() != null;
+
     static int LastClearingType(GameHost host) =>
         System.Text.Json.JsonDocument.Parse(host.Server.Received.Last(r => r.Item1 == 10510).Item2).RootElement.GetProperty("clearingType").GetInt32();
 
@@ -150,7 +164,8 @@ public class ScenarioTests
     // power, OnStop/OnFire toggle launching, an item slot sends CG_SCENARIO_USE_ITEM_REQ. Out of soldiers,
     // reinforcement is offered and bought; offered again and declined, the stage fails:
     // CG_SCENARIO_FINISH_STAGE_REQ carries clearing type 0 and its handler opens UI_Defeat; retry begins the
-    // stage again; a clear with the hero score sends clearing type 2 and the handler opens UI_Victory.
+    // stage again; a clear with the hero score sends clearing type 2 and the handler opens UI_Victory, whose
+    // lobby button returns to the scenario lobby.
     [Fact]
     public void StageFinishSendsClearingGradeAndHandlerOpensDefeatThenVictory()
     {
@@ -163,14 +178,29 @@ public class ScenarioTests
         BeginStage(host, "Stage_001");
         Assert.True(host.RunUntil(() => View<UI_Dialog>()?.labelTalk.text.Length > 0));
         Assert.True(UIStandIn.Tap("objectSkip"));
+        // Launching logs no exception: the first soldier gets the power-gauge effect, which fades itself out.
+        var errors = new System.Collections.Generic.List<string>();
+        Application.LogCallback onLog = (c, st, t) => { if (t == LogType.Exception) errors.Add(c + st); };
+        Application.logMessageReceived += onLog;
         StartPlay(host);
         // The gauge's launch power comes from the stage's saved power range; its buttons stop and resume launching.
         var launcher = Object.FindObjectOfType<SoldierLauncher>();
         Assert.True(host.RunUntil(() => launcher.shotPower == 800f && View<UI_PowerGauge3>().GetCurrentPower() == 800f));
+        // The pause stops time; continue resumes it.
+        Assert.True(UIStandIn.Tap("OnClickPauseButton"));
+        Assert.True(host.RunUntil(() => View<UI_ScenarioPause>() != null && Time.timeScale == 0f));
+        host.Frames(30);
+        Assert.True(UIStandIn.Tap("OnNotify_Continue"));
+        Assert.True(host.RunUntil(() => View<UI_ScenarioPause>() == null && Time.timeScale > 0f));
         Assert.True(UIStandIn.Tap("OnStop"));
         Assert.False(launcher.autoPlay);
         Assert.True(UIStandIn.Tap("OnFire"));
         Assert.True(launcher.autoPlay);
+        int shots = 0; launcher.OnShotSoldierListener += _ => shots++;
+        Assert.True(host.RunUntil(() => shots > 0));
+        Application.logMessageReceived -= onLog;
+        Assert.True(errors.Count == 0, string.Join("\n", errors));
+
         // The rage potion's slot uses the item: CG_SCENARIO_USE_ITEM_REQ, and the server's count drops.
         Assert.True(UIStandIn.Tap("item1"));
         Assert.True(host.RunUntil(() => Sent(host, 10502) && host.Server.State.Player.ItemCount(UI_ItemActive.Scenario_ItemRage) == 1));
@@ -200,6 +230,8 @@ public class ScenarioTests
         Assert.True(host.RunUntil(() => View<UI_Victory>() != null));
         Assert.Equal(2, LastClearingType(host));
         Assert.Equal(2, host.Server.State.Player.Stage(1).challengeCount);
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnGotoLobby")));
+        Assert.True(host.RunUntil(() => InScenarioLobby()));
     }
 
     // C9: credits from the options screen load the credit scene, whose CinematicProcessor opens UI_Cinematic; when

@@ -9,6 +9,8 @@ public class StageTests
     static object Call(string name, params object[] a) => typeof(ScenarioTests).GetMethod(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, a);
     static T View<T>() where T : Component => Object.FindObjectsOfType<T>().FirstOrDefault(v => v.gameObject.activeInHierarchy);
 
+    // The rage slot is empty: tapping it offers the store row of its item (ruby price), and buying sends
+    // CG_PURCHASE_STORE_ITEM_REQ; the answer's inventory fills the slot and ruby drops by the price.
     // The begin answer names the box's item (Rage, 101); the stand-in Stage_001's RandomBox appears once the stage
     // time passes the stage's randomboxtime; a lethal hit kills it: UI_ItemNotify shows the item, the Rage slot's
     // count rises, CG_SCENARIO_GAINED_ITEM_FROM_RANDOM_BOX_REQ is sent and its answer handled.
@@ -16,12 +18,22 @@ public class StageTests
     public void RandomBoxGivesItsItem()
     {
         using var host = (GameHost)Call("SignUp", "Boxer1", (System.Action<StandInServers.PlayerState>)(p =>
-            { p.stages[0].bestClearingTypeEver = 3; p.AddItem(UI_ItemActive.Scenario_ItemRage, 1); p.randomBoxItemGuid = UI_ItemActive.Scenario_ItemRage; }));
+            { p.stages[0].bestClearingTypeEver = 3; p.randomBoxItemGuid = UI_ItemActive.Scenario_ItemRage; }));
         Call("OpenStageEnter", host, 1);
         Call("BeginStage", host, "Stage_001");
         Assert.True(host.RunUntil(() => View<UI_Dialog>()?.labelTalk.text.Length > 0));
         Assert.True(UIStandIn.Tap("objectSkip"));
         Call("StartPlay", host);
+        var store = GameDataManager.Instance.storeDataHandler.FindMinNumDataByItemID(UI_ItemActive.Scenario_ItemRage);
+        Assert.Equal(PaymentType.Ruby, store.payment);
+        long ruby = PlayDataManager.Instance.UserData.ruby;
+        Assert.True(UIStandIn.Tap("item1"));
+        Assert.True(host.RunUntil(() => View<UI_CommonItemPurchase>()?.GetStoreData() == store));
+        Assert.True(UIStandIn.Tap("OnClickBuy"));
+        Assert.True(host.RunUntil(() => View<UI_CommonReceiveItem>() != null && View<UI_CommonItemPurchase>() == null));
+        Assert.Equal(1, View<UI_ItemActive>().itemActiveInfos[0].count);
+        Assert.Equal(ruby - store.price, PlayDataManager.Instance.UserData.ruby);
+        Assert.True(UIStandIn.Tap("OnClick_Close"));
         var box = StageManager.Instance.stage.GetComponentsInChildren<RandomBox>(true).Single();
         Assert.True(host.RunUntil(() => box.gameObject.activeSelf, 2000));
         var rage = View<UI_ItemActive>().itemActiveInfos.First(i => i.buffData?.id == UI_ItemActive.Scenario_ItemRage);
