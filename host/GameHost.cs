@@ -15,6 +15,8 @@ public class GameHost : IDisposable
     public StandInServers.PlatformGateway Gateway;
     public TextWriter Out = Console.Out;
     public int FrameDelayMs = 0;
+    // A frame whose exception the engine caught (and logged) fails the caller; the typed-line start turns it off.
+    public bool FailOnCaught = true;
     string lastViews = "";
 
     static GameHost current;
@@ -80,6 +82,7 @@ public class GameHost : IDisposable
     public void Frame()
     {
         EngineLoop.RunFrame();
+        if (FailOnCaught) ThrowCaught();
         string views = string.Join(" ", UnityEngine.Object.FindObjectsOfType<UIBase>().Where(u => u.gameObject.activeInHierarchy).Select(u => u.name).Distinct().OrderBy(n => n));
         if (views != lastViews)
         {
@@ -88,6 +91,14 @@ public class GameHost : IDisposable
             lastViews = views;
         }
         if (FrameDelayMs > 0) Thread.Sleep(FrameDelayMs);
+    }
+
+    // Throws (once) for the exceptions the engine caught since the last call.
+    public static void ThrowCaught()
+    {
+        Exception[] caught;
+        lock (EngineLoop.Caught) { caught = EngineLoop.Caught.ToArray(); EngineLoop.Caught.Clear(); }
+        if (caught.Length > 0) throw new AggregateException("the engine caught " + caught.Length + " exception(s) in a frame", caught);
     }
 
     public void Frames(int n) { for (int i = 0; i < n; i++) Frame(); }

@@ -13,6 +13,7 @@ public static class Program
         if (Array.IndexOf(args, "--log") >= 0) UnityEngine.StandIn.EngineLoop.Log = Console.Out;
         host.Start();
         host.FrameDelayMs = 10;
+        host.FailOnCaught = false; // a player's start logs them and goes on
         // Typed lines are read on their own thread; frames go on between them.
         var lines = new BlockingCollection<string>();
         new Thread(() => { string l; while ((l = Console.ReadLine()) != null) lines.Add(l); lines.CompleteAdding(); }) { IsBackground = true }.Start();

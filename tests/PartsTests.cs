@@ -32,6 +32,9 @@ public class ViewTests
         using var host = StartTests.NewHost(servers: false);
         Assert.True(host.RunUntil(() => UnityEngine.Application.loadedLevelName == "Title", 2000));
         var ui = Singleton<UIManager>.Instance;
+        // The castle-defense and boss views read the player's units, which the first data load sets.
+        Singleton<NetDataManager>.Instance.CastleDefense.unitArray = new cCastleDefenseUnit[0];
+        Singleton<NetDataManager>.Instance.Boss.equippedHeroArray = new cCastleDefenseUnit[0];
         var failed = new System.Collections.Generic.List<string>();
         foreach (var path in ui.uiPathArray)
         {

@@ -90,7 +90,7 @@ public class RulesBattleTests : RulesTest
     [InlineData("Spraddle", "1;{0}", 3, true)]
     public void CastleDefenseBuffConditions(string kind, string value, int mySlot, bool expected)
     {
-        Bare(); GameDataManager.Instance.Init();
+        Game();   // the data tables as the started game loads them
         var ids = GameDataManager.Instance.DefUnitDataHandler.GetDataList().Select(d => d.id).Distinct().Take(3).ToArray();
         Assert.Equal(3, ids.Length);
         var lineup = new[] { ids[0], ids[2], ids[1], ids[2] }.Select((u, i) => new cCastleDefenseUnit { unitNo = u, slot = i + 1 }).ToArray();

@@ -167,9 +167,9 @@ public class RulesTransportTests : RulesTest, RecvDefaultPacketHandler
 
     public override void Dispose()
     {
-        base.Dispose();
         listener.Stop();
         lock (conns) foreach (var c in conns) c.Dispose();
         gateway?.Stop();
+        base.Dispose();
     }
 }

@@ -48,7 +48,7 @@ public abstract class RulesTest : IDisposable
         return Host;
     }
 
-    protected static void Frames(int n) { for (int i = 0; i < n; i++) EngineLoop.RunFrame(); }
+    protected static void Frames(int n) { for (int i = 0; i < n; i++) { EngineLoop.RunFrame(); GameHost.ThrowCaught(); } }
 
     protected static T Add<T>(string name, Transform parent = null, bool active = true) where T : Component
     {
@@ -60,9 +60,12 @@ public abstract class RulesTest : IDisposable
 
     public virtual void Dispose()
     {
-        Host?.Dispose();
-        EngineLoop.Reset();
-        foreach (var d in dirs) try { Directory.Delete(d, true); } catch (IOException) { }
-        dirs.Clear();
+        try { Host?.Dispose(); GameHost.ThrowCaught(); } // also what the engine caught after the test's last frame
+        finally
+        {
+            EngineLoop.Reset();
+            foreach (var d in dirs) try { Directory.Delete(d, true); } catch (IOException) { }
+            dirs.Clear();
+        }
     }
 }

@@ -37,7 +37,7 @@ namespace StandInServers
         public bool created;
         public long userIdx = 1;
         public string playerName = "", lang = "", lmid = "";
-        public int userPortraitGuid;
+        public int userPortraitGuid = 1;   // a new player starts on the portrait table's first row
         public long ruby = 1000;
         public short scroll = 5;
         public int defSword = 5, bossTicket = 3;

@@ -18,6 +18,8 @@ namespace UnityEngine.StandIn
         public static string PersistentDataPath = Path.Combine(Path.GetTempPath(), "standin-persistent");
         /// Scene names in build order (index = Application.loadedLevel); unknown names are appended.
         public static readonly List<string> Scenes = new List<string>();
+        /// Exceptions the loop caught and logged since the last Reset, oldest first (tests fail on them).
+        public static readonly List<Exception> Caught = new List<Exception>();
 
         internal static readonly List<GameObject> s_objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
@@ -54,6 +56,7 @@ namespace UnityEngine.StandIn
             s_objects.Clear(); s_behaviours.Clear(); s_coroutines.Clear(); s_invokes.Clear(); s_destroyQueue.Clear();
             lock (s_mainThread) s_mainThread.Clear();
             s_pendingScene = null; QuitRequested = false; PendingGuiTap = null;
+            lock (Caught) Caught.Clear();
             s_time = s_unscaledTime = s_levelLoadTime = 0; s_frame = 0; s_timeScale = 1f;
             Application.s_level = 0; Application.s_levelName = "";
         }
@@ -131,6 +134,7 @@ namespace UnityEngine.StandIn
         {
             while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
             Console.Error.WriteLine("[error] " + e);
+            lock (Caught) Caught.Add(e);
             Application.RaiseLog(e.GetType().Name + ": " + e.Message, e.StackTrace, LogType.Exception);
         }
 
