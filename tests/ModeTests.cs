@@ -103,11 +103,27 @@ public class ModeTests
         Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_LEVEL_MAX_UP_REQ)));
         host.Frames(30);
         lock (state) Assert.Equal(990, state.Player.ruby);
-        // Back to the main lobby closes the barracks, which sends the new slots.
+        // The reply is applied: the new level cap and the ruby left.
+        Assert.Equal(2, Singleton<NetDataManager>.Instance.CastleDefense.unitArray.First(u => u != null && u.unitNo == 1).levelMax);
+        Assert.Equal(990, Singleton<PlayDataManager>.Instance.UserData.ruby);
         Assert.True(UIStandIn.Tap("CastleDefenseUnitGrowth/OnNotify_Close")); host.Frames(10);
         Assert.True(UIStandIn.Tap("UnitInfoSimpleView/OnNotify_Close")); host.Frames(10);
+        // The archer and gate tabs show their units, the hero tab comes back (each after the guide box it raised).
+        void Guide() { host.RunUntil(() => UIStandIn.Tap("OnTouch"), 30); host.Frames(10); }
+        Guide();
+        Assert.True(UIStandIn.Tap("ClickArcherButton")); Guide();
+        Assert.NotNull(Object.FindObjectOfType<UI_CastleDefenseArchers>());
+        Assert.True(UIStandIn.Tap("ClickGateButton")); Guide();
+        Assert.NotNull(Object.FindObjectOfType<UI_CastleDefenseGates>());
+        Assert.Null(Object.FindObjectOfType<UI_CastleDefenseArchers>());
+        Assert.True(UIStandIn.Tap("ClickHeroButton")); Guide();
+        Assert.NotNull(Object.FindObjectOfType<UI_CastleDefenseHeroes>());
+        // Back to the main lobby closes the barracks, which sends the new slots.
         Assert.True(UIStandIn.Tap("OnModeSelect"));
-        Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_UPDATE_UNIT_REQ) && In(GameModeLobby.LobbyMode.MainLobby)));
+        Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_UPDATE_UNIT_REQ)));
+        host.RunUntil(() => UIStandIn.Tap("OnTouch"), 30);   // the castle-defense lobby's next guide box
+        Assert.True(UIStandIn.Tap("OnModeSelect"));
+        Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.MainLobby)));
         lock (state) Assert.Equal(1, state.Player.units.First(u => u.unitNo == 1).slot);
         // The league closes: the lobby's castle-defense button shows the ranking with the reward.
         lock (state) state.Player.cdNeedCal = true;
