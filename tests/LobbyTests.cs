@@ -48,6 +48,15 @@ public class LobbyTests
             Assert.True(GameObject.Find("Lobby/Scenario/_ArrayScroll_2").activeSelf); // 5 scrolls fill the 3 icons
             var lobby = Object.FindObjectOfType<GameModeLobby>();
             Assert.True(host.RunUntil(() => UIStandIn.Tap("OnTouch"), 600)); // the lobby tutorial's guide box
+            // Locked content names the stage that opens it; its popup closes by its own tween.
+            foreach (var (button, popup) in new[] { ("OnClickDeactivateDefenseEnter", "LockDefenseChallenge"), ("OnClickDeactivateScoreChallengeEnter", "LockScoreChallenge"), ("dailyTaskSimpleViewer", "LockDailyTask") })
+            {
+                Assert.True(UIStandIn.Tap(button));
+                Assert.True(host.RunUntil(() => Singleton<UIManager>.Instance.GetUI<UI_LockContent>(popup) != null));
+                host.Frames(15);
+                Assert.True(UIStandIn.Tap("OnClickClose"));
+                Assert.True(host.RunUntil(() => Singleton<UIManager>.Instance.GetUI<UI_LockContent>(popup) == null, 60));
+            }
             Assert.True(UIStandIn.Tap("OnClickBossEnter"));
             Assert.True(host.RunUntil(() => lobby.CurrentMode == GameModeLobby.LobbyMode.BossLobby && !lobby.IsMoving, 600));
 
@@ -72,6 +81,19 @@ public class LobbyTests
         {
             Assert.True(host.RunUntil(() => UIStandIn.Tap("OnTouch"), 600));
             Assert.True(UIStandIn.Tap("OnShop"));
+            // The gold shop lists the store's gold items of its first tab (item 1); the scroll shop its
+            // scroll row, which is sold only to a player without scrolls.
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("OnShopGold")));
+            host.Frames(5);
+            var store = Singleton<GameDataManager>.Instance.storeDataHandler.GetDataList();
+            Assert.Equal(store.Count(d => d.type == StoreItemType.SupportItem && d.typeVal1 == 1), Object.FindObjectsOfType<UI_ShopSupportItemSlot>().Length);
+            Assert.True(UIStandIn.Tap("OnClickBack"));
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("OnShopScroll")));
+            Assert.True(host.RunUntil(() => Label("LabelRubyPrice") == store.First(d => d.type == StoreItemType.Heart).price.ToString()));
+            Assert.True(UIStandIn.Tap("OnClickBuy"));
+            string haveScrolls = Singleton<GameDataManager>.Instance.messageDataHandler.GetMessage(36);
+            Assert.True(host.RunUntil(() => Object.FindObjectsOfType<UILabel>().Any(l => l.text == haveScrolls)));
+            Assert.True(UIStandIn.Tap("OnClickBack"));
             Assert.True(host.RunUntil(() => UIStandIn.Tap("Shop/_slotInfo_2/_UIButton"))); // item shop
             Assert.True(host.RunUntil(() => UIStandIn.Tap("_Button")));                    // the bomb, 5 ruby
             Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickBuy_PayRuby")));
@@ -121,6 +143,15 @@ public class LobbyTests
         Assert.True(host.RunUntil(() => popup.GetComponentsInChildren<UILabel>().Any(l => l.name == "labelreceiveCount" && l.text == "+3")));
         lock (state) Assert.Equal(8, state.Player.scroll);
         Assert.True(Object.FindObjectsOfType<UIQuestItemRenderer>().First(r => r._achievementInfo?.packetData?.achievementGuid == 3)._achievementInfo.reciveReward);
+        // The other tabs list their group's achievements only; close ends the view.
+        static EAchieveClassType[] Rows() => Object.FindObjectsOfType<UIQuestItemRenderer>().Select(r => r._achievementInfo.scriptData.classType).ToArray();
+        Assert.True(UIStandIn.Tap("OnNotify_CastleDefense"));
+        Assert.True(host.RunUntil(() => Rows().Length == AchievementManager.Instance.castleDefenseList.Count && Rows().All(c => c == EAchieveClassType.CastleDefense)));
+        Assert.True(UIStandIn.Tap("OnNotify_Challenge"));
+        Assert.True(host.RunUntil(() => Rows().Length == AchievementManager.Instance.achievementList.Count && Rows().All(c => c == EAchieveClassType.Challenge)));
+        Assert.NotEmpty(Rows());
+        Assert.True(UIStandIn.Tap("OnNotify_Close"));
+        Assert.True(host.RunUntil(() => Singleton<UIManager>.Instance.GetUI<UI_Quest>() == null));
     }
 
     [Fact]

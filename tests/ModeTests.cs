@@ -125,6 +125,15 @@ public class ModeTests
         Assert.True(UIStandIn.Tap("OnModeSelect"));
         Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.MainLobby)));
         lock (state) Assert.Equal(1, state.Player.units.First(u => u.unitNo == 1).slot);
+        // The shop's sword row: a player who holds swords is told so (message 116).
+        Assert.True(UIStandIn.Tap("OnShop"));
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnShopCastleDefenceSword")));
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("_ShopCastleDefenseSoldierSlot(Clone)/OnClickBuy")));
+        Assert.Equal(Message(116), ShownMessage());
+        Assert.True(UIStandIn.Tap("OnClickOk"));
+        Assert.True(UIStandIn.Tap("ShopDefSword/OnClickClose"));   // closes the shops
+        host.Frames(5);
+        Assert.Null(Singleton<UIManager>.Instance.GetUI<UI_Shop>());
         // The league closes: the lobby's castle-defense button shows the ranking with the reward.
         lock (state) state.Player.cdNeedCal = true;
         int before = host.Server.Requests;
