@@ -42,9 +42,13 @@ public class ScreenTests
         using var host = Lobby("Options", out var state);
         Ok(host.RunUntil(() => UIStandIn.Tap("OnSetting")));
         host.Frames(10);
+        var option = Singleton<UIManager>.Instance.GetUI<UI_Option>("Option");
+        Assert.False(option.optionInfo.gameObject.activeSelf);   // the settings tab comes first
         Ok(UIStandIn.Tap("buttonSoundMin_BGM") && UIStandIn.Tap("toggleLowGraphic") && UIStandIn.Tap("togglePushOn"));
         host.Frames(30);
-        Ok(UIStandIn.Tap("OnNotify_CHangeTabInfo") && UIStandIn.Tap("OnNotify_Coupon"));
+        Ok(UIStandIn.Tap("OnNotify_CHangeTabInfo"));
+        Assert.True(option.optionInfo.gameObject.activeSelf && !option.optionConfig.gameObject.activeSelf && option.buttonTab.GetTabIndex() == 1);
+        Ok(UIStandIn.Tap("OnNotify_Coupon"));
         Ok(host.RunUntil(() => UIStandIn.Tap("OnNotify_RegisterCoupon")));
         Ok(host.RunUntil(() => Label("uiMessageLabel")?.text == Message(126)));
         Ok(UIStandIn.Tap("OnClickOk"));
@@ -74,6 +78,8 @@ public class ScreenTests
         using var host = Lobby("Portrait", out var state);
         Ok(host.RunUntil(() => UIStandIn.Tap("OnMyInformation")));
         host.Frames(5);
+        // A new player's portrait (the table's first) starts selected.
+        Assert.Equal(new[] { 1 }, Object.FindObjectsOfType<UIUserPortraitSlot>().Where(x => x.objSelectable.activeSelf).Select(x => x.GetPortraitId()));
         Ok(UIStandIn.Tap("Slot") && UIStandIn.Tap("OnConfirmImage"));
         var menu = Object.FindObjectOfType<UI_GlobalMenu>();
         Ok(host.RunUntil(() => menu.texturePortrait.mainTexture?.name.EndsWith("Portrait_04") == true));
@@ -93,6 +99,8 @@ public class ScreenTests
         Ok(host.RunUntil(() => Label("labelGenCode")?.text.Length == 8 && Label("labelCodeExpireTime").text.Length > 0));
         string code = Label("labelGenCode").text;
         Ok(UIStandIn.Tap("objBackButton") && UIStandIn.Tap("objBackButton") && UIStandIn.Tap("OnNotify_NewDevice"));
+        Ok(UIStandIn.Tap("OnNotify_CheckCode"));   // no code typed
+        Ok(host.RunUntil(() => Label("uiMessageLabel")?.text == Message(47)) && UIStandIn.Tap("OnClickOk"));
         Ok(UIStandIn.Type("inputCode", code) && UIStandIn.Tap("OnNotify_CheckCode"));
         Ok(host.RunUntil(() => Label("labelPlayerInfo")?.text == "Linker"));
         Ok(UIStandIn.Tap("OnNotify_DeviceLinkConfirm"));
@@ -200,6 +208,8 @@ public class ScreenTests
         Ok(host.RunUntil(() => UIStandIn.Tap("Pin")));
         Ok(host.RunUntil(() => Object.FindObjectOfType<UI_StageRanking>() != null && Screen().Contains("label labelName: StandInFriend1")));
         Assert.Contains("label labelScore: 1,200", Screen());
+        Ok(UIStandIn.Tap("StageEnter/OnClose"));   // closes the entry and its ranking
+        Ok(host.RunUntil(() => Object.FindObjectOfType<UI_StageEnter>() == null && Object.FindObjectOfType<UI_StageRanking>() == null));
     }
 
     // D7: a player past the first stage meets the platform's notice (the image popup, "hide today"
