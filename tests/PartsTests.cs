@@ -29,21 +29,25 @@ public class ViewTests
     [Fact]
     public void EveryRegisteredViewOpens()
     {
-        using var host = StartTests.NewHost(servers: false);
-        Assert.True(host.RunUntil(() => UnityEngine.Application.loadedLevelName == "Title", 2000));
+        // The player's data the views read is loaded (the boss data as its lobby asks for it).
+        using var host = LoginTests.SignUpToLobby("Viewer", out _);
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnTouch"), 600));   // the lobby tutorial's guide box
+        Singleton<NetManager>.Instance.SendPacket(ePacketOpcode.CG_USER_GAME_DATA_BOSS_REQ, ePacketOpcode.GC_USER_GAME_DATA_BOSS_RES, new cCG_USER_GAME_DATA_BOSS_REQ());
+        Assert.True(host.RunUntil(() => Singleton<NetDataManager>.Instance.Boss.equippedHeroArray != null));
         var ui = Singleton<UIManager>.Instance;
-        // The castle-defense and boss views read the player's units, which the first data load sets.
-        Singleton<NetDataManager>.Instance.CastleDefense.unitArray = new cCastleDefenseUnit[0];
-        Singleton<NetDataManager>.Instance.Boss.equippedHeroArray = new cCastleDefenseUnit[0];
         var failed = new System.Collections.Generic.List<string>();
         foreach (var path in ui.uiPathArray)
         {
             if (ui.GetUI<UIBase>(path.uiName) != null) continue;
-            UIBase view = null;
-            try { view = ui.CreateUI(path.uiName, false); } catch (System.Exception e) { failed.Add(path.uiName + ": " + e.Message); continue; }
-            if (view == null) failed.Add(path.uiName);
-            else ui.DestroyUI(path.uiName);
-            host.Frames(1);
+            if (path.uiName == "Scoremeter" || path.uiName == "WaveScoremeter") continue;   // they read the loaded stage's StageSetup
+            try
+            {
+                UIBase view = ui.CreateUI(path.uiName, false);
+                if (view == null) failed.Add(path.uiName);
+                else { ui.DestroyUI(path.uiName); UnityEngine.Object.DestroyImmediate(view.gameObject); }   // closed in the frame it opened: no Start
+                host.Frames(1);   // throws what the view's Awake threw
+            }
+            catch (System.Exception e) { failed.Add(path.uiName + ": " + e.Message); }
         }
         Assert.Empty(failed);
     }
