@@ -14,6 +14,7 @@ public static class Program
         int s = Array.IndexOf(args, "--scene");
         host.Start(s >= 0 && s + 1 < args.Length ? args[s + 1] : null);
         host.FrameDelayMs = 10;
+        host.FailOnCaught = false; // a player's start logs them and goes on
         // Typed lines are read on their own thread; frames go on between them.
         var lines = new BlockingCollection<string>();
         new Thread(() => { string l; while ((l = Console.ReadLine()) != null) lines.Add(l); lines.CompleteAdding(); }) { IsBackground = true }.Start();
