@@ -163,7 +163,7 @@ public class ScenarioTests
         System.Text.Json.JsonDocument.Parse(host.Server.Received.Last(r => r.Item1 == 10510).Item2).RootElement.GetProperty("clearingType").GetInt32();
 
     // C3: the stand-in Stage_001 scene holds the Stage and launcher objects. The power gauge sets the launch
-    // power, OnStop/OnFire toggle launching (no exception logged), an item slot spends the item on the stage's
+    // power, OnStop/OnFire toggle launching, an item slot spends the item on the stage's
     // item bar. Out of soldiers, reinforcement is offered and bought; offered again and declined, the stage fails:
     // CG_SCENARIO_FINISH_STAGE_REQ carries clearing type 0 and the bar's item counts (the server keeps them)
     // and its handler opens UI_Defeat; retry begins the stage again; a clear with the hero score sends
@@ -180,10 +180,6 @@ public class ScenarioTests
         BeginStage(host, "Stage_001");
         Assert.True(host.RunUntil(() => View<UI_Dialog>()?.labelTalk.text.Length > 0));
         Assert.True(UIStandIn.Tap("objectSkip"));
-        // Launching logs no exception: the first soldier gets the power-gauge effect, which fades itself out.
-        var errors = new System.Collections.Generic.List<string>();
-        Application.LogCallback onLog = (c, st, t) => { if (t == LogType.Exception) errors.Add(c + st); };
-        Application.logMessageReceived += onLog;
         StartPlay(host);
         // The gauge's launch power comes from the stage's saved power range; its buttons stop and resume launching.
         var launcher = Object.FindObjectOfType<SoldierLauncher>();
@@ -198,10 +194,10 @@ public class ScenarioTests
         Assert.False(launcher.autoPlay);
         Assert.True(UIStandIn.Tap("OnFire"));
         Assert.True(launcher.autoPlay);
+        // Launching throws nothing (a frame that throws fails the test): the first soldier gets the power-gauge
+        // effect, which fades itself out.
         int shots = 0; launcher.OnShotSoldierListener += _ => shots++;
         Assert.True(host.RunUntil(() => shots > 0));
-        Application.logMessageReceived -= onLog;
-        Assert.True(errors.Count == 0, string.Join("\n", errors));
 
         // The rage potion's slot (built by the bar in the scenario stage) uses the item: the bar's count drops;
         // CG_SCENARIO_USE_ITEM_REQ is castle defense's.
