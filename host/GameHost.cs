@@ -90,6 +90,14 @@ public class GameHost : IDisposable
         if (FrameDelayMs > 0) Thread.Sleep(FrameDelayMs);
     }
 
+    // A developer's start (--dev): the account is an admin (the login's bBannedUser) and the platform
+    // answers a development env, so the game's developer tools open.
+    public void Developer()
+    {
+        if (Server != null) lock (Server.State) Server.State.Player.bBannedUser = true;
+        if (Gateway != null) Gateway.Env = "dev";
+    }
+
     public void Frames(int n) { for (int i = 0; i < n; i++) Frame(); }
 
     // Runs frames until the condition holds; real time passes too, so the servers can answer.
@@ -117,8 +125,16 @@ public class GameHost : IDisposable
                 Frames(1);
                 return true;
             case "type":
-                if (parts.Length < 3 || !UIStandIn.Type(parts[1], parts[2])) Out.WriteLine("[no input] " + (parts.Length > 1 ? parts[1] : ""));
+                // An NGUI input by its name, else an IMGUI text field by the label drawn before it (or "#N").
+                bool typed = parts.Length == 3 && UIStandIn.Type(parts[1], parts[2]);
+                if (!typed && parts.Length == 3) EngineLoop.PendingGuiType = (parts[1], parts[2]);
                 Frames(1);
+                if (!typed && EngineLoop.PendingGuiType != null || parts.Length < 3) { EngineLoop.PendingGuiType = null; Out.WriteLine("[no input] " + (parts.Length > 1 ? parts[1] : "")); }
+                return true;
+            case "key":
+                // One key press: Input.GetKeyDown/GetKey(KeyCode.NAME) hold for the next frame.
+                if (parts.Length > 1 && Enum.TryParse(parts[1], out KeyCode key)) { EngineLoop.PressKey(key); Frames(1); }
+                else Out.WriteLine("[no key] " + (parts.Length > 1 ? parts[1] : ""));
                 return true;
             case "frames":
                 int n = parts.Length > 1 ? int.Parse(parts[1]) : 1;
@@ -131,7 +147,7 @@ public class GameHost : IDisposable
                 Application.Quit();
                 return false;
             default:
-                Out.WriteLine("commands: tap NAME | type NAME TEXT | frames N | screen | quit");
+                Out.WriteLine("commands: tap NAME | type NAME TEXT | key NAME | frames N | screen | quit");
                 return true;
         }
     }

@@ -1,4 +1,4 @@
-// Entry point of the start: `dotnet run --project host [-- --no-servers] [--data DIR] [--log]`.
+// Entry point of the start: `dotnet run --project host [-- --no-servers] [--data DIR] [--log] [--dev]`.
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
@@ -11,6 +11,7 @@ public static class Program
         int d = Array.IndexOf(args, "--data");
         using var host = new GameHost(d >= 0 && d + 1 < args.Length ? args[d + 1] : null, servers);
         if (Array.IndexOf(args, "--log") >= 0) UnityEngine.StandIn.EngineLoop.Log = Console.Out;
+        if (Array.IndexOf(args, "--dev") >= 0) host.Developer();
         host.Start();
         host.FrameDelayMs = 10;
         // Typed lines are read on their own thread; frames go on between them.

@@ -294,6 +294,8 @@ public class TestNetworkController : MonoBehaviour, RecvDefaultPacketHandler
                 break;
         }
 
+        // Stand-in setting (Resources/StandIn/hosts.txt): the device reaches these addresses on this machine only.
+        mgr.SetLocalHostIP(UnityEngine.StandIn.DeviceNetwork.Reach(mgr.GetServerIPOrUrl()));
         // The address is read back from the manager after the switch, so the log shows what will
         // actually be used.
         ui.AddLog("{0}={1} 으로 접속하도록 강제 설정합니다.", sType, mgr.GetServerIPOrUrl());

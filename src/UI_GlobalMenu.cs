@@ -971,7 +971,7 @@ public class UI_GlobalMenu : UIBase
         Singleton<UIManager>.Instance.DestroyGlobalPages();
         if(!show)
          {
-            Singleton<UIManager>.Instance.CreateUI<UI_MailBox>("MailBox", false);
+            Singleton<UIManager>.Instance.CreateUI<UI_MailBox>("MailBox", false, UIType.MailBox);
         }
         else
         {
@@ -1007,7 +1007,7 @@ public class UI_GlobalMenu : UIBase
         Singleton<UIManager>.Instance.DestroyGlobalPages();
         if (!show)
         {
-            Singleton<UIManager>.Instance.CreateUI<UI_Quest>("Quest", false);
+            Singleton<UIManager>.Instance.CreateUI<UI_Quest>("Quest", false, UIType.Quest);
         }
         else
         {
@@ -1032,7 +1032,7 @@ public class UI_GlobalMenu : UIBase
         Singleton<UIManager>.Instance.DestroyGlobalPages();
         if (!show)
         {
-            Singleton<UIManager>.Instance.CreateUI<UI_Friend>("Friend", false);
+            Singleton<UIManager>.Instance.CreateUI<UI_Friend>("Friend", false, UIType.Friend);
         }
         else
         {
@@ -1137,7 +1137,7 @@ public class UI_GlobalMenu : UIBase
     {
         if (null == Singleton<UIManager>.Instance.GetUI("FriendRanking"))
         {
-            Singleton<UIManager>.Instance.CreateUI<UI_FriendRanking>("FriendRanking", false);
+            Singleton<UIManager>.Instance.CreateUI<UI_FriendRanking>("FriendRanking", false, UIType.ScenarioRanking);
         }
     }
 

@@ -242,7 +242,7 @@ namespace StandInServers
             h[10024] = r => new { };
 
             // ---- account ----
-            h[10001] = r => new { actualUserIdx = P.userIdx, hasPlayerData = P.created, bBannedUser = false, bIosTest = false };
+            h[10001] = r => new { actualUserIdx = P.userIdx, hasPlayerData = P.created, bBannedUser = P.bBannedUser, bIosTest = false };
             h[10003] = r =>
             {
                 string name = r.S("playerName").Trim();

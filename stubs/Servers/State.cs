@@ -35,6 +35,7 @@ namespace StandInServers
     public class PlayerState
     {
         public bool created;
+        public bool bBannedUser;   // the account's admin flag (the login reply's bBannedUser): off for a player, on for a developer's account
         public long userIdx = 1;
         public string playerName = "", lang = "", lmid = "";
         public int userPortraitGuid;

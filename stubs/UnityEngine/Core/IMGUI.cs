@@ -1,4 +1,5 @@
-// Stand-in for Unity's immediate-mode GUI (engine API): nothing is drawn; a button whose text equals EngineLoop.PendingGuiTap returns true once.
+// Stand-in for Unity's immediate-mode GUI (engine API): nothing is drawn; a button whose text equals EngineLoop.PendingGuiTap returns true once;
+// a text field named by EngineLoop.PendingGuiType (the text drawn just before it, or its order) returns the typed text once.
 using UnityEngine.StandIn;
 
 namespace UnityEngine
@@ -83,10 +84,25 @@ namespace UnityEngine
 
         internal static bool Tapped(string text)
         {
+            s_lastText = text;
             var p = EngineLoop.PendingGuiTap;
             if (p == null || text == null || p != text || !enabled || (s_windowsOnly && !s_inWindow)) return false;
             EngineLoop.PendingGuiTap = null;
             return true;
+        }
+        // A text field is named by the label or button drawn just before it, or by "#N" (the N-th field drawn,
+        // windows after the screen).
+        static string s_lastText;
+        static int s_fieldNo;
+        internal static void Drawn(string text) { s_lastText = text; }
+        internal static string Field(string text, int maxLength = -1)
+        {
+            var p = EngineLoop.PendingGuiType;
+            string label = s_lastText; s_lastText = null; s_fieldNo++;
+            if (p == null || !enabled || (s_windowsOnly && !s_inWindow) || (p.Value.field != label && p.Value.field != "#" + s_fieldNo)) return text;
+            EngineLoop.PendingGuiType = null;
+            changed = true;
+            return maxLength >= 0 && p.Value.text.Length > maxLength ? p.Value.text.Substring(0, maxLength) : p.Value.text;
         }
         // Each OnGUI call starts with the GUI state reset; windows are drawn after it, on top, so a
         // tap reaches a window's buttons before the ones under it (a first pass offers it to windows only).
@@ -94,16 +110,16 @@ namespace UnityEngine
         static bool s_windowsOnly, s_inWindow;
         internal static void RunOnGUI(System.Action onGui)
         {
-            if (EngineLoop.PendingGuiTap != null) Pass(onGui, true);
+            if (EngineLoop.PendingGuiTap != null || EngineLoop.PendingGuiType != null) Pass(onGui, true);
             Pass(onGui, false);
         }
         static void Pass(System.Action onGui, bool windowsOnly)
         {
-            s_windows.Clear(); s_windowsOnly = windowsOnly;
+            s_windows.Clear(); s_windowsOnly = windowsOnly; s_lastText = null; s_fieldNo = 0;
             enabled = true; color = contentColor = backgroundColor = Color.white; matrix = Matrix4x4.identity;
             onGui();
             s_inWindow = true;
-            foreach (var (id, f) in s_windows.ToArray()) { enabled = true; EngineLoop.Guard(() => f(id)); }
+            foreach (var (id, f) in s_windows.ToArray()) { enabled = true; s_lastText = null; EngineLoop.Guard(() => f(id)); }
             s_inWindow = s_windowsOnly = false; s_windows.Clear();
         }
         internal static Rect AddWindow(int id, Rect rect, WindowFunction func) { if (func != null) s_windows.Add((id, func)); return rect; }
@@ -114,19 +130,19 @@ namespace UnityEngine
         public static bool Button(Rect position, Texture image) => false;
         public static bool Button(Rect position, Texture image, GUIStyle style) => false;
         public static bool RepeatButton(Rect position, string text) => Tapped(text);
-        public static void Label(Rect position, string text) { }
-        public static void Label(Rect position, string text, GUIStyle style) { }
-        public static void Label(Rect position, GUIContent content) { }
-        public static void Label(Rect position, GUIContent content, GUIStyle style) { }
+        public static void Label(Rect position, string text) => Drawn(text);
+        public static void Label(Rect position, string text, GUIStyle style) => Drawn(text);
+        public static void Label(Rect position, GUIContent content) => Drawn(content?.text);
+        public static void Label(Rect position, GUIContent content, GUIStyle style) => Drawn(content?.text);
         public static void Label(Rect position, Texture image) { }
         public static void Box(Rect position, string text) { }
         public static void Box(Rect position, string text, GUIStyle style) { }
         public static void DrawTexture(Rect position, Texture image) { }
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
-        public static string TextField(Rect position, string text) => text;
-        public static string TextField(Rect position, string text, int maxLength) => text;
-        public static string TextField(Rect position, string text, GUIStyle style) => text;
-        public static string TextArea(Rect position, string text) => text;
+        public static string TextField(Rect position, string text) => Field(text);
+        public static string TextField(Rect position, string text, int maxLength) => Field(text, maxLength);
+        public static string TextField(Rect position, string text, GUIStyle style) => Field(text);
+        public static string TextArea(Rect position, string text) => Field(text);
         public static bool Toggle(Rect position, bool value, string text) => Tapped(text) ? !value : value;
         public static bool Toggle(Rect position, bool value, GUIContent content) => Tapped(content?.text) ? !value : value;
         public static bool Toggle(Rect position, bool value, string text, GUIStyle style) => Tapped(text) ? !value : value;
@@ -152,16 +168,16 @@ namespace UnityEngine
         public static bool Button(GUIContent content, params GUILayoutOption[] options) => GUI.Tapped(content?.text);
         public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] options) => GUI.Tapped(content?.text);
         public static bool Button(Texture image, params GUILayoutOption[] options) => false;
-        public static void Label(string text, params GUILayoutOption[] options) { }
-        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
-        public static void Label(GUIContent content, params GUILayoutOption[] options) { }
+        public static void Label(string text, params GUILayoutOption[] options) => GUI.Drawn(text);
+        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) => GUI.Drawn(text);
+        public static void Label(GUIContent content, params GUILayoutOption[] options) => GUI.Drawn(content?.text);
         public static void Label(Texture image, params GUILayoutOption[] options) { }
         public static void Box(string text, params GUILayoutOption[] options) { }
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options) => GUI.Tapped(text) ? !value : value;
         public static bool Toggle(bool value, GUIContent content, params GUILayoutOption[] options) => GUI.Tapped(content?.text) ? !value : value;
-        public static string TextField(string text, params GUILayoutOption[] options) => text;
-        public static string TextField(string text, int maxLength, params GUILayoutOption[] options) => text;
-        public static string TextArea(string text, params GUILayoutOption[] options) => text;
+        public static string TextField(string text, params GUILayoutOption[] options) => GUI.Field(text);
+        public static string TextField(string text, int maxLength, params GUILayoutOption[] options) => GUI.Field(text, maxLength);
+        public static string TextArea(string text, params GUILayoutOption[] options) => GUI.Field(text);
         public static void Space(float pixels) { }
         public static void FlexibleSpace() { }
         public static void BeginHorizontal(params GUILayoutOption[] options) { }

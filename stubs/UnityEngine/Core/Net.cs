@@ -1,4 +1,4 @@
-// Stand-in for Unity's WWW/WWWForm (real HTTP via HttpClient, URLs passed through EngineLoop.UrlRewrite) and the Android Java bridge (routed to registered plain objects).
+// Stand-in for Unity's WWW/WWWForm (real HTTP via HttpClient to this machine only, URLs passed through EngineLoop.UrlRewrite) and the Android Java bridge (routed to registered plain objects).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,7 +37,8 @@ namespace UnityEngine
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
-            var target = (EngineLoop.UrlRewrite ?? (u => u))(url);
+            var target = DeviceNetwork.Reach(url);
+            if (target == null) { m_error = "Cannot connect to destination host"; m_done = true; return; }
             Task.Run(() => Fetch(target, postData, headers));
         }
         async Task Fetch(string target, byte[] postData, Dictionary<string, string> headers)
@@ -100,6 +101,18 @@ namespace UnityEngine
 
 namespace UnityEngine.StandIn
 {
+    /// The device's network: only this machine is reachable. A URL or a bare address goes through EngineLoop.UrlRewrite
+    /// (the start sets it from Resources/StandIn/hosts.txt); what still names another machine gives null.
+    public static class DeviceNetwork
+    {
+        public static string Reach(string urlOrAddress)
+        {
+            string t = (EngineLoop.UrlRewrite ?? (u => u))(urlOrAddress ?? "");
+            string host = Uri.TryCreate(t, UriKind.Absolute, out var uri) && uri.Host.Length > 0 ? uri.Host : t;
+            return host == "localhost" || (IPAddress.TryParse(host.Trim('[', ']'), out var ip) && IPAddress.IsLoopback(ip)) ? t : null;
+        }
+    }
+
     /// Plain stand-ins for native Android plug-ins: AndroidJavaClass/Object calls go by member name to the registered object.
     public static class AndroidNative
     {
