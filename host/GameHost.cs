@@ -142,6 +142,7 @@ public class GameHost : IDisposable
                 return true;
             case "screen":
                 UIStandIn.Dump(Out);
+                if (EngineLoop.GuiShown.Count > 0) { Out.WriteLine("[IMGUI]"); foreach (var l in EngineLoop.GuiShown) Out.WriteLine("    " + l); }
                 return true;
             case "quit":
                 Application.Quit();

@@ -14,6 +14,8 @@ namespace UnityEngine.StandIn
         public static string PendingGuiTap;
         /// A typed line for an IMGUI text field: the field after the label (or button) with that text, or "#N", the N-th field drawn.
         public static (string field, string text)? PendingGuiType;
+        /// What IMGUI drew in the last frame: "window T", "label T", "button T", "field #N LABEL: VALUE".
+        public static readonly List<string> GuiShown = new List<string>();
         public static Func<string, string> UrlRewrite = u => u;
         public static bool QuitRequested;
         public static string ResourcesRoot = "Resources";
@@ -55,7 +57,7 @@ namespace UnityEngine.StandIn
             for (int i = 0; i < 5 && s_objects.Count > 0; i++) foreach (var go in SceneObjects()) if (go.m_transform.m_parent == null) DestroyNow(go);
             s_objects.Clear(); s_behaviours.Clear(); s_coroutines.Clear(); s_invokes.Clear(); s_destroyQueue.Clear();
             lock (s_mainThread) s_mainThread.Clear();
-            s_pendingScene = null; QuitRequested = false; PendingGuiTap = null; PendingGuiType = null;
+            s_pendingScene = null; QuitRequested = false; PendingGuiTap = null; PendingGuiType = null; GuiShown.Clear();
             s_time = s_unscaledTime = s_levelLoadTime = 0; s_frame = 0; s_timeScale = 1f;
             Application.s_level = 0; Application.s_levelName = "";
         }
@@ -86,6 +88,7 @@ namespace UnityEngine.StandIn
         {
             s_mainThreadId = Environment.CurrentManagedThreadId;
             s_frame++;
+            GuiShown.Clear();
             s_unscaledDelta = FrameTime; s_deltaTime = FrameTime * s_timeScale;
             s_unscaledTime += s_unscaledDelta; s_time += s_deltaTime;
             s_keysUp.Clear(); s_keysUp.UnionWith(s_keysDown); s_keysDown.Clear();

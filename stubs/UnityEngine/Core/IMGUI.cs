@@ -1,5 +1,6 @@
 // Stand-in for Unity's immediate-mode GUI (engine API): nothing is drawn; a button whose text equals EngineLoop.PendingGuiTap returns true once;
-// a text field named by EngineLoop.PendingGuiType (the text drawn just before it, or its order) returns the typed text once.
+// a text field named by EngineLoop.PendingGuiType (the text drawn just before it, or its order) returns the typed text once;
+// what the last frame drew (windows, labels, buttons, fields) is listed in EngineLoop.GuiShown.
 using UnityEngine.StandIn;
 
 namespace UnityEngine
@@ -85,6 +86,7 @@ namespace UnityEngine
         internal static bool Tapped(string text)
         {
             s_lastText = text;
+            if (!string.IsNullOrEmpty(text)) Show("button " + text);
             var p = EngineLoop.PendingGuiTap;
             if (p == null || text == null || p != text || !enabled || (s_windowsOnly && !s_inWindow)) return false;
             EngineLoop.PendingGuiTap = null;
@@ -94,11 +96,18 @@ namespace UnityEngine
         // windows after the screen).
         static string s_lastText;
         static int s_fieldNo;
-        internal static void Drawn(string text) { s_lastText = text; }
+        internal static void Drawn(string text) { s_lastText = text; if (!string.IsNullOrEmpty(text)) Show("label " + text); }
+        static void Show(string line)
+        {
+            if (s_windowsOnly) return;
+            line = line.Split('\n')[0];
+            EngineLoop.GuiShown.Add(line.Length > 160 ? line.Substring(0, 160) + "..." : line);
+        }
         internal static string Field(string text, int maxLength = -1)
         {
             var p = EngineLoop.PendingGuiType;
             string label = s_lastText; s_lastText = null; s_fieldNo++;
+            Show("field #" + s_fieldNo + (label != null ? " " + label : "") + ": " + text);
             if (p == null || !enabled || (s_windowsOnly && !s_inWindow) || (p.Value.field != label && p.Value.field != "#" + s_fieldNo)) return text;
             EngineLoop.PendingGuiType = null;
             changed = true;
@@ -106,7 +115,7 @@ namespace UnityEngine
         }
         // Each OnGUI call starts with the GUI state reset; windows are drawn after it, on top, so a
         // tap reaches a window's buttons before the ones under it (a first pass offers it to windows only).
-        static readonly System.Collections.Generic.List<(int id, WindowFunction f)> s_windows = new System.Collections.Generic.List<(int, WindowFunction)>();
+        static readonly System.Collections.Generic.List<(int id, WindowFunction f, string title)> s_windows = new System.Collections.Generic.List<(int, WindowFunction, string)>();
         static bool s_windowsOnly, s_inWindow;
         internal static void RunOnGUI(System.Action onGui)
         {
@@ -119,10 +128,10 @@ namespace UnityEngine
             enabled = true; color = contentColor = backgroundColor = Color.white; matrix = Matrix4x4.identity;
             onGui();
             s_inWindow = true;
-            foreach (var (id, f) in s_windows.ToArray()) { enabled = true; s_lastText = null; EngineLoop.Guard(() => f(id)); }
+            foreach (var (id, f, title) in s_windows.ToArray()) { enabled = true; s_lastText = null; Show("window " + title); EngineLoop.Guard(() => f(id)); }
             s_inWindow = s_windowsOnly = false; s_windows.Clear();
         }
-        internal static Rect AddWindow(int id, Rect rect, WindowFunction func) { if (func != null) s_windows.Add((id, func)); return rect; }
+        internal static Rect AddWindow(int id, Rect rect, WindowFunction func, string title) { if (func != null) s_windows.Add((id, func, title)); return rect; }
         public static bool Button(Rect position, string text) => Tapped(text);
         public static bool Button(Rect position, string text, GUIStyle style) => Tapped(text);
         public static bool Button(Rect position, GUIContent content) => Tapped(content?.text);
@@ -146,9 +155,9 @@ namespace UnityEngine
         public static bool Toggle(Rect position, bool value, string text) => Tapped(text) ? !value : value;
         public static bool Toggle(Rect position, bool value, GUIContent content) => Tapped(content?.text) ? !value : value;
         public static bool Toggle(Rect position, bool value, string text, GUIStyle style) => Tapped(text) ? !value : value;
-        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) => AddWindow(id, clientRect, func);
-        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text, GUIStyle style) => AddWindow(id, clientRect, func);
-        public static Rect Window(int id, Rect clientRect, WindowFunction func, GUIContent content) => AddWindow(id, clientRect, func);
+        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) => AddWindow(id, clientRect, func, text);
+        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text, GUIStyle style) => AddWindow(id, clientRect, func, text);
+        public static Rect Window(int id, Rect clientRect, WindowFunction func, GUIContent content) => AddWindow(id, clientRect, func, content?.text);
         public static void DragWindow() { }
         public static void DragWindow(Rect position) { }
         public static void BringWindowToFront(int windowID) { }
@@ -192,8 +201,8 @@ namespace UnityEngine
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) => scrollPosition;
         public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle style, params GUILayoutOption[] options) => scrollPosition;
         public static void EndScrollView() { }
-        public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options) => GUI.AddWindow(id, screenRect, func);
-        public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, GUIContent content, params GUILayoutOption[] options) => GUI.AddWindow(id, screenRect, func);
+        public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options) => GUI.AddWindow(id, screenRect, func, text);
+        public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, GUIContent content, params GUILayoutOption[] options) => GUI.AddWindow(id, screenRect, func, content?.text);
         public static GUILayoutOption Width(float width) => s_option;
         public static GUILayoutOption Height(float height) => s_option;
         public static GUILayoutOption MinWidth(float w) => s_option;
