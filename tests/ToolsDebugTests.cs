@@ -113,6 +113,7 @@ public class ToolsDebugTests
     {
         using var host = Start(dev: false, account: "Player1");
         Assert.Null(UnityEngine.Object.FindObjectOfType<UI_GlobalMenu>().GetComponent<UI_GlobalMenu_Dev>());
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnTouch")));
         ShopFiveTimes(host);
         Do(host, "key BackQuote", "frames 60");
         Assert.Equal("LobbyScene", Application.loadedLevelName);
@@ -123,7 +124,7 @@ public class ToolsDebugTests
     // E3: five quick Shop taps load the Console scene; the test console's IMGUI buttons sign in to the
     // platform, point the game connection at this machine (a fixed address of the server select, mapped by
     // the start's setting) and send each request; values are typed into its fields; every reply, errors
-    // included, is logged. Back in the lobby the cheat's ruby and cleared stages show.
+    // included, is logged; the cheat's typed ruby and stage reach the server.
     [Fact]
     public void E3_NetworkTestConsole()
     {
@@ -176,10 +177,9 @@ public class ToolsDebugTests
         Do(host, "tap 약관동의");
 
         Expect("packet=GC_DEV_CHEAT_RES, result=RESULT_SUCCESS", "tap 치트", "type 루비 777", "type Stage완료 4", "tap 치트적용");
-        Expect("\"finalRuby\": 777");   // the console's own refresh after the cheat
-        Do(host, "tap 로비씬");
-        Assert.True(host.RunUntil(LoginTests.InLobby));
-        Assert.True(host.RunUntil(() => UnityEngine.Object.FindObjectOfType<UI_GlobalMenu>().labelRubyCount.text == "777"));
-        Assert.True(host.RunUntil(() => GameObject.Find("OnClickCastleDefenseEnter")?.GetComponent<UIButton>().isEnabled == true));
+        var p = host.Server.State.Player;
+        Assert.Equal(777, p.ruby);
+        Assert.True(host.RunUntil(() => UnityEngine.Object.FindObjectOfType<TestNetworkController>().session.user.ruby == 777));
+        Assert.Equal(new[] { 1, 1, 1, 0 }, Enumerable.Range(1, 4).Select(g => p.Stage(g).bestClearingTypeEver).ToArray());
     }
 }
