@@ -129,7 +129,9 @@ public class GameHost : IDisposable
                 bool typed = parts.Length == 3 && UIStandIn.Type(parts[1], parts[2]);
                 if (!typed && parts.Length == 3) EngineLoop.PendingGuiType = (parts[1], parts[2]);
                 Frames(1);
-                if (!typed && EngineLoop.PendingGuiType != null || parts.Length < 3) { EngineLoop.PendingGuiType = null; Out.WriteLine("[no input] " + (parts.Length > 1 ? parts[1] : "")); }
+                typed |= parts.Length == 3 && EngineLoop.PendingGuiType == null;
+                EngineLoop.PendingGuiType = null;
+                if (!typed) Out.WriteLine("[no input] " + (parts.Length > 1 ? parts[1] : ""));
                 return true;
             case "key":
                 // One key press: Input.GetKeyDown/GetKey(KeyCode.NAME) hold for the next frame.

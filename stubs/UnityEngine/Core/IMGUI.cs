@@ -92,8 +92,8 @@ namespace UnityEngine
             EngineLoop.PendingGuiTap = null;
             return true;
         }
-        // A text field is named by the label or button drawn just before it, or by "#N" (the N-th field drawn,
-        // windows after the screen).
+        // A text field is named by the label or button drawn just before it, or by "#N" (the N-th field one
+        // script's OnGUI draws, its windows after its screen).
         static string s_lastText;
         static int s_fieldNo;
         internal static void Drawn(string text) { s_lastText = text; if (!string.IsNullOrEmpty(text)) Show("label " + text); }
