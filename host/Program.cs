@@ -1,4 +1,4 @@
-// Entry point of the start: `dotnet run --project host [-- --no-servers] [--data DIR] [--log]`.
+// Entry point of the start: `dotnet run --project host [-- --no-servers] [--data DIR] [--log] [--dev]`.
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
@@ -11,6 +11,7 @@ public static class Program
         int d = Array.IndexOf(args, "--data");
         using var host = new GameHost(d >= 0 && d + 1 < args.Length ? args[d + 1] : null, servers);
         if (Array.IndexOf(args, "--log") >= 0) UnityEngine.StandIn.EngineLoop.Log = Console.Out;
+        if (Array.IndexOf(args, "--dev") >= 0) host.Developer();
         int s = Array.IndexOf(args, "--scene");
         host.Start(s >= 0 && s + 1 < args.Length ? args[s + 1] : null);
         host.FrameDelayMs = 10;

@@ -36,6 +36,7 @@ namespace StandInServers
     public class PlayerState
     {
         public bool created;
+        public bool bBannedUser;   // the account's admin flag (the login reply's bBannedUser): off for a player, on for a developer's account
         public long userIdx = 1;
         public string playerName = "", lang = "", lmid = "";
         public int userPortraitGuid = 1;   // a new player starts on the portrait table's first row

@@ -1,4 +1,6 @@
-// Stand-in for Unity's immediate-mode GUI (engine API): nothing is drawn; a button whose text equals EngineLoop.PendingGuiTap returns true once.
+// Stand-in for Unity's immediate-mode GUI (engine API): nothing is drawn; a button whose text equals EngineLoop.PendingGuiTap returns true once;
+// a text field named by EngineLoop.PendingGuiType (the text drawn just before it, or its order) returns the typed text once;
+// what the last frame drew (windows, labels, buttons, fields) is listed in EngineLoop.GuiShown.
 using UnityEngine.StandIn;
 
 namespace UnityEngine
@@ -57,41 +59,63 @@ namespace UnityEngine
 
         internal static bool Tapped(string text)
         {
+            s_lastText = text;
+            if (!string.IsNullOrEmpty(text)) Show("button " + text);
             var p = EngineLoop.PendingGuiTap;
             if (p == null || text == null || p != text || !enabled || (s_windowsOnly && !s_inWindow)) return false;
             EngineLoop.PendingGuiTap = null;
             return true;
         }
+        // A text field is named by the label or button drawn just before it, or by "#N" (the N-th field one
+        // script's OnGUI draws, its windows after its screen).
+        static string s_lastText;
+        static int s_fieldNo;
+        internal static void Drawn(string text) { s_lastText = text; if (!string.IsNullOrEmpty(text)) Show("label " + text); }
+        static void Show(string line)
+        {
+            if (s_windowsOnly) return;
+            line = line.Split('\n')[0];
+            EngineLoop.GuiShown.Add(line.Length > 160 ? line.Substring(0, 160) + "..." : line);
+        }
+        internal static string Field(string text, int maxLength = -1)
+        {
+            var p = EngineLoop.PendingGuiType;
+            string label = s_lastText; s_lastText = null; s_fieldNo++;
+            Show("field #" + s_fieldNo + (label != null ? " " + label : "") + ": " + text);
+            if (p == null || !enabled || (s_windowsOnly && !s_inWindow) || (p.Value.field != label && p.Value.field != "#" + s_fieldNo)) return text;
+            EngineLoop.PendingGuiType = null;
+            return maxLength >= 0 && p.Value.text.Length > maxLength ? p.Value.text.Substring(0, maxLength) : p.Value.text;
+        }
         // Each OnGUI call starts with the GUI state reset; windows are drawn after it, on top, so a
         // tap reaches a window's buttons before the ones under it (a first pass offers it to windows only).
-        static readonly System.Collections.Generic.List<(int id, WindowFunction f)> s_windows = new System.Collections.Generic.List<(int, WindowFunction)>();
+        static readonly System.Collections.Generic.List<(int id, WindowFunction f, string title)> s_windows = new System.Collections.Generic.List<(int, WindowFunction, string)>();
         static bool s_windowsOnly, s_inWindow;
         internal static void RunOnGUI(System.Action onGui)
         {
-            if (EngineLoop.PendingGuiTap != null) Pass(onGui, true);
+            if (EngineLoop.PendingGuiTap != null || EngineLoop.PendingGuiType != null) Pass(onGui, true);
             Pass(onGui, false);
         }
         static void Pass(System.Action onGui, bool windowsOnly)
         {
-            s_windows.Clear(); s_windowsOnly = windowsOnly;
+            s_windows.Clear(); s_windowsOnly = windowsOnly; s_lastText = null; s_fieldNo = 0;
             enabled = true; color = contentColor = backgroundColor = Color.white; matrix = Matrix4x4.identity;
             onGui();
             s_inWindow = true;
-            foreach (var (id, f) in s_windows.ToArray()) { enabled = true; EngineLoop.Guard(() => f(id)); }
+            foreach (var (id, f, title) in s_windows.ToArray()) { enabled = true; s_lastText = null; Show("window " + title); EngineLoop.Guard(() => f(id)); }
             s_inWindow = s_windowsOnly = false; s_windows.Clear();
         }
-        internal static Rect AddWindow(int id, Rect rect, WindowFunction func) { if (func != null) s_windows.Add((id, func)); return rect; }
+        internal static Rect AddWindow(int id, Rect rect, WindowFunction func, string title) { if (func != null) s_windows.Add((id, func, title)); return rect; }
         public static bool Button(Rect position, string text) => Tapped(text);
-        public static void Label(Rect position, string text) { }
-        public static void Label(Rect position, string text, GUIStyle style) { }
-        public static void Label(Rect position, GUIContent content) { }
-        public static void Label(Rect position, GUIContent content, GUIStyle style) { }
+        public static void Label(Rect position, string text) => Drawn(text);
+        public static void Label(Rect position, string text, GUIStyle style) => Drawn(text);
+        public static void Label(Rect position, GUIContent content) => Drawn(content?.text);
+        public static void Label(Rect position, GUIContent content, GUIStyle style) => Drawn(content?.text);
         public static void Label(Rect position, Texture image) { }
-        public static string TextField(Rect position, string text) => text;
-        public static string TextField(Rect position, string text, int maxLength) => text;
-        public static string TextField(Rect position, string text, GUIStyle style) => text;
+        public static string TextField(Rect position, string text) => Field(text);
+        public static string TextField(Rect position, string text, int maxLength) => Field(text, maxLength);
+        public static string TextField(Rect position, string text, GUIStyle style) => Field(text);
         public static bool Toggle(Rect position, bool value, string text) => Tapped(text) ? !value : value;
-        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) => AddWindow(id, clientRect, func);
+        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) => AddWindow(id, clientRect, func, text);
         public static void DragWindow(Rect position) { }
     }
 
@@ -99,13 +123,13 @@ namespace UnityEngine
     {
         static readonly GUILayoutOption s_option = new GUILayoutOption();
         public static bool Button(GUIContent content, params GUILayoutOption[] options) => GUI.Tapped(content?.text);
-        public static void Label(string text, params GUILayoutOption[] options) { }
-        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
-        public static void Label(GUIContent content, params GUILayoutOption[] options) { }
+        public static void Label(string text, params GUILayoutOption[] options) => GUI.Drawn(text);
+        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) => GUI.Drawn(text);
+        public static void Label(GUIContent content, params GUILayoutOption[] options) => GUI.Drawn(content?.text);
         public static void Label(Texture image, params GUILayoutOption[] options) { }
         public static bool Toggle(bool value, GUIContent content, params GUILayoutOption[] options) => GUI.Tapped(content?.text) ? !value : value;
-        public static string TextField(string text, params GUILayoutOption[] options) => text;
-        public static string TextField(string text, int maxLength, params GUILayoutOption[] options) => text;
+        public static string TextField(string text, params GUILayoutOption[] options) => GUI.Field(text);
+        public static string TextField(string text, int maxLength, params GUILayoutOption[] options) => GUI.Field(text, maxLength);
         public static void Space(float pixels) { }
         public static void FlexibleSpace() { }
         public static void BeginHorizontal(params GUILayoutOption[] options) { }
@@ -117,7 +141,7 @@ namespace UnityEngine
         public static void EndArea() { }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) => scrollPosition;
         public static void EndScrollView() { }
-        public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options) => GUI.AddWindow(id, screenRect, func);
+        public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options) => GUI.AddWindow(id, screenRect, func, text);
         public static GUILayoutOption Width(float width) => s_option;
         public static GUILayoutOption Height(float height) => s_option;
         public static GUILayoutOption ExpandWidth(bool expand) => s_option;
