@@ -185,6 +185,11 @@ public class LobbyTests
             var result = Singleton<UIManager>.Instance.GetUI<UI_CommonReceiveItem>("CommonReceiveItem");
             Assert.Equal("300", Label(result, "labelCount"));        // the first normal prize: 300 gold
             Assert.Equal("990", Label("labelRubyCount"));           // a draw costs a normal ticket's price
+            // The first premium prize is a hero card: the reply's gainedUnitList brings the castle-defense hero.
+            result.DestroySelf();
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("gachaButton_Premium/button")));
+            Assert.True(host.RunUntil(() => !gacha.lockGacha && host.Server.Received.Count(r => r.opcode == (int)ePacketOpcode.CG_GACHA_PURCHASE_REQ) == 2, 1200));
+            Assert.True(host.RunUntil(() => Singleton<NetDataManager>.Instance.CastleDefense.unitArray.Any(u => u != null && u.unitNo == 1 && u.unitType == (int)DefUnitType.Hero)));
         }
         finally { host.Dispose(); }
     }

@@ -217,6 +217,12 @@ namespace StandInServers
         (int percent, long score, long ruby)[] GambleGroupValues() => new[] { 1, 3, 5, 30, 70, 100 }
             .Select(b => (b, GamblePercent() > 0 ? P.gambleBestScore : 0L, b == 1 ? P.gambleAccumulatedRuby : 0L)).ToArray();
         object[] GambleGroups() => GambleGroupValues().Select(g => (object)new { percent = g.percent, score = g.score, ruby = g.ruby, itemGuid = 0, itemCount = 0 }).ToArray();
+        // A stage's first clear opens the heroes its StageData row names (newheroopen: hero-card items).
+        void FirstClear(int stageGuid)
+        {
+            foreach (var id in DataTables.Str(State.Tables.Row("StageData", stageGuid), "newheroopen").Split(';'))
+                if (int.TryParse(id, out int item) && item > 0) State.Grant(item, 1, null);
+        }
         int LastStageOrder() => P.stages.Where(s => s.bestClearingTypeEver > 0).Select(s => s.stageGuid).DefaultIfEmpty(0).Max();
 
         // A store row (the client's StoreData): pays its price in its payment (ruby, or gold: the Gold item's count;
@@ -277,7 +283,7 @@ namespace StandInServers
                 if (V("bossTicket") != 0) P.bossTicket = (int)V("bossTicket");
                 if (V("gachaFreeTicket") != 0) P.gachaFreeTicket = (int)V("gachaFreeTicket");
                 if (V("itemTutorialStep") != 0) P.itemTutorialStep = (int)V("itemTutorialStep");
-                for (int g = 1; g <= V("stage"); g++) { var s = P.Stage(g); if (s == null) P.stages.Add(s = new UnlockedStage { stageGuid = g }); if (g < V("stage")) s.bestClearingTypeEver = Math.Max(s.bestClearingTypeEver, 1); }
+                for (int g = 1; g <= V("stage"); g++) { var s = P.Stage(g); if (s == null) P.stages.Add(s = new UnlockedStage { stageGuid = g }); if (g < V("stage") && s.bestClearingTypeEver == 0) { s.bestClearingTypeEver = 1; FirstClear(g); } }
                 for (int i = 0; i < V("testMailCount"); i++) State.AddMail(1, 0, 0, "GM", "test mail");
                 var it = T("item_info").Split(',').Select(x => int.TryParse(x.Trim(), out int n) ? n : 0).ToArray();
                 if (it.Length == 2 && it[0] != 0) P.items[it[0]] = it[1];
@@ -302,6 +308,9 @@ namespace StandInServers
                 if (P.created) return Err(101);                 // USER_GAME_DATA_ALREADY_EXISTS
                 if (State.Others.Any(o => o.playerName == name)) return Err(103); // USER_NAME_ALREADY_EXIST
                 P.created = true; P.playerName = name; P.lang = r.S("lang");
+                // Every castle defense starts behind the client's default gate, in the gate slot.
+                int gate = State.Tables.Constant("CastleDefense", "DefaultGate", "ClientConstant");
+                if (gate > 0) P.units.Add(new CastleDefenseUnit { unitNo = gate, unitType = 2, slot = 20 });
                 return new { };
             };
             h[10066] = r =>
@@ -438,12 +447,13 @@ namespace StandInServers
                 if (m == null) return Err(700); // MAIL_THE_MAIL_DOESNT_EXIST
                 State.Mails.Remove(m);
                 var gained = new List<ItemInfo>();
-                State.Grant(m.itemid, m.itemcount, gained);
+                var units = new List<CastleDefenseUnit>();
+                State.Grant(m.itemid, m.itemcount, gained, units);
                 return new
                 {
                     mailType = m.mailtype, mailIdx = idx, finalRuby = P.ruby, finalScroll = P.scroll, remainingTimeForNextScrollInSecs = ScrollLeft, gainedItemList = gained,
                     waitingTimeForGainingGameFriendGiftInSecs = 0, finalDefSword = P.defSword, remainingTimeForNextDefSwordInSecs = SwordLeft, finalBossTicket = P.bossTicket,
-                    gainedUnitList = new object[0], legionLevel = P.legionLevel, legionExp = P.legionExp, legionGrade = P.legionGrade,
+                    gainedUnitList = units, legionLevel = P.legionLevel, legionExp = P.legionExp, legionGrade = P.legionGrade,
                 };
             };
 
@@ -555,11 +565,12 @@ namespace StandInServers
                 var board = GachaBoard(type);
                 int n = type == 2 ? P.premiumPurchaseCount++ : P.purchaseCount++;
                 var gained = new List<ItemInfo>();
-                if (board.Count > 0) { var g = board[n % board.Count]; State.Grant(g.itemNo, g.itemCount, gained); }
+                var units = new List<CastleDefenseUnit>();
+                if (board.Count > 0) { var g = board[n % board.Count]; State.Grant(g.itemNo, g.itemCount, gained, units); }
                 return new
                 {
                     finalGachaFreeTicket = P.gachaFreeTicket, remainingTimeForNextGachaFreeTicketInSecs = Const("Gacha", "DefaultGachaFreeTicketUseIntervalInSecs"), finalRuby = P.ruby, usedTicketItem = used, gainedItemList = gained,
-                    gainedUnitList = new object[0], purchaseCount = P.purchaseCount, premiumPurchaseCount = P.premiumPurchaseCount, purchaseMaxCount = 99,
+                    gainedUnitList = units, purchaseCount = P.purchaseCount, premiumPurchaseCount = P.premiumPurchaseCount, purchaseMaxCount = 99,
                     legionLevel = P.legionLevel, legionExp = P.legionExp, legionGrade = P.legionGrade,
                 };
             };
@@ -613,6 +624,7 @@ namespace StandInServers
                 long before = Total(P.stages);
                 if (clearing > 0)
                 {
+                    if (s.bestClearingTypeEver == 0) FirstClear(s.stageGuid);
                     s.bestClearingTypeEver = Math.Max(s.bestClearingTypeEver, clearing);
                     s.highestScore = Math.Max(s.highestScore, score);
                     s.losingStreak = 0;

@@ -115,17 +115,17 @@ namespace StandInServers
             return cache[name] = rows;
         }
 
-        // A value of the client's GameConstant.json (group, name), 0 when absent.
-        public int Constant(string group, string name)
+        // A value of the client's GameConstant.json (or another constants file: ClientConstant), 0 when absent.
+        public int Constant(string group, string name, string file = "GameConstant")
         {
-            if (constants == null)
+            if (!constants.TryGetValue(file, out var c))
             {
-                string path = Dir == null ? null : Path.Combine(Dir, "GameConstant.json");
-                constants = path != null && File.Exists(path) ? JsonNode.Parse(File.ReadAllText(path)) : new JsonObject();
+                string path = Dir == null ? null : Path.Combine(Dir, file + ".json");
+                constants[file] = c = path != null && File.Exists(path) ? JsonNode.Parse(File.ReadAllText(path)) : new JsonObject();
             }
-            return constants[group]?[name] is JsonValue v && v.TryGetValue(out int n) ? n : 0;
+            return c[group]?[name] is JsonValue v && v.TryGetValue(out int n) ? n : 0;
         }
-        JsonNode constants;
+        readonly Dictionary<string, JsonNode> constants = new Dictionary<string, JsonNode>();
 
         public Dictionary<string, string> Row(string name, int id) => Rows(name).FirstOrDefault(r => r.TryGetValue("id", out var v) && v == id.ToString());
         public static int Int(Dictionary<string, string> r, string col) => r != null && r.TryGetValue(col, out var v) && int.TryParse(v, out int n) ? n : 0;
@@ -184,11 +184,20 @@ namespace StandInServers
         public string ItemType(int itemid) => DataTables.Str(Tables.Row("ItemData", itemid), "type");
 
         // Grants an item to the player: currencies by the item table's type, everything else into the inventory.
-        public void Grant(int itemid, int count, List<ItemInfo> gainedItems)
+        public void Grant(int itemid, int count, List<ItemInfo> gainedItems, List<CastleDefenseUnit> gainedUnits = null)
         {
             var p = Player;
+            var row = Tables.Row("ItemData", itemid);
+            int unitType = Array.IndexOf(new[] { "None", "Hero", "Gate", "Archer" }, DataTables.Str(row, "type_val1"));
             switch (ItemType(itemid))
             {
+                // A castle-defense unit's box (a hero card) is the unit type_val2 of its type (DefUnitType), gained once.
+                case "DefItemBox" when unitType > 0:
+                    int no = DataTables.Int(row, "type_val2");
+                    var u = p.units.FirstOrDefault(x => x.unitNo == no && x.unitType == unitType);
+                    if (u == null) p.units.Add(u = new CastleDefenseUnit { unitNo = no, unitType = unitType });
+                    gainedUnits?.Add(u);
+                    break;
                 case "Ruby": p.ruby += count; break;
                 case "Scroll": p.scroll = (short)(p.scroll + count); break;
                 case "DefSword": p.defSword += count; break;
