@@ -152,6 +152,9 @@ public class GameHost : IDisposable
                 if (parts.Length > 1 && Enum.TryParse(parts[1], out KeyCode key)) { EngineLoop.PressKey(key); Frames(1); }
                 else Out.WriteLine("[no key] " + (parts.Length > 1 ? parts[1] : ""));
                 return true;
+            case "drag":
+                if (parts.Length < 3 || !UIStandIn.Drag(parts[1], parts[2], Frame)) Out.WriteLine("[no drag] " + line.Trim().Substring(4).Trim());
+                return true;
             case "frames":
                 int n = parts.Length > 1 ? int.Parse(parts[1]) : 1;
                 for (int i = 0; i < n; i++) { Frame(); Thread.Sleep(5); }
@@ -164,7 +167,7 @@ public class GameHost : IDisposable
                 Application.Quit();
                 return false;
             default:
-                Out.WriteLine("commands: tap NAME | type NAME TEXT | key NAME | frames N | screen | quit");
+                Out.WriteLine("commands: tap NAME | type NAME TEXT | key NAME | drag FROM TO | frames N | screen | quit");
                 return true;
         }
     }

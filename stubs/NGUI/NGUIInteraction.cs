@@ -51,6 +51,13 @@ public class UICamera : MonoBehaviour
 		return true;
 	}
 
+	// A finger held on go (pressed) or lifted from it, as NGUI delivers it: OnPress(true/false).
+	internal static void Press(GameObject go, bool pressed)
+	{
+		mPressed = pressed ? go : null;
+		Guard(() => Notify(go, "OnPress", pressed));
+	}
+
 	static void Guard(System.Action a)
 	{
 		try { a(); } catch (System.Exception e) { Debug.LogException(e); }

@@ -13,6 +13,28 @@ public static class UIStandIn
 		return go != null && UICamera.Touch(go);
 	}
 
+	// Drags the active object from onto the object to as a finger would: press, move up over a few frames
+	// (frame runs one), lift over to.
+	public static bool Drag(string from, string to, System.Action frame)
+	{
+		GameObject a = Find(from, TakesClick), b = Find(to, TakesClick);
+		if (a == null || b == null) return false;
+		Vector2 p = Vector2.zero, q = new Vector2(0f, 40f);
+		UnityEngine.StandIn.EngineLoop.Touches = new[] { new Touch { position = p, phase = TouchPhase.Began } };
+		UICamera.Press(a, true);
+		frame();
+		UnityEngine.StandIn.EngineLoop.Touches = new[] { new Touch { position = q, deltaPosition = q - p, phase = TouchPhase.Moved } };
+		frame(); frame();
+		UICamera.hoveredObject = UICamera.mRayHitObject = b;
+		UnityEngine.StandIn.EngineLoop.Touches = new[] { new Touch { position = q, phase = TouchPhase.Ended } };
+		frame();
+		UICamera.Press(a, false);
+		UICamera.hoveredObject = null;
+		UnityEngine.StandIn.EngineLoop.Touches = new Touch[0];
+		frame();
+		return true;
+	}
+
 	// Sets the text of the UIInput on (or under) the active object named name, then submits it.
 	public static bool Type(string name, string text)
 	{

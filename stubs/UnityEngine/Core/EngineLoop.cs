@@ -34,6 +34,7 @@ namespace UnityEngine.StandIn
         static readonly Queue<Action> s_mainThread = new Queue<Action>();
         static readonly HashSet<KeyCode> s_pressNext = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> s_keysDown = new HashSet<KeyCode>(), s_keysUp = new HashSet<KeyCode>();
+        public static Touch[] Touches = new Touch[0];   // the fingers on the screen this frame (a drag of the host's)
         static (string name, bool additive, AsyncOperation op)? s_pendingScene;
         internal static float s_time, s_unscaledTime, s_deltaTime, s_unscaledDelta, s_timeScale = 1f, s_levelLoadTime;
         internal static int s_frame;
@@ -60,6 +61,7 @@ namespace UnityEngine.StandIn
             lock (s_mainThread) s_mainThread.Clear();
             s_pendingScene = null; QuitRequested = false; PendingGuiTap = null; PendingGuiType = null; GuiShown.Clear();
             lock (Caught) Caught.Clear();
+            Touches = new Touch[0];
             s_time = s_unscaledTime = s_levelLoadTime = 0; s_frame = 0; s_timeScale = 1f;
             Application.s_level = 0; Application.s_levelName = "";
         }

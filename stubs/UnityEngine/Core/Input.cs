@@ -1,4 +1,4 @@
-// Stand-in for Unity's Input (engine API): nothing is pressed or touched unless the host presses a key (EngineLoop.PressKey).
+// Stand-in for Unity's Input (engine API): nothing is pressed or touched unless the host presses a key (EngineLoop.PressKey) or drags (EngineLoop.Touches).
 using UnityEngine.StandIn;
 
 namespace UnityEngine
@@ -27,8 +27,8 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) => EngineLoop.s_keysUp.Contains(key);
         public static bool GetKey(string name) => false;
         public static bool GetKeyDown(string name) => false;
-        public static int touchCount => 0;
-        public static Touch[] touches => new Touch[0];
+        public static int touchCount => EngineLoop.Touches.Length;
+        public static Touch[] touches => EngineLoop.Touches;
         public static Touch GetTouch(int index) => touches[index];
     }
 }
