@@ -152,6 +152,13 @@ public class GameHost : IDisposable
                 if (parts.Length > 1 && Enum.TryParse(parts[1], out KeyCode key)) { EngineLoop.PressKey(key); Frames(1); }
                 else Out.WriteLine("[no key] " + (parts.Length > 1 ? parts[1] : ""));
                 return true;
+            case "home":
+                // The device's home button, then back to the app: the engine sends OnApplicationPause(true), no
+                // frame runs while the app is in the background, then OnApplicationPause(false) and frames go on.
+                EngineLoop.SendToAll("OnApplicationPause", true);
+                EngineLoop.SendToAll("OnApplicationPause", false);
+                Frames(1);
+                return true;
             case "frames":
                 int n = parts.Length > 1 ? int.Parse(parts[1]) : 1;
                 for (int i = 0; i < n; i++) { Frame(); Thread.Sleep(5); }
@@ -164,7 +171,7 @@ public class GameHost : IDisposable
                 Application.Quit();
                 return false;
             default:
-                Out.WriteLine("commands: tap NAME | type NAME TEXT | key NAME | frames N | screen | quit");
+                Out.WriteLine("commands: tap NAME | type NAME TEXT | key NAME | home | frames N | screen | quit");
                 return true;
         }
     }

@@ -237,8 +237,26 @@ public class ModeTests
         Singleton<StageManager>.Instance.Invoke("StageClear", 0f);
         Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_BOSS_FINISH_ATTACK_REQ) && Object.FindObjectOfType<UI_BossResult>() != null));
         host.Frames(30);
+        // The result's retry attacks again; the boss HUD has no pause button: the device going to the
+        // background and back (typed `home`) opens the pause view, whose give-up (asked, message 634) fails
+        // the attack with clear time 0, and the result's cancel returns to the boss lobby.
+        Assert.True(UIStandIn.Tap("BossResult/OnClickOk"));
+        Assert.True(host.RunUntil(() => Singleton<BossManager>.Instance.GetBossTicket() == 1 && Object.FindObjectOfType<UI_BossResult>() == null
+            && InStage("Stage_Boss_001", StageMode.Boss) && Object.FindObjectOfType<UI_SceneLoading>() == null && UIStandIn.Tap("OnClose")));
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnStartGame")));
+        Assert.True(host.RunUntil(() => Singleton<StageManager>.Instance.IsPlaying()));
+        host.Command("home");
+        Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_ScenarioPause>() != null));
+        host.Frames(30);
+        Assert.True(UIStandIn.Tap("OnNotify_GiveUp"));
+        Assert.Equal(Message(634), ShownMessage());
+        Assert.True(UIStandIn.Tap("OnClickYes"));
+        Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_BossResult>() != null));
+        lock (state) Assert.Equal(0, System.Text.Json.JsonDocument.Parse(host.Server.Received.Last(r => r.opcode == (int)ePacketOpcode.CG_BOSS_FINISH_ATTACK_REQ).json)
+            .RootElement.GetProperty("clearTimeInMillisecs").GetInt64());
+        host.Frames(30);
         lock (state) state.Player.bossTicket = 0;
-        Assert.True(UIStandIn.Tap("OnClickCancel"));
+        Assert.True(UIStandIn.Tap("BossResult/OnClickCancel"));
         Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.BossLobby) && Singleton<BossManager>.Instance.GetBossTicket() == 0));
         host.RunUntil(() => UIStandIn.Tap("OnTouch"), 30);
         host.Frames(30);
