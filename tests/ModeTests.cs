@@ -197,7 +197,8 @@ public class ModeTests
     // C6: the boss lobby asks for CG_USER_GAME_DATA_BOSS_REQ and shows the tickets; the deck (UI_BossHeroes)
     // takes the knight and sends CG_BOSS_UPDATE_DECK_REQ on close; the ranking asks CG_BOSS_GET_RANKING_LIST_REQ;
     // attack spends a ticket and loads the boss stage, whose clear sends CG_BOSS_FINISH_ATTACK_REQ and opens
-    // UI_BossResult; back in the lobby without tickets, attack offers the ticket; a closed round's reward
+    // UI_BossResult, whose retry attacks again; the device's home button and back open the pause view, whose give-up
+    // fails the attack and returns through the result to the boss lobby; back in the lobby without tickets, attack offers the ticket; a closed round's reward
     // (UI_BossChallengeCalculation) sends CG_BOSS_GET_RANKING_REWARD_REQ.
     [Fact]
     public void BossLobbyDeckRankingAttackAndReward()
@@ -247,6 +248,7 @@ public class ModeTests
         Assert.True(host.RunUntil(() => Singleton<StageManager>.Instance.IsPlaying()));
         host.Command("home");
         Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_ScenarioPause>() != null));
+        Assert.True(host.RunUntil(() => { lock (state) return host.Gateway.Received.Any(r => r.path == "/gametoken/validate"); }));   // the resume rechecks the login
         host.Frames(30);
         Assert.True(UIStandIn.Tap("OnNotify_GiveUp"));
         Assert.Equal(Message(634), ShownMessage());
