@@ -155,6 +155,13 @@ public class GameHost : IDisposable
             case "drag":
                 if (parts.Length < 3 || !UIStandIn.Drag(parts[1], parts[2], Frame)) Out.WriteLine("[no drag] " + line.Trim().Substring(4).Trim());
                 return true;
+            case "home":
+                // The device's home button, then back to the app: the engine sends OnApplicationPause(true), no
+                // frame runs while the app is in the background, then OnApplicationPause(false) and frames go on.
+                EngineLoop.SendToAll("OnApplicationPause", true);
+                EngineLoop.SendToAll("OnApplicationPause", false);
+                Frames(1);
+                return true;
             case "frames":
                 int n = parts.Length > 1 ? int.Parse(parts[1]) : 1;
                 for (int i = 0; i < n; i++) { Frame(); Thread.Sleep(5); }
@@ -167,7 +174,7 @@ public class GameHost : IDisposable
                 Application.Quit();
                 return false;
             default:
-                Out.WriteLine("commands: tap NAME | type NAME TEXT | key NAME | drag FROM TO | frames N | screen | quit");
+                Out.WriteLine("commands: tap NAME | type NAME TEXT | key NAME | drag FROM TO | home | frames N | screen | quit");
                 return true;
         }
     }

@@ -23,8 +23,7 @@ public class ModeTests
                 if (s == null) state.Player.stages.Add(s = new StandInServers.UnlockedStage { stageGuid = g });
                 if (g < n) s.bestClearingTypeEver = 1;
             }
-            state.Player.units.Add(new StandInServers.CastleDefenseUnit { unitNo = 1, unitType = (int)DefUnitType.Hero, slot = heroSlot });
-            state.Player.units.Add(new StandInServers.CastleDefenseUnit { unitNo = 4, unitType = (int)DefUnitType.Gate, slot = 20 });
+            state.Player.units.Add(new StandInServers.CastleDefenseUnit { unitNo = 1, unitType = (int)DefUnitType.Hero, slot = heroSlot });   // beside the sign-up's default gate
             state.Player.units.Add(new StandInServers.CastleDefenseUnit { unitNo = 5, unitType = (int)DefUnitType.Archer, slot = 31 });
             more?.Invoke(state.Player);
         }
@@ -67,14 +66,13 @@ public class ModeTests
     static string Message(int id) => Singleton<GameDataManager>.Instance.messageDataHandler.GetMessage(id);
     static string ShownMessage() { var m = Object.FindObjectsOfType<UI_MessageBox>().FirstOrDefault(x => x.gameObject.activeInHierarchy); return m == null ? null : m.uiMessageLabel.text; }
 
-    // C4: the barracks equip the knight (the card's press, then the drag manager's drop on the first hero
-    // slot) and closing sends the slots; the knight's level-up checks stones (too few: message 124), then
+    // C4: the barracks equip the knight (dragged onto the first hero slot) and closing sends the slots; the knight's level-up checks stones (too few: message 124), then
     // rubies, asks, and sends LEVEL_MAX_UP; the league ranking shows.
     [Fact]
     public void CastleDefenseBarracksRankingAndLevelUp()
     {
         using var host = ToMode("OnClickCastleDefenseEnter", GameModeLobby.LobbyMode.CastleDefenseLobby, out var state, heroSlot: 0,
-            more: p => { p.leagueNo = 1; p.defGrade = 1; p.cdScore = 777; p.units[0].exp = 100; });
+            more: p => { p.leagueNo = 1; p.defGrade = 1; p.cdScore = 777; p.units.First(u => u.unitNo == 1).exp = 100; });
         Assert.True(Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_TOTAL_RANKING_INFO_REQ));
         Assert.True(UIStandIn.Tap("OnClickRanking"));
         Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_CastleDefenseRanking>() != null));
@@ -85,10 +83,7 @@ public class ModeTests
         Assert.True(UIStandIn.Tap("OnClickBarracks"));
         host.Frames(60);
         host.RunUntil(() => UIStandIn.Tap("OnTouch"), 30); host.Frames(30);
-        var card = GameObject.Find("Unit_1").GetComponent<UI_UnitCard>();
-        var slot = GameObject.Find("Active_1").GetComponent<UI_UnitCard>();
-        card.OnNotify_Press();
-        UnitCardDragManager.Instance.OnEquipCardListener(card, slot);
+        Assert.True(UIStandIn.Drag("Unit_1", "Active_1", host.Frame));   // the card onto the deck's first slot
         host.Frames(10);
         Assert.True(UIStandIn.Tap("Active_1"));
         host.Frames(30);
@@ -197,7 +192,8 @@ public class ModeTests
     // C6: the boss lobby asks for CG_USER_GAME_DATA_BOSS_REQ and shows the tickets; the deck (UI_BossHeroes)
     // takes the knight and sends CG_BOSS_UPDATE_DECK_REQ on close; the ranking asks CG_BOSS_GET_RANKING_LIST_REQ;
     // attack spends a ticket and loads the boss stage, whose clear sends CG_BOSS_FINISH_ATTACK_REQ and opens
-    // UI_BossResult; back in the lobby without tickets, attack offers the ticket; a closed round's reward
+    // UI_BossResult, whose retry attacks again; the device's home button and back open the pause view, whose give-up
+    // fails the attack and returns through the result to the boss lobby; back in the lobby without tickets, attack offers the ticket; a closed round's reward
     // (UI_BossChallengeCalculation) sends CG_BOSS_GET_RANKING_REWARD_REQ.
     [Fact]
     public void BossLobbyDeckRankingAttackAndReward()
@@ -209,10 +205,7 @@ public class ModeTests
         Assert.True(UIStandIn.Tap("OnClickDeck"));
         host.Frames(30);
         host.RunUntil(() => UIStandIn.Tap("OnTouch"), 30); host.Frames(10);
-        var card = GameObject.Find("Unit_1").GetComponent<UI_UnitCard>();
-        var slot = GameObject.Find("Active_1").GetComponent<UI_UnitCard>();
-        card.OnNotify_Press();
-        UnitCardDragManager.Instance.OnEquipCardListener(card, slot);
+        Assert.True(UIStandIn.Drag("Unit_1", "Active_1", host.Frame));   // the card onto the deck's first slot
         host.Frames(10);
         Assert.True(UIStandIn.Tap("BossHeroes/OnClose"));
         Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_BOSS_UPDATE_DECK_REQ)));
@@ -237,8 +230,27 @@ public class ModeTests
         Singleton<StageManager>.Instance.Invoke("StageClear", 0f);
         Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_BOSS_FINISH_ATTACK_REQ) && Object.FindObjectOfType<UI_BossResult>() != null));
         host.Frames(30);
+        // The result's retry attacks again; the boss HUD has no pause button: the device going to the
+        // background and back (typed `home`) opens the pause view, whose give-up (asked, message 634) fails
+        // the attack with clear time 0, and the result's cancel returns to the boss lobby.
+        Assert.True(UIStandIn.Tap("BossResult/OnClickOk"));
+        Assert.True(host.RunUntil(() => Singleton<BossManager>.Instance.GetBossTicket() == 1 && Object.FindObjectOfType<UI_BossResult>() == null
+            && InStage("Stage_Boss_001", StageMode.Boss) && Object.FindObjectOfType<UI_SceneLoading>() == null && UIStandIn.Tap("OnClose")));
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnStartGame")));
+        Assert.True(host.RunUntil(() => Singleton<StageManager>.Instance.IsPlaying()));
+        host.Command("home");
+        Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_ScenarioPause>() != null));
+        Assert.True(host.RunUntil(() => { lock (state) return host.Gateway.Received.Any(r => r.path == "/gametoken/validate"); }));   // the resume rechecks the login
+        host.Frames(30);
+        Assert.True(UIStandIn.Tap("OnNotify_GiveUp"));
+        Assert.Equal(Message(634), ShownMessage());
+        Assert.True(UIStandIn.Tap("OnClickYes"));
+        Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_BossResult>() != null));
+        lock (state) Assert.Equal(0, System.Text.Json.JsonDocument.Parse(host.Server.Received.Last(r => r.opcode == (int)ePacketOpcode.CG_BOSS_FINISH_ATTACK_REQ).json)
+            .RootElement.GetProperty("clearTimeInMillisecs").GetInt64());
+        host.Frames(30);
         lock (state) state.Player.bossTicket = 0;
-        Assert.True(UIStandIn.Tap("OnClickCancel"));
+        Assert.True(UIStandIn.Tap("BossResult/OnClickCancel"));
         Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.BossLobby) && Singleton<BossManager>.Instance.GetBossTicket() == 0));
         host.RunUntil(() => UIStandIn.Tap("OnTouch"), 30);
         host.Frames(30);
