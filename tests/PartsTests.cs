@@ -69,7 +69,7 @@ public class ShippedDataTests
             Assert.True(host.RunUntil(() => UnityEngine.Application.loadedLevelName == "Title", 2000));
         }
         finally { System.Console.SetError(stderr); }
-        Assert.DoesNotContain("[error]", errors.ToString());
+        Assert.False(errors.ToString().Contains("[error]"), errors.ToString());
         var data = Singleton<GameDataManager>.Instance;
         foreach (var p in typeof(GameDataManager).GetProperties())
             if (p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(GenericDataHandler<>))
