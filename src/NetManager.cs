@@ -578,6 +578,8 @@ public class NetManager : Singleton<NetManager>
         {
             var packetData = (PacketData)IAR.AsyncState;
             var socket = packetData.workSocket;
+            // A socket this manager already closed and replaced (a reconnect) ends here: closing "the" socket would close the new one.
+            if (socket != _clientSocket) return;
             if ( !socket.Connected )
             {
                 closeSocket = true;

@@ -181,5 +181,10 @@ public class ToolsDebugTests
         Assert.Equal(777, p.ruby);
         Assert.True(host.RunUntil(() => UnityEngine.Object.FindObjectOfType<TestNetworkController>().session.user.ruby == 777));
         Assert.Equal(new[] { 1, 1, 1, 0 }, Enumerable.Range(1, 4).Select(g => p.Stage(g).bestClearingTypeEver).ToArray());
+
+        // Back in the lobby the global menu shows the new ruby, and castle defense is open (stage 3 cleared).
+        Do(host, "tap 로비씬");
+        Assert.True(host.RunUntil(() => LoginTests.InLobby() && UnityEngine.Object.FindObjectOfType<UI_GlobalMenu>().labelRubyCount.text == "777"));
+        Assert.True(Singleton<PlayDataManager>.Instance.isOpenDefCastleMode());
     }
 }

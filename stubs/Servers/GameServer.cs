@@ -257,7 +257,7 @@ namespace StandInServers
             .Where(r => DataTables.Str(r, "gachatype") == type.ToString() || DataTables.Str(r, "gachatype").Equals(type == 1 ? "Normal" : "Special", StringComparison.OrdinalIgnoreCase))
             .Select(r => (DataTables.Int(r, "itemid"), Math.Max(1, DataTables.Int(r, "value1")))).ToList();
 
-        void Reset() { var keep = P; State.Player = new PlayerState { userIdx = keep.userIdx }; }
+        void Reset() { var keep = P; State.Player = new PlayerState { userIdx = keep.userIdx, bBannedUser = keep.bBannedUser }; }
 
         void Register()
         {
