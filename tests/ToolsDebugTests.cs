@@ -181,6 +181,7 @@ public class ToolsDebugTests
         Assert.Equal(777, p.ruby);
         Assert.True(host.RunUntil(() => UnityEngine.Object.FindObjectOfType<TestNetworkController>().session.user.ruby == 777));
         Assert.Equal(new[] { 1, 1, 1, 0 }, Enumerable.Range(1, 4).Select(g => p.Stage(g).bestClearingTypeEver).ToArray());
+        Assert.Contains(p.units, u => u.unitNo == 1 && u.unitType == (int)DefUnitType.Hero);   // stage 3's first clear opens its hero (StageData newheroopen)
 
         // Back in the lobby the global menu shows the new ruby, and castle defense is open (stage 3 cleared).
         Do(host, "tap 로비씬");
