@@ -1,4 +1,4 @@
-// Entry point of the start: `dotnet run --project host [-- --no-servers] [--data DIR] [--log] [--dev]`.
+// Entry point of the start: `dotnet run --project host [-- --no-servers] [--data DIR] [--log] [--dev] [--scene NAME]`.
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
