@@ -14,15 +14,6 @@ using Object = UnityEngine.Object;
 
 namespace UnityEditor
 {
-    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
-    public sealed class MenuItem : Attribute
-    {
-        public MenuItem(string itemName) { menuItem = itemName; }
-        public MenuItem(string itemName, bool isValidateFunction) { menuItem = itemName; validate = isValidateFunction; }
-        public string menuItem;
-        public bool validate;
-    }
-
     public sealed class AssetDatabase
     {
         public static T LoadAssetAtPath<T>(string assetPath) where T : Object
