@@ -70,6 +70,7 @@ public class GameHost : IDisposable
         var servers = Server?.State;
         BenzenePluginStandIn.RecordPaid = servers == null ? null : id => { lock (servers) servers.PaidProducts.Add(id); };
         Facebook.Unity.FB.LogOut(); // a new process starts with no Facebook sign-in
+        BenzeneSocket.ExecuteOnMainThread.Clear(); // nor with the push socket's answers to an earlier start
         // The plug-in's reply object is made once per process by a static initializer.
         System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(BenzeneUnityPluginController).TypeHandle);
         if (GameObject.Find("BenzeneUnityPluginController") == null)
