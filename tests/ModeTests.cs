@@ -45,6 +45,16 @@ public class ModeTests
         return host;
     }
 
+    // Opens a deck view (barracks or boss deck), closes its first-visit box and drags the knight onto the first slot.
+    static void PlaceKnight(GameHost host, string deckButton)
+    {
+        Assert.True(UIStandIn.Tap(deckButton));
+        host.Frames(60);
+        host.RunUntil(() => UIStandIn.Tap("OnTouch"), 30); host.Frames(30);
+        Assert.True(UIStandIn.Drag("Unit_1", "Active_1", host.Frame));
+        host.Frames(10);
+    }
+
     // Taps the lobby's button of a mode, waits for the camera path to end in that sub-lobby and closes
     // the mode's first tutorial box.
     static GameHost ToMode(string button, GameModeLobby.LobbyMode mode, out StandInServers.ServerState state, int heroSlot = 1, System.Action<StandInServers.PlayerState> more = null)
@@ -80,11 +90,7 @@ public class ModeTests
         Assert.Contains(Object.FindObjectsOfType<UICastleDefenseRankingSlot>(), x => x.labelName.text == "Hero1" && x.labelScore.text.Contains("777"));
         Assert.True(UIStandIn.Tap("OnNotify_Close"));
         host.Frames(30);
-        Assert.True(UIStandIn.Tap("OnClickBarracks"));
-        host.Frames(60);
-        host.RunUntil(() => UIStandIn.Tap("OnTouch"), 30); host.Frames(30);
-        Assert.True(UIStandIn.Drag("Unit_1", "Active_1", host.Frame));   // the card onto the deck's first slot
-        host.Frames(10);
+        PlaceKnight(host, "OnClickBarracks");
         Assert.True(UIStandIn.Tap("Active_1"));
         host.Frames(30);
         Assert.True(UIStandIn.Tap("btnLevelupStone"));
@@ -202,11 +208,7 @@ public class ModeTests
         var ui = Object.FindObjectOfType<UI_BossLobby>();
         Assert.True(host.RunUntil(() => ui.labelBossTicket.text.StartsWith("3/")));
         Assert.True(Sent(host, ePacketOpcode.CG_USER_GAME_DATA_BOSS_REQ));
-        Assert.True(UIStandIn.Tap("OnClickDeck"));
-        host.Frames(30);
-        host.RunUntil(() => UIStandIn.Tap("OnTouch"), 30); host.Frames(10);
-        Assert.True(UIStandIn.Drag("Unit_1", "Active_1", host.Frame));   // the card onto the deck's first slot
-        host.Frames(10);
+        PlaceKnight(host, "OnClickDeck");
         Assert.True(UIStandIn.Tap("BossHeroes/OnClose"));
         Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_BOSS_UPDATE_DECK_REQ)));
         host.Frames(10);
