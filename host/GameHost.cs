@@ -30,6 +30,7 @@ public class GameHost : IDisposable
         Directory.CreateDirectory(SaveDir);
         if (servers)
         {
+            StandInServers.ServerClock.Source = () => EngineLoop.Now;
             Server = new StandInServers.GameServer(state: state); Server.Start();
             if (Server.DataDir == null) Server.DataDir = Path.Combine(Root, "Resources", "7.GameDatas");
             Gateway = new StandInServers.PlatformGateway(game: Server); Gateway.Start();

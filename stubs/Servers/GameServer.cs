@@ -155,7 +155,7 @@ namespace StandInServers
         int SwordInterval => Const("Player", "DefaultDefSwordRegenIntervalInSecs");
         void Regenerate()
         {
-            var now = DateTime.UtcNow;
+            var now = ServerClock.Now;
             P.scroll = (short)Regen(P.scroll, ref P.scrollRegenFrom, ScrollInterval, 1, Const("Currency", "MaxScroll"), now);
             P.defSword = Regen(P.defSword, ref P.defSwordRegenFrom, SwordInterval, Const("Player", "DefSwordRegenAmount"), Const("Currency", "MaxDefSword"), now);
         }
@@ -169,7 +169,7 @@ namespace StandInServers
             return count;
         }
         // Seconds to the next one (0 at the maximum).
-        static int Left(int count, DateTime from, int interval, int max) => count >= max ? 0 : Math.Max(1, interval - (int)(DateTime.UtcNow - from).TotalSeconds);
+        static int Left(int count, DateTime from, int interval, int max) => count >= max ? 0 : Math.Max(1, interval - (int)(ServerClock.Now - from).TotalSeconds);
         int ScrollLeft => Left(P.scroll, P.scrollRegenFrom, ScrollInterval, Const("Currency", "MaxScroll"));
         int SwordLeft => Left(P.defSword, P.defSwordRegenFrom, SwordInterval, Const("Currency", "MaxDefSword"));
 
@@ -177,7 +177,7 @@ namespace StandInServers
         object Inventory() => new { scenarioItemInfoList = P.ItemList() };
         object Self(long rank, long score, int wave) => new { userIdx = P.userIdx, playerName = P.playerName, rank, wave, score, userPortraitGuid = P.userPortraitGuid };
         IEnumerable<OtherUser> Friends(bool facebook) => State.Others.Where(o => facebook ? o.facebookFriend && P.hasLinkedToFacebook : o.gameFriend);
-        static int GiftWait(DateTime t) => Math.Max(0, (int)(t.AddDays(1) - DateTime.UtcNow).TotalSeconds);
+        static int GiftWait(DateTime t) => Math.Max(0, (int)(t.AddDays(1) - ServerClock.Now).TotalSeconds);
         object FacebookFriend(OtherUser o) => new
         {
             userIdx = o.userIdx, nickname = o.playerName, profilePicture = State.PortraitBaseUrl + o.userIdx + ".png", userPortraitGuid = o.userPortraitGuid,
@@ -339,14 +339,14 @@ namespace StandInServers
             {
                 string code = r.S("code");
                 if (!State.DeviceLinkCodes.TryGetValue(code, out var until)) return Err(8);      // USER_NOT_FOUND
-                if (until < DateTime.UtcNow) return Err(1400);                                      // DEVICE_LINK_TIME_EXPIRED
+                if (until < ServerClock.Now) return Err(1400);                                      // DEVICE_LINK_TIME_EXPIRED
                 return new { code, userIdx = P.userIdx, playerName = P.playerName, ruby = P.ruby, scroll = P.scroll, lastStageOrderNumber = LastStageOrder() };
             };
             h[10064] = r =>
             {
                 string code = r.S("code");
                 if (!State.DeviceLinkCodes.TryGetValue(code, out var until)) return Err(8);      // USER_NOT_FOUND
-                if (until < DateTime.UtcNow) return Err(1400);                                      // DEVICE_LINK_TIME_EXPIRED
+                if (until < ServerClock.Now) return Err(1400);                                      // DEVICE_LINK_TIME_EXPIRED
                 State.DeviceLinkCodes.Remove(code);
                 return new { };
             };
@@ -404,7 +404,7 @@ namespace StandInServers
                 if (a == null) return Err(950);   // ACHIEVEMENT_NOT_EXIST
                 if (!a.bDone) return Err(951);    // ACHIEVEMENT_NOT_DONE
                 if (a.bRewarded) return Err(952); // ACHIEVEMENT_ALREADY_REWARDED
-                a.bRewarded = true; a.timeAchievementRewarded = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                a.bRewarded = true; a.timeAchievementRewarded = new DateTimeOffset(ServerClock.Now).ToUnixTimeSeconds();
                 var row = State.Tables.Row("AchievementData", guid);
                 // As the client reads the table: reward_val1 is the amount of a currency, or the id of an item (reward_val2 its count).
                 int val1 = DataTables.Int(row, "reward_val1");
@@ -473,14 +473,14 @@ namespace StandInServers
                 var o = State.Others.FirstOrDefault(x => x.userIdx == f && (x.gameFriend || x.facebookFriend));
                 if (o == null) return Err(603);
                 if (GiftWait(o.giftSentAt) > 0) return Err(601);
-                o.giftSentAt = DateTime.UtcNow;
+                o.giftSentAt = ServerClock.Now;
                 return new { friendUserIdx = f };
             };
             h[10034] = r =>
             {
                 long f = r.L("friendUserIdx");
                 var o = State.Others.FirstOrDefault(x => x.userIdx == f);
-                if (o != null) { if (GiftWait(o.scrollRequestedAt) > 0) return Err(602); o.scrollRequestedAt = DateTime.UtcNow; }
+                if (o != null) { if (GiftWait(o.scrollRequestedAt) > 0) return Err(602); o.scrollRequestedAt = ServerClock.Now; }
                 return new { friendUserIdx = f };
             };
             h[10036] = r => new { finalRuby = P.ruby };

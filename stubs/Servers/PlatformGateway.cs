@@ -162,7 +162,7 @@ namespace StandInServers
                     case "/devicelink/gencode":
                     {
                         string code = new Random().Next(10000000, 99999999).ToString();
-                        State.DeviceLinkCodes[code] = DateTime.UtcNow.AddSeconds(300);
+                        State.DeviceLinkCodes[code] = ServerClock.Now.AddSeconds(300);
                         return Json(0, JsonSerializer.Serialize(new { code, remainsec = 300 }), key);
                     }
                     case "/mail/getmailcount":
@@ -188,7 +188,7 @@ namespace StandInServers
                         // Today's attendance reward (the day userachievecount names) goes to the mailbox once a day.
                         if (JsonNode.Parse(State.AttendEventsJson)?["attendevent"] is JsonObject attend)
                             foreach (var e in attend.Select(x => x.Value).Where(e => e?["sendrewardflag"]?.GetValue<bool>() == true))
-                                if (State.AttendRewarded.Add(e["eventidx"] + ":" + DateTime.UtcNow.ToString("yyyy-MM-dd")))
+                                if (State.AttendRewarded.Add(e["eventidx"] + ":" + ServerClock.Now.ToString("yyyy-MM-dd")))
                                     MailRewards(e, (e["userachievecount"]?.GetValue<int>() ?? 0) - 1, 1, "attendance");
                         return Json(0, State.AttendEventsJson, key);
                     }

@@ -8,6 +8,13 @@ using System.Text.Json.Nodes;
 
 namespace StandInServers
 {
+    // The time both stand-in servers count by: the wall clock, or the engine's clock when the host runs them beside the game.
+    public static class ServerClock
+    {
+        public static Func<DateTime> Source = () => DateTime.UtcNow;
+        public static DateTime Now => Source();
+    }
+
     public class ItemInfo { public int itemGuid, itemCount; }
     public class PushInfo { public int pushType, pushValue; }
     public class UnlockedStage { public int stageGuid, bestClearingTypeEver, highestScore; public short losingStreak, challengeCount; public int minPower, maxPower, startPower, freeItemPoint; }
@@ -44,7 +51,7 @@ namespace StandInServers
         public short scroll = 5;
         public int defSword = 5, bossTicket = 3;
         // When the scroll and the castle-defense sword began to regenerate (the next one comes an interval after it).
-        public DateTime scrollRegenFrom = DateTime.UtcNow, defSwordRegenFrom = DateTime.UtcNow;
+        public DateTime scrollRegenFrom = ServerClock.Now, defSwordRegenFrom = ServerClock.Now;
         public bool hasLinkedToFacebook, facebookLinkRewarded;
         public List<AchievementInfo> achievements = new List<AchievementInfo>();
         public List<PushInfo> pushList = Enumerable.Range(1, 6).Select(i => new PushInfo { pushType = i, pushValue = 1 }).ToList();
@@ -175,7 +182,7 @@ namespace StandInServers
         public Mail AddMail(int mailtype, int itemid, int itemcount, string sender = "GM", string msg = "")
         {
             var m = new Mail { mailtype = mailtype, mail_idx = NextMailIdx++, itemid = itemid, itemcount = itemcount, sender_name = sender, gmname = sender, msg = msg,
-                expire_date = DateTime.UtcNow.AddDays(7).ToString("yyyy-MM-dd HH:mm:ss") };
+                expire_date = ServerClock.Now.AddDays(7).ToString("yyyy-MM-dd HH:mm:ss") };
             Mails.Add(m);
             return m;
         }

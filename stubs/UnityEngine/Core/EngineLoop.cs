@@ -38,6 +38,9 @@ namespace UnityEngine.StandIn
         static (string name, bool additive, AsyncOperation op)? s_pendingScene;
         internal static float s_time, s_unscaledTime, s_deltaTime, s_unscaledDelta, s_timeScale = 1f, s_levelLoadTime;
         internal static int s_frame;
+        static long s_clockTicks = DateTime.UtcNow.Ticks;
+        /// The engine's clock as a date: the start's time plus the unscaled seconds of every frame run since (a start again goes on counting).
+        public static DateTime Now => new DateTime(System.Threading.Interlocked.Read(ref s_clockTicks), DateTimeKind.Utc);
         public const float FrameTime = 1f / 30f;
 
         static int s_mainThreadId = Environment.CurrentManagedThreadId;
@@ -95,6 +98,7 @@ namespace UnityEngine.StandIn
             GuiShown.Clear();
             s_unscaledDelta = FrameTime; s_deltaTime = FrameTime * s_timeScale;
             s_unscaledTime += s_unscaledDelta; s_time += s_deltaTime;
+            System.Threading.Interlocked.Add(ref s_clockTicks, TimeSpan.FromSeconds(FrameTime).Ticks);
             s_keysUp.Clear(); s_keysUp.UnionWith(s_keysDown); s_keysDown.Clear();
             lock (s_pressNext) { s_keysDown.UnionWith(s_pressNext); s_keysUp.ExceptWith(s_pressNext); s_pressNext.Clear(); }
             while (true) { Action a; lock (s_mainThread) { if (s_mainThread.Count == 0) break; a = s_mainThread.Dequeue(); } Guard(a); }
