@@ -10,7 +10,10 @@ using UnityEngine.StandIn;
 public class GameHost : IDisposable
 {
     public readonly string Root;
-    public readonly string SaveDir;
+    public string SaveDir { get; private set; }
+    readonly string firstSave;
+    public int Device = 1;          // which device the app runs on (`device new` moves to another)
+    public string Country = "US";   // the device's country (the plug-in's country code)
     public StandInServers.GameServer Server;
     public StandInServers.PlatformGateway Gateway;
     public TextWriter Out = Console.Out;
@@ -26,7 +29,7 @@ public class GameHost : IDisposable
         current?.Dispose(); // one device: a start ends the one before it
         current = this;
         Root = FindRoot();
-        SaveDir = saveDir ?? Path.Combine(Root, ".save");
+        SaveDir = firstSave = saveDir ?? Path.Combine(Root, ".save");
         Directory.CreateDirectory(SaveDir);
         if (servers)
         {
@@ -68,6 +71,8 @@ public class GameHost : IDisposable
         EngineLoop.SceneLoaded -= PrintScene; // once per process, for whichever start is current
         EngineLoop.SceneLoaded += PrintScene;
         BenzenePluginStandIn.Install();
+        BenzenePluginStandIn.Instance.SetDevice(Device);
+        BenzenePluginStandIn.Instance.CountryCode = Country;
         var servers = Server?.State;
         BenzenePluginStandIn.RecordPaid = servers == null ? null : id => { lock (servers) servers.PaidProducts.Add(id); };
         Facebook.Unity.FB.LogOut(); // a new process starts with no Facebook sign-in
@@ -172,11 +177,25 @@ public class GameHost : IDisposable
                 UIStandIn.Dump(Out);
                 if (EngineLoop.GuiShown.Count > 0) { Out.WriteLine("[IMGUI]"); foreach (var l in EngineLoop.GuiShown) Out.WriteLine("    " + l); }
                 return true;
+            case "device" when parts.Length > 1 && parts[1] == "new":
+                // The app on another device: its own saves and device id, the game started again; the stand-in servers go on.
+                SaveDir = Path.Combine(firstSave, "device" + ++Device);
+                if (Directory.Exists(SaveDir)) Directory.Delete(SaveDir, true);
+                Directory.CreateDirectory(SaveDir);
+                Start();
+                return true;
+            case "server" when Server != null && parts.Length > 1:
+                // The stand-in game server goes down or comes back (the client's reconnect), or pushes the restart notice.
+                if (parts[1] == "stop") Server.Stop();
+                else if (parts[1] == "start") Server.Start();
+                else if (parts[1] == "restart-notice") Server.Notify(10000, new { });   // GC_RESTART_REQUIRED_NFY
+                Frames(1);
+                return true;
             case "quit":
                 Application.Quit();
                 return false;
             default:
-                Out.WriteLine("commands: tap NAME | type NAME TEXT | key NAME | drag FROM TO | home | frames N | screen | quit");
+                Out.WriteLine("commands: tap NAME | type NAME TEXT | key NAME | drag FROM TO | home | frames N | screen | device new | server stop|start|restart-notice | quit");
                 return true;
         }
     }

@@ -1,4 +1,4 @@
-// Entry point of the start: `dotnet run --project host [-- --no-servers] [--data DIR] [--log] [--dev] [--scene NAME]`.
+// Entry point of the start: `dotnet run --project host [-- --no-servers] [--data DIR] [--log] [--dev] [--scene NAME] [--country CC]`.
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
@@ -10,7 +10,13 @@ public static class Program
         bool servers = Array.IndexOf(args, "--no-servers") < 0;
         int d = Array.IndexOf(args, "--data");
         using var host = new GameHost(d >= 0 && d + 1 < args.Length ? args[d + 1] : null, servers);
-        if (Array.IndexOf(args, "--log") >= 0) UnityEngine.StandIn.EngineLoop.Log = Console.Out;
+        if (Array.IndexOf(args, "--log") >= 0)
+        {
+            UnityEngine.StandIn.EngineLoop.Log = BenzenePluginStandIn.Log = Console.Out;
+            if (host.Server != null) host.Server.Log = host.Gateway.Log = Console.Out;
+        }
+        int c = Array.IndexOf(args, "--country");
+        if (c >= 0 && c + 1 < args.Length) host.Country = args[c + 1];
         if (Array.IndexOf(args, "--dev") >= 0) host.Developer();
         int s = Array.IndexOf(args, "--scene");
         host.Start(s >= 0 && s + 1 < args.Length ? args[s + 1] : null);

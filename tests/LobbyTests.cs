@@ -142,7 +142,7 @@ public class LobbyTests
         Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_ACHIEVEMENT_LIST_REQ)));
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnTouch"), 600));
         // The server reports achievement 3 (20 stage clears, 3 scrolls) as done.
-        lock (state) state.Player.achievements.Add(new StandInServers.AchievementInfo { achievementGuid = 3, achievementValue = 20, bDone = true });
+        lock (state) { var a = state.Player.achievements.Single(x => x.achievementGuid == 3); a.achievementValue = 20; a.bDone = true; }
         host.Server.Notify((int)ePacketOpcode.GC_ACHIEVEMENT_LIST_UPDATED_NFY, new { AchievementInfoList = state.Player.achievements });
         host.Frames(10);
         Assert.True(UIStandIn.Tap("OnQuest"));
@@ -173,6 +173,7 @@ public class LobbyTests
         {
             Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_GACHA_LIST_REQ)));
             ClearTwoStages(state);
+            state.Random = new System.Random(1);   // draws by GachaData's probabilities: rows 1 and 4 come first
             host = Relogin(host, state);
             Assert.True(host.RunUntil(() => UIStandIn.Tap("OnShop")));
             Assert.True(host.RunUntil(() => UIStandIn.Tap("Shop/_slotInfo_1/_UIButton")));
@@ -184,12 +185,20 @@ public class LobbyTests
             Assert.True(Sent(host, ePacketOpcode.CG_GACHA_PURCHASE_REQ));
             var result = Singleton<UIManager>.Instance.GetUI<UI_CommonReceiveItem>("CommonReceiveItem");
             Assert.Equal("300", Label(result, "labelCount"));        // the first normal prize: 300 gold
-            Assert.Equal("990", Label("labelRubyCount"));           // a draw costs a normal ticket's price
+            Assert.Equal("1,000", Label("labelRubyCount"));         // the first draw takes the new player's free ticket
             // The first premium prize is a hero card: the reply's gainedUnitList brings the castle-defense hero.
             result.DestroySelf();
             Assert.True(host.RunUntil(() => UIStandIn.Tap("gachaButton_Premium/button")));
             Assert.True(host.RunUntil(() => !gacha.lockGacha && host.Server.Received.Count(r => r.opcode == (int)ePacketOpcode.CG_GACHA_PURCHASE_REQ) == 2, 1200));
             Assert.True(host.RunUntil(() => Singleton<NetDataManager>.Instance.CastleDefense.unitArray.Any(u => u != null && u.unitNo == 1 && u.unitType == (int)DefUnitType.Hero)));
+            // A reset (the shop's reset request; its animation is the view's) is charged the reset ticket's store price (20 of
+            // the 970 left) and starts the counts again; short of it, it is refused.
+            Assert.True(Singleton<GachaManager>.Instance.Send_GachaList());
+            Assert.True(host.RunUntil(() => state.Player.ruby == 950 && state.Player.purchaseCount + state.Player.premiumPurchaseCount == 0));
+            lock (state) state.Player.ruby = 10;
+            Assert.True(Singleton<GachaManager>.Instance.Send_GachaList());
+            Assert.True(host.RunUntil(() => Label("uiMessageLabel") == Singleton<GameDataManager>.Instance.messageDataHandler.GetMessage(1612)));   // GACHA_NOT_ENOUGH_RUBY
+            Assert.Equal(10, state.Player.ruby);
         }
         finally { host.Dispose(); }
     }

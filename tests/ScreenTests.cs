@@ -254,9 +254,9 @@ public class ScreenTests
     }
 
     // D10: Options > account: the signed-up player is linked to the IDP; logging out shows "link",
-    // logging in again (CG_VALRARIX_LOGIN_REQ) finds the IDP already linked to another game account,
+    // logging in again (CG_VALRARIX_LOGIN_REQ) finds the IDP id held by another game account,
     // which is offered for switching; confirming with the typed word links it (CG_VALRARIX_MAPPING_REQ)
-    // and the game restarts at the title.
+    // and the game restarts at the title, playing that account.
     [Fact]
     public void D10_IdpLogoutLoginSwitchAndLink()
     {
@@ -267,20 +267,20 @@ public class ScreenTests
         Ok(host.RunUntil(() => Label("labelVALRARIX_Connect")?.text == text.GetText(3132)));
         Ok(UIStandIn.Tap("OnNotify_VALRARIX"));
         Ok(host.RunUntil(() => Label("labelVALRARIX_Connect").text == text.GetText(3131)));
-        lock (state) state.IdpLinkedAccount = state.Others[2];
+        lock (state) state.Accounts[7] = new StandInServers.PlayerState { userIdx = 7, created = true, playerName = "Other7", lmid = state.Player.lmid };
         Ok(UIStandIn.Tap("OnNotify_VALRARIX"));
-        Ok(host.RunUntil(() => Label("labelUserName")?.text == state.Others[2].playerName));
+        Ok(host.RunUntil(() => Label("labelUserName")?.text == "Other7"));
         Ok(Sent(host, ePacketOpcode.CG_VALRARIX_LOGIN_REQ));
         Ok(UIStandIn.Tap("OnClickYes"));
         Ok(host.RunUntil(() => UIStandIn.Type("inputText", text.GetText(54))));
         Ok(UIStandIn.Tap("OnClickYes"));
         Ok(host.RunUntil(() => Label("uiMessageLabel")?.text == Message(1601)));
-        Ok(Sent(host, ePacketOpcode.CG_VALRARIX_MAPPING_REQ) && state.IdpLinkedAccount == null);
+        Ok(Sent(host, ePacketOpcode.CG_VALRARIX_MAPPING_REQ) && state.Devices.ContainsValue(7));
         Ok(UIStandIn.Tap("OnClickOk"));
         Ok(host.RunUntil(() => Application.loadedLevelName == "Title" && Object.FindObjectOfType<UI_Title>() != null));
         // The next login answers the linked account.
         Ok(host.RunUntil(() => UIStandIn.Tap("TouchToStart")));
-        Ok(host.RunUntil(() => LoginTests.InLobby() && Singleton<PlayDataManager>.Instance.UserData.playerName == "StandInPlayer3"));
+        Ok(host.RunUntil(() => LoginTests.InLobby() && Singleton<PlayDataManager>.Instance.UserData.playerName == "Other7"));
     }
 
 }

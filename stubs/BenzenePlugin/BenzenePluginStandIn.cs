@@ -16,6 +16,8 @@ public class BenzenePluginStandIn
     public static string BillingData = "";
     // Where billing records a paid purchase (its product id) for the game server to grant; the host points it at the stand-in servers.
     public static System.Action<string> RecordPaid;
+    // Where the plug-in's log calls go (the host's --log points it at the console); nowhere when unset.
+    public static System.IO.TextWriter Log;
 
     // The platform's sign-in values (the stand-in gateway and game server use the same ones).
     public string GameToken = "STANDIN-GAMETOKEN-0001", SecretKey = "StandInSecret16!", Ncode = "STANDIN-NCODE-0001";
@@ -33,6 +35,13 @@ public class BenzenePluginStandIn
     {
         Instance = new BenzenePluginStandIn();
         AndroidNative.Register(JavaClass, Instance);
+    }
+
+    // The device numbered n: its device id and the game token its device login gets (device 1 has the defaults).
+    public void SetDevice(int n)
+    {
+        Udid = "standin-device-" + n.ToString("D4");
+        GameToken = "STANDIN-GAMETOKEN-" + n.ToString("D4");
     }
 
     static void Reply(int handle, bool ok, int code, string msg, string data)
@@ -76,7 +85,7 @@ public class BenzenePluginStandIn
     public string benzene_getLanguage() => Language;
     public void benzene_setLanguage(string language) { Language = language; }
     public string benzene_getCountryCode() => CountryCode;
-    public void benzene_log(string message) { }
+    public void benzene_log(string message) { Log?.WriteLine("[benzene] " + message); }
     public string benzene_sdk_getVersion() => "standin";
     public string benzene_getAppInfo() => "Benzene stand-in";
     public void benzene_showWebPage(string url, string[] keys, string[] values, int isTitle) { WebPages.Add(url); }

@@ -1,6 +1,7 @@
-// Stand-in for the game's own server (TCP, NetManager's frame codec): keeps one player's state in memory and
-// answers each of the client's 62 requests with that state and the request's own values (no game rules
-// beyond keeping the answers consistent). Replies echo the sequence number and carry no token.
+// Stand-in for the game's own server (TCP, NetManager's frame codec): keeps the players' state in memory (the
+// asking device's game token names its account) and answers each of the client's 62 requests with that state and
+// the request's own values (no game rules beyond keeping the answers consistent). Replies echo the sequence number
+// and carry no token; the notices a reply causes follow it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,6 +27,9 @@ namespace StandInServers
         readonly List<Stream> clients = new List<Stream>();
         readonly Dictionary<int, Func<Req, object>> handlers = new Dictionary<int, Func<Req, object>>();
         (int op, string body, byte[] reply) last;
+        string token;                                // the asking device's game token
+        readonly Dictionary<Stream, string> tokens = new Dictionary<Stream, string>();   // a connection's game token (the client sends it until the first reply)
+        readonly List<(int op, object body, bool all)> pushes = new List<(int, object, bool)>();   // notices the reply causes (all: to every client)
         static readonly JsonSerializerOptions Opts = new JsonSerializerOptions { IncludeFields = true };
 
         PlayerState P => State.Player;
@@ -69,11 +73,12 @@ namespace StandInServers
             lock (clients) { foreach (var c in clients) try { c.Dispose(); } catch { } clients.Clear(); }
         }
 
-        // Pushes a notice (NFY opcode such as 10000, 10017, 10058, 10059) to every connected client.
-        public void Notify(int opcode, object body)
+        // Pushes a notice (NFY opcode such as 10000, 10017, 10058, 10059) to every connected client (but one).
+        public void Notify(int opcode, object body, Stream except = null)
         {
             byte[] f = Codec.EncodeResponse(opcode, JsonSerializer.Serialize(body, Opts), State.SecretKey);
-            lock (clients) foreach (var c in clients) try { c.Write(f, 0, f.Length); } catch { }
+            Log?.WriteLine("[gameserver] => " + opcode + " " + JsonSerializer.Serialize(body, Opts));
+            lock (clients) foreach (var c in clients.Where(c => c != except)) try { c.Write(f, 0, f.Length); } catch { }
         }
 
         void AcceptLoop()
@@ -95,26 +100,32 @@ namespace StandInServers
                 byte[] frame;
                 while ((frame = Codec.ReadFrame(s)) != null)
                 {
-                    byte[] reply = Handle(frame);
+                    byte[] reply = Handle(frame, s);
                     if (reply != null) lock (clients) s.Write(reply, 0, reply.Length);
                 }
             }
             catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is SocketException) { }
             catch (Exception e) { Log?.WriteLine("[gameserver] " + e); }
-            finally { lock (clients) clients.Remove(s); tc.Close(); }
+            finally { lock (clients) clients.Remove(s); lock (State) tokens.Remove(s); tc.Close(); }
         }
 
-        public byte[] Handle(byte[] frame)
+        // The reply to a request frame, followed by the notices it causes (those for every client also go to the others than from).
+        public byte[] Handle(byte[] frame, Stream from = null)
         {
             lock (State)
             {
-                var (op, token, json) = Codec.DecodeRequest(frame, State.SecretKey);
+                var (op, tok, json) = Codec.DecodeRequest(frame, State.SecretKey);
+                if (from != null && tok.Length > 0) tokens[from] = tok;
+                else if (from != null) tokens.TryGetValue(from, out tok);
+                token = tok;
+                State.Select(tok);
                 Received.Add((op, json));
                 Log?.WriteLine("[gameserver] <- " + op + " " + json);
                 // A resend after the client's 10 s timeout gets the same answer again, not a second purchase.
                 if (last.reply != null && last.op == op && last.body == json && op != 10001 && op != 10003 && op != 10066) return last.reply;
                 var req = new Req(json);
                 Regenerate();
+                RenewAchievements();
                 JsonObject body;
                 if (handlers.TryGetValue(op, out var h)) body = JsonSerializer.SerializeToNode(h(req), Opts).AsObject();
                 else body = new JsonObject { ["resultCode"] = 2 };
@@ -124,7 +135,14 @@ namespace StandInServers
                 Log?.WriteLine("[gameserver] -> " + (op + 1) + " " + text);
                 Requests++;
                 last = (op, json, Codec.EncodeResponse(op + 1, text, State.SecretKey));
-                return last.reply;
+                var frames = new List<byte[]> { last.reply };
+                foreach (var (nop, nbody, all) in pushes)
+                {
+                    frames.Add(Codec.EncodeResponse(nop, JsonSerializer.Serialize(nbody, Opts), State.SecretKey));
+                    if (all) Notify(nop, nbody, from); else Log?.WriteLine("[gameserver] => " + nop + " " + JsonSerializer.Serialize(nbody, Opts));
+                }
+                pushes.Clear();
+                return frames.SelectMany(f => f).ToArray();
             }
         }
 
@@ -217,13 +235,58 @@ namespace StandInServers
         (int percent, long score, long ruby)[] GambleGroupValues() => new[] { 1, 3, 5, 30, 70, 100 }
             .Select(b => (b, GamblePercent() > 0 ? P.gambleBestScore : 0L, b == 1 ? P.gambleAccumulatedRuby : 0L)).ToArray();
         object[] GambleGroups() => GambleGroupValues().Select(g => (object)new { percent = g.percent, score = g.score, ruby = g.ruby, itemGuid = 0, itemCount = 0 }).ToArray();
+        // A stage newly cleared with the top mark (ScoreType.Legend's clearing type) is a public notice to every player, and so
+        // is its theme (ThemeData's stage1-6) once all of its stages have it.
+        const int TopMark = 3;
+        void TopMarkNotices(int stageGuid)
+        {
+            pushes.Add((10059, new { playerName = P.playerName, stageGuid }, true));
+            var theme = State.Tables.Rows("ThemeData").FirstOrDefault(t => Enumerable.Range(1, 6).Any(i => DataTables.Int(t, "stage" + i) == stageGuid));
+            var stages = Enumerable.Range(1, 6).Select(i => DataTables.Int(theme, "stage" + i)).Where(g => g > 0 && g != stageGuid);
+            if (theme != null && stages.All(g => P.Stage(g)?.bestClearingTypeEver >= TopMark)) pushes.Add((10058, new { playerName = P.playerName, themeGuid = DataTables.Int(theme, "id") }, true));
+        }
         // A stage's first clear opens the heroes its StageData row names (newheroopen: hero-card items).
         void FirstClear(int stageGuid)
         {
             foreach (var id in DataTables.Str(State.Tables.Row("StageData", stageGuid), "newheroopen").Split(';'))
                 if (int.TryParse(id, out int item) && item > 0) State.Grant(item, 1, null);
         }
-        int LastStageOrder() => P.stages.Where(s => s.bestClearingTypeEver > 0).Select(s => s.stageGuid).DefaultIfEmpty(0).Max();
+        int LastStageOrder(PlayerState p = null) => (p ?? P).stages.Where(s => s.bestClearingTypeEver > 0).Select(s => s.stageGuid).DefaultIfEmpty(0).Max();
+
+        // ---- achievements: a new player's rows are AchievementData's active rows ----
+        List<AchievementInfo> NewAchievements() => State.Tables.Rows("AchievementData").Where(r => DataTables.Str(r, "activation").Equals("True", StringComparison.OrdinalIgnoreCase))
+            .Select(r => new AchievementInfo { achievementGuid = DataTables.Int(r, "id") }).ToList();
+        Dictionary<string, string> AchievementRow(AchievementInfo a) => State.Tables.Row("AchievementData", a.achievementGuid);
+        static DateTime WeekStart(DateTime t) => t.Date.AddDays(-(((int)t.DayOfWeek + 6) % 7));   // Monday
+        // A reply that records an achievement type advances the player's open rows of it by their comparisontype: Value and
+        // Accumulate count the records (+1 each, as EAchieveType's comments say), ValueMoreThan keeps the highest level reached
+        // (the stage, the wave); a row is done at its comparisonvalue. The changed rows are pushed (GC_ACHIEVEMENT_LIST_UPDATED_NFY).
+        void Record(string type, int level)
+        {
+            var changed = new List<AchievementInfo>();
+            foreach (var a in P.achievements.Where(x => !x.bDone))
+            {
+                var row = AchievementRow(a);
+                if (DataTables.Str(row, "type") != type) continue;
+                a.achievementValue = DataTables.Str(row, "comparisontype") == "ValueMoreThan" ? Math.Max(a.achievementValue, level) : a.achievementValue + 1;
+                a.bDone = a.achievementValue >= DataTables.Int(row, "comparisonvalue");
+                changed.Add(a);
+            }
+            if (changed.Count > 0) pushes.Add((10017, new { AchievementInfoList = changed }, false));
+        }
+        // Daily rows start again when their day ends, weekly rows when their week (from Monday) ends.
+        void RenewAchievements()
+        {
+            var now = ServerClock.Now;
+            if (now.Date <= P.achievementsFrom.Date) return;
+            bool week = WeekStart(now) > WeekStart(P.achievementsFrom);
+            foreach (var a in P.achievements)
+            {
+                string category = DataTables.Str(AchievementRow(a), "category");
+                if (category == "Daily" || category == "Weekly" && week) { a.achievementValue = 0; a.bDone = a.bRewarded = false; a.timeAchievementRewarded = 0; }
+            }
+            P.achievementsFrom = now;
+        }
 
         // A store row (the client's StoreData): pays its price in its payment (ruby, or gold: the Gold item's count;
         // a Cash row only through billing, paid = true) and grants what it names.
@@ -259,9 +322,12 @@ namespace StandInServers
 
         Dictionary<string, string> KioskStore(int kioskGuid) => State.Tables.Row("StoreData", DataTables.Int(State.Tables.Rows("KioskData").FirstOrDefault(r => DataTables.Str(r, "slotid") == kioskGuid.ToString() || DataTables.Str(r, "id") == kioskGuid.ToString()), "storeid"));
 
-        List<(int itemNo, int itemCount)> GachaBoard(int type) => State.Tables.Rows("GachaData")
+        List<(int itemNo, int itemCount, int probability)> GachaBoard(int type) => State.Tables.Rows("GachaData")
             .Where(r => DataTables.Str(r, "gachatype") == type.ToString() || DataTables.Str(r, "gachatype").Equals(type == 1 ? "Normal" : "Special", StringComparison.OrdinalIgnoreCase))
-            .Select(r => (DataTables.Int(r, "itemid"), Math.Max(1, DataTables.Int(r, "value1")))).ToList();
+            .Select(r => (DataTables.Int(r, "itemid"), Math.Max(1, DataTables.Int(r, "value1")), DataTables.Int(r, "probability"))).ToList();
+        int FreeTicketLeft => (int)Math.Max(0, Const("Gacha", "DefaultGachaFreeTicketUseIntervalInSecs") - (ServerClock.Now - P.gachaFreeTicketUsedAt).TotalSeconds);
+        // The created account other than the asking one that holds this IDP id.
+        PlayerState IdpAccount(string lmid) => State.Accounts.Values.FirstOrDefault(a => a != P && a.created && a.lmid == lmid && lmid != "");
 
         void Reset() { var keep = P; State.Player = new PlayerState { userIdx = keep.userIdx, bBannedUser = keep.bBannedUser }; }
 
@@ -289,7 +355,7 @@ namespace StandInServers
                 if (it.Length == 2 && it[0] != 0) P.items[it[0]] = it[1];
                 var ul = T("unit_level_info").Split(',').Select(x => int.TryParse(x.Trim(), out int n) ? n : 0).ToArray();
                 if (ul.Length == 2) { var u = P.units.FirstOrDefault(x => x.unitNo == ul[0]); if (u == null) P.units.Add(u = new CastleDefenseUnit { unitNo = ul[0] }); u.level = (short)ul[1]; u.levelMax = Math.Max(u.levelMax, u.level); }
-                if (V("achievement_no") != 0) { var a = P.achievements.FirstOrDefault(x => x.achievementGuid == V("achievement_no")); if (a == null) P.achievements.Add(a = new AchievementInfo { achievementGuid = (int)V("achievement_no") }); a.achievementValue = (int)V("achievement_value"); }
+                if (V("achievement_no") != 0) { var a = P.achievements.FirstOrDefault(x => x.achievementGuid == V("achievement_no")); if (a == null) P.achievements.Add(a = new AchievementInfo { achievementGuid = (int)V("achievement_no") }); a.achievementValue = (int)V("achievement_value"); a.bDone = a.achievementValue >= DataTables.Int(AchievementRow(a), "comparisonvalue"); }
                 if (F("bClearAchievementAll")) P.achievements.Clear();
                 if (F("bSetAchievementAll")) foreach (var a in P.achievements) a.bDone = true;
                 if (F("bFriendReset")) foreach (var o in State.Others) o.gameFriend = o.requester = o.requested = false;
@@ -306,8 +372,10 @@ namespace StandInServers
                 string name = r.S("playerName").Trim();
                 if (name.Length == 0) return Err(106);          // USER_NAME_IS_TOO_SHORT
                 if (P.created) return Err(101);                 // USER_GAME_DATA_ALREADY_EXISTS
-                if (State.Others.Any(o => o.playerName == name)) return Err(103); // USER_NAME_ALREADY_EXIST
+                if (State.Others.Any(o => o.playerName == name) || State.Accounts.Values.Any(a => a.created && a.playerName == name)) return Err(103); // USER_NAME_ALREADY_EXIST
                 P.created = true; P.playerName = name; P.lang = r.S("lang");
+                P.achievements = NewAchievements(); P.achievementsFrom = ServerClock.Now;
+                P.gachaFreeTicket = Const("Gacha", "InitialGachaFreeTicket");
                 // Every castle defense starts behind the client's default gate, in the gate slot.
                 int gate = State.Tables.Constant("CastleDefense", "DefaultGate", "ClientConstant");
                 if (gate > 0) P.units.Add(new CastleDefenseUnit { unitNo = gate, unitType = 2, slot = 20 });
@@ -317,37 +385,34 @@ namespace StandInServers
             {
                 string lmid = r.S("lmid");
                 if (string.IsNullOrEmpty(r.S("authtoken2"))) return Err(902); // IDPLOGIN_NO_AUTH_TOKEN
+                // An IDP id that another account holds offers that account; else the id becomes this account's.
+                if (IdpAccount(lmid) is PlayerState o)
+                    return new { bExistAccount = true, userIdx = o.userIdx, playerName = o.playerName, ruby = o.ruby, lastStageOrderNumber = LastStageOrder(o), strEncAuth2 = r.S("authtoken2"), legionLevel = o.legionLevel, legionExp = o.legionExp, legionGrade = o.legionGrade };
                 P.lmid = lmid;
-                if (State.IdpLinkedAccount is OtherUser o)
-                    return new { bExistAccount = true, userIdx = o.userIdx, playerName = o.playerName, ruby = 0L, lastStageOrderNumber = o.stages.Count, strEncAuth2 = r.S("authtoken2"), legionLevel = (short)1, legionExp = 0, legionGrade = 0 };
                 return new { bExistAccount = false, userIdx = P.userIdx, playerName = P.playerName, ruby = P.ruby, lastStageOrderNumber = LastStageOrder(), strEncAuth2 = r.S("authtoken2"), legionLevel = P.legionLevel, legionExp = P.legionExp, legionGrade = P.legionGrade };
             };
             h[10068] = r =>
             {
-                // Linking to the account the IDP already holds switches this device to it: the next login answers it.
-                if (State.IdpLinkedAccount is OtherUser o)
-                {
-                    State.Others.Remove(o);
-                    State.Others.Add(new OtherUser { userIdx = P.userIdx, playerName = P.playerName, userPortraitGuid = P.userPortraitGuid, stages = P.stages });
-                    State.Player = new PlayerState { created = true, userIdx = o.userIdx, playerName = o.playerName, userPortraitGuid = o.userPortraitGuid, ruby = 0 };
-                    if (o.stages.Count > 0) P.stages = o.stages;
-                }
-                P.lmid = r.S("lmid"); State.IdpLinkedAccount = null;
+                // Linking to the account that holds the IDP id maps this device to it: the next login answers it.
+                if (IdpAccount(r.S("lmid")) is PlayerState o) { P.lmid = ""; State.Devices[token] = o.userIdx; }
+                else P.lmid = r.S("lmid");
                 return new { };
             };
+            // A device-link code answers the account that made it; its end maps the asking device to that account.
             h[10062] = r =>
             {
                 string code = r.S("code");
-                if (!State.DeviceLinkCodes.TryGetValue(code, out var until)) return Err(8);      // USER_NOT_FOUND
-                if (until < ServerClock.Now) return Err(1400);                                      // DEVICE_LINK_TIME_EXPIRED
-                return new { code, userIdx = P.userIdx, playerName = P.playerName, ruby = P.ruby, scroll = P.scroll, lastStageOrderNumber = LastStageOrder() };
+                if (!State.DeviceLinkCodes.TryGetValue(code, out var c) || !State.Accounts.TryGetValue(c.userIdx, out var a)) return Err(8); // USER_NOT_FOUND
+                if (c.until < ServerClock.Now) return Err(1400);                                      // DEVICE_LINK_TIME_EXPIRED
+                return new { code, userIdx = a.userIdx, playerName = a.playerName, ruby = a.ruby, scroll = a.scroll, lastStageOrderNumber = LastStageOrder(a) };
             };
             h[10064] = r =>
             {
                 string code = r.S("code");
-                if (!State.DeviceLinkCodes.TryGetValue(code, out var until)) return Err(8);      // USER_NOT_FOUND
-                if (until < ServerClock.Now) return Err(1400);                                      // DEVICE_LINK_TIME_EXPIRED
+                if (!State.DeviceLinkCodes.TryGetValue(code, out var c) || !State.Accounts.ContainsKey(c.userIdx)) return Err(8); // USER_NOT_FOUND
+                if (c.until < ServerClock.Now) return Err(1400);                                      // DEVICE_LINK_TIME_EXPIRED
                 State.DeviceLinkCodes.Remove(code);
+                State.Devices[token] = c.userIdx;
                 return new { };
             };
             h[10074] = r =>
@@ -396,7 +461,8 @@ namespace StandInServers
             };
 
             // ---- achievements ----
-            h[10018] = r => new { bRefreshed = r.B("bRefresh"), remainingTimeForToday = 86400, remainingTimeForWeek = 7 * 86400, AchievementInfoList = P.achievements };
+            h[10018] = r => new { bRefreshed = r.B("bRefresh"), remainingTimeForToday = (int)(ServerClock.Now.Date.AddDays(1) - ServerClock.Now).TotalSeconds,
+                remainingTimeForWeek = (int)(WeekStart(ServerClock.Now).AddDays(7) - ServerClock.Now).TotalSeconds, AchievementInfoList = P.achievements };
             h[10020] = r =>
             {
                 int guid = r.I("achievementGuid");
@@ -413,6 +479,7 @@ namespace StandInServers
                     case "Ruby": P.ruby += val1; break;
                     case "Scroll": P.scroll = (short)(P.scroll + val1); break;
                     case "Item": State.Grant(val1, Math.Max(1, DataTables.Int(row, "reward_val2")), null); break;
+                    case "Gold": State.Grant(DataTables.Int(State.Tables.Rows("ItemData").FirstOrDefault(x => DataTables.Str(x, "type") == "Gold"), "id"), val1, null); break;
                 }
                 return new { achievementGuid = guid, finalRuby = P.ruby, finalScroll = P.scroll, finalDefSword = P.defSword };
             };
@@ -528,14 +595,24 @@ namespace StandInServers
             {
                 var used = new ItemInfo();
                 int ticket = r.I("ticketItemNo");
+                // A reset paid with a reset ticket or in rubies (the reset ticket's store price), or free once the draws are used up,
+                // starts the purchase counts again; a refresh only lists.
+                bool reset = ticket > 0 || r.B("bUseRuby") || P.purchaseCount + P.premiumPurchaseCount >= 99;
                 if (ticket > 0)
                 {
                     if (P.ItemCount(ticket) <= 0) return Err(1201); // GACHA_TICKET_NOT_FOUND
                     P.AddItem(ticket, -1); used = new ItemInfo { itemGuid = ticket, itemCount = P.ItemCount(ticket) };
                 }
+                else if (r.B("bUseRuby"))
+                {
+                    int cost = DataTables.Int(State.Tables.Rows("StoreData").FirstOrDefault(x => DataTables.Str(x, "type").Equals("InitializeTicket", StringComparison.OrdinalIgnoreCase)), "price");
+                    if (P.ruby < cost) return Err(1203); // GACHA_NOT_ENOUGH_RUBY
+                    P.ruby -= cost;
+                }
+                if (reset) P.purchaseCount = P.premiumPurchaseCount = 0;
                 return new
                 {
-                    finalRuby = P.ruby, usedTicketItem = used, finalGachaFreeTicket = P.gachaFreeTicket, remainingTimeForNextGachaFreeTicketInSecs = Const("Gacha", "DefaultGachaFreeTicketUseIntervalInSecs"),
+                    finalRuby = P.ruby, usedTicketItem = used, finalGachaFreeTicket = P.gachaFreeTicket, remainingTimeForNextGachaFreeTicketInSecs = FreeTicketLeft,
                     remainingTimeForNextGachaInSecs = 86400, normalList = GachaBoard(1).Select(g => new { g.itemNo, g.itemCount }).ToArray(),
                     premiumList = GachaBoard(2).Select(g => new { g.itemNo, g.itemCount }).ToArray(), purchaseCount = P.purchaseCount, premiumPurchaseCount = P.premiumPurchaseCount, purchaseMaxCount = 99,
                 };
@@ -551,8 +628,8 @@ namespace StandInServers
                 }
                 else if (!r.B("bUseRuby") && type == 1)
                 {
-                    if (P.gachaFreeTicket <= 0) return Err(1200); // GACHA_NOT_ENOUGH_FREE_TICKET
-                    P.gachaFreeTicket--;
+                    if (P.gachaFreeTicket <= 0 || FreeTicketLeft > 0) return Err(1200); // GACHA_NOT_ENOUGH_FREE_TICKET
+                    P.gachaFreeTicket--; P.gachaFreeTicketUsedAt = ServerClock.Now;
                 }
                 else if (r.B("bUseRuby"))
                 {
@@ -562,14 +639,16 @@ namespace StandInServers
                     if (P.ruby < cost) return Err(1203); // GACHA_NOT_ENOUGH_RUBY
                     P.ruby -= cost;
                 }
-                var board = GachaBoard(type);
-                int n = type == 2 ? P.premiumPurchaseCount++ : P.purchaseCount++;
+                if (type == 2) P.premiumPurchaseCount++; else P.purchaseCount++;
                 var gained = new List<ItemInfo>();
                 var units = new List<CastleDefenseUnit>();
-                if (board.Count > 0) { var g = board[n % board.Count]; State.Grant(g.itemNo, g.itemCount, gained, units); }
+                // One of the type's rows, by their probability column.
+                var board = GachaBoard(type);
+                int roll = State.Random.Next(Math.Max(1, board.Sum(x => x.probability)));
+                foreach (var g in board) { if (roll < g.probability) { State.Grant(g.itemNo, g.itemCount, gained, units); break; } roll -= g.probability; }
                 return new
                 {
-                    finalGachaFreeTicket = P.gachaFreeTicket, remainingTimeForNextGachaFreeTicketInSecs = Const("Gacha", "DefaultGachaFreeTicketUseIntervalInSecs"), finalRuby = P.ruby, usedTicketItem = used, gainedItemList = gained,
+                    finalGachaFreeTicket = P.gachaFreeTicket, remainingTimeForNextGachaFreeTicketInSecs = FreeTicketLeft, finalRuby = P.ruby, usedTicketItem = used, gainedItemList = gained,
                     gainedUnitList = units, purchaseCount = P.purchaseCount, premiumPurchaseCount = P.premiumPurchaseCount, purchaseMaxCount = 99,
                     legionLevel = P.legionLevel, legionExp = P.legionExp, legionGrade = P.legionGrade,
                 };
@@ -625,6 +704,8 @@ namespace StandInServers
                 if (clearing > 0)
                 {
                     if (s.bestClearingTypeEver == 0) FirstClear(s.stageGuid);
+                    if (clearing == TopMark && s.bestClearingTypeEver < TopMark) TopMarkNotices(s.stageGuid);
+                    Record("SceStageClear", s.stageGuid);
                     s.bestClearingTypeEver = Math.Max(s.bestClearingTypeEver, clearing);
                     s.highestScore = Math.Max(s.highestScore, score);
                     s.losingStreak = 0;
@@ -669,6 +750,7 @@ namespace StandInServers
                 bool renewal = score > P.cdScore;
                 if (renewal) { P.cdScore = score; P.cdWave = wave; }
                 P.cdRank = 1; P.weekTotalScore += score; P.weekTotalBaseScore += score;
+                Record("DefPlay", wave);
                 return new
                 {
                     needCal = P.cdNeedCal, score, wave = (short)wave, weekTotalScore = P.weekTotalScore, weekTotalBaseScore = P.weekTotalBaseScore, weekTotalPercent = 0,

@@ -153,16 +153,20 @@ namespace StandInServers
                 JsonNode q = null;
                 try { q = data.Length > 0 ? JsonNode.Parse(data) : null; } catch { }
                 string Q(string n) => q?[n] is JsonValue v ? v.ToString() : "";
+                State.Select(form.GetValueOrDefault("gametoken"));   // the asking device's account
                 var p = State.Player;
 
                 switch (path)
                 {
                     case "/gametoken/validate":
-                        return Json(form.GetValueOrDefault("gametoken") == State.GameToken ? 0 : 1, "{}", key);
+                    {
+                        string t = form.GetValueOrDefault("gametoken", "");
+                        return Json(t.Length == State.GameToken.Length && t.StartsWith(State.GameToken[..^4]) ? 0 : 1, "{}", key);
+                    }
                     case "/devicelink/gencode":
                     {
                         string code = new Random().Next(10000000, 99999999).ToString();
-                        State.DeviceLinkCodes[code] = ServerClock.Now.AddSeconds(300);
+                        State.DeviceLinkCodes[code] = (ServerClock.Now.AddSeconds(300), p.userIdx);
                         return Json(0, JsonSerializer.Serialize(new { code, remainsec = 300 }), key);
                     }
                     case "/mail/getmailcount":
@@ -185,12 +189,17 @@ namespace StandInServers
                     case "/event/getclientevent": return Json(0, State.ClientEventsJson, key);
                     case "/event/checkattendevent":
                     {
-                        // Today's attendance reward (the day userachievecount names) goes to the mailbox once a day.
-                        if (JsonNode.Parse(State.AttendEventsJson)?["attendevent"] is JsonObject attend)
-                            foreach (var e in attend.Select(x => x.Value).Where(e => e?["sendrewardflag"]?.GetValue<bool>() == true))
-                                if (State.AttendRewarded.Add(e["eventidx"] + ":" + ServerClock.Now.ToString("yyyy-MM-dd")))
-                                    MailRewards(e, (e["userachievecount"]?.GetValue<int>() ?? 0) - 1, 1, "attendance");
-                        return Json(0, State.AttendEventsJson, key);
+                        // Today's attendance reward (the day userachievecount names) goes to the player's mailbox once a day;
+                        // sendrewardflag says so on that call only.
+                        var events = JsonNode.Parse(State.AttendEventsJson);
+                        if (events?["attendevent"] is JsonObject attend)
+                            foreach (var e in attend.Select(x => x.Value).Where(e => e != null))
+                            {
+                                bool mailed = State.AttendRewarded.Add(p.userIdx + ":" + e["eventidx"] + ":" + ServerClock.Now.ToString("yyyy-MM-dd"));
+                                e["sendrewardflag"] = mailed;
+                                if (mailed) MailRewards(e, (e["userachievecount"]?.GetValue<int>() ?? 0) - 1, 1, "attendance");
+                            }
+                        return Json(0, events?.ToJsonString() ?? State.AttendEventsJson, key);
                     }
                     case "/event/getclientgroupevent": return Json(0, State.GroupEventsJson, key);
                     case "/event/getpushevent": return Json(0, State.PushEventsJson, key);

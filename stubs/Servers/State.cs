@@ -1,5 +1,5 @@
-// Stand-in for what the game server and the platform keep about a player: one player's state in memory,
-// shared by GameServer and PlatformGateway. Field names follow the client's packet classes (JsonFx maps by name).
+// Stand-in for what the game server and the platform keep about the players: the accounts in memory (each
+// device's game token and IDP id name one), shared by GameServer and PlatformGateway. Field names follow the client's packet classes (JsonFx maps by name).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -54,6 +54,7 @@ namespace StandInServers
         public DateTime scrollRegenFrom = ServerClock.Now, defSwordRegenFrom = ServerClock.Now;
         public bool hasLinkedToFacebook, facebookLinkRewarded;
         public List<AchievementInfo> achievements = new List<AchievementInfo>();
+        public DateTime achievementsFrom = ServerClock.Now;   // when the daily and weekly rows last started again
         public List<PushInfo> pushList = Enumerable.Range(1, 6).Select(i => new PushInfo { pushType = i, pushValue = 1 }).ToList();
         public int[] contentActivationList = Enumerable.Repeat(1, 9).ToArray();
         // scenario (the item inventory is also the castle-defense item list, as the client treats it)
@@ -83,6 +84,7 @@ namespace StandInServers
         public bool[] bossNeedCal = new bool[4];
         // gacha
         public int gachaFreeTicket, purchaseCount, premiumPurchaseCount;
+        public DateTime gachaFreeTicketUsedAt = DateTime.MinValue;   // the next free ticket may be used GameConstant's interval after it
 
         public ItemInfo[] ItemList() => items.Where(p => p.Value > 0).Select(p => new ItemInfo { itemGuid = p.Key, itemCount = p.Value }).ToArray();
         public void AddItem(int guid, int count) { if (guid == 0 || count == 0) return; items.TryGetValue(guid, out int c); items[guid] = Math.Max(0, c + count); }
@@ -142,7 +144,7 @@ namespace StandInServers
     // Everything the two stand-in servers share. Lock it (lock (state)) around reads and writes.
     public class ServerState
     {
-        public string GameToken = "STANDIN-GAMETOKEN-0001";
+        public string GameToken = "STANDIN-GAMETOKEN-0001";   // the first device's; device n's ends in n (the plug-in's device login)
         public string SecretKey = "StandInSecret16!";
         public PlayerState Player = new PlayerState();
         public DataTables Tables = new DataTables(null);
@@ -153,23 +155,25 @@ namespace StandInServers
             // Friend1 has news (type 1, value 3); Friend4 is a game friend who is not on Facebook.
             new OtherUser { userIdx = 1001, playerName = "StandInFriend1", userPortraitGuid = 1, facebookFriend = true, gameFriend = true, stages = { new UnlockedStage { stageGuid = 1, highestScore = 1200 } }, noticeType = 1, noticeValue = 3 },
             new OtherUser { userIdx = 1002, playerName = "StandInFriend2", userPortraitGuid = 2, facebookFriend = true, gameFriend = true },
-            new OtherUser { userIdx = 1003, playerName = "StandInPlayer3", userPortraitGuid = 3 },
+            new OtherUser { userIdx = 1003, playerName = "Player3", userPortraitGuid = 3 },   // a name a player may type (2-12 letters): taken
             new OtherUser { userIdx = 1004, playerName = "StandInFriend4", userPortraitGuid = 4, gameFriend = true },
         };
-        public Dictionary<string, DateTime> DeviceLinkCodes = new Dictionary<string, DateTime>();
+        public Dictionary<string, (DateTime until, long userIdx)> DeviceLinkCodes = new Dictionary<string, (DateTime, long)>();   // code -> its end and the account that made it
         public HashSet<string> UsedCoupons = new HashSet<string>();
         public Dictionary<string, ItemInfo> Coupons = new Dictionary<string, ItemInfo> { ["STANDIN"] = new ItemInfo { itemGuid = 2, itemCount = 10 } };   // code -> reward
         public List<string> PaidProducts = new List<string>();   // product ids the billing stand-in recorded as paid and not yet granted
         public Random Random = new Random();   // the random box's draw (tests may seed it)
-        public OtherUser IdpLinkedAccount;   // another game account the platform's IDP login is already linked to (tests set it)
+        // Every account the stand-in made (by userIdx) and the account each device plays (by its game token).
+        public Dictionary<long, PlayerState> Accounts = new Dictionary<long, PlayerState>();
+        public Dictionary<string, long> Devices = new Dictionary<string, long>();
         public HashSet<int> ReceivedEvents = new HashSet<int>();
-        public HashSet<string> AttendRewarded = new HashSet<string>();   // "eventidx:day" of the attendance rewards mailed
+        public HashSet<string> AttendRewarded = new HashSet<string>();   // "userIdx:eventidx:day" of the attendance rewards mailed
         public List<string> Logs = new List<string>();
         public string PortraitBaseUrl = "http://127.0.0.1:2999/portrait/";
         // Platform event and notice payloads as the gateway answers them (JSON objects); tests may set them. By default:
         // a weekly attendance event (today is its first day), a mission event whose reward is 10 rubies, and an image notice.
         public string AttendEventsJson = "{\"attendevent\":{\"0\":{\"eventidx\":1,\"attendtype\":2,\"maxachievecount\":7,\"userachievecount\":1," +
-            "\"itemnos\":[2,2,2,2,2,2,3],\"itemcounts\":[10,10,10,10,20,20,1],\"sendrewardflag\":true,\"userreceiveflag\":1}}}";
+            "\"itemnos\":[2,2,2,2,2,2,3],\"itemcounts\":[10,10,10,10,20,20,1],\"sendrewardflag\":false,\"userreceiveflag\":1}}}";
         public string ClientEventsJson, PushEventsJson = "{}";
         public string GroupEventsJson = "{\"1\":{\"groupidx\":1,\"grouptype\":5,\"title\":\"Stand-in mission\",\"info\":\"Clear stages\",\"begindate\":\"2026-01-01T00:00:00Z\"," +
             "\"enddate\":\"2099-12-31T00:00:00Z\",\"imglink\":\"\",\"eventdoc\":{\"0\":{\"eidx\":11,\"info\":\"Clear stage 1\",\"rewardinfo\":\"10 ruby\",\"itemnos\":[2],\"itemcounts\":[10]," +
@@ -178,6 +182,17 @@ namespace StandInServers
             "\"content\":{\"url\":\"http://127.0.0.1:2999/portrait/n1.png\",\"infodoc\":{\"gamelink\":{\"shoptype\":0,\"eventidx\":0,\"cafeidx\":0}}}}]}";
 
         public ServerState() { ClientEventsJson = AttendEventsJson; }
+
+        // Makes Player the account of the device with this game token: the first device plays the first account,
+        // a device not seen before a new one.
+        public void Select(string token)
+        {
+            if (string.IsNullOrEmpty(token)) return;
+            Accounts[Player.userIdx] = Player;   // as it stands (a test or the cheat's reset may have replaced it)
+            if (!Devices.TryGetValue(token, out long idx)) Devices[token] = idx = Devices.Count == 0 ? Player.userIdx : Accounts.Keys.Max() + 1;
+            if (!Accounts.TryGetValue(idx, out var p)) Accounts[idx] = p = new PlayerState { userIdx = idx };
+            Player = p;
+        }
 
         public Mail AddMail(int mailtype, int itemid, int itemcount, string sender = "GM", string msg = "")
         {
