@@ -13,6 +13,7 @@ public class GameHost : IDisposable
     public string SaveDir { get; private set; }
     readonly string firstSave;
     public int Device = 1;          // which device the app runs on (`device new` moves to another)
+    public string IdpName;          // the IDP account signed in on it (null: the device's own)
     public string Country = "US";   // the device's country (the plug-in's country code)
     public StandInServers.GameServer Server;
     public StandInServers.PlatformGateway Gateway;
@@ -71,7 +72,7 @@ public class GameHost : IDisposable
         EngineLoop.SceneLoaded -= PrintScene; // once per process, for whichever start is current
         EngineLoop.SceneLoaded += PrintScene;
         BenzenePluginStandIn.Install();
-        BenzenePluginStandIn.Instance.SetDevice(Device);
+        BenzenePluginStandIn.Instance.SetDevice(Device, IdpName);
         BenzenePluginStandIn.Instance.CountryCode = Country;
         var servers = Server?.State;
         BenzenePluginStandIn.RecordPaid = servers == null ? null : id => { lock (servers) servers.PaidProducts.Add(id); };
@@ -179,6 +180,8 @@ public class GameHost : IDisposable
                 return true;
             case "device" when parts.Length > 1 && parts[1] == "new":
                 // The app on another device: its own saves and device id, the game started again; the stand-in servers go on.
+                // `device new NAME`: the IDP account NAME is signed in on it (e.g. the first device's StandInUser).
+                IdpName = parts.Length > 2 ? parts[2] : null;
                 SaveDir = Path.Combine(firstSave, "device" + ++Device);
                 if (Directory.Exists(SaveDir)) Directory.Delete(SaveDir, true);
                 Directory.CreateDirectory(SaveDir);
@@ -195,7 +198,7 @@ public class GameHost : IDisposable
                 Application.Quit();
                 return false;
             default:
-                Out.WriteLine("commands: tap NAME | type NAME TEXT | key NAME | drag FROM TO | home | frames N | screen | device new | server stop|start|restart-notice | quit");
+                Out.WriteLine("commands: tap NAME | type NAME TEXT | key NAME | drag FROM TO | home | frames N | screen | device new [IDP] | server stop|start|restart-notice | quit");
                 return true;
         }
     }

@@ -37,11 +37,13 @@ public class BenzenePluginStandIn
         AndroidNative.Register(JavaClass, Instance);
     }
 
-    // The device numbered n: its device id and the game token its device login gets (device 1 has the defaults).
-    public void SetDevice(int n)
+    // The device numbered n: its device id, the game token its device login gets and the IDP account signed in on it
+    // (its own unless named; device 1 has the defaults).
+    public void SetDevice(int n, string idpName = null)
     {
         Udid = "standin-device-" + n.ToString("D4");
         GameToken = "STANDIN-GAMETOKEN-" + n.ToString("D4");
+        AuthName = idpName ?? (n == 1 ? AuthName : AuthName + n);
     }
 
     static void Reply(int handle, bool ok, int code, string msg, string data)
