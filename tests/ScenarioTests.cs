@@ -238,6 +238,32 @@ public class ScenarioTests
         Assert.True(host.RunUntil(() => InScenarioLobby()));
     }
 
+    // D6, D7: a stage cleared with the top mark advances the daily quest of stage clears (its third today) to done; the server
+    // pushes the change (GC_ACHIEVEMENT_LIST_UPDATED_NFY) and the stage's public clearing-mark notice (which the player's own
+    // client, in the stage, drops: only a line notice open in the scenario lobby shows it). The quest's reward (500 gold)
+    // is claimed once; a second claim is refused.
+    [Fact]
+    public void TopMarkClearCompletesDailyQuestAndShowsLineNotice()
+    {
+        using var host = SignUp("Marker", p => p.stages[0].bestClearingTypeEver = 1);
+        var state = host.Server.State;
+        lock (state) state.Player.achievements.Single(a => a.achievementGuid == 1).achievementValue = 2;
+        var log = new StringWriter(); host.Server.Log = log;
+        OpenStageEnter(host, 1);
+        BeginStage(host, "Stage_001");
+        Assert.True(host.RunUntil(() => View<UI_Dialog>()?.labelTalk.text.Length > 0) && UIStandIn.Tap("objectSkip"));
+        StartPlay(host);
+        StageManager.Instance.PlayForceClear(ScoreType.Legend, true);
+        var quest = AchievementManager.Instance.FindAchievement(1);
+        Assert.True(host.RunUntil(() => quest.complete && View<UI_Victory>() != null));
+        lock (state) Assert.Contains("=> 10059 {\"playerName\":\"Marker\",\"stageGuid\":1}", log.ToString());
+        AchievementManager.Instance.Send_ReciveReward(quest);
+        Assert.True(host.RunUntil(() => quest.reciveReward && state.Player.ItemCount(1) == 500));
+        AchievementManager.Instance.Send_ReciveReward(quest);
+        Assert.True(host.RunUntil(() => Object.FindObjectsOfType<UILabel>().Any(l => l.name == "uiMessageLabel")));
+        Assert.Equal(500, state.Player.ItemCount(1));
+    }
+
     // C9: credits from the options screen load the credit scene, whose CinematicProcessor opens UI_Cinematic; when
     // its cutscene ends the lobby loads again. In stage 2 the stand-in scene's CinematicObj chain runs: its start
     // puts the game camera at the path's start, a dialog plays, and the dialog's end ends the cinematic.

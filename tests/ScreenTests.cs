@@ -110,6 +110,34 @@ public class ScreenTests
         lock (state) Assert.Empty(state.DeviceLinkCodes);   // the issued code is used up
     }
 
+    // D9 across devices: a code made on the first device is checked on a new one (`device new`, its own IDP account), which
+    // signed up (Player3 is a taken name): it shows the first account, and after the link's restart the new device plays it.
+    [Fact]
+    public void D9_DeviceLinkMovesNewDeviceToCodesAccount()
+    {
+        using var host = Lobby("Alpha", out var state);
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnSetting")));
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnNotify_CHangeTabInfo") && UIStandIn.Tap("OnNotify_DeviceLink")));
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnNotify_OrgDevice")) && UIStandIn.Tap("OnNotify_DeviceApple"));
+        Ok(host.RunUntil(() => Label("labelGenCode")?.text.Length == 8));
+        string code = Label("labelGenCode").text;
+        host.Command("device new");
+        Ok(host.RunUntil(() => UIStandIn.Tap("TouchToStart")));
+        Ok(host.RunUntil(() => UIStandIn.Type("inputAccount", "Player3")) && host.RunUntil(() => UIStandIn.Tap("buttonCreate")) && host.RunUntil(() => UIStandIn.Tap("buttonNicknameConfirm")));
+        Ok(host.RunUntil(() => Label("uiMessageLabel")?.text == Message(1311)) && UIStandIn.Tap("OnClickOk"));
+        host.Frames(150);   // the sign-up takes no new name for 2 s after one is sent
+        Ok(UIStandIn.Type("inputAccount", "Beta") && UIStandIn.Tap("buttonCreate"));
+        Ok(host.RunUntil(() => UIStandIn.Tap("buttonNicknameConfirm")));
+        Ok(host.RunUntil(LoginTests.InLobby) && Singleton<PlayDataManager>.Instance.UserData.playerName == "Beta");
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnSetting")));
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnNotify_CHangeTabInfo") && UIStandIn.Tap("OnNotify_DeviceLink")));
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnNotify_NewDevice")) && UIStandIn.Type("inputCode", code) && UIStandIn.Tap("OnNotify_CheckCode"));
+        Ok(host.RunUntil(() => Label("labelPlayerInfo")?.text == "Alpha") && UIStandIn.Tap("OnNotify_DeviceLinkConfirm"));
+        Ok(host.RunUntil(() => Label("uiMessageLabel")?.text == Message(67)) && UIStandIn.Tap("OnClickOk"));
+        Ok(host.RunUntil(() => Application.loadedLevelName == "Title" && UIStandIn.Tap("TouchToStart")));
+        Ok(host.RunUntil(() => LoginTests.InLobby() && Singleton<PlayDataManager>.Instance.UserData.playerName == "Alpha"));
+    }
+
     // B5: Options > language > English: confirmed, it is saved, the title comes back and the lobby
     // menu is in English.
     [Fact]
