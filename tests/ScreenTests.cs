@@ -110,6 +110,34 @@ public class ScreenTests
         lock (state) Assert.Empty(state.DeviceLinkCodes);   // the issued code is used up
     }
 
+    // D9 across devices: a code made on the first device is checked on a new one (`device new`, its own IDP account), which
+    // signed up (Player3 is a taken name): it shows the first account, and after the link's restart the new device plays it.
+    [Fact]
+    public void D9_DeviceLinkMovesNewDeviceToCodesAccount()
+    {
+        using var host = Lobby("Alpha", out var state);
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnSetting")));
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnNotify_CHangeTabInfo") && UIStandIn.Tap("OnNotify_DeviceLink")));
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnNotify_OrgDevice")) && UIStandIn.Tap("OnNotify_DeviceApple"));
+        Ok(host.RunUntil(() => Label("labelGenCode")?.text.Length == 8));
+        string code = Label("labelGenCode").text;
+        host.Command("device new");
+        Ok(host.RunUntil(() => UIStandIn.Tap("TouchToStart")));
+        Ok(host.RunUntil(() => UIStandIn.Type("inputAccount", "Player3")) && host.RunUntil(() => UIStandIn.Tap("buttonCreate")) && host.RunUntil(() => UIStandIn.Tap("buttonNicknameConfirm")));
+        Ok(host.RunUntil(() => Label("uiMessageLabel")?.text == Message(1311)) && UIStandIn.Tap("OnClickOk"));
+        host.Frames(150);   // the sign-up takes no new name for 2 s after one is sent
+        Ok(UIStandIn.Type("inputAccount", "Beta") && UIStandIn.Tap("buttonCreate"));
+        Ok(host.RunUntil(() => UIStandIn.Tap("buttonNicknameConfirm")));
+        Ok(host.RunUntil(LoginTests.InLobby) && Singleton<PlayDataManager>.Instance.UserData.playerName == "Beta");
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnSetting")));
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnNotify_CHangeTabInfo") && UIStandIn.Tap("OnNotify_DeviceLink")));
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnNotify_NewDevice")) && UIStandIn.Type("inputCode", code) && UIStandIn.Tap("OnNotify_CheckCode"));
+        Ok(host.RunUntil(() => Label("labelPlayerInfo")?.text == "Alpha") && UIStandIn.Tap("OnNotify_DeviceLinkConfirm"));
+        Ok(host.RunUntil(() => Label("uiMessageLabel")?.text == Message(67)) && UIStandIn.Tap("OnClickOk"));
+        Ok(host.RunUntil(() => Application.loadedLevelName == "Title" && UIStandIn.Tap("TouchToStart")));
+        Ok(host.RunUntil(() => LoginTests.InLobby() && Singleton<PlayDataManager>.Instance.UserData.playerName == "Alpha"));
+    }
+
     // B5: Options > language > English: confirmed, it is saved, the title comes back and the lobby
     // menu is in English.
     [Fact]
@@ -254,9 +282,9 @@ public class ScreenTests
     }
 
     // D10: Options > account: the signed-up player is linked to the IDP; logging out shows "link",
-    // logging in again (CG_VALRARIX_LOGIN_REQ) finds the IDP already linked to another game account,
+    // logging in again (CG_VALRARIX_LOGIN_REQ) finds the IDP id held by another game account,
     // which is offered for switching; confirming with the typed word links it (CG_VALRARIX_MAPPING_REQ)
-    // and the game restarts at the title.
+    // and the game restarts at the title, playing that account.
     [Fact]
     public void D10_IdpLogoutLoginSwitchAndLink()
     {
@@ -267,20 +295,20 @@ public class ScreenTests
         Ok(host.RunUntil(() => Label("labelVALRARIX_Connect")?.text == text.GetText(3132)));
         Ok(UIStandIn.Tap("OnNotify_VALRARIX"));
         Ok(host.RunUntil(() => Label("labelVALRARIX_Connect").text == text.GetText(3131)));
-        lock (state) state.IdpLinkedAccount = state.Others[2];
+        lock (state) state.Accounts[7] = new StandInServers.PlayerState { userIdx = 7, created = true, playerName = "Other7", lmid = state.Player.lmid };
         Ok(UIStandIn.Tap("OnNotify_VALRARIX"));
-        Ok(host.RunUntil(() => Label("labelUserName")?.text == state.Others[2].playerName));
+        Ok(host.RunUntil(() => Label("labelUserName")?.text == "Other7"));
         Ok(Sent(host, ePacketOpcode.CG_VALRARIX_LOGIN_REQ));
         Ok(UIStandIn.Tap("OnClickYes"));
         Ok(host.RunUntil(() => UIStandIn.Type("inputText", text.GetText(54))));
         Ok(UIStandIn.Tap("OnClickYes"));
         Ok(host.RunUntil(() => Label("uiMessageLabel")?.text == Message(1601)));
-        Ok(Sent(host, ePacketOpcode.CG_VALRARIX_MAPPING_REQ) && state.IdpLinkedAccount == null);
+        Ok(Sent(host, ePacketOpcode.CG_VALRARIX_MAPPING_REQ) && state.Devices.ContainsValue(7));
         Ok(UIStandIn.Tap("OnClickOk"));
         Ok(host.RunUntil(() => Application.loadedLevelName == "Title" && Object.FindObjectOfType<UI_Title>() != null));
         // The next login answers the linked account.
         Ok(host.RunUntil(() => UIStandIn.Tap("TouchToStart")));
-        Ok(host.RunUntil(() => LoginTests.InLobby() && Singleton<PlayDataManager>.Instance.UserData.playerName == "StandInPlayer3"));
+        Ok(host.RunUntil(() => LoginTests.InLobby() && Singleton<PlayDataManager>.Instance.UserData.playerName == "Other7"));
     }
 
 }
