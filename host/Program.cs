@@ -1,4 +1,4 @@
-// Entry point of the start: `dotnet run --project host [-- --no-servers] [--data DIR] [--log] [--dev] [--scene NAME]`.
+// Entry point of the start: `dotnet run --project host [-- --no-servers] [--data DIR] [--log] [--dev] [--scene NAME] [--round SECONDS]`.
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
@@ -12,6 +12,8 @@ public static class Program
         using var host = new GameHost(d >= 0 && d + 1 < args.Length ? args[d + 1] : null, servers);
         if (Array.IndexOf(args, "--log") >= 0) UnityEngine.StandIn.EngineLoop.Log = Console.Out;
         if (Array.IndexOf(args, "--dev") >= 0) host.Developer();
+        int r = Array.IndexOf(args, "--round");
+        if (r >= 0 && r + 1 < args.Length && host.Server != null) lock (host.Server.State) host.Server.State.RoundSecs = int.Parse(args[r + 1]);
         int s = Array.IndexOf(args, "--scene");
         host.Start(s >= 0 && s + 1 < args.Length ? args[s + 1] : null);
         host.FrameDelayMs = 10;

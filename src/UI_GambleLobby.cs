@@ -26,6 +26,8 @@ public class UI_GambleLobby : UIBase
 
 	public void Initialize()
 	{
+		// Entering asks for the score-challenge data (as UI_BossLobby does); its reply redraws this screen.
+		Singleton<GambleManager>.Instance.SendGambleDataReq();
 		SetVisibleSubUI(true);
 		RefreshGambleLobby();
 	}

@@ -76,13 +76,14 @@ public class ModeTests
     static string Message(int id) => Singleton<GameDataManager>.Instance.messageDataHandler.GetMessage(id);
     static string ShownMessage() { var m = Object.FindObjectsOfType<UI_MessageBox>().FirstOrDefault(x => x.gameObject.activeInHierarchy); return m == null ? null : m.uiMessageLabel.text; }
 
-    // C4: the barracks equip the knight (dragged onto the first hero slot) and closing sends the slots; the knight's level-up checks stones (too few: message 124), then
-    // rubies, asks, and sends LEVEL_MAX_UP; the league ranking shows.
+    // C4: the barracks equip the knight (dragged onto the first hero slot) and closing sends the slots; the knight's level-up is refused
+    // short of its level's exp (message 139) until a mailed card of the held knight adds that exp (DefUnitLevelData); it then checks stones
+    // (too few: message 124), then rubies, asks, and sends LEVEL_MAX_UP, which spends the exp; the league ranking shows.
     [Fact]
     public void CastleDefenseBarracksRankingAndLevelUp()
     {
         using var host = ToMode("OnClickCastleDefenseEnter", GameModeLobby.LobbyMode.CastleDefenseLobby, out var state, heroSlot: 0,
-            more: p => { p.leagueNo = 1; p.defGrade = 1; p.cdScore = 777; p.units.First(u => u.unitNo == 1).exp = 100; });
+            more: p => { p.leagueNo = 1; p.defGrade = 1; p.cdScore = 777; });
         Assert.True(Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_TOTAL_RANKING_INFO_REQ));
         Assert.True(UIStandIn.Tap("OnClickRanking"));
         Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_CastleDefenseRanking>() != null));
@@ -93,6 +94,12 @@ public class ModeTests
         PlaceKnight(host, "OnClickBarracks");
         Assert.True(UIStandIn.Tap("Active_1"));
         host.Frames(30);
+        Assert.True(UIStandIn.Tap("btnLevelupRuby"));
+        Assert.Contains(Object.FindObjectsOfType<UILabel>(), l => l.text == Message(139) && l.GetComponentInParent<UI_InstantMessage>() != null);
+        long mail; lock (state) mail = state.AddMail(1, 201, 1).mail_idx;   // the knight's card (ItemData 201)
+        Singleton<NetManager>.Instance.SendPacket(ePacketOpcode.CG_MAIL_READ_REQ, ePacketOpcode.GC_MAIL_READ_RES, new cCG_MAIL_READ_REQ { mailIdx = mail });
+        Assert.True(host.RunUntil(() => Singleton<NetDataManager>.Instance.CastleDefense.unitArray.First(u => u != null && u.unitNo == 1).exp == 100));
+        host.Frames(10);
         Assert.True(UIStandIn.Tap("btnLevelupStone"));
         host.Frames(10);
         Assert.Equal(Message(124), ShownMessage());
@@ -105,7 +112,8 @@ public class ModeTests
         host.Frames(30);
         lock (state) Assert.Equal(990, state.Player.ruby);
         // The reply is applied: the new level cap and the ruby left.
-        Assert.Equal(2, Singleton<NetDataManager>.Instance.CastleDefense.unitArray.First(u => u != null && u.unitNo == 1).levelMax);
+        var knight = Singleton<NetDataManager>.Instance.CastleDefense.unitArray.First(u => u != null && u.unitNo == 1);
+        Assert.Equal((2, 2, 0), ((int)knight.level, (int)knight.levelMax, knight.exp));
         Assert.Equal(990, Singleton<PlayDataManager>.Instance.UserData.ruby);
         Assert.True(UIStandIn.Tap("CastleDefenseUnitGrowth/OnNotify_Close")); host.Frames(10);
         Assert.True(UIStandIn.Tap("UnitInfoSimpleView/OnNotify_Close")); host.Frames(10);
@@ -145,7 +153,7 @@ public class ModeTests
         host.Frames(60);
         Assert.True(UIStandIn.Tap("objRewardButton"));
         Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_GET_REWARD_REQ) && Object.FindObjectOfType<UI_RewardPopup>() != null));
-        int league = Singleton<GameDataManager>.Instance.DefLeagueDataHandler.FindLeagueReward(1, 1);   // grade 1, rank 1
+        int league = Singleton<GameDataManager>.Instance.DefLeagueDataHandler.FindLeagueReward(1, 4);   // grade 1, rank 4: three other players scored more than 777
         Assert.True(league > 0);
         lock (state) Assert.Equal(990 + league, state.Player.ruby);
     }
@@ -186,6 +194,14 @@ public class ModeTests
         Assert.True(Singleton<StageManager>.Instance.StagePlayGiveUp);
         Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_FINISH_REQ) && Object.FindObjectOfType<UI_CastleDefenseResult>() != null));
         host.Frames(30);
+        // The first finish places the player in the league, from below the other players (rank 4) to below the two who scored more (rank 3);
+        // the cleared wave's stone (DefWaveData) and the first weekly step (10 % of DefWeeklyTotalDefault: a stone and a sword) are gained.
+        var cd = Singleton<NetDataManager>.Instance.CastleDefense;
+        Assert.Equal((4L, 3L, 1L), (cd.beforeRank, cd.afterRank, cd.leagueNo));
+        Assert.Equal(string.Format(Singleton<GameDataManager>.Instance.textDataHandler.GetText(31000), "1"), Object.FindObjectOfType<UI_CastleDefenseResult>().labelRankChanged.text);
+        Assert.Equal(new[] { (5, 1), (5, 1), (4, 1) }, cd.gainedItemArray.Select(i => (i.itemGuid, i.itemCount)));
+        Assert.Equal(new[] { 5, 4 }, cd.gainedWeekAccumulateItemList.Select(i => i.itemGuid));
+        lock (state) state.Player.defSword = 0;   // the step's sword spent
         Assert.True(UIStandIn.Tap("OnOk"));
         Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.CastleDefenseLobby)));
         host.Frames(30);
@@ -350,10 +366,10 @@ public class ModeRuleTests
         Assert.InRange(gm.GetRemainGambleCloseTime(), 599f, 600.01f);
         Assert.False(gm.IsCalculationTime());
         Assert.Equal(0f, gm.GetRemainCalculationTime());
-        gm.SetGambleNextCalTime(window - 100);
+        gm.SetGambleNextCalTime(window - 10);
         Assert.True(gm.IsCalculationTime());
         Assert.Equal(0f, gm.GetRemainGambleCloseTime());
-        Assert.InRange(gm.GetRemainCalculationTime(), window - 101f, window - 99.99f);
+        Assert.InRange(gm.GetRemainCalculationTime(), window - 11f, window - 9.99f);
         gm.SetGambleNextStartTime(30);
         Assert.InRange(gm.GetRemainGambleNextStartTime(), 29f, 30.01f);
 

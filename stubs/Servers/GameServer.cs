@@ -114,7 +114,7 @@ namespace StandInServers
                 // A resend after the client's 10 s timeout gets the same answer again, not a second purchase.
                 if (last.reply != null && last.op == op && last.body == json && op != 10001 && op != 10003 && op != 10066) return last.reply;
                 var req = new Req(json);
-                Regenerate();
+                Regenerate(); EndRounds();
                 JsonObject body;
                 if (handlers.TryGetValue(op, out var h)) body = JsonSerializer.SerializeToNode(h(req), Opts).AsObject();
                 else body = new JsonObject { ["resultCode"] = 2 };
@@ -173,6 +173,26 @@ namespace StandInServers
         int ScrollLeft => Left(P.scroll, P.scrollRegenFrom, ScrollInterval, Const("Currency", "MaxScroll"));
         int SwordLeft => Left(P.defSword, P.defSwordRegenFrom, SwordInterval, Const("Currency", "MaxDefSword"));
 
+        // ---- weekly rounds: they end by the clock; a mode the player played in the round that ended is due its reward
+        // (needCal) until it is taken, and the week's castle-defense total starts again ----
+        void EndRounds()
+        {
+            var now = ServerClock.Now;
+            if (State.RoundStart == default) State.RoundStart = now;
+            int ended = (int)((now - State.RoundStart).TotalSeconds / Math.Max(1, State.RoundSecs));
+            if (ended <= 0) return;
+            State.RoundStart = State.RoundStart.AddSeconds((double)ended * State.RoundSecs); State.RoundNo += ended;
+            P.cdNeedCal |= P.cdRank > 0; P.gambleNeedCal |= P.gambleRank > 0;
+            for (int m = 1; m <= 2; m++) P.bossNeedCal[m] |= P.bossBestClearTime[m] > 0;
+            P.weekTotalScore = 0;
+        }
+        long RoundLeft => Math.Max(0, (long)Math.Ceiling((State.RoundStart.AddSeconds(State.RoundSecs) - ServerClock.Now).TotalSeconds));
+        // The round's row of a table that rotates (DefWeeklyBuffData, DefWeeklyBuffRaceData, BossAttackRotationData of a boss type).
+        int Rotation(IEnumerable<Dictionary<string, string>> rows) { var l = rows.ToList(); return l.Count == 0 ? 0 : DataTables.Int(l[State.RoundNo % l.Count], "id"); }
+        int WeekBuff() => P.weekBuffID != 0 ? P.weekBuffID : Rotation(State.Tables.Rows("DefWeeklyBuffData"));
+        int WeekBuffRace() => P.weekBuffRaceID != 0 ? P.weekBuffRaceID : Rotation(State.Tables.Rows("DefWeeklyBuffRaceData"));
+        int BossRotation(int mode) => Rotation(State.Tables.Rows("BossAttackRotationData").Where(r => DataTables.Str(r, "bosstype") == (mode == 2 ? "BossModeType_Scenario" : "BossModeType_Original")));
+
         // ---- pieces of the replies, built from the state ----
         object Inventory() => new { scenarioItemInfoList = P.ItemList() };
         object Self(long rank, long score, int wave) => new { userIdx = P.userIdx, playerName = P.playerName, rank, wave, score, userPortraitGuid = P.userPortraitGuid };
@@ -190,6 +210,9 @@ namespace StandInServers
         object GameFriend(OtherUser o) => new { userIdx = o.userIdx, playerName = o.playerName, portraitGuid = o.userPortraitGuid, totalClearingResultMark = o.stages.Sum(s => s.bestClearingTypeEver), remainingSecsForSendingGift = GiftWait(o.giftSentAt) };
         // The week's castle-defense map (DefRotationMapData) and the score-challenge stage (StageData's Bonus row) when the state names none.
         int CdStage() => P.cdStageNo != 0 ? P.cdStageNo : DataTables.Int(State.Tables.Row("DefRotationMapData", 1), "stageid");
+        int StoneGuid() => DataTables.Int(State.Tables.Rows("ItemData").FirstOrDefault(x => DataTables.Str(x, "type") == "TranscendentalStone"), "id");
+        // The week's castle-defense total counts against a base that the score does not move (GameConstant's DefWeeklyTotalDefault).
+        long WeekBase() => P.weekTotalBaseScore > 0 ? P.weekTotalBaseScore : Math.Max(1, Const("CastleDefense", "DefWeeklyTotalDefault"));
         int GambleStage() => P.gambleStageGuid != 0 ? P.gambleStageGuid : DataTables.Int(State.Tables.Rows("StageData").FirstOrDefault(r => DataTables.Str(r, "stagetype") == "Bonus"), "id");
         // A boss round's reward groups: the rotation row's two record times (BossAttackRotationData, seconds) and everyone else.
         object[] BossGroups(int rotation)
@@ -211,11 +234,14 @@ namespace StandInServers
             return 0;
         }
         // The score challenge's week: the only ranked player is in the top 1 %; the reward groups are the client's grade
-        // bounds (GambleManager: top 1, 3, 5, 30, 70, 100 %), each with the lowest best score in it, and the top group
-        // takes the week's pot of entrance fees.
+        // bounds (GambleManager: top 1, 3, 5, 30, 70, 100 %), each with the lowest best score in it. A percent falls in the
+        // group the client's rule gives (GambleManager.GetRewardGradeByPercent: the smallest bound above it, else the
+        // largest), and the week's pot of entrance fees goes to the group of the best ranked percent.
         int GamblePercent() => P.gambleRank > 0 ? 1 : 0;
-        (int percent, long score, long ruby)[] GambleGroupValues() => new[] { 1, 3, 5, 30, 70, 100 }
-            .Select(b => (b, GamblePercent() > 0 ? P.gambleBestScore : 0L, b == 1 ? P.gambleAccumulatedRuby : 0L)).ToArray();
+        static readonly int[] GambleBounds = { 1, 3, 5, 30, 70, 100 };
+        static int GambleGroup(int percent) => GambleBounds.Where(b => b > percent).DefaultIfEmpty(GambleBounds.Max()).Min();
+        (int percent, long score, long ruby)[] GambleGroupValues() => GambleBounds
+            .Select(b => (b, GamblePercent() > 0 ? P.gambleBestScore : 0L, b == GambleGroup(1) ? P.gambleAccumulatedRuby : 0L)).ToArray();
         object[] GambleGroups() => GambleGroupValues().Select(g => (object)new { percent = g.percent, score = g.score, ruby = g.ruby, itemGuid = 0, itemCount = 0 }).ToArray();
         // A stage's first clear opens the heroes its StageData row names (newheroopen: hero-card items).
         void FirstClear(int stageGuid)
@@ -286,7 +312,7 @@ namespace StandInServers
                 for (int g = 1; g <= V("stage"); g++) { var s = P.Stage(g); if (s == null) P.stages.Add(s = new UnlockedStage { stageGuid = g }); if (g < V("stage") && s.bestClearingTypeEver == 0) { s.bestClearingTypeEver = 1; FirstClear(g); } }
                 for (int i = 0; i < V("testMailCount"); i++) State.AddMail(1, 0, 0, "GM", "test mail");
                 var it = T("item_info").Split(',').Select(x => int.TryParse(x.Trim(), out int n) ? n : 0).ToArray();
-                if (it.Length == 2 && it[0] != 0) P.items[it[0]] = it[1];
+                if (it.Length == 2 && it[0] != 0) State.Grant(it[0], it[1] - P.ItemCount(it[0]), null);   // filed by its ItemData type; an inventory item gets the count
                 var ul = T("unit_level_info").Split(',').Select(x => int.TryParse(x.Trim(), out int n) ? n : 0).ToArray();
                 if (ul.Length == 2) { var u = P.units.FirstOrDefault(x => x.unitNo == ul[0]); if (u == null) P.units.Add(u = new CastleDefenseUnit { unitNo = ul[0] }); u.level = (short)ul[1]; u.levelMax = Math.Max(u.levelMax, u.level); }
                 if (V("achievement_no") != 0) { var a = P.achievements.FirstOrDefault(x => x.achievementGuid == V("achievement_no")); if (a == null) P.achievements.Add(a = new AchievementInfo { achievementGuid = (int)V("achievement_no") }); a.achievementValue = (int)V("achievement_value"); }
@@ -294,6 +320,14 @@ namespace StandInServers
                 if (F("bSetAchievementAll")) foreach (var a in P.achievements) a.bDone = true;
                 if (F("bFriendReset")) foreach (var o in State.Others) o.gameFriend = o.requester = o.requested = false;
                 if (F("bResetMailGiftTime")) foreach (var o in State.Others) o.giftSentAt = o.scrollRequestedAt = DateTime.MinValue;
+                // Every castle-defense unit's card (DefItemBox) that many times; castle defense's reward due; the records of the rankings
+                // cleared; the gacha's free ticket there again; those players the Facebook friends.
+                if (V("defUnitAllCount") > 0) foreach (var row in State.Tables.Rows("ItemData").Where(x => DataTables.Str(x, "type") == "DefItemBox")) State.Grant(DataTables.Int(row, "id"), (int)V("defUnitAllCount"), null);
+                if (F("bSetDefenseRewardFlag")) P.cdNeedCal = true;
+                if (F("bRankingReset")) { P.cdScore = P.cdRank = P.gambleBestScore = P.gambleRank = 0; P.cdWave = 0; P.bossBestClearTime = new int[4]; }
+                if (F("bResetGachaTicketUseTime")) P.gachaFreeTicket = Math.Max(P.gachaFreeTicket, 1);
+                var fb = c.ValueKind == JsonValueKind.Object && c.TryGetProperty("facebookUserIdxs", out var l) && l.ValueKind == JsonValueKind.Array ? l.EnumerateArray().Select(e => (long)e.GetDouble()).ToList() : null;
+                if (fb != null) foreach (var o in State.Others) o.facebookFriend = fb.Contains(o.userIdx);
                 return new { cheat = JsonNode.Parse(c.ValueKind == JsonValueKind.Object ? c.GetRawText() : "{}") };
             };
             h[10022] = r => new { resultMessage = "ok", commandName = r.S("develCommandLine").Split(' ')[0], finalData = "" };
@@ -369,20 +403,20 @@ namespace StandInServers
             h[10009] = r => new
             {
                 leagueNo = P.leagueNo, defGrade = P.defGrade, needCal = P.cdNeedCal, rank = P.cdRank, score = P.cdScore, wave = P.cdWave, stageNo = CdStage(),
-                weekBuffRaceID = P.weekBuffRaceID, weekBuffID = P.weekBuffID, remainNextCalSecs = 7L * 86400, unitList = P.units, itemList = P.ItemList(),
-                legionLevel = P.legionLevel, legionExp = P.legionExp, legionGrade = P.legionGrade, remainNextWeekCalSecs = 7L * 86400,
-                weekTotalScore = P.weekTotalScore, weekTotalBaseScore = P.weekTotalBaseScore, defLeagueCode = P.defLeagueCode, openedDefGrades = P.openedDefGrades,
+                weekBuffRaceID = WeekBuffRace(), weekBuffID = WeekBuff(), remainNextCalSecs = RoundLeft, unitList = P.units, itemList = P.ItemList(),
+                legionLevel = P.legionLevel, legionExp = P.legionExp, legionGrade = P.legionGrade, remainNextWeekCalSecs = RoundLeft,
+                weekTotalScore = P.weekTotalScore, weekTotalBaseScore = WeekBase(), defLeagueCode = P.defLeagueCode, openedDefGrades = P.openedDefGrades,
             };
             h[10011] = r => new
             {
                 needCal = P.gambleNeedCal, canPlay = P.gambleCanPlay, rank = P.gambleRank, bestScore = P.gambleBestScore, stageGuid = GambleStage(),
-                accumulatedRuby = P.gambleAccumulatedRuby, remainNextCalSecs = 7L * 86400, remainNextStartSecs = 0L, percent = (long)GamblePercent(), rewardRuby = 0L,
+                accumulatedRuby = P.gambleAccumulatedRuby, remainNextCalSecs = RoundLeft, remainNextStartSecs = 0L, percent = (long)GamblePercent(), rewardRuby = 0L,
                 rewardItemGuid = 0, rewardItemCount = 0, groupList = GambleGroups(),
             };
             h[10013] = r => new
             {
-                leagueNumber = 1, remainingTimeForNextOpenInSecs = 7 * 86400, originalBossRotationGuid = 1, scenarioBossRotationGuid = 1,
-                originalRewardGroupList = BossGroups(1), scenarioRewardGroupList = BossGroups(2), needCalOriginalBoss = P.bossNeedCal[1], needCalScenarioBoss = P.bossNeedCal[2],
+                leagueNumber = 1, remainingTimeForNextOpenInSecs = (int)RoundLeft, originalBossRotationGuid = BossRotation(1), scenarioBossRotationGuid = BossRotation(2),
+                originalRewardGroupList = BossGroups(BossRotation(1)), scenarioRewardGroupList = BossGroups(BossRotation(2)), needCalOriginalBoss = P.bossNeedCal[1], needCalScenarioBoss = P.bossNeedCal[2],
                 originalBossLeagueGradeGuid = 1, scenarioBossLeagueGradeGuid = 1, originalBossBestClearTime = P.bossBestClearTime[1], scenarioBossBestClearTime = P.bossBestClearTime[2],
                 originalRank = P.bossBestClearTime[1] > 0 ? 1L : 0L, scenarioRank = P.bossBestClearTime[2] > 0 ? 1L : 0L, originalTotalUserCount = 1L, scenarioTotalUserCount = 1L,
                 deckUnitInfoList = P.bossDeck, bossTicket = P.bossTicket,
@@ -391,8 +425,8 @@ namespace StandInServers
             {
                 scroll = P.scroll, remainingTimeForNextScrollInSecs = ScrollLeft, defSword = P.defSword, remainingTimeForNextDefSwordInSecs = SwordLeft,
                 contentActivationList = P.contentActivationList, castleDefenceNeedCal = P.cdNeedCal, castleDefenseRank = P.cdRank, castleDefenseStageNo = CdStage(),
-                weekBuffRaceID = P.weekBuffRaceID, weekBuffID = P.weekBuffID, remainNextCalSecs = 7L * 86400, legionLevel = P.legionLevel, legionExp = P.legionExp,
-                legionGrade = P.legionGrade, needCalGamble = P.gambleNeedCal, canPlayGamble = P.gambleCanPlay, remainNextCalGambleSecs = 7L * 86400, remainNextStartGambleSecs = 0L,
+                weekBuffRaceID = WeekBuffRace(), weekBuffID = WeekBuff(), remainNextCalSecs = RoundLeft, legionLevel = P.legionLevel, legionExp = P.legionExp,
+                legionGrade = P.legionGrade, needCalGamble = P.gambleNeedCal, canPlayGamble = P.gambleCanPlay, remainNextCalGambleSecs = RoundLeft, remainNextStartGambleSecs = 0L,
             };
 
             // ---- achievements ----
@@ -661,20 +695,44 @@ namespace StandInServers
             };
 
             // ---- castle defense ----
-            object Members() => new[] { Self(Math.Max(1, P.cdRank), P.cdScore, P.cdWave) };
-            h[11000] = r => P.defSword <= 0 ? Err(1001) /* CASTLE_DEFENSE_NOT_ENOUGH_SWORD */ : new { finalDefSword = --P.defSword, remainingTimeForNextDefSwordInSecs = SwordLeft, castleDefenseStageNo = CdStage(), weekBuffRaceID = P.weekBuffRaceID, weekBuffID = P.weekBuffID, defGrade = P.defGrade, defLeagueCode = P.defLeagueCode };
+            // The league: the player beside the stand-in's other players, ranked by the round's best score.
+            long Rank(long score) => 1 + State.Others.Count(o => o.cdScore > score) + (P.cdScore > score ? 1 : 0);
+            object[] Members() => P.leagueNo <= 0 ? new object[0] : State.Others.Select(o => (object)new { userIdx = o.userIdx, playerName = o.playerName, rank = Rank(o.cdScore), wave = o.cdWave, score = o.cdScore, userPortraitGuid = o.userPortraitGuid })
+                .Prepend(Self(Rank(P.cdScore), P.cdScore, P.cdWave)).ToArray();
+            // The week's total reaches the DefWeeklyTotalData steps at their percent of the base.
+            List<Dictionary<string, string>> Steps(long total) => State.Tables.Rows("DefWeeklyTotalData").Where(x => DataTables.Int(x, "percent") <= total * 100 / WeekBase()).ToList();
+            h[11000] = r => P.defSword <= 0 ? Err(1001) /* CASTLE_DEFENSE_NOT_ENOUGH_SWORD */ : new { finalDefSword = --P.defSword, remainingTimeForNextDefSwordInSecs = SwordLeft, castleDefenseStageNo = CdStage(), weekBuffRaceID = WeekBuffRace(), weekBuffID = WeekBuff(), defGrade = P.defGrade, defLeagueCode = P.defLeagueCode };
             h[11002] = r =>
             {
                 long score = r.L("score"), before = P.cdScore; int wave = r.I("wave");
+                // The first finish places the player in a league of the first grade that both DefLeagueData and CombatGradeData hold.
+                if (P.leagueNo <= 0)
+                {
+                    P.leagueNo = 1; P.defLeagueCode = "1";
+                    P.defGrade = DataTables.Int(State.Tables.Rows("DefLeagueData").FirstOrDefault(x => State.Tables.Row("CombatGradeData", DataTables.Int(x, "id")) != null), "id");
+                    if (!P.openedDefGrades.Contains(P.defGrade)) P.openedDefGrades.Add(P.defGrade);
+                }
+                long beforeRank = Rank(before);
                 bool renewal = score > P.cdScore;
                 if (renewal) { P.cdScore = score; P.cdWave = wave; }
-                P.cdRank = 1; P.weekTotalScore += score; P.weekTotalBaseScore += score;
+                P.cdRank = Rank(P.cdScore);
+                // The waves cleared earn their DefWaveData stones (the TranscendentalStone item); each weekly step reached now earns its
+                // reward items, one of each.
+                var gained = new List<ItemInfo>(); var units = new List<CastleDefenseUnit>();
+                int stones = State.Tables.Rows("DefWaveData").Where(x => DataTables.Int(x, "waveid") < wave).Sum(x => DataTables.Int(x, "stone"));
+                if (stones > 0) State.Grant(StoneGuid(), stones, gained, units);
+                var old = Steps(P.weekTotalScore);
+                P.weekTotalScore += score;
+                var reached = Steps(P.weekTotalScore).Where(x => !old.Contains(x)).ToList();
+                var week = reached.SelectMany(x => DataTables.Str(x, "reward").Split(';')).Select(x => new ItemInfo { itemGuid = int.TryParse(x, out int n) ? n : 0, itemCount = 1 }).Where(x => x.itemGuid != 0).ToList();
+                foreach (var x in week) { State.Grant(x.itemGuid, 1, null, units); gained.Add(x); }
                 return new
                 {
-                    needCal = P.cdNeedCal, score, wave = (short)wave, weekTotalScore = P.weekTotalScore, weekTotalBaseScore = P.weekTotalBaseScore, weekTotalPercent = 0,
-                    lastWeekTotalRewardStep = 0L, weekTotalRewardStepList = new int[0], beforeRank = 1L, beforeRankScore = before, afterRank = 1L, afterRankScore = P.cdScore,
+                    needCal = P.cdNeedCal, score, wave = (short)wave, weekTotalScore = P.weekTotalScore, weekTotalBaseScore = WeekBase(), weekTotalPercent = (int)Math.Min(100, P.weekTotalScore * 100 / WeekBase()),
+                    lastWeekTotalRewardStep = (long)old.Select(x => DataTables.Int(x, "step")).DefaultIfEmpty(0).Max(), weekTotalRewardStepList = reached.Select(x => DataTables.Int(x, "step")).ToArray(),
+                    beforeRank, beforeRankScore = before, afterRank = P.cdRank, afterRankScore = P.cdScore,
                     finalDefSword = P.defSword, remainingTimeForNextDefSwordInSecs = SwordLeft, bRenewalRecord = renewal, victimUserIdxList = r.A("victimUserIdxList").Select(e => (long)e.GetDouble()).ToArray(),
-                    gainedItemList = new object[0], gainedWeekAccumulateItemList = new object[0], gainedUnitList = new object[0], finalItemList = P.ItemList(), userList = Members(),
+                    gainedItemList = gained, gainedWeekAccumulateItemList = week, gainedUnitList = units, finalItemList = P.ItemList(), userList = Members(),
                 };
             };
             h[11004] = r =>
@@ -682,9 +740,11 @@ namespace StandInServers
                 if (!P.cdNeedCal) return Err(1000); // CASTLE_DEFENSE_NEED_NOT_CALCULATE
                 P.cdNeedCal = false;
                 // The league's reward for the rank, as the client reads DefLeagueData: r1..r8 of the player's grade (past 8: r8).
-                long rank = P.cdScore > 0 ? Math.Max(1, P.cdRank) : 0;
+                long rank = P.cdScore > 0 ? Rank(P.cdScore) : 0;
                 if (rank > 0) P.ruby += DataTables.Int(State.Tables.Row("DefLeagueData", P.defGrade), "r" + Math.Min(rank, 8));
-                return new { rank, rankScore = P.cdScore, totalUserCount = 1L, wave = P.cdWave, finalRuby = P.ruby, finalDefSword = P.defSword, remainingTimeForNextDefSwordInSecs = SwordLeft, bRewardMail = false };
+                var res = new { rank, rankScore = P.cdScore, totalUserCount = (long)Members().Length, wave = P.cdWave, finalRuby = P.ruby, finalDefSword = P.defSword, remainingTimeForNextDefSwordInSecs = SwordLeft, bRewardMail = false };
+                P.cdScore = P.cdRank = 0; P.cdWave = 0;   // the next round starts from no record
+                return res;
             };
             h[11006] = r => new { userList = Members() };
             h[11008] = r =>
@@ -707,14 +767,18 @@ namespace StandInServers
             {
                 var u = P.units.FirstOrDefault(x => x.unitNo == r.I("unitNo"));
                 if (u == null) return Err(1006);   // CASTLE_DEFENSE_UNIT_NOT_EXIST
+                // The client's rules (CastleDefenseManager.IsValidLevelUp_Error): at most one level short of the cap, below
+                // GameConstant's DefUnitMaxLevel, and the level's exp reached, which the new level spends.
+                int need = State.UnitLevelExp(u.unitNo, u.level);
+                if (u.level + 1 < u.levelMax || u.level >= Const("CastleDefense", "DefUnitMaxLevel") || u.exp < need) return Err(1009); // CASTLE_DEFENSE_LEVEL_MAX_FULL
                 // The cost of the next level (DefUnitLevelUpData) in rubies or in level-up stones (the TranscendentalStone item).
                 var cost = State.Tables.Rows("DefUnitLevelUpData").FirstOrDefault(x => DataTables.Int(x, "lv") == u.level + 1);
                 int ruby = r.B("bUseRuby") ? DataTables.Int(cost, "ruby") : 0, stones = r.B("bUseRuby") ? 0 : DataTables.Int(cost, "stone");
-                int stoneGuid = DataTables.Int(State.Tables.Rows("ItemData").FirstOrDefault(x => DataTables.Str(x, "type") == "TranscendentalStone"), "id");
+                int stoneGuid = StoneGuid();
                 if (P.ruby < ruby) return Err(1010);                 // CASTLE_DEFENSE_NOT_ENOUGH_RUBY
                 if (P.ItemCount(stoneGuid) < stones) return Err(1011); // CASTLE_DEFENSE_NOT_ENOUGH_STONE
                 P.ruby -= ruby; P.AddItem(stoneGuid, -stones);
-                u.levelMax++;
+                u.exp -= need; u.level++; u.levelMax++;
                 return new { unitInfo = u, usedRuby = (long)ruby, finalRuby = P.ruby, stoneItem = new ItemInfo { itemGuid = stoneGuid, itemCount = P.ItemCount(stoneGuid) }, legionLevel = P.legionLevel, legionExp = P.legionExp, legionGrade = P.legionGrade };
             };
             h[11016] = r => { P.cdTutorialFinished = true; return new { }; };
@@ -739,9 +803,12 @@ namespace StandInServers
             {
                 if (!P.gambleNeedCal) return Err(1050); // GAMBLE_NEED_NOT_CALCULATE
                 P.gambleNeedCal = false;
-                long reward = GambleGroupValues().Where(g => GamblePercent() > 0 && g.percent >= GamblePercent()).Select(g => g.ruby).FirstOrDefault();
+                int percent = GamblePercent();
+                long reward = GambleGroupValues().Where(g => percent > 0 && g.percent == GambleGroup(percent)).Select(g => g.ruby).FirstOrDefault();
                 P.ruby += reward; P.gambleAccumulatedRuby -= reward;
-                return new { rank = P.gambleRank, rankScore = P.gambleBestScore, totalUserCount = 1L, finalRuby = P.ruby, percent = GamblePercent(), rewardRuby = reward, rewardItemGuid = 0, rewardItemCount = 0, bRewardMail = false, finalItemList = P.ItemList() };
+                var res = new { rank = P.gambleRank, rankScore = P.gambleBestScore, totalUserCount = 1L, finalRuby = P.ruby, percent, rewardRuby = reward, rewardItemGuid = 0, rewardItemCount = 0, bRewardMail = false, finalItemList = P.ItemList() };
+                P.gambleRank = P.gambleBestScore = P.gambleLastScore = 0;   // the next round starts from no record
+                return res;
             };
 
             // ---- boss ----
@@ -751,7 +818,14 @@ namespace StandInServers
             {
                 int t = r.I("clearTimeInMillisecs"), m = P.bossMode, best = P.bossBestClearTime[m];
                 if (t > 0 && (best == 0 || t < best)) P.bossBestClearTime[m] = t;
-                return new { clearTimeInMillisecs = t, gainedRuby = 0L, finalRuby = P.ruby, gainedItemGuid = 0, gainedItemCount = 0, finalInventoryInfo = Inventory(), oldRanking = best > 0 ? 1L : 0L, newRanking = 1L, totalRankingUserCount = 1L };
+                // A clear earns the reward of the tier its time reaches (the rotation row's recordtime1, recordtime2 in seconds,
+                // else the third); with no record there is no rank.
+                var row = State.Tables.Row("BossAttackRotationData", BossRotation(m));
+                int tier = t <= 0 ? 0 : t <= DataTables.Int(row, "recordtime1") * 1000 ? 1 : t <= DataTables.Int(row, "recordtime2") * 1000 ? 2 : 3;
+                int item = DataTables.Int(row, "rewardid" + tier), count = DataTables.Int(row, "rewardamount" + tier);
+                long ruby = P.ruby, rank = P.bossBestClearTime[m] > 0 ? 1 : 0;
+                if (tier > 0) State.Grant(item, count, null);
+                return new { clearTimeInMillisecs = t, gainedRuby = P.ruby - ruby, finalRuby = P.ruby, gainedItemGuid = item, gainedItemCount = count, finalInventoryInfo = Inventory(), oldRanking = best > 0 ? 1L : 0L, newRanking = rank, totalRankingUserCount = rank };
             };
             h[12004] = r =>
             {
@@ -763,7 +837,7 @@ namespace StandInServers
                 var row = State.Tables.Row("BossAttackRankingRewardData", 1);
                 int percent = P.bossBestClearTime[m] > 0 ? 1 : 0;
                 long gained = percent == 0 ? 0 : DataTables.Int(row, percent <= DataTables.Int(row, "r1end") ? "r1" : percent <= DataTables.Int(row, "r2end") ? "r2" : "r3");
-                P.ruby += gained;
+                P.ruby += gained; P.bossBestClearTime[m] = 0;   // the next round starts from no record
                 return new { bossModeType = m, gainedRuby = gained, isRewardSentToMailbox = false, finalRuby = P.ruby };
             };
             h[12006] = r =>

@@ -38,6 +38,7 @@ namespace StandInServers
         public List<UnlockedStage> stages = new List<UnlockedStage>();
         public DateTime giftSentAt = DateTime.MinValue, scrollRequestedAt = DateTime.MinValue;
         public int noticeType; public long noticeValue, noticeValue2;   // the friend's news (SocialNewsData id), 0 = none
+        public long cdScore; public int cdWave;   // the best castle-defense score and wave of the round (the player's league)
     }
 
     public class PlayerState
@@ -151,9 +152,9 @@ namespace StandInServers
         public List<OtherUser> Others = new List<OtherUser>
         {
             // Friend1 has news (type 1, value 3); Friend4 is a game friend who is not on Facebook.
-            new OtherUser { userIdx = 1001, playerName = "StandInFriend1", userPortraitGuid = 1, facebookFriend = true, gameFriend = true, stages = { new UnlockedStage { stageGuid = 1, highestScore = 1200 } }, noticeType = 1, noticeValue = 3 },
-            new OtherUser { userIdx = 1002, playerName = "StandInFriend2", userPortraitGuid = 2, facebookFriend = true, gameFriend = true },
-            new OtherUser { userIdx = 1003, playerName = "StandInPlayer3", userPortraitGuid = 3 },
+            new OtherUser { userIdx = 1001, playerName = "StandInFriend1", userPortraitGuid = 1, facebookFriend = true, gameFriend = true, stages = { new UnlockedStage { stageGuid = 1, highestScore = 1200 } }, noticeType = 1, noticeValue = 3, cdScore = 8000, cdWave = 4 },
+            new OtherUser { userIdx = 1002, playerName = "StandInFriend2", userPortraitGuid = 2, facebookFriend = true, gameFriend = true, cdScore = 3000, cdWave = 2 },
+            new OtherUser { userIdx = 1003, playerName = "StandInPlayer3", userPortraitGuid = 3, cdScore = 1000, cdWave = 1 },
             new OtherUser { userIdx = 1004, playerName = "StandInFriend4", userPortraitGuid = 4, gameFriend = true },
         };
         public Dictionary<string, DateTime> DeviceLinkCodes = new Dictionary<string, DateTime>();
@@ -161,6 +162,10 @@ namespace StandInServers
         public Dictionary<string, ItemInfo> Coupons = new Dictionary<string, ItemInfo> { ["STANDIN"] = new ItemInfo { itemGuid = 2, itemCount = 10 } };   // code -> reward
         public List<string> PaidProducts = new List<string>();   // product ids the billing stand-in recorded as paid and not yet granted
         public Random Random = new Random();   // the random box's draw (tests may seed it)
+        // The weekly rounds of castle defense, the score challenge and the boss: each lasts RoundSecs (the start's --round) from
+        // RoundStart (the first request's time); RoundNo counts the rounds that ended.
+        public int RoundSecs = 7 * 86400, RoundNo;
+        public DateTime RoundStart;
         public OtherUser IdpLinkedAccount;   // another game account the platform's IDP login is already linked to (tests set it)
         public HashSet<int> ReceivedEvents = new HashSet<int>();
         public HashSet<string> AttendRewarded = new HashSet<string>();   // "eventidx:day" of the attendance rewards mailed
@@ -190,6 +195,9 @@ namespace StandInServers
         // The item table's type for an item id (Ruby, Scroll, DefSword, BossSword ...), "" when unknown.
         public string ItemType(int itemid) => DataTables.Str(Tables.Row("ItemData", itemid), "type");
 
+        // The experience a castle-defense unit needs at a level (DefUnitLevelData exp), 0 when the table has no row.
+        public int UnitLevelExp(int unitNo, int level) => DataTables.Int(Tables.Rows("DefUnitLevelData").FirstOrDefault(r => DataTables.Int(r, "defunitid") == unitNo && DataTables.Int(r, "level") == level), "exp");
+
         // Grants an item to the player: currencies by the item table's type, everything else into the inventory.
         public void Grant(int itemid, int count, List<ItemInfo> gainedItems, List<CastleDefenseUnit> gainedUnits = null)
         {
@@ -199,10 +207,12 @@ namespace StandInServers
             switch (ItemType(itemid))
             {
                 // A castle-defense unit's box (a hero card) is the unit type_val2 of its type (DefUnitType), gained once.
+                // Each further card of a held unit is experience: its level's DefUnitLevelData exp.
                 case "DefItemBox" when unitType > 0:
                     int no = DataTables.Int(row, "type_val2");
                     var u = p.units.FirstOrDefault(x => x.unitNo == no && x.unitType == unitType);
-                    if (u == null) p.units.Add(u = new CastleDefenseUnit { unitNo = no, unitType = unitType });
+                    if (u == null) { p.units.Add(u = new CastleDefenseUnit { unitNo = no, unitType = unitType }); count--; }
+                    u.exp += count * UnitLevelExp(no, u.level);
                     gainedUnits?.Add(u);
                     break;
                 case "Ruby": p.ruby += count; break;
