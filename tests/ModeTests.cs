@@ -214,8 +214,8 @@ public class ModeTests
     // C6: the boss lobby asks for CG_USER_GAME_DATA_BOSS_REQ and shows the tickets; the deck (UI_BossHeroes)
     // takes the knight and sends CG_BOSS_UPDATE_DECK_REQ on close; the ranking asks CG_BOSS_GET_RANKING_LIST_REQ;
     // attack spends a ticket and loads the boss stage, whose clear sends CG_BOSS_FINISH_ATTACK_REQ and opens
-    // UI_BossResult, whose retry attacks again; the device's home button and back open the pause view, whose give-up
-    // fails the attack and returns through the result to the boss lobby; back in the lobby without tickets, attack offers the ticket; a closed round's reward
+    // UI_BossResult with the reward of the tier the clear time reaches, whose retry attacks again; the device's home button and back open the
+    // pause view, whose give-up fails the attack (no record: no rank) and returns through the result to the boss lobby; back in the lobby without tickets, attack offers the ticket; a closed round's reward
     // (UI_BossChallengeCalculation) sends CG_BOSS_GET_RANKING_REWARD_REQ.
     [Fact]
     public void BossLobbyDeckRankingAttackAndReward()
@@ -224,6 +224,7 @@ public class ModeTests
         var ui = Object.FindObjectOfType<UI_BossLobby>();
         Assert.True(host.RunUntil(() => ui.labelBossTicket.text.StartsWith("3/")));
         Assert.True(Sent(host, ePacketOpcode.CG_USER_GAME_DATA_BOSS_REQ));
+        Assert.Equal((1, 2), (Singleton<NetDataManager>.Instance.Boss.originalBossRotationGuid, Singleton<NetDataManager>.Instance.Boss.scenarioBossRotationGuid));   // each mode's own row
         PlaceKnight(host, "OnClickDeck");
         Assert.True(UIStandIn.Tap("BossHeroes/OnClose"));
         Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_BOSS_UPDATE_DECK_REQ)));
@@ -234,6 +235,7 @@ public class ModeTests
         host.Frames(10);
         Assert.True(UIStandIn.Tap("BossRanking/OnClose"));
         host.Frames(10);
+        long held; lock (state) held = state.Player.scroll;
         Assert.True(host.RunUntil(() => UIStandIn.Tap("_AttackButton")));
         Assert.True(host.RunUntil(() => InStage("Stage_Boss_001", StageMode.Boss)));
         Assert.True(Sent(host, ePacketOpcode.CG_BOSS_BEGIN_ATTACK_REQ));
@@ -248,6 +250,13 @@ public class ModeTests
         Singleton<StageManager>.Instance.Invoke("StageClear", 0f);
         Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_BOSS_FINISH_ATTACK_REQ) && Object.FindObjectOfType<UI_BossResult>() != null));
         host.Frames(30);
+        // The clear earns the reward of the tier its time reaches: within recordtime1, recordtime2, else the third (BossAttackRotationData).
+        var rot = Singleton<GameDataManager>.Instance.BossAttackRotationDataHandler.GetData(1);
+        long t; lock (state) t = System.Text.Json.JsonDocument.Parse(host.Server.Received.Last(r => r.opcode == (int)ePacketOpcode.CG_BOSS_FINISH_ATTACK_REQ).json).RootElement.GetProperty("clearTimeInMillisecs").GetInt64();
+        var (item, count) = t <= rot.recordTime1 * 1000 ? (rot.rewardId1, rot.rewardAmount1) : t <= rot.recordTime2 * 1000 ? (rot.rewardId2, rot.rewardAmount2) : (rot.rewardId3, rot.rewardAmount3);
+        lock (state) Assert.Equal(count, item == 2 ? state.Player.ruby - 1000 : item == 3 ? state.Player.scroll - held : state.Player.ItemCount(item));
+        Assert.Equal(1, Singleton<NetDataManager>.Instance.Boss.originalRank);
+        lock (state) state.Player.bossBestClearTime[1] = 0;   // a new round: no record
         // The result's retry attacks again; the boss HUD has no pause button: the device going to the
         // background and back (typed `home`) opens the pause view, whose give-up (asked, message 634) fails
         // the attack with clear time 0, and the result's cancel returns to the boss lobby.
@@ -266,6 +275,7 @@ public class ModeTests
         Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_BossResult>() != null));
         lock (state) Assert.Equal(0, System.Text.Json.JsonDocument.Parse(host.Server.Received.Last(r => r.opcode == (int)ePacketOpcode.CG_BOSS_FINISH_ATTACK_REQ).json)
             .RootElement.GetProperty("clearTimeInMillisecs").GetInt64());
+        Assert.False(Singleton<BossManager>.Instance.IsApplyUser(eBossModeType.BossModeType_Original));
         host.Frames(30);
         lock (state) state.Player.bossTicket = 0;
         Assert.True(UIStandIn.Tap("BossResult/OnClickCancel"));
@@ -289,16 +299,18 @@ public class ModeTests
         Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_BossChallengeCalculation>() != null));
         host.Frames(10);
         string shown = Object.FindObjectOfType<UI_BossChallengeCalculation>().originalSlot.lbRewardCount.text;   // the client's own reckoning
+        long ruby; lock (state) ruby = state.Player.ruby;
         Assert.True(UIStandIn.Tap("OnClickOriginalReward"));
         Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_BOSS_GET_RANKING_REWARD_REQ) && Object.FindObjectOfType<UI_RewardPopup>() != null));
         Assert.NotEqual("0", shown);
-        lock (state) Assert.Equal(1000 + long.Parse(shown), state.Player.ruby);
+        lock (state) Assert.Equal(ruby + long.Parse(shown), state.Player.ruby);
     }
 
     // C7: the score-challenge lobby asks CG_USER_GAME_DATA_GAMBLE_REQ and shows the best score and the reward
     // grade (top percent); start sends CG_GAMBLE_BEGIN_REQ and loads the stage; exit (yes) sends
-    // CG_GAMBLE_FINISH_REQ and opens the result; after the week closes, the lobby button opens the
-    // calculation, whose OK sends CG_GAMBLE_GET_REWARD_REQ and shows the reward popup.
+    // CG_GAMBLE_FINISH_REQ and opens the result; back in the lobby it asks for the data again (the pot holds the fee); when the round
+    // ends by the clock the client's timer asks, the reward is due, the lobby button opens the calculation, whose OK sends
+    // CG_GAMBLE_GET_REWARD_REQ, pays what it showed (the pot of the group the percent falls in) and shows the reward popup.
     [Fact]
     public void ScoreChallengeBeginFinishAndWeeklyReward()
     {
@@ -320,25 +332,22 @@ public class ModeTests
         Assert.True(UIStandIn.Tap("OnClickYes"));
         Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_GAMBLE_FINISH_REQ) && Object.FindObjectOfType<UI_GambleResult>() != null));
         host.Frames(10);
+        int fee = Singleton<GameDataManager>.Instance.GameConstant.constantData.ScoreChallenge.EntranceFee;
+        lock (state) state.RoundStart = StandInServers.ServerClock.Now.AddSeconds(5 - state.RoundSecs);   // the round ends in 5 s
         Assert.True(UIStandIn.Tap("GambleResult/OnClickOk"));
         Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.ScoreChallengeLobby)));
+        Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_GambleLobby>()?.labelAccumulatedRuby.text == fee.ToString("n0")));
         host.RunUntil(() => UIStandIn.Tap("OnTouch"), 60);
-        host.Frames(10);
-        lock (state) state.Player.gambleNeedCal = true;
-        Assert.True(UIStandIn.Tap("OnModeSelect"));
-        Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.MainLobby)));
-        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickScoreChallengeEnter")));
         Assert.True(host.RunUntil(() => Singleton<NetDataManager>.Instance.Gamble.needCal));
-        Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.ScoreChallengeLobby)));
         Assert.True(UIStandIn.Tap("OnModeSelect"));
         Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.MainLobby)));
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickScoreChallengeEnter")));
         Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_ScoreChallengeCalculation>() != null));
         host.Frames(10);
+        Assert.Equal(fee.ToString("n0"), Object.FindObjectOfType<UI_ScoreChallengeCalculation>().lbRewardCount.text);
         Assert.True(UIStandIn.Tap("ScoreChallengeCalculation/OnClickOk"));
         Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_GAMBLE_GET_REWARD_REQ) && Object.FindObjectOfType<UI_RewardPopup>() != null));
-        int fee = Singleton<GameDataManager>.Instance.GameConstant.constantData.ScoreChallenge.EntranceFee;
-        Assert.Equal(fee, Singleton<NetDataManager>.Instance.Gamble.rewardRuby);   // the top group takes the week's pot, the one fee paid
+        Assert.Equal(fee, Singleton<NetDataManager>.Instance.Gamble.rewardRuby);   // the week's pot, the one fee paid
         lock (state) Assert.Equal(1000, state.Player.ruby);
     }
 
