@@ -1,6 +1,6 @@
 // Stand-in for the game's own server (TCP, NetManager's frame codec): keeps one player's state in memory and
-// answers each of the client's 62 requests with that state and the request's own values (no game rules
-// beyond keeping the answers consistent). Replies echo the sequence number and carry no token.
+// answers each of the client's 62 requests with that state, the request's own values and the client's tables (the
+// rules the client itself applies, weekly rounds by the clock). Replies echo the sequence number and carry no token.
 using System;
 using System.Collections.Generic;
 using System.IO;
