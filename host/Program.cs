@@ -1,4 +1,4 @@
-// Entry point of the start: `dotnet run --project host [-- --no-servers] [--data DIR] [--log] [--dev] [--scene NAME] [--country CC]`.
+// Entry point of the start: `dotnet run --project host [-- --no-servers] [--data DIR] [--log] [--dev] [--scene NAME] [--country CC] [--round SECONDS]`.
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
@@ -18,6 +18,8 @@ public static class Program
         int c = Array.IndexOf(args, "--country");
         if (c >= 0 && c + 1 < args.Length) host.Country = args[c + 1];
         if (Array.IndexOf(args, "--dev") >= 0) host.Developer();
+        int r = Array.IndexOf(args, "--round");
+        if (r >= 0 && r + 1 < args.Length && host.Server != null) lock (host.Server.State) host.Server.State.RoundSecs = int.Parse(args[r + 1]);
         int s = Array.IndexOf(args, "--scene");
         host.Start(s >= 0 && s + 1 < args.Length ? args[s + 1] : null);
         host.FrameDelayMs = 10;
