@@ -137,8 +137,10 @@ public class GameHost : IDisposable
         {
             case "tap":
                 string name = line.Trim().Substring(4).Trim();
+                // An NGUI object, else an IMGUI button (or toggle) drawn in the next frame; a tap that finds neither is dropped.
                 if (!UIStandIn.Tap(name)) { EngineLoop.PendingGuiTap = name; }
                 Frames(1);
+                if (EngineLoop.PendingGuiTap != null) { EngineLoop.PendingGuiTap = null; Out.WriteLine("[no tap] " + name); }
                 return true;
             case "type":
                 // An NGUI input by its name, else an IMGUI text field by the label drawn before it (or "#N").

@@ -8,6 +8,14 @@ public class RulesReceiver : MonoBehaviour
     void OnOk(UI_MessageBox b) { got = "ok"; box = b; }
     void OnYes(UI_MessageBox b) { got = "yes"; box = b; }
     void OnNo(UI_MessageBox b) { got = "no"; box = b; }
+    void OnClick() { got = "click"; }
+}
+
+// An IMGUI script: a toggle with a blank text after its label, and a button.
+public class RulesGui : MonoBehaviour
+{
+    public bool flag; public int pressed;
+    void OnGUI() { GUILayout.Label("Flag"); flag = GUI.Toggle(default, flag, " "); if (GUI.Button(default, "Missed")) pressed++; }
 }
 
 // G2: UIManager (views, message boxes, the shop stack); G9: SoundManager (tables and volumes).
@@ -143,5 +151,41 @@ public class RulesUiTests : RulesTest
         Assert.Equal(0.2f, se.volume, 4);
         sm.SetSEVolume(-1f);
         Assert.Equal(0f, se.volume, 4);
+    }
+
+    // The start's taps: a path passes over an inactive object of the same name, NAME#N is the N-th active
+    // object of that name, a tap that finds nothing says so and is dropped, and an IMGUI toggle is tapped
+    // by the label drawn before it and listed with its state.
+    [Fact]
+    public void TypedTapsFollowActivePathsPickTheNthDropMissesAndFlipToggles()
+    {
+        Bare();
+        var output = new System.IO.StringWriter();
+        using var host = new GameHost(NewDir(), servers: false) { Out = output };
+        var list = new GameObject("List").transform;
+        var hidden = Add<RulesReceiver>("Row", list, active: false); Add<RulesReceiver>("Button", hidden.transform);
+        var row = Add<RulesReceiver>("Row", list); var button = Add<RulesReceiver>("Button", row.transform);
+        Assert.True(host.Command("tap List/Row/Button"));
+        Assert.Equal("click", button.got);
+        Assert.Null(hidden.transform.GetChild(0).GetComponent<RulesReceiver>().got);
+        button.got = null;
+        Assert.True(host.Command("tap Button#2"));   // the hidden row's button is not counted
+        Assert.Null(button.got);
+        Assert.Contains("[no tap] Button#2", output.ToString());
+        Assert.True(host.Command("tap Button#1"));
+        Assert.Equal("click", button.got);
+
+        var gui = Add<RulesGui>("Gui", active: false);
+        host.Command("tap Missed");
+        Assert.Contains("[no tap] Missed", output.ToString());
+        gui.gameObject.SetActive(true);
+        host.Command("frames 3");
+        Assert.Equal(0, gui.pressed);
+        host.Command("tap Flag");
+        Assert.True(gui.flag);
+        host.Command("screen");
+        Assert.Contains("toggle Flag: True", output.ToString());
+        host.Command("tap Missed");
+        Assert.Equal(1, gui.pressed);
     }
 }

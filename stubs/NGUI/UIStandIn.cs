@@ -88,10 +88,18 @@ public static class UIStandIn
 
 	static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
 
-	// Newest active object of that name, preferring one that takes the action.
+	// Newest active object of that name, preferring one that takes the action; "NAME#N" is the N-th active
+	// object of that name, in the order the screen lists them.
 	static GameObject Find(string name, System.Predicate<GameObject> takes)
 	{
 		if (name.Contains("/")) return GameObject.Find(name);
+		int hash = name.LastIndexOf('#');
+		if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int n))
+		{
+			foreach (Transform t in Object.FindObjectsOfType<Transform>())
+				if (t.name == name.Substring(0, hash) && t.gameObject.activeInHierarchy && --n == 0) return t.gameObject;
+			return null;
+		}
 		GameObject best = null;
 		bool bestTakes = false;
 		foreach (Transform t in Object.FindObjectsOfType<Transform>())

@@ -14,7 +14,7 @@ namespace UnityEngine.StandIn
         public static string PendingGuiTap;
         /// A typed line for an IMGUI text field: the field after the label (or button) with that text, or "#N", the N-th field drawn.
         public static (string field, string text)? PendingGuiType;
-        /// What IMGUI drew in the last frame: "window T", "label T", "button T", "field #N LABEL: VALUE".
+        /// What IMGUI drew in the last frame: "window T", "label T", "button T", "toggle LABEL: STATE", "field #N LABEL: VALUE".
         public static readonly List<string> GuiShown = new List<string>();
         public static Func<string, string> UrlRewrite = u => u;
         public static bool QuitRequested;

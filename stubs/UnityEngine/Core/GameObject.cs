@@ -81,10 +81,17 @@ namespace UnityEngine
             foreach (var go in EngineLoop.SceneObjects())
             {
                 if (go.name != first || (rooted && go.m_transform.m_parent != null) || !go.activeInHierarchy) continue;
-                if (rest == null) return go;
-                var t = go.m_transform.Find(rest);
-                if (t != null && t.m_go.activeInHierarchy) return t.m_go;
+                var t = rest == null ? go.m_transform : Active(go.m_transform, rest.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries), 0);
+                if (t != null) return t.m_go;
             }
+            return null;
+        }
+        // The first path below t whose objects are all active (an inactive one of the same name is passed over).
+        static Transform Active(Transform t, string[] parts, int i)
+        {
+            if (i == parts.Length) return t;
+            foreach (var c in t.m_children)
+                if (c.m_go.name == parts[i] && !c.m_destroyed && c.m_go.m_activeSelf && Active(c, parts, i + 1) is Transform f) return f;
             return null;
         }
         public static GameObject FindGameObjectWithTag(string tag) { foreach (var go in EngineLoop.SceneObjects()) if (go.m_tag == tag && go.activeInHierarchy) return go; return null; }

@@ -1,4 +1,5 @@
-// Stand-in for Unity's immediate-mode GUI (engine API): nothing is drawn; a button whose text equals EngineLoop.PendingGuiTap returns true once;
+// Stand-in for Unity's immediate-mode GUI (engine API): nothing is drawn; a button whose text equals EngineLoop.PendingGuiTap returns true once,
+// a toggle so named (its text, or the label drawn just before it) flips once;
 // a text field named by EngineLoop.PendingGuiType (the text drawn just before it, or its order) returns the typed text once;
 // what the last frame drew (windows, labels, buttons, fields) is listed in EngineLoop.GuiShown.
 using UnityEngine.StandIn;
@@ -66,6 +67,15 @@ namespace UnityEngine
             EngineLoop.PendingGuiTap = null;
             return true;
         }
+        // A toggle is named by its text, or when that is blank by the label drawn just before it; it shows its state.
+        internal static bool Toggled(bool value, string text)
+        {
+            string label = string.IsNullOrWhiteSpace(text) ? s_lastText : text; s_lastText = null;
+            var p = EngineLoop.PendingGuiTap;
+            if (p != null && p == label && enabled && (!s_windowsOnly || s_inWindow)) { EngineLoop.PendingGuiTap = null; value = !value; }
+            Show("toggle " + label + ": " + value);
+            return value;
+        }
         // A text field is named by the label or button drawn just before it, or by "#N" (the N-th field one
         // script's OnGUI draws, its windows after its screen).
         static string s_lastText;
@@ -114,7 +124,7 @@ namespace UnityEngine
         public static string TextField(Rect position, string text) => Field(text);
         public static string TextField(Rect position, string text, int maxLength) => Field(text, maxLength);
         public static string TextField(Rect position, string text, GUIStyle style) => Field(text);
-        public static bool Toggle(Rect position, bool value, string text) => Tapped(text) ? !value : value;
+        public static bool Toggle(Rect position, bool value, string text) => Toggled(value, text);
         public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) => AddWindow(id, clientRect, func, text);
         public static void DragWindow(Rect position) { }
     }
@@ -127,7 +137,7 @@ namespace UnityEngine
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) => GUI.Drawn(text);
         public static void Label(GUIContent content, params GUILayoutOption[] options) => GUI.Drawn(content?.text);
         public static void Label(Texture image, params GUILayoutOption[] options) { }
-        public static bool Toggle(bool value, GUIContent content, params GUILayoutOption[] options) => GUI.Tapped(content?.text) ? !value : value;
+        public static bool Toggle(bool value, GUIContent content, params GUILayoutOption[] options) => GUI.Toggled(value, content?.text);
         public static string TextField(string text, params GUILayoutOption[] options) => GUI.Field(text);
         public static string TextField(string text, int maxLength, params GUILayoutOption[] options) => GUI.Field(text, maxLength);
         public static void Space(float pixels) { }
