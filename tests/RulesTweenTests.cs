@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// G8: tweens and time (LTweenMotionPlayer, UITweener, TimeManager).
+// G8: tweens, time and legacy animation (LTweenMotionPlayer, UITweener, TimeManager, Animation).
 public class RulesTweenTests : RulesTest
 {
     // Nested time-scale requests: each SetTimeScale returns a key; releasing restores the scale
@@ -104,5 +104,40 @@ public class RulesTweenTests : RulesTest
         player.Stop();
         Frames(30);
         Assert.Equal(2f, player.transform.position.x, 1);
+    }
+
+    // The book shelf's slide clip: its start and complete events reach the animated object when the
+    // playback time reaches them, forward and back, and the clip stops at its end.
+    [Fact]
+    public void LegacyAnimationSendsClipEventsAndStopsAtTheEnd()
+    {
+        Bare();
+        var events = Add<UI_AnimationEvent>("Shelf");
+        var anim = events.gameObject.AddComponent<Animation>();
+        anim.AddClip(Resources.Load<AnimationClip>("1.Prefabs/5.UI/Animation/AnimBookSlide"), "AnimBookSlide");
+        var got = new List<string>();
+        events.OnEventStart = () => got.Add("start");
+        events.OnEventComplete = () => got.Add("complete");
+        anim.Play("AnimBookSlide");
+        Frames(1);
+        Assert.Equal(new[] { "start" }, got);
+        Frames(28);
+        Assert.True(anim.IsPlaying("AnimBookSlide"));
+        Assert.Single(got);
+        Frames(2);
+        Assert.Equal(new[] { "start", "complete" }, got);
+        Assert.False(anim["AnimBookSlide"].enabled);
+
+        got.Clear();
+        anim["AnimBookSlide"].speed = -2f;
+        anim["AnimBookSlide"].time = 1f;
+        anim.Play("AnimBookSlide");
+        Frames(14);
+        Assert.Equal(new[] { "complete" }, got);
+        Frames(2);
+        Assert.Equal(new[] { "complete", "start" }, got);
+        Frames(5);
+        Assert.Equal(2, got.Count);
+        Assert.False(anim.isPlaying);
     }
 }

@@ -89,6 +89,14 @@ public class ToolsDebugTests
         Assert.StartsWith("ThemeIndex: 1\nDirection: None\n", trace.text);
         Do(host, "key Keypad4");
         Assert.StartsWith("ThemeIndex: 1\nDirection: Left\n", trace.text);
+        // Once the first book's map is open, keypad 6 then 8 turns a page to the right, 4 then 8 back; the
+        // slide clip's events end each turn.
+        Assert.True(host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<UI_MapSpot>().Any()));
+        Do(host, "key Keypad6", "key Keypad8");
+        Assert.Contains("BookAnimComplete: False", trace.text);
+        Assert.True(host.RunUntil(() => trace.text.StartsWith("ThemeIndex: 2\nDirection: Right\n") && trace.text.Contains("BookAnimComplete: True"), 60));
+        Do(host, "frames 60", "key Keypad4", "key Keypad8");
+        Assert.True(host.RunUntil(() => trace.text.StartsWith("ThemeIndex: 1\nDirection: Left\n") && trace.text.Contains("BookAnimComplete: True") && !UnityEngine.Object.FindObjectOfType<UI_BookShelf>().bookAnimation.isPlaying, 60));
         Do(host, "tap Setting");
         var option = UnityEngine.Object.FindObjectOfType<UI_BookShelf_Option>();
         Assert.Equal("[F0A028]SwipeSpeed\n  - 200.0000([FF0000]200.0000[-])[-]", option.objectRoot.transform.Find("SwipeSpeed/Label").GetComponent<UILabel>().text);

@@ -109,6 +109,7 @@ namespace UnityEngine.StandIn
             TickCoroutines(2);
             Each("Update");
             Animator.FireDueEvents();
+            Animation.Tick();
             foreach (var e in s_invokes.ToArray())
             {
                 if (!s_invokes.Contains(e) || s_time < e.due) continue;

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine's API: legacy Animation/AnimationState/AnimationClip and Animator as held state; playback time follows Time.time, nothing is posed.
+// Stand-in for the Unity engine's API: legacy Animation/AnimationState/AnimationClip and Animator as held state; playback time follows Time.time, nothing is posed;
+// clip events are sent to the animated object when the playback time reaches them.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,8 +26,8 @@ namespace UnityEngine
 
     public sealed class AnimationState
     {
-        float m_time, m_stamp, m_speed = 1f;
-        bool m_enabled;
+        float m_time, m_stamp, m_speed = 1f, m_sent;
+        bool m_enabled, m_fresh;
         internal Animation owner;
         public string name { get; set; }
         public AnimationClip clip { get; internal set; }
@@ -36,7 +37,7 @@ namespace UnityEngine
         public float length => clip != null ? clip.length : 0f;
         static float Now => Time.time;
         void Fold() { m_time = time; m_stamp = Now; }
-        public float time { get => m_enabled ? m_time + (Now - m_stamp) * m_speed : m_time; set { m_time = value; m_stamp = Now; } }
+        public float time { get => m_enabled ? m_time + (Now - m_stamp) * m_speed : m_time; set { m_time = m_sent = value; m_stamp = Now; m_fresh = true; } }
         public float normalizedTime { get => length > 0 ? time / length : 0f; set => time = value * length; }
         public float speed { get => m_speed; set { Fold(); m_speed = value; } }
         public float normalizedSpeed { get => length > 0 ? m_speed / length : 0f; set => speed = value * length; }
@@ -54,6 +55,18 @@ namespace UnityEngine
                 enabled = false; m_time = 0f;
                 return false;
             }
+        }
+        // Sends the clip events the time passed since the last call (one at the time it started from too), in the
+        // direction of play, then stops a clip that is not looped at its end.
+        internal bool Tick(GameObject go)
+        {
+            var w = EffectiveWrap;
+            float from = m_sent, to = w == WrapMode.Loop || w == WrapMode.PingPong ? time : Mathf.Clamp(time, 0f, length);
+            bool fresh = m_fresh; m_sent = to; m_fresh = false;
+            if (clip != null) foreach (var ev in clip.events)
+                if ((fresh && ev.time == from || (m_speed >= 0 ? ev.time > from : ev.time < from)) && (m_speed >= 0 ? ev.time <= to : ev.time >= to))
+                    go.SendMessage(ev.functionName, SendMessageOptions.DontRequireReceiver);
+            return Running;
         }
     }
 
@@ -106,7 +119,19 @@ namespace UnityEngine
             foreach (var s in States) if (s != st && (mode == PlayMode.StopAll || s.layer == st.layer)) { s.enabled = false; s.time = 0f; }
             if (!st.Running) st.time = st.speed < 0 ? st.length : 0f;
             st.enabled = true; st.weight = 1f;
+            if (!s_playing.Contains(this)) s_playing.Add(this);
             return true;
+        }
+        // Each frame a playing state sends its clip's events to this object, and stops at the clip's end.
+        static readonly List<Animation> s_playing = new List<Animation>();
+        internal static void Tick()
+        {
+            foreach (var a in s_playing.ToArray())
+            {
+                bool on = false;
+                if (!IsNull(a)) foreach (var s in a.States) if (s.enabled) on |= a.isActiveAndEnabled ? s.Tick(a.gameObject) : s.Running;
+                if (!on) s_playing.Remove(a);
+            }
         }
         public void Stop() { foreach (var s in States) { s.enabled = false; s.time = 0f; } }
         public void Sample() { }
