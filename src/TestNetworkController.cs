@@ -395,9 +395,9 @@ public class TestNetworkController : MonoBehaviour, RecvDefaultPacketHandler
     // GameFriend List
     public void SendFriendList()
     {
-        cCG_SCENARIO_FRIEND_LIST_REQ request = new cCG_SCENARIO_FRIEND_LIST_REQ();
-        mgr.SendPacket(ePacketOpcode.CG_SCENARIO_FRIEND_LIST_REQ,
-            ePacketOpcode.GC_SCENARIO_FRIEND_LIST_RES, request);
+        cCG_GAME_FRIEND_LIST_REQ request = new cCG_GAME_FRIEND_LIST_REQ();
+        mgr.SendPacket(ePacketOpcode.CG_GAME_FRIEND_LIST_REQ,
+            ePacketOpcode.GC_GAME_FRIEND_LIST_RES, request);
     }
 
     public void OnFriendList(cGC_GAME_FRIEND_LIST_RES data)

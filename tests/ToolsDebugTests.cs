@@ -132,7 +132,8 @@ public class ToolsDebugTests
     // E3: five quick Shop taps load the Console scene; the test console's IMGUI buttons sign in to the
     // platform, point the game connection at this machine (a fixed address of the server select, mapped by
     // the start's setting) and send each request; values are typed into its fields; every reply, errors
-    // included, is logged; the cheat's typed ruby and stage reach the server.
+    // included, is logged; the friend list's requester is accepted; the cheat's typed ruby and stage and a
+    // tapped toggle reach the server.
     [Fact]
     public void E3_NetworkTestConsole()
     {
@@ -156,7 +157,9 @@ public class ToolsDebugTests
         Do(host, "tap 닫기");
         Expect("packet=GC_SCENARIO_BEGIN_STAGE_RES", "tap 게임시작", "type Stage번호 1", "tap 게임시작");
         Expect("packet=GC_SCENARIO_FINISH_STAGE_RES", "tap 게임종료", "tap 게임종료");
-        Expect("packet=GC_SCENARIO_FRIEND_LIST_RES", "tap 소셜창", "tap 친구조회");
+        Expect("packet=GC_GAME_FRIEND_LIST_RES, result=RESULT_SUCCESS", "tap 소셜창", "tap 친구조회");
+        Expect("packet=GC_GAME_FRIEND_ACCEPT_RES, result=RESULT_SUCCESS", "tap 친구수락");   // the first requester
+        Assert.True(host.Server.State.Others.Single(o => o.userIdx == 1003).gameFriend);
         Do(host, "tap 닫기");
         Expect("packet=GC_USER_GAME_DATA_CASTLE_DEFENSE_RES, result=RESULT_SUCCESS", "tap 수성전창", "tap 기본정보");
         Expect("packet=GC_CASTLE_DEFENSE_BEGIN_RES", "tap 게임시작");
@@ -184,8 +187,10 @@ public class ToolsDebugTests
         Assert.Contains("Terms init: False  vis: False", overlay.label.text);
         Do(host, "tap 약관동의");
 
-        Expect("packet=GC_DEV_CHEAT_RES, result=RESULT_SUCCESS", "tap 치트", "type 루비 777", "type Stage완료 4", "tap 치트적용");
+        // A toggle is tapped by the label drawn before it.
+        Expect("packet=GC_DEV_CHEAT_RES, result=RESULT_SUCCESS", "tap 치트", "type 루비 777", "type Stage완료 4", "type 업적번호 1", "tap 모든업적완료", "tap 치트적용");
         var p = host.Server.State.Player;
+        Assert.True(p.achievements.Single(a => a.achievementGuid == 1).bDone);
         Assert.Equal(777, p.ruby);
         Assert.True(host.RunUntil(() => UnityEngine.Object.FindObjectOfType<TestNetworkController>().session.user.ruby == 777));
         Assert.Equal(new[] { 1, 1, 1, 0 }, Enumerable.Range(1, 4).Select(g => p.Stage(g).bestClearingTypeEver).ToArray());

@@ -150,10 +150,10 @@ namespace StandInServers
         public long NextMailIdx = 1;
         public List<OtherUser> Others = new List<OtherUser>
         {
-            // Friend1 has news (type 1, value 3); Friend4 is a game friend who is not on Facebook.
+            // Friend1 has news (type 1, value 3); Friend4 is a game friend who is not on Facebook; Player3 asked to be a game friend.
             new OtherUser { userIdx = 1001, playerName = "StandInFriend1", userPortraitGuid = 1, facebookFriend = true, gameFriend = true, stages = { new UnlockedStage { stageGuid = 1, highestScore = 1200 } }, noticeType = 1, noticeValue = 3 },
             new OtherUser { userIdx = 1002, playerName = "StandInFriend2", userPortraitGuid = 2, facebookFriend = true, gameFriend = true },
-            new OtherUser { userIdx = 1003, playerName = "StandInPlayer3", userPortraitGuid = 3 },
+            new OtherUser { userIdx = 1003, playerName = "StandInPlayer3", userPortraitGuid = 3, requester = true },
             new OtherUser { userIdx = 1004, playerName = "StandInFriend4", userPortraitGuid = 4, gameFriend = true },
         };
         public Dictionary<string, DateTime> DeviceLinkCodes = new Dictionary<string, DateTime>();
