@@ -202,7 +202,7 @@ public class LobbyTests
         {
             ClearTwoStages(state);
             // The next scroll and sword are 30 s away (GameConstant's interval is 600 s).
-            lock (state) state.Player.scrollRegenFrom = state.Player.defSwordRegenFrom = System.DateTime.UtcNow.AddSeconds(30 - 600);
+            lock (state) state.Player.scrollRegenFrom = state.Player.defSwordRegenFrom = StandInServers.ServerClock.Now.AddSeconds(30 - 600);
             host = Relogin(host, state);
             var notes = BenzenePluginStandIn.Instance.Notifications;
             Assert.Contains(notes, n => n.StartsWith((int)LocalNotificationReservedType.FullScroll + "|" + (int)LocalNotificationType.LN_FullScroll + "|"));
