@@ -153,10 +153,10 @@ namespace StandInServers
         public long NextMailIdx = 1;
         public List<OtherUser> Others = new List<OtherUser>
         {
-            // Friend1 has news (type 1, value 3); Friend4 is a game friend who is not on Facebook.
+            // Friend1 has news (type 1, value 3); Friend4 is a game friend who is not on Facebook; Player3 asked to be a game friend.
             new OtherUser { userIdx = 1001, playerName = "StandInFriend1", userPortraitGuid = 1, facebookFriend = true, gameFriend = true, stages = { new UnlockedStage { stageGuid = 1, highestScore = 1200 } }, noticeType = 1, noticeValue = 3, cdScore = 8000, cdWave = 4 },
             new OtherUser { userIdx = 1002, playerName = "StandInFriend2", userPortraitGuid = 2, facebookFriend = true, gameFriend = true, cdScore = 3000, cdWave = 2 },
-            new OtherUser { userIdx = 1003, playerName = "Player3", userPortraitGuid = 3, cdScore = 1000, cdWave = 1 },   // a name a player may type (2-12 letters): taken
+            new OtherUser { userIdx = 1003, playerName = "Player3", userPortraitGuid = 3, cdScore = 1000, cdWave = 1, requester = true },   // a name a player may type (2-12 letters): taken
             new OtherUser { userIdx = 1004, playerName = "StandInFriend4", userPortraitGuid = 4, gameFriend = true },
         };
         public Dictionary<string, (DateTime until, long userIdx)> DeviceLinkCodes = new Dictionary<string, (DateTime, long)>();   // code -> its end and the account that made it
