@@ -195,6 +195,54 @@ public class LobbyTests
     }
 
     [Fact]
+    public void GachaResetScrollsInTheNewListAndADrawFollows()
+    {
+        var host = Lobby(out var state);
+        try
+        {
+            ClearTwoStages(state);
+            host = Relogin(host, state);
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("OnShop")));
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("Shop/_slotInfo_1/_UIButton")));
+            Assert.True(host.RunUntil(() => Singleton<GachaManager>.Instance.gachaInfo_NormalList.Count > 0));
+            int lists() { lock (state) return host.Server.Received.Count(r => r.opcode == (int)ePacketOpcode.CG_GACHA_LIST_REQ); }
+            int before = lists();
+            Assert.True(UIStandIn.Tap("gachaButton_Reset/button"));
+            var gacha = Singleton<UIManager>.Instance.GetUI<UI_ShopGacha>();
+            Assert.True(gacha.lockGacha && gacha.gachaResetAnim_Normal.isPlay);          // the lists scroll
+            Assert.True(host.RunUntil(() => !gacha.lockGacha, 1200));                   // and stop on the new list
+            Assert.Equal(before + 1, lists());
+            Assert.True(UIStandIn.Tap("gachaButton_Normal/button"));                    // the buttons answer again
+            Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_GACHA_PURCHASE_REQ), 1200));
+        }
+        finally { host.Dispose(); }
+    }
+
+    [Fact]
+    public void DailyTaskViewListsTheDayTasksAndCloses()
+    {
+        var host = Lobby(out var state);
+        try
+        {
+            // The server's daily tasks: 1 (the main task, 3 clears of 3) and 2 (a row).
+            lock (state) state.Player.achievements.AddRange(new[] { new StandInServers.AchievementInfo { achievementGuid = 1, achievementValue = 3 }, new StandInServers.AchievementInfo { achievementGuid = 2 } });
+            ClearTwoStages(state);
+            host = Relogin(host, state);
+            Assert.True(host.RunUntil(() => AchievementManager.Instance.dailyList.Count == 2 && Singleton<PlayDataManager>.Instance.GetOpenFx_DailyQuest() != 0)); // after the lobby shows it open
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("dailyTaskSimpleViewer")));
+            Assert.True(host.RunUntil(() => Singleton<UIManager>.Instance.GetUI<UI_DailyTask>() != null));
+            host.Frames(5);
+            var view = Singleton<UIManager>.Instance.GetUI<UI_DailyTask>();
+            var rows = view.GetComponentsInChildren<UIDailyTaskItemRenderer>();
+            Assert.Equal(Singleton<GameDataManager>.Instance.textDataHandler.GetText(94002), Assert.Single(rows).labelName.text);
+            Assert.Equal("< 3 / 3 >", Label(view, "labelTaskProgress"));
+            Assert.True(UIStandIn.Tap("OnNotify_Close"));
+            Assert.True(host.RunUntil(() => Singleton<UIManager>.Instance.GetUI<UI_DailyTask>() == null));
+        }
+        finally { host.Dispose(); }
+    }
+
+    [Fact]
     public void ScrollsAndSwordsRegenerateAndScheduleNotifications()
     {
         var host = Lobby(out var state);
