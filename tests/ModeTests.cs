@@ -169,6 +169,9 @@ public class ModeTests
         // the first wave's clear score moves the waves and the meter on to wave 2.
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnStartGame")));
         Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_WaveScoremeter>()?.labelWave.text == "1" && Singleton<StageManager>.Instance.IsPlaying()));
+        var deck = Object.FindObjectOfType<UI_CastleDefenseInGameDeck>(); // the in-stage deck shows the knight on slot 1 only
+        Assert.Equal(new[] { true, false, false, false, false }, deck.heroList.Select(h => h.gameObject.activeSelf));
+        Assert.Equal(Singleton<GameDataManager>.Instance.DefUnitDataHandler.GetData(1).icon, deck.heroList[0].imageUnitPortrait.spriteName);
         Assert.Equal((0, 1), (Singleton<StageManager>.Instance.GetCurrentWaveIndex(), Singleton<StageManager>.Instance.GetCurrentWaveInfo().id));
         Assert.False(Singleton<StageManager>.Instance.IsWaveGateDead());
         Singleton<StageManager>.Instance.SetScore(Singleton<GameDataManager>.Instance.DefWaveDataHandler.GetData(1).clearScore);
