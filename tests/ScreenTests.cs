@@ -65,8 +65,10 @@ public class ScreenTests
         Assert.Equal(0f, Singleton<PlayDataManager>.Instance.sound_BGM);
         // The app ends (the engine writes its PlayerPrefs then) and starts again on the same device.
         PlayerPrefs.Save();
-        string output = LoginTests.RunHostProcess(host.SaveDir, "frames 400", "tap TouchToStart", "frames 1500", "tap OnSetting", "frames 30", "screen", "quit");
-        Assert.Contains("slider sliderSound_BGM: 0", output);
+        string output = LoginTests.RunHostProcess(host.SaveDir, "frames 400", "tap TouchToStart", "frames 1500", "tap OnSetting", "frames 30", "screen",
+            "drag sliderSound_BGM/background sliderSound_BGM/foreground", "frames 30", "screen", "quit");
+        Assert.Contains("slider sliderSound_BGM: 0\n", output.Replace("\r", ""));
+        Assert.Contains("slider sliderSound_BGM: 0.5", output);   // the muted volume, raised by a drag on the slider
         Assert.Contains("slider toggleLowGraphic: 1", output);
         Assert.Contains("slider togglePushOn: 0", output);
     }

@@ -35,9 +35,7 @@ public class UICamera : MonoBehaviour
 		UIButton button = go.GetComponent<UIButton>();
 		if (button != null && !button.isEnabled) return false;
 
-		currentCamera = NGUITools.FindCameraForLayer(go.layer);
-		lastWorldPosition = go.transform.position;
-		lastEventPosition = currentCamera != null ? (Vector2)currentCamera.WorldToScreenPoint(lastWorldPosition) : Vector2.zero;
+		At(go);
 		currentScheme = ControlScheme.Touch;
 		hoveredObject = mRayHitObject = go;
 		foreach (UICamera cam in Object.FindObjectsOfType<UICamera>())
@@ -54,8 +52,23 @@ public class UICamera : MonoBehaviour
 	// A finger held on go (pressed) or lifted from it, as NGUI delivers it: OnPress(true/false).
 	internal static void Press(GameObject go, bool pressed)
 	{
+		if (pressed) At(go);
 		mPressed = pressed ? go : null;
 		Guard(() => Notify(go, "OnPress", pressed));
+	}
+
+	// A finger moved from the pressed object to over go: OnDrag(delta) to the pressed one, at go's position.
+	internal static void Drag(GameObject pressed, GameObject go, Vector2 delta)
+	{
+		At(go);
+		Guard(() => Notify(pressed, "OnDrag", delta));
+	}
+
+	static void At(GameObject go)
+	{
+		currentCamera = NGUITools.FindCameraForLayer(go.layer);
+		lastWorldPosition = go.transform.position;
+		lastEventPosition = currentCamera != null ? (Vector2)currentCamera.WorldToScreenPoint(lastWorldPosition) : Vector2.zero;
 	}
 
 	static void Guard(System.Action a)

@@ -14,7 +14,7 @@ public static class UIStandIn
 	}
 
 	// Drags the active object from onto the object to as a finger would: press, move up over a few frames
-	// (frame runs one), lift over to.
+	// (frame runs one) and on to over to (from gets OnDrag there, e.g. a slider's value at to), lift over to.
 	public static bool Drag(string from, string to, System.Action frame)
 	{
 		GameObject a = Find(from, TakesClick), b = Find(to, TakesClick);
@@ -25,6 +25,7 @@ public static class UIStandIn
 		frame();
 		UnityEngine.StandIn.EngineLoop.Touches = new[] { new Touch { position = q, deltaPosition = q - p, phase = TouchPhase.Moved } };
 		frame(); frame();
+		UICamera.Drag(a, b, q - p);
 		UICamera.hoveredObject = UICamera.mRayHitObject = b;
 		UnityEngine.StandIn.EngineLoop.Touches = new[] { new Touch { position = q, phase = TouchPhase.Ended } };
 		frame();
