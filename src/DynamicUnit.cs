@@ -1505,6 +1505,12 @@ public abstract class DynamicUnit : UnitBase
                     }
                 }
             }
+            else if (randomBoxInfo.randomBoxType == RandomBoxType.Buff)
+            {
+                StageBuffData stageBuffData = Singleton<GameDataManager>.Instance.stageBuffDataHandler.GetStageBuffData(randomBoxInfo.randomBoxTypeId);
+                Singleton<StageManager>.Instance.AddBuff(stageBuffData, lastAttackUnit, 0);
+                Singleton<UIManager>.Instance.ShowBuffNotify(stageBuffData);
+            }
         }
         
 

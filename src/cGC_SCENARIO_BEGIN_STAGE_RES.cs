@@ -19,5 +19,8 @@ public class cGC_SCENARIO_BEGIN_STAGE_RES : cClientResBasePacketBody
 	public int itemGuidFromRandomBox;
 
 	[cPacketSizeAttribute(4)]
+	public int buffGuidFromRandomBox;
+
+	[cPacketSizeAttribute(4)]
 	public int minChallengeCountForBonusSoldier;
 }

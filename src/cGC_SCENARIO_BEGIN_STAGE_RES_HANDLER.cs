@@ -75,6 +75,7 @@ public class cGC_SCENARIO_BEGIN_STAGE_RES_HANDLER : RecvPacketHandler
 				Singleton<PlayDataManager>.Instance.ScenarioBeginStageId = stageData.id;
 				Singleton<PlayDataManager>.Instance.IsMissionModeBattle = false;
 				Singleton<PlayDataManager>.Instance.ScenarioBeginItemGuidFromRandomBox = cGCSCENARIOBEGINSTAGERES.itemGuidFromRandomBox;
+				Singleton<PlayDataManager>.Instance.ScenarioBeginBuffGuidFromRandomBox = cGCSCENARIOBEGINSTAGERES.buffGuidFromRandomBox;
 				Singleton<StageManager>.Instance.minChallengeCountForBonusSoldier = cGCSCENARIOBEGINSTAGERES.minChallengeCountForBonusSoldier;
 				Singleton<ScrollManager>.Instance.ResetConstractPoint(cGCSCENARIOBEGINSTAGERES.scroll, (long)cGCSCENARIOBEGINSTAGERES.remainingTimeForNextScrollInSecs);
 				cUnlockedStageInfo[] unlockedStageInfoArray = Singleton<PlayDataManager>.Instance.UserData.unlockedStageInfoArray;

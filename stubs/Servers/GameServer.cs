@@ -53,7 +53,17 @@ namespace StandInServers
 
         // Reads the client's game data tables (StoreData, ItemData, ScenarioBookRewardData, GachaData,
         // KioskData, AddSoldierData ...) from this folder when they are there.
-        public string DataDir { get => State.Tables.Dir; set => State.Tables = new DataTables(value); }
+        public string DataDir { get => State.Tables.Dir; set { State.Tables = new DataTables(value); InitialValues(); } }
+
+        // A player not yet signed up starts with GameConstant's initial values (gold: the Gold item's count).
+        void InitialValues()
+        {
+            if (P.created) return;
+            P.ruby = Const("Player", "InitialRuby"); P.scroll = (short)Const("Player", "InitialScroll"); P.defSword = Const("Player", "InitialDefSword");
+            P.gachaFreeTicket = Const("Gacha", "InitialGachaFreeTicket");
+            int gold = DataTables.Int(State.Tables.Rows("ItemData").FirstOrDefault(x => DataTables.Str(x, "type") == "Gold"), "id");
+            if (gold != 0) P.items[gold] = Const("Player", "InitialGold");
+        }
 
         public void Start()
         {
@@ -198,17 +208,17 @@ namespace StandInServers
             return new object[] { new { percentage = 10, clearTimeInMillisecs = DataTables.Int(row, "recordtime1") * 1000 },
                 new { percentage = 50, clearTimeInMillisecs = DataTables.Int(row, "recordtime2") * 1000 }, new { percentage = 100, clearTimeInMillisecs = 0 } };
         }
-        // The stage's random box (StageData randomboxprobability %, then its RandomBoxData row by rate): the item it
-        // holds, 0 for none or a buff (the begin answer names items only).
-        int DrawRandomBox(int stageGuid)
+        // The stage's random box (StageData randomboxprobability %, then its RandomBoxData row by rate): the item
+        // or the buff (StageBuffData) it holds, 0 for none.
+        (int item, int buff) DrawRandomBox(int stageGuid)
         {
             var stage = State.Tables.Row("StageData", stageGuid);
-            if (State.Random.Next(100) >= DataTables.Int(stage, "randomboxprobability")) return 0;
+            if (State.Random.Next(100) >= DataTables.Int(stage, "randomboxprobability")) return (0, 0);
             var box = State.Tables.Row("RandomBoxData", DataTables.Int(stage, "randomboxlistid"));
             var slots = Enumerable.Range(1, 10).Select(i => (type: DataTables.Str(box, "type_" + i), id: DataTables.Int(box, "id_" + i), rate: DataTables.Int(box, "rate_" + i))).Where(x => x.rate > 0).ToList();
             int roll = State.Random.Next(Math.Max(1, slots.Sum(x => x.rate)));
-            foreach (var x in slots) { if (roll < x.rate) return x.type == "Item" ? x.id : 0; roll -= x.rate; }
-            return 0;
+            foreach (var x in slots) { if (roll < x.rate) return (x.type == "Item" ? x.id : 0, x.type == "Buff" ? x.id : 0); roll -= x.rate; }
+            return (0, 0);
         }
         // The score challenge's week: the only ranked player is in the top 1 %; the reward groups are the client's grade
         // bounds (GambleManager: top 1, 3, 5, 30, 70, 100 %), each with the lowest best score in it, and the top group
@@ -222,6 +232,21 @@ namespace StandInServers
         {
             foreach (var id in DataTables.Str(State.Tables.Row("StageData", stageGuid), "newheroopen").Split(';'))
                 if (int.TryParse(id, out int item) && item > 0) State.Grant(item, 1, null);
+        }
+        // A clear's rewards as the client reads StageData ("item;count;ratio" joined by '|', ratio in 1/10000): the first-clear
+        // list (reward_1st) or the repeat list (reward_2nd), then reward_onoff; each is granted when its ratio's draw falls in.
+        List<ItemInfo> ClearRewards(int stageGuid, bool first)
+        {
+            var row = State.Tables.Row("StageData", stageGuid);
+            var list = new List<ItemInfo>();
+            foreach (var e in new[] { first ? "reward_1st" : "reward_2nd", "reward_onoff" }.SelectMany(c => DataTables.Str(row, c).Split('|')).Select(x => x.Split(';')).Where(x => x.Length == 3))
+            {
+                int id = int.Parse(e[0]), count = int.Parse(e[1]);
+                if (id == 0 || State.Random.Next(10000) >= int.Parse(e[2])) continue;
+                State.Grant(id, count, null);
+                list.Add(new ItemInfo { itemGuid = id, itemCount = count });
+            }
+            return list;
         }
         int LastStageOrder() => P.stages.Where(s => s.bestClearingTypeEver > 0).Select(s => s.stageGuid).DefaultIfEmpty(0).Max();
 
@@ -263,7 +288,7 @@ namespace StandInServers
             .Where(r => DataTables.Str(r, "gachatype") == type.ToString() || DataTables.Str(r, "gachatype").Equals(type == 1 ? "Normal" : "Special", StringComparison.OrdinalIgnoreCase))
             .Select(r => (DataTables.Int(r, "itemid"), Math.Max(1, DataTables.Int(r, "value1")))).ToList();
 
-        void Reset() { var keep = P; State.Player = new PlayerState { userIdx = keep.userIdx, bBannedUser = keep.bBannedUser }; }
+        void Reset() { var keep = P; State.Player = new PlayerState { userIdx = keep.userIdx, bBannedUser = keep.bBannedUser }; InitialValues(); }
 
         void Register()
         {
@@ -585,8 +610,9 @@ namespace StandInServers
                 P.scroll--;
                 P.currentStageGuid = guid;
                 s.challengeCount++;
-                P.randomBoxItemGuid = DrawRandomBox(guid);
-                return new { scroll = P.scroll, remainingTimeForNextScrollInSecs = ScrollLeft, challengeCount = s.challengeCount, itemGuidFromRandomBox = P.randomBoxItemGuid, minChallengeCountForBonusSoldier = 0 };
+                var (item, buff) = DrawRandomBox(guid);
+                P.randomBoxItemGuid = item; P.bonusSoldierCalls = 0;
+                return new { scroll = P.scroll, remainingTimeForNextScrollInSecs = ScrollLeft, challengeCount = s.challengeCount, itemGuidFromRandomBox = item, buffGuidFromRandomBox = buff, minChallengeCountForBonusSoldier = 0 };
             };
             h[10502] = r =>
             {
@@ -609,11 +635,15 @@ namespace StandInServers
             };
             h[10508] = r =>
             {
-                var row = State.Tables.Rows("StoreData").FirstOrDefault(x => DataTables.Str(x, "type").Equals("Add_Soldier", StringComparison.OrdinalIgnoreCase));
-                int price = DataTables.Int(row, "price");
+                // The n-th call in the stage takes AddSoldierData's n-th row (past the last: the last, as the client reads it):
+                // the stage's cashitem_add_soldier times its percent, at its store row's price.
+                var rows = State.Tables.Rows("AddSoldierData");
+                var add = rows.FirstOrDefault(x => DataTables.Int(x, "order") == Math.Min(P.bonusSoldierCalls + 1, rows.Count));
+                int price = DataTables.Int(State.Tables.Row("StoreData", DataTables.Int(add, "storeid")), "price");
                 if (P.ruby < price) return Err(214); // SCENARIO_NOT_ENOUGH_RUBY_FOR_MORE_SOLDIER
-                P.ruby -= price;
-                return new { itemTutorialStep = P.itemTutorialStep, gainedBonusSoldierCount = DataTables.Int(row, "number"), finalRuby = P.ruby };
+                P.ruby -= price; P.bonusSoldierCalls++;
+                int count = DataTables.Int(State.Tables.Row("StageData", P.currentStageGuid), "cashitem_add_soldier") * DataTables.Int(add, "percent") / 100;
+                return new { itemTutorialStep = P.itemTutorialStep, gainedBonusSoldierCount = count, finalRuby = P.ruby };
             };
             h[10510] = r =>
             {
@@ -622,9 +652,10 @@ namespace StandInServers
                 int clearing = r.I("clearingType"), score = r.I("score"), unlocked = 0;
                 long Total(List<UnlockedStage> st) => st.Sum(x => (long)x.highestScore);
                 long before = Total(P.stages);
+                bool first = s.bestClearingTypeEver == 0;
                 if (clearing > 0)
                 {
-                    if (s.bestClearingTypeEver == 0) FirstClear(s.stageGuid);
+                    if (first) FirstClear(s.stageGuid);
                     s.bestClearingTypeEver = Math.Max(s.bestClearingTypeEver, clearing);
                     s.highestScore = Math.Max(s.highestScore, score);
                     s.losingStreak = 0;
@@ -634,6 +665,7 @@ namespace StandInServers
                 // The item bar's counts in IngameItemType's order (rage, bomb, lightning): what the stage used is spent.
                 int k = 0;
                 foreach (var c in r.A("kioskItemCountList")) { int item = new[] { 101, 111, 121 }[k++]; P.AddItem(item, Math.Min(0, c.GetInt32() - P.ItemCount(item))); }
+                var rewards = clearing > 0 ? ClearRewards(s.stageGuid, first) : new List<ItemInfo>();
                 P.currentStageGuid = 0; P.randomBoxItemGuid = 0;   // the box's item came with its own request
                 // The Facebook friends the new total score passed (the client ranks them itself; newRank stays 0).
                 long after = Total(P.stages);
@@ -643,7 +675,7 @@ namespace StandInServers
                     itemTutorialStep = P.itemTutorialStep, score, clearingType = clearing, finalScroll = P.scroll, remainingTimeForNextScrollInSecs = ScrollLeft,
                     losingStreak = s.losingStreak, challengeCount = s.challengeCount, newMinPower = s.minPower, newMaxPower = s.maxPower, newStartPower = s.startPower,
                     finalFreeItemPoint = s.freeItemPoint, newlyUnlockedStageGuid = unlocked, newlyUnlockedStageMinPower = 0, newlyUnlockedStageMaxPower = 0, newlyUnlockedStageStartPower = 0,
-                    finalScenarioInventoryInfo = Inventory(), isBossDeckChanged = false, gainedUnitList = new object[0], itemRewardListForDisplay = new object[0], newRank = 0,
+                    finalScenarioInventoryInfo = Inventory(), isBossDeckChanged = false, gainedUnitList = new object[0], itemRewardListForDisplay = rewards, newRank = 0,
                     finalSortedFacebookFriendInfoList = new object[0], victimFriendUserIdxList = victims,
                 };
             };

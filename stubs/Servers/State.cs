@@ -47,7 +47,7 @@ namespace StandInServers
         public long userIdx = 1;
         public string playerName = "", lang = "", lmid = "";
         public int userPortraitGuid = 1;   // a new player starts on the portrait table's first row
-        public long ruby = 1000;
+        public long ruby;   // a new player's currencies: GameConstant's initial values (GameServer.InitialValues)
         public short scroll = 5;
         public int defSword = 5, bossTicket = 3;
         // When the scroll and the castle-defense sword began to regenerate (the next one comes an interval after it).
@@ -61,6 +61,7 @@ namespace StandInServers
         public List<UnlockedStage> stages = new List<UnlockedStage> { new UnlockedStage { stageGuid = 1 } };
         public int itemTutorialStep, currentStageGuid;
         public int randomBoxItemGuid;   // the item drawn for the stage's random box at its begin, until the box's request grants it; 0 = none
+        public int bonusSoldierCalls;   // the reinforcements bought since the stage began
         public sbyte extendItemSlotCount;
         public List<int> scenarioBookRewardGuidList = new List<int>();
         // castle defense
