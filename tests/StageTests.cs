@@ -55,4 +55,89 @@ public class StageTests
         Assert.Contains("\"gainedItemGuidFromRandomBoxSoFar\":101", host.Server.Received.Last(r => r.Item1 == 10510).Item2);
         Assert.Equal(2, host.Server.State.Player.ItemCount(UI_ItemActive.Scenario_ItemRage));
     }
+
+    // Clears the running stage with the hero score (as the scenario tests do) and waits for UI_Victory.
+    static void Clear(GameHost host)
+    {
+        StageManager.Instance.SetClearCount(StageManager.Instance.currentStageData.scenarioClearCount);
+        StageManager.Instance.SetScore(StageManager.Instance.currentStageData.heroScore);
+        Assert.True(host.RunUntil(() => StageManager.Instance.GetPlayType() == EStagePlayType.LastRewardSoldierShot));
+        Object.FindObjectOfType<SoldierLauncher>().SoldierCount = 0;
+        Assert.True(host.RunUntil(() => View<UI_Victory>() != null));
+    }
+    static (int, int)[] Listed() => NetDataManager.Instance.Scenario.scenarioFinishStageRes.itemRewardListForDisplay.Select(i => (i.itemGuid, i.itemCount)).ToArray();
+
+    // A first clear of stage 1 grants and lists StageData's reward_1st, and the play-again clear its reward_2nd
+    // (reward_onoff's entries follow when their draw falls in); the victory's reward list shows them.
+    [Fact]
+    public void StageClearGrantsFirstThenRepeatRewards()
+    {
+        using var host = (GameHost)Call("SignUp", "Winner1", null);
+        var stage = GameDataManager.Instance.StageTable.GetStageData(1);
+        var p = host.Server.State.Player;
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnTouch")));   // the lobby's first-visit box
+        Call("OpenStageEnter", host, 1);
+        Call("BeginStage", host, "Stage_001");
+        Assert.True(host.RunUntil(() => View<UI_Dialog>()?.labelTalk.text.Length > 0));
+        Assert.True(UIStandIn.Tap("objectSkip"));
+        Call("StartPlay", host);
+        Clear(host);
+        Assert.Equal(stage.reward1stArray.Select(r => (r.itemId, r.itemCount)), Listed().Take(2));   // gold 500, a scroll
+        Assert.Equal(1000 + Listed().Where(i => i.Item1 == 1).Sum(i => i.Item2), p.ItemCount(1));
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("buttonOk")));   // the scenario rank-up popup
+        Assert.True(host.RunUntil(() => View<UI_RewardItemListView>().GetComponentsInChildren<UIRewardItemSlot>().Count(x => x.data?.itemData != null) == Listed().Length));
+
+        int gold = p.ItemCount(1);
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnPlayAgain")));
+        Assert.True(host.RunUntil(() => host.Server.Received.Count(r => r.Item1 == 10500) == 2 && NetDataManager.Instance.Scenario.scenarioFinishStageRes == null));
+        Call("StartPlay", host);
+        Clear(host);
+        Assert.Equal(stage.reward2ndArray.Select(r => (r.itemId, r.itemCount)), Listed().Take(1));   // gold 200
+        Assert.Equal(gold + Listed().Where(i => i.Item1 == 1).Sum(i => i.Item2), p.ItemCount(1));
+    }
+
+    // Reinforcement: the n-th call in the stage adds the stage's cashitem_add_soldier times AddSoldierData's n-th
+    // percent, as the offer shows it (5, then 7), at its store row's price.
+    [Fact]
+    public void ReinforcementAddsWhatEachOfferPromises()
+    {
+        using var host = (GameHost)Call("SignUp", "Caller1", (System.Action<StandInServers.PlayerState>)(p => p.stages[0].bestClearingTypeEver = 3));
+        Call("OpenStageEnter", host, 1);
+        Call("BeginStage", host, "Stage_001");
+        Assert.True(host.RunUntil(() => View<UI_Dialog>()?.labelTalk.text.Length > 0));
+        Assert.True(UIStandIn.Tap("objectSkip"));
+        Call("StartPlay", host);
+        Assert.True(UIStandIn.Tap("OnStop"));
+        var launcher = Object.FindObjectOfType<SoldierLauncher>();
+        foreach (int promised in new[] { 5, 7 })
+        {
+            launcher.SoldierCount = 0;
+            Assert.True(host.RunUntil(() => View<UI_AugmentationForces>() != null));
+            Assert.True(UIStandIn.Tap("OnClickOk"));
+            Assert.True(host.RunUntil(() => launcher.SoldierCount > 0));
+            Assert.Equal(promised, launcher.SoldierCount);
+        }
+        Assert.Equal(100 - 2 * 3, host.Server.State.Player.ruby);
+    }
+
+    // A draw of the stage's RandomBoxData buff row reaches the client with the begin answer: the box holds the
+    // buff, and killing it applies the buff (its notice shows) and asks the server for no item.
+    [Fact]
+    public void RandomBoxGivesItsBuff()
+    {
+        using var host = (GameHost)Call("SignUp", "Boxer2", (System.Action<StandInServers.PlayerState>)(p => p.stages[0].bestClearingTypeEver = 3));
+        lock (host.Server.State) host.Server.State.Random = new System.Random(1);   // its draws: a box (24 < 30 %), then Buff 1 (11 of Buff 50, Buff 30, Item 20)
+        Call("OpenStageEnter", host, 1);
+        Call("BeginStage", host, "Stage_001");
+        Assert.Equal((1, 0), (PlayDataManager.Instance.ScenarioBeginBuffGuidFromRandomBox, PlayDataManager.Instance.ScenarioBeginItemGuidFromRandomBox));
+        Assert.True(host.RunUntil(() => View<UI_Dialog>()?.labelTalk.text.Length > 0));
+        Assert.True(UIStandIn.Tap("objectSkip"));
+        Call("StartPlay", host);
+        var box = StageManager.Instance.stage.GetComponentsInChildren<RandomBox>(true).Single();
+        Assert.True(host.RunUntil(() => box.gameObject.activeSelf, 2000));
+        Assert.Equal((RandomBoxType.Buff, 1), (box.GetRandomBoxInfo().randomBoxType, box.GetRandomBoxInfo().randomBoxTypeId));
+        box.TakeDamage(0, new DamageInfo { damage = box.GetMaxHP() });
+        Assert.True(host.RunUntil(() => View<UI_BuffNotify>() != null));
+        Assert.DoesNotContain(host.Server.Received, r => r.Item1 == 10504);
+    }
 }
