@@ -140,4 +140,28 @@ public class StageTests
         Assert.True(host.RunUntil(() => View<UI_BuffNotify>() != null));
         Assert.DoesNotContain(host.Server.Received, r => r.Item1 == 10504);
     }
+
+    // D12 one clock: a scroll spent by the begin comes back after the regeneration interval of engine frames, on the
+    // client and at the server alike (the give-up's finish answers the server's count, which the client takes).
+    [Fact]
+    public void ScrollWaitedBackCountsTheSameOnClientAndServer()
+    {
+        using var host = (GameHost)Call("SignUp", "Waiter1", (System.Action<StandInServers.PlayerState>)(p => p.stages[0].bestClearingTypeEver = 3));
+        Call("OpenStageEnter", host, 1);
+        Call("BeginStage", host, "Stage_001");
+        Assert.Equal(4, ScrollManager.Instance.scroll);
+        Assert.True(host.RunUntil(() => View<UI_Dialog>()?.labelTalk.text.Length > 0));
+        host.Frames((int)(GameDataManager.Instance.GameConstant.constantData.Player.DefaultScrollRegenIntervalInSecs / UnityEngine.StandIn.EngineLoop.FrameTime) + 30);
+        Assert.Equal(5, ScrollManager.Instance.scroll);
+        Assert.True(UIStandIn.Tap("objectSkip"));
+        Call("StartPlay", host);
+        Assert.True(UIStandIn.Tap("OnClickPauseButton"));
+        Assert.True(host.RunUntil(() => View<UI_ScenarioPause>() != null));
+        host.Frames(30);
+        Assert.True(UIStandIn.Tap("OnNotify_GiveUp"));
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickYes")));
+        Assert.True(host.RunUntil(() => View<UI_Defeat>() != null));
+        Assert.Equal(5, host.Server.State.Player.scroll);
+        Assert.Equal(5, ScrollManager.Instance.scroll);
+    }
 }
