@@ -7,7 +7,7 @@ using Xunit;
 // start (sign-up or login) by taps, against the stand-in servers.
 public class LobbyTests
 {
-    static GameHost Lobby(out StandInServers.ServerState state) => LoginTests.SignUpToLobby("Hero1", out state);
+    static GameHost Lobby(out StandInServers.ServerState state) => LoginTests.SignUpToLobby("Hero1", out state, setup: p => p.ruby = 1000);
 
     // A new start of the program on the same device save and server: logs in to the lobby.
     static GameHost Relogin(GameHost old, StandInServers.ServerState state)
@@ -201,17 +201,17 @@ public class LobbyTests
         try
         {
             ClearTwoStages(state);
-            // The next scroll and sword are 30 s away (GameConstant's interval is 600 s).
-            lock (state) state.Player.scrollRegenFrom = state.Player.defSwordRegenFrom = System.DateTime.UtcNow.AddSeconds(30 - 600);
+            // 3 of GameConstant's 5 each; the next scroll and sword are 30 s away (its interval is 600 s).
+            lock (state) { state.Player.scroll = 3; state.Player.defSword = 3; state.Player.scrollRegenFrom = state.Player.defSwordRegenFrom = StandInServers.ServerClock.Now.AddSeconds(30 - 600); }
             host = Relogin(host, state);
             var notes = BenzenePluginStandIn.Instance.Notifications;
             Assert.Contains(notes, n => n.StartsWith((int)LocalNotificationReservedType.FullScroll + "|" + (int)LocalNotificationType.LN_FullScroll + "|"));
             Assert.Contains(notes, n => n.StartsWith((int)LocalNotificationReservedType.FullSword + "|" + (int)LocalNotificationType.LN_FullSword + "|"));
-            Assert.Equal(5, ScrollManager.Instance.scroll);
-            Assert.Equal(5, CastleDefenseManager.Instance.GetSword());
+            Assert.Equal(3, ScrollManager.Instance.scroll);
+            Assert.Equal(3, CastleDefenseManager.Instance.GetSword());
             int before = notes.Count;
             Assert.InRange(ScrollManager.Instance.GetRemainTime(), 1, 30);
-            Assert.True(host.RunUntil(() => ScrollManager.Instance.scroll == 6 && CastleDefenseManager.Instance.GetSword() == 6, 2400));
+            Assert.True(host.RunUntil(() => ScrollManager.Instance.scroll == 4 && CastleDefenseManager.Instance.GetSword() == 4, 2400));
             Assert.True(ScrollManager.Instance.GetRemainTime() > 500); // the next one starts a full interval
             Assert.True(notes.Count > before);                         // and the full-time notices are set again
         }

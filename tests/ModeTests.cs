@@ -13,7 +13,7 @@ public class ModeTests
     // stage, then visits the scenario lobby and comes back, which plays the lobby's content-open effects.
     static GameHost ToMainLobby(out StandInServers.ServerState state, int n = 6, int heroSlot = 1, System.Action<StandInServers.PlayerState> more = null)
     {
-        var host = LoginTests.SignUpToLobby("Hero1", out state);
+        var host = LoginTests.SignUpToLobby("Hero1", out state, setup: p => p.ruby = 1000);
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnTouch")));   // the lobby tutorial's box
         lock (state)
         {

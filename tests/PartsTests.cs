@@ -75,7 +75,7 @@ public class ShippedDataTests
             if (p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(GenericDataHandler<>))
                 Assert.True((int)p.PropertyType.GetMethod("GetCount").Invoke(p.GetValue(data), null) > 0, p.Name);
         Assert.Equal("Stage_001", data.StageTable.GetStageData(1).sceneName);
-        Assert.Equal(99, data.GameConstant.GetMaxCurrency(ItemType.Scroll));
+        Assert.Equal(5, data.GameConstant.GetMaxCurrency(ItemType.Scroll));
         Assert.NotNull(data.unitPrefabDataHandler.GetUnitPrefabData("pfPlayer_1"));
     }
 }

@@ -24,7 +24,7 @@ public class ScreenTests
     public void D3_MailboxClaim()
     {
         using var host = Lobby("Mailer", out var state);
-        lock (state) state.AddMail(1, 2, 100, "GM", "welcome");
+        lock (state) { state.Player.ruby = 1000; state.AddMail(1, 2, 100, "GM", "welcome"); }
         Ok(host.RunUntil(() => UIStandIn.Tap("OnMailBox")));
         host.Frames(60);
         Ok(host.RunUntil(() => UIStandIn.Tap("buttonReceive")));
@@ -138,6 +138,7 @@ public class ScreenTests
         var given = new StandInServers.ServerState();
         given.Player.stages[0].bestClearingTypeEver = 3;   // past the first-stage tutorial
         using var host = Lobby("Social", out var state, given);
+        lock (state) state.Player.ruby = 1000;
         Ok(host.RunUntil(() => UIStandIn.Tap("OnFriend")));
         Ok(host.RunUntil(() => UIStandIn.Tap("buttonConnectFb")));
         Ok(host.RunUntil(() => UIStandIn.Tap("OnClickYes")));
