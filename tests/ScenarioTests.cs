@@ -257,11 +257,12 @@ public class ScenarioTests
         var quest = AchievementManager.Instance.FindAchievement(1);
         Assert.True(host.RunUntil(() => quest.complete && View<UI_Victory>() != null));
         lock (state) Assert.Contains("=> 10059 {\"playerName\":\"Marker\",\"stageGuid\":1}", log.ToString());
+        int gold; lock (state) gold = state.Player.ItemCount(1);
         AchievementManager.Instance.Send_ReciveReward(quest);
-        Assert.True(host.RunUntil(() => quest.reciveReward && state.Player.ItemCount(1) == 500));
+        Assert.True(host.RunUntil(() => quest.reciveReward && state.Player.ItemCount(1) == gold + 500));
         AchievementManager.Instance.Send_ReciveReward(quest);
         Assert.True(host.RunUntil(() => Object.FindObjectsOfType<UILabel>().Any(l => l.name == "uiMessageLabel")));
-        Assert.Equal(500, state.Player.ItemCount(1));
+        Assert.Equal(gold + 500, state.Player.ItemCount(1));
     }
 
     // C9: credits from the options screen load the credit scene, whose CinematicProcessor opens UI_Cinematic; when

@@ -48,7 +48,7 @@ namespace StandInServers
         public long userIdx = 1;
         public string playerName = "", lang = "", lmid = "";
         public int userPortraitGuid = 1;   // a new player starts on the portrait table's first row
-        public long ruby = 1000;
+        public long ruby;   // a new player's currencies: GameConstant's initial values (GameServer.InitialValues)
         public short scroll = 5;
         public int defSword = 5, bossTicket = 3;
         // When the scroll and the castle-defense sword began to regenerate (the next one comes an interval after it).
@@ -63,6 +63,7 @@ namespace StandInServers
         public List<UnlockedStage> stages = new List<UnlockedStage> { new UnlockedStage { stageGuid = 1 } };
         public int itemTutorialStep, currentStageGuid;
         public int randomBoxItemGuid;   // the item drawn for the stage's random box at its begin, until the box's request grants it; 0 = none
+        public int bonusSoldierCalls;   // the reinforcements bought since the stage began
         public sbyte extendItemSlotCount;
         public List<int> scenarioBookRewardGuidList = new List<int>();
         // castle defense
@@ -195,8 +196,18 @@ namespace StandInServers
             if (string.IsNullOrEmpty(token)) return;
             Accounts[Player.userIdx] = Player;   // as it stands (a test or the cheat's reset may have replaced it)
             if (!Devices.TryGetValue(token, out long idx)) Devices[token] = idx = Devices.Count == 0 ? Player.userIdx : Accounts.Keys.Max() + 1;
-            if (!Accounts.TryGetValue(idx, out var p)) Accounts[idx] = p = new PlayerState { userIdx = idx };
+            if (!Accounts.TryGetValue(idx, out var p)) { Accounts[idx] = p = new PlayerState { userIdx = idx }; InitialValues(p); }
             Player = p;
+        }
+
+        // A player not yet signed up holds GameConstant's initial values (ruby, scroll, sword, gold, the gacha's free ticket).
+        public void InitialValues(PlayerState p)
+        {
+            if (p.created) return;
+            p.ruby = Tables.Constant("Player", "InitialRuby"); p.scroll = (short)Tables.Constant("Player", "InitialScroll"); p.defSword = Tables.Constant("Player", "InitialDefSword");
+            p.gachaFreeTicket = Tables.Constant("Gacha", "InitialGachaFreeTicket");
+            int gold = DataTables.Int(Tables.Rows("ItemData").FirstOrDefault(x => DataTables.Str(x, "type") == "Gold"), "id");
+            if (gold != 0) p.items[gold] = Tables.Constant("Player", "InitialGold");
         }
 
         public Mail AddMail(int mailtype, int itemid, int itemcount, string sender = "GM", string msg = "")
