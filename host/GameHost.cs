@@ -180,6 +180,14 @@ public class GameHost : IDisposable
                 UIStandIn.Dump(Out);
                 if (EngineLoop.GuiShown.Count > 0) { Out.WriteLine("[IMGUI]"); foreach (var l in EngineLoop.GuiShown) Out.WriteLine("    " + l); }
                 return true;
+            case "set" when parts.Length == 3 && parts[1].Contains('.'):
+                // The editor's inspector in Play: a public field of the first active component of that type is set.
+                int dot = parts[1].LastIndexOf('.');
+                var comp = EngineLoop.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Component>()).FirstOrDefault(c => c.GetType().Name == parts[1].Substring(0, dot));
+                var field = comp?.GetType().GetField(parts[1].Substring(dot + 1));
+                if (field == null) Out.WriteLine("[no field] " + parts[1]);
+                else field.SetValue(comp, Convert.ChangeType(parts[2], field.FieldType));
+                return true;
             case "device" when parts.Length > 1 && parts[1] == "new":
                 // The app on another device: its own saves and device id, the game started again; the stand-in servers go on.
                 // `device new NAME`: the IDP account NAME is signed in on it (e.g. the first device's StandInUser).
@@ -200,7 +208,7 @@ public class GameHost : IDisposable
                 Application.Quit();
                 return false;
             default:
-                Out.WriteLine("commands: tap NAME | type NAME TEXT | key NAME | drag FROM TO | home | frames N | screen | device new [IDP] | server stop|start|restart-notice | quit");
+                Out.WriteLine("commands: tap NAME | type NAME TEXT | key NAME | drag FROM TO | set TYPE.FIELD VALUE | home | frames N | screen | device new [IDP] | server stop|start|restart-notice | quit");
                 return true;
         }
     }

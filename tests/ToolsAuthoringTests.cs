@@ -73,6 +73,7 @@ public class ToolsAuthoringTests
         Assert.NotNull(orc.GetComponent<ActionProperty>());
         Assert.Empty(Resources.Load<GameObject>("StandIn/Units/pfOrc_2").GetComponent<Physics2DProperty>().collider2DExes);
 
+        UnityEngine.Object.FindObjectOfType<UnitPrefabDataMaker>().prefabPath = "StandIn/Units";   // in the inspector, on the maker UnitPrefabMaker added
         Tap("Make UnitPrefabData");
         string xml = File.ReadAllText(Path.Combine(root, "7.GameDatas/UnitPrefabData.xml"));
         Assert.StartsWith("<?xml version=\"1.0\" encoding=\"utf-8\"?>", xml);
