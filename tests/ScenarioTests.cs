@@ -136,12 +136,7 @@ public class ScenarioTests
         // C3: play starts; the pause's give-up asks (message 634) and fails the stage: UI_Defeat, whose lobby
         // button loads the lobby on the scenario lobby.
         StartPlay(host);
-        Assert.True(UIStandIn.Tap("OnClickPauseButton"));
-        Assert.True(host.RunUntil(() => View<UI_ScenarioPause>() != null));
-        host.Frames(30);
-        Assert.True(UIStandIn.Tap("OnNotify_GiveUp"));
-        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickYes")));
-        Assert.True(host.RunUntil(() => View<UI_Defeat>() != null));
+        GiveUp(host);
         Assert.Equal(0, LastClearingType(host));
         Assert.True(host.RunUntil(() => UIStandIn.Tap("buttonGotoLobby")));
         Assert.True(host.RunUntil(InScenarioLobby));
@@ -154,6 +149,17 @@ public class ScenarioTests
         Assert.True(UIStandIn.Tap("OnClose"));
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnStartGame")));
         Assert.True(host.RunUntil(() => StageManager.Instance.IsPlaying()));
+    }
+
+    // The pause's give-up, confirmed: the stage fails and UI_Defeat opens.
+    static void GiveUp(GameHost host)
+    {
+        Assert.True(UIStandIn.Tap("OnClickPauseButton"));
+        Assert.True(host.RunUntil(() => View<UI_ScenarioPause>() != null));
+        host.Frames(30);
+        Assert.True(UIStandIn.Tap("OnNotify_GiveUp"));
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickYes")));
+        Assert.True(host.RunUntil(() => View<UI_Defeat>() != null));
     }
 
     static bool InScenarioLobby() => Application.loadedLevelName == "LobbyScene" && GameFramework.Instance.GetGameModeType() == GameModeType.ScenarioLobby

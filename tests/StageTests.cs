@@ -155,12 +155,7 @@ public class StageTests
         Assert.Equal(5, ScrollManager.Instance.scroll);
         Assert.True(UIStandIn.Tap("objectSkip"));
         Call("StartPlay", host);
-        Assert.True(UIStandIn.Tap("OnClickPauseButton"));
-        Assert.True(host.RunUntil(() => View<UI_ScenarioPause>() != null));
-        host.Frames(30);
-        Assert.True(UIStandIn.Tap("OnNotify_GiveUp"));
-        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickYes")));
-        Assert.True(host.RunUntil(() => View<UI_Defeat>() != null));
+        Call("GiveUp", host);
         Assert.Equal(5, host.Server.State.Player.scroll);
         Assert.Equal(5, ScrollManager.Instance.scroll);
     }
