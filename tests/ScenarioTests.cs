@@ -265,6 +265,26 @@ public class ScenarioTests
         Assert.Equal(gold + 500, state.Player.ItemCount(1));
     }
 
+    // C2: a first clear with the legend score, back in the scenario lobby, flies the stage's three stars from its map
+    // spot to the book, and each landing raises the book's star count.
+    [Fact]
+    public void FirstLegendClearFliesStarsToBookCount()
+    {
+        using var host = SignUp("Starry");
+        Assert.True(host.RunUntil(() => View<UI_TutorialBox>() != null) && UIStandIn.Tap("OnTouch"));
+        OpenStageEnter(host, 1);
+        BeginStage(host, "Stage_001");
+        Assert.True(host.RunUntil(() => View<UI_Dialog>()?.labelTalk.text.Length > 0) && UIStandIn.Tap("objectSkip"));
+        StartPlay(host);
+        StageManager.Instance.PlayForceClear(ScoreType.Legend, true);
+        Assert.True(host.RunUntil(() => View<UI_Victory>() != null));
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnGotoLobby")));
+        Assert.True(host.RunUntil(() => InScenarioLobby() && View<UI_ScenarioLobby>() != null));
+        var count = View<UI_ScenarioLobby>().labelBookStarCount;
+        Assert.Equal("0 / 18", count.text);
+        Assert.True(host.RunUntil(() => count.text == "3 / 18"));
+    }
+
     // C9: credits from the options screen load the credit scene, whose CinematicProcessor opens UI_Cinematic; when
     // its cutscene ends the lobby loads again. In stage 2 the stand-in scene's CinematicObj chain runs: its start
     // puts the game camera at the path's start, a dialog plays, and the dialog's end ends the cinematic.
