@@ -195,7 +195,7 @@ public class ScreenTests
         Ok(host.RunUntil(() => UIStandIn.Tap("OnEnterStage")));
         Ok(host.RunUntil(() => GameFramework.Instance.GetGameModeType() == GameModeType.Stage && Object.FindObjectOfType<UI_Dialog>()?.labelTalk.text.Length > 0));
         Ok(UIStandIn.Tap("objectSkip"));
-        Ok(host.RunUntil(() => UIStandIn.Tap("OnClose")) && host.RunUntil(() => UIStandIn.Tap("OnStartGame")));
+        Ok(host.RunUntil(() => UIStandIn.Tap("VictoryCondition/OnClose")) && host.RunUntil(() => UIStandIn.Tap("OnStartGame")));
         Ok(host.RunUntil(() => StageManager.Instance.IsPlaying()));
         StageManager.Instance.SetScore(5000);
         StageManager.Instance.PlayForceClear(ScoreType.Hero, true);
