@@ -234,8 +234,11 @@ public class LobbyTests
         try
         {
             // The server's daily tasks: 1 (the main task, 3 clears of 3) and 2 (a row).
-            lock (state) state.Player.achievements.RemoveAll(a => a.achievementGuid <= 2);
-            lock (state) state.Player.achievements.AddRange(new[] { new StandInServers.AchievementInfo { achievementGuid = 1, achievementValue = 3 }, new StandInServers.AchievementInfo { achievementGuid = 2 } });
+            lock (state)
+            {
+                state.Player.achievements.RemoveAll(a => a.achievementGuid <= 2);
+                state.Player.achievements.AddRange(new[] { new StandInServers.AchievementInfo { achievementGuid = 1, achievementValue = 3 }, new StandInServers.AchievementInfo { achievementGuid = 2 } });
+            }
             ClearTwoStages(state);
             host = Relogin(host, state);
             Assert.True(host.RunUntil(() => AchievementManager.Instance.dailyList.Count == 2 && Singleton<PlayDataManager>.Instance.GetOpenFx_DailyQuest() != 0)); // after the lobby shows it open

@@ -76,12 +76,17 @@ namespace StandInServers
             lock (clients) { foreach (var c in clients) try { c.Dispose(); } catch { } clients.Clear(); }
         }
 
-        // Pushes a notice (NFY opcode such as 10000, 10017, 10058, 10059) to every connected client (but one).
-        public void Notify(int opcode, object body, Stream except = null)
+        // Pushes a notice (NFY opcode such as 10000, 10017, 10058, 10059) to every connected client.
+        public void Notify(int opcode, object body) => Push(opcode, body, null, true);
+
+        // A notice's frame, logged; written to every connected client but one when toOthers.
+        byte[] Push(int opcode, object body, Stream except, bool toOthers)
         {
-            byte[] f = Codec.EncodeResponse(opcode, JsonSerializer.Serialize(body, Opts), State.SecretKey);
-            Log?.WriteLine("[gameserver] => " + opcode + " " + JsonSerializer.Serialize(body, Opts));
-            lock (clients) foreach (var c in clients.Where(c => c != except)) try { c.Write(f, 0, f.Length); } catch { }
+            string json = JsonSerializer.Serialize(body, Opts);
+            byte[] f = Codec.EncodeResponse(opcode, json, State.SecretKey);
+            Log?.WriteLine("[gameserver] => " + opcode + " " + json);
+            if (toOthers) lock (clients) foreach (var c in clients.Where(c => c != except)) try { c.Write(f, 0, f.Length); } catch { }
+            return f;
         }
 
         void AcceptLoop()
@@ -139,11 +144,7 @@ namespace StandInServers
                 Requests++;
                 last = (op, json, Codec.EncodeResponse(op + 1, text, State.SecretKey));
                 var frames = new List<byte[]> { last.reply };
-                foreach (var (nop, nbody, all) in pushes)
-                {
-                    frames.Add(Codec.EncodeResponse(nop, JsonSerializer.Serialize(nbody, Opts), State.SecretKey));
-                    if (all) Notify(nop, nbody, from); else Log?.WriteLine("[gameserver] => " + nop + " " + JsonSerializer.Serialize(nbody, Opts));
-                }
+                foreach (var (nop, nbody, all) in pushes) frames.Add(Push(nop, nbody, from, all));
                 pushes.Clear();
                 return frames.SelectMany(f => f).ToArray();
             }
@@ -234,7 +235,7 @@ namespace StandInServers
         object GameFriend(OtherUser o) => new { userIdx = o.userIdx, playerName = o.playerName, portraitGuid = o.userPortraitGuid, totalClearingResultMark = o.stages.Sum(s => s.bestClearingTypeEver), remainingSecsForSendingGift = GiftWait(o.giftSentAt) };
         // The week's castle-defense map (DefRotationMapData) and the score-challenge stage (StageData's Bonus row) when the state names none.
         int CdStage() => P.cdStageNo != 0 ? P.cdStageNo : DataTables.Int(State.Tables.Row("DefRotationMapData", 1), "stageid");
-        int StoneGuid() => DataTables.Int(State.Tables.Rows("ItemData").FirstOrDefault(x => DataTables.Str(x, "type") == "TranscendentalStone"), "id");
+        int StoneGuid() => State.ItemOfType("TranscendentalStone");
         // The week's castle-defense total counts against a base that the score does not move (GameConstant's DefWeeklyTotalDefault).
         long WeekBase() => P.weekTotalBaseScore > 0 ? P.weekTotalBaseScore : Math.Max(1, Const("CastleDefense", "DefWeeklyTotalDefault"));
         int GambleStage() => P.gambleStageGuid != 0 ? P.gambleStageGuid : DataTables.Int(State.Tables.Rows("StageData").FirstOrDefault(r => DataTables.Str(r, "stagetype") == "Bonus"), "id");
@@ -350,7 +351,7 @@ namespace StandInServers
             }
             if (!paid && payment == "Gold")
             {
-                int gold = DataTables.Int(State.Tables.Rows("ItemData").FirstOrDefault(x => DataTables.Str(x, "type") == "Gold"), "id");
+                int gold = State.ItemOfType("Gold");
                 if (gold == 0 || P.ItemCount(gold) < price) return 401; // STORE_NOT_ENOUGH_GOLD_FOR_THE_PRODUCT
                 P.AddItem(gold, -price);
             }
@@ -430,7 +431,6 @@ namespace StandInServers
                 if (State.Others.Any(o => o.playerName == name) || State.Accounts.Values.Any(a => a.created && a.playerName == name)) return Err(103); // USER_NAME_ALREADY_EXIST
                 P.created = true; P.playerName = name; P.lang = r.S("lang");
                 P.achievements = NewAchievements(); P.achievementsFrom = ServerClock.Now;
-                P.gachaFreeTicket = Const("Gacha", "InitialGachaFreeTicket");
                 // Every castle defense starts behind the client's default gate, in the gate slot.
                 int gate = State.Tables.Constant("CastleDefense", "DefaultGate", "ClientConstant");
                 if (gate > 0) P.units.Add(new CastleDefenseUnit { unitNo = gate, unitType = 2, slot = 20 });
@@ -534,7 +534,7 @@ namespace StandInServers
                     case "Ruby": P.ruby += val1; break;
                     case "Scroll": P.scroll = (short)(P.scroll + val1); break;
                     case "Item": State.Grant(val1, Math.Max(1, DataTables.Int(row, "reward_val2")), null); break;
-                    case "Gold": State.Grant(DataTables.Int(State.Tables.Rows("ItemData").FirstOrDefault(x => DataTables.Str(x, "type") == "Gold"), "id"), val1, null); break;
+                    case "Gold": State.Grant(State.ItemOfType("Gold"), val1, null); break;
                 }
                 return new { achievementGuid = guid, finalRuby = P.ruby, finalScroll = P.scroll, finalDefSword = P.defSword };
             };

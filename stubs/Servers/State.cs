@@ -48,7 +48,7 @@ namespace StandInServers
         public long userIdx = 1;
         public string playerName = "", lang = "", lmid = "";
         public int userPortraitGuid = 1;   // a new player starts on the portrait table's first row
-        public long ruby;   // a new player's currencies: GameConstant's initial values (GameServer.InitialValues)
+        public long ruby;   // a new player's currencies: GameConstant's initial values (ServerState.InitialValues)
         public short scroll = 5;
         public int defSword = 5, bossTicket = 3;
         // When the scroll and the castle-defense sword began to regenerate (the next one comes an interval after it).
@@ -206,7 +206,7 @@ namespace StandInServers
             if (p.created) return;
             p.ruby = Tables.Constant("Player", "InitialRuby"); p.scroll = (short)Tables.Constant("Player", "InitialScroll"); p.defSword = Tables.Constant("Player", "InitialDefSword");
             p.gachaFreeTicket = Tables.Constant("Gacha", "InitialGachaFreeTicket");
-            int gold = DataTables.Int(Tables.Rows("ItemData").FirstOrDefault(x => DataTables.Str(x, "type") == "Gold"), "id");
+            int gold = ItemOfType("Gold");
             if (gold != 0) p.items[gold] = Tables.Constant("Player", "InitialGold");
         }
 
@@ -220,6 +220,8 @@ namespace StandInServers
 
         // The item table's type for an item id (Ruby, Scroll, DefSword, BossSword ...), "" when unknown.
         public string ItemType(int itemid) => DataTables.Str(Tables.Row("ItemData", itemid), "type");
+        // The first item of that type (Gold, TranscendentalStone ...), 0 when none.
+        public int ItemOfType(string type) => DataTables.Int(Tables.Rows("ItemData").FirstOrDefault(x => DataTables.Str(x, "type") == type), "id");
 
         // The experience a castle-defense unit needs at a level (DefUnitLevelData exp), 0 when the table has no row.
         public int UnitLevelExp(int unitNo, int level) => DataTables.Int(Tables.Rows("DefUnitLevelData").FirstOrDefault(r => DataTables.Int(r, "defunitid") == unitNo && DataTables.Int(r, "level") == level), "exp");

@@ -62,8 +62,13 @@ namespace UnityEngine
         {
             s_lastText = text;
             if (!string.IsNullOrEmpty(text)) Show("button " + text);
+            return Take(text);
+        }
+        // The pending tap is taken when it names this control and input reaches it.
+        static bool Take(string name)
+        {
             var p = EngineLoop.PendingGuiTap;
-            if (p == null || text == null || p != text || !enabled || (s_windowsOnly && !s_inWindow)) return false;
+            if (p == null || name == null || p != name || !enabled || (s_windowsOnly && !s_inWindow)) return false;
             EngineLoop.PendingGuiTap = null;
             return true;
         }
@@ -71,8 +76,7 @@ namespace UnityEngine
         internal static bool Toggled(bool value, string text)
         {
             string label = string.IsNullOrWhiteSpace(text) ? s_lastText : text; s_lastText = null;
-            var p = EngineLoop.PendingGuiTap;
-            if (p != null && p == label && enabled && (!s_windowsOnly || s_inWindow)) { EngineLoop.PendingGuiTap = null; value = !value; }
+            if (Take(label)) value = !value;
             Show("toggle " + label + ": " + value);
             return value;
         }
