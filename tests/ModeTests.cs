@@ -85,6 +85,8 @@ public class ModeTests
         using var host = ToMode("OnClickCastleDefenseEnter", GameModeLobby.LobbyMode.CastleDefenseLobby, out var state, heroSlot: 0,
             more: p => { p.leagueNo = 1; p.defGrade = 1; p.cdScore = 777; });
         Assert.True(Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_TOTAL_RANKING_INFO_REQ));
+        Assert.True(UIStandIn.Tap("OnTooltip_WeekBuff"));   // the week buff's text (DefWeeklyBuffData) with its value, 10 shown as 10 %, above its races
+        Assert.Contains("+10%\n", Object.FindObjectOfType<UI_Tooltip>().label.text);
         Assert.True(UIStandIn.Tap("OnClickRanking"));
         Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_CastleDefenseRanking>() != null));
         host.Frames(30);
@@ -204,6 +206,7 @@ public class ModeTests
         Assert.Equal(string.Format(Singleton<GameDataManager>.Instance.textDataHandler.GetText(31000), "1"), Object.FindObjectOfType<UI_CastleDefenseResult>().labelRankChanged.text);
         Assert.Equal(new[] { (5, 1), (5, 1), (4, 1) }, cd.gainedItemArray.Select(i => (i.itemGuid, i.itemCount)));
         Assert.Equal(new[] { 5, 4 }, cd.gainedWeekAccumulateItemList.Select(i => i.itemGuid));
+        lock (state) Assert.Equal(new[] { true, false }, new[] { 2, 5 }.Select(g => state.Player.achievements.Single(a => a.achievementGuid == g).bDone));   // a play, not a boss kill
         lock (state) state.Player.defSword = 0;   // the step's sword spent
         Assert.True(UIStandIn.Tap("OnOk"));
         Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.CastleDefenseLobby)));
@@ -259,6 +262,7 @@ public class ModeTests
         var (item, count) = t <= rot.recordTime1 * 1000 ? (rot.rewardId1, rot.rewardAmount1) : t <= rot.recordTime2 * 1000 ? (rot.rewardId2, rot.rewardAmount2) : (rot.rewardId3, rot.rewardAmount3);
         lock (state) Assert.Equal(count, item == 2 ? state.Player.ruby - 1000 : item == 3 ? state.Player.scroll - held : state.Player.ItemCount(item));
         Assert.Equal(1, Singleton<NetDataManager>.Instance.Boss.originalRank);
+        lock (state) Assert.True(state.Player.achievements.Single(a => a.achievementGuid == 5).bDone);   // the clear is a boss kill
         lock (state) state.Player.bossBestClearTime[1] = 0;   // a new round: no record
         // The result's retry attacks again; the boss HUD has no pause button: the device going to the
         // background and back (typed `home`) opens the pause view, whose give-up (asked, message 634) fails

@@ -24,6 +24,7 @@ public class PlatformTests
             Assert.False(terms.buttonOK.isEnabled);
             Assert.False(UIStandIn.Tap("TouchToStart"));
             Assert.True(UIStandIn.Tap("toggleTermsService") && UIStandIn.Tap("togglePrivacyPolicy"));
+            Assert.Contains(System.DateTime.Now.Year + "", Object.FindObjectOfType<UI_ToastMessage>().labelText.text);   // the agreement's toast (text 18000)
             Assert.True(terms.buttonOK.isEnabled);
             Assert.True(UIStandIn.Tap("buttonOK"));
             Assert.Equal(1, PlayerPrefs.GetInt(UI_TermsService.SaveTermsSrviceKey, 0));

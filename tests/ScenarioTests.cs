@@ -89,7 +89,7 @@ public class ScenarioTests
         Assert.True(UIStandIn.Tap("OnScenarioRanking"));
         Assert.True(host.RunUntil(() => View<UI_ScenarioRanking>()?.GetComponentsInChildren<UILabel>().Any(l => l.text == "StandInFriend1") == true));
         OpenStageEnter(host, 1);
-        Assert.Contains(View<UI_StageEnter>().GetComponentsInChildren<UILabel>(), l => l.name == "labelStageName" && l.text.Contains("Village Road"));
+        Assert.Contains(View<UI_StageEnter>().GetComponentsInChildren<UILabel>(), l => l.name == "labelStageName" && l.text.Contains("마을 길"));
         Assert.True(host.RunUntil(() => View<UI_StageRanking>()?.GetComponentsInChildren<UILabel>().Any(l => l.text == "StandInFriend1") == true));
         Assert.True(UIStandIn.Tap("OnEnterStage"));
         Assert.True(host.RunUntil(() => View<UI_CommonItemPurchase>() != null));

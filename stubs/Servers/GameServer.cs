@@ -928,6 +928,7 @@ namespace StandInServers
             {
                 int t = r.I("clearTimeInMillisecs"), m = P.bossMode, best = P.bossBestClearTime[m];
                 if (t > 0 && (best == 0 || t < best)) P.bossBestClearTime[m] = t;
+                if (t > 0) Record("BossKill", 1);   // a clear (a time) is a boss kill
                 // A clear earns the reward of the tier its time reaches (the rotation row's recordtime1, recordtime2 in seconds,
                 // else the third); with no record there is no rank.
                 var row = State.Tables.Row("BossAttackRotationData", BossRotation(m));
