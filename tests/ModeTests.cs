@@ -76,8 +76,8 @@ public class ModeTests
     static string Message(int id) => Singleton<GameDataManager>.Instance.messageDataHandler.GetMessage(id);
     static string ShownMessage() { var m = Object.FindObjectsOfType<UI_MessageBox>().FirstOrDefault(x => x.gameObject.activeInHierarchy); return m == null ? null : m.uiMessageLabel.text; }
 
-    // C4: the barracks equip the knight (dragged onto the first hero slot) and closing sends the slots; the knight's level-up is refused
-    // short of its level's exp (message 139) until a mailed card of the held knight adds that exp (DefUnitLevelData); it then checks stones
+    // C4: the barracks equip the knight (dragged onto the first hero slot) and closing sends the slots; the knight's info shows no level-up
+    // buttons short of its level's exp until a mailed card of the held knight adds that exp (DefUnitLevelData); the level-up then checks stones
     // (too few: message 124), then rubies, asks, and sends LEVEL_MAX_UP, which spends the exp; the league ranking shows.
     [Fact]
     public void CastleDefenseBarracksRankingAndLevelUp()
@@ -94,11 +94,12 @@ public class ModeTests
         PlaceKnight(host, "OnClickBarracks");
         Assert.True(UIStandIn.Tap("Active_1"));
         host.Frames(30);
-        Assert.True(UIStandIn.Tap("btnLevelupRuby"));
-        Assert.Contains(Object.FindObjectsOfType<UILabel>(), l => l.text == Message(139) && l.GetComponentInParent<UI_InstantMessage>() != null);
+        var info = Object.FindObjectOfType<UI_UnitInfoSimpleView>();
+        Assert.False(info.objLevelupRoot.activeSelf || info.labelTip.gameObject.activeSelf);   // short of exp: no level-up buttons
         long mail; lock (state) mail = state.AddMail(1, 201, 1).mail_idx;   // the knight's card (ItemData 201)
         Singleton<NetManager>.Instance.SendPacket(ePacketOpcode.CG_MAIL_READ_REQ, ePacketOpcode.GC_MAIL_READ_RES, new cCG_MAIL_READ_REQ { mailIdx = mail });
         Assert.True(host.RunUntil(() => Singleton<NetDataManager>.Instance.CastleDefense.unitArray.First(u => u != null && u.unitNo == 1).exp == 100));
+        Assert.True(UIStandIn.Tap("Active_1") && UIStandIn.Tap("Active_1"));   // the card again: the view shows the buttons
         host.Frames(10);
         Assert.True(UIStandIn.Tap("btnLevelupStone"));
         host.Frames(10);
@@ -112,9 +113,9 @@ public class ModeTests
         host.Frames(30);
         lock (state) Assert.Equal(990, state.Player.ruby);
         // The reply is applied: the new level cap and the ruby left.
+        Assert.True(host.RunUntil(() => Singleton<PlayDataManager>.Instance.UserData.ruby == 990));
         var knight = Singleton<NetDataManager>.Instance.CastleDefense.unitArray.First(u => u != null && u.unitNo == 1);
         Assert.Equal((2, 2, 0), ((int)knight.level, (int)knight.levelMax, knight.exp));
-        Assert.Equal(990, Singleton<PlayDataManager>.Instance.UserData.ruby);
         Assert.True(UIStandIn.Tap("CastleDefenseUnitGrowth/OnNotify_Close")); host.Frames(10);
         Assert.True(UIStandIn.Tap("UnitInfoSimpleView/OnNotify_Close")); host.Frames(10);
         // The archer and gate tabs show their units, the hero tab comes back (each after the guide box it raised).
@@ -219,7 +220,7 @@ public class ModeTests
     // attack spends a ticket and loads the boss stage, whose clear sends CG_BOSS_FINISH_ATTACK_REQ and opens
     // UI_BossResult with the reward of the tier the clear time reaches, whose retry attacks again; the device's home button and back open the
     // pause view, whose give-up fails the attack (no record: no rank) and returns through the result to the boss lobby; back in the lobby without tickets, attack offers the ticket; a closed round's reward
-    // (UI_BossChallengeCalculation) sends CG_BOSS_GET_RANKING_REWARD_REQ.
+    // (UI_BossChallengeCalculation) lists the player's row in its ranking and sends CG_BOSS_GET_RANKING_REWARD_REQ.
     [Fact]
     public void BossLobbyDeckRankingAttackAndReward()
     {
@@ -302,6 +303,9 @@ public class ModeTests
         Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_BossChallengeCalculation>() != null));
         host.Frames(10);
         string shown = Object.FindObjectOfType<UI_BossChallengeCalculation>().originalSlot.lbRewardCount.text;   // the client's own reckoning
+        Assert.True(UIStandIn.Tap("OnClickOriginalRank"));   // the ranking lists the player's row with its time
+        Assert.True(host.RunUntil(() => Object.FindObjectsOfType<UIBossRankingSlot>().Any(x => x.labelUserName.text == "Hero1" && x.labelTotalScore.text == "01:35.000")));
+        Assert.True(UIStandIn.Tap("BossRanking/OnClose"));
         long ruby; lock (state) ruby = state.Player.ruby;
         Assert.True(UIStandIn.Tap("OnClickOriginalReward"));
         Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_BOSS_GET_RANKING_REWARD_REQ) && Object.FindObjectOfType<UI_RewardPopup>() != null));

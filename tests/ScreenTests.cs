@@ -216,7 +216,7 @@ public class ScreenTests
 
     // D5: with the Facebook friends in, the achievement ranking lists the friends and the player by
     // rank, the friend progress map places their portraits, the scenario ranking lists scores and a
-    // stage's entry shows its friend ranking.
+    // stage's entry shows its friend ranking; once that stage is cleared, the map shows its number.
     [Fact]
     public void D5_Rankings()
     {
@@ -243,6 +243,12 @@ public class ScreenTests
         Assert.Contains("label labelScore: 1,200", Screen());
         Ok(UIStandIn.Tap("StageEnter/OnClose"));   // closes the entry and its ranking
         Ok(host.RunUntil(() => Object.FindObjectOfType<UI_StageEnter>() == null && Object.FindObjectOfType<UI_StageRanking>() == null));
+        lock (state) state.Player.stages[0].bestClearingTypeEver = 1;
+        Singleton<NetManager>.Instance.SendPacket(ePacketOpcode.CG_USER_GAME_DATA_SCENARIO_MODE_REQ, ePacketOpcode.GC_USER_GAME_DATA_SCENARIO_MODE_RES, new cCG_USER_GAME_DATA_SCENARIO_MODE_REQ());
+        Ok(host.RunUntil(() => Singleton<PlayDataManager>.Instance.IsCleardStage(1)));
+        Ok(UIStandIn.Tap("OnRanking"));
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnTabScenFriendProgressRanking")));
+        Ok(host.RunUntil(() => Object.FindObjectsOfType<UILabel>().Any(l => l.transform.parent.name.StartsWith("sprStageClearSlot") && l.text == "1")));
     }
 
     // D7: a player past the first stage meets the platform's notice (the image popup, "hide today"
