@@ -191,6 +191,10 @@ public class LobbyTests
             Assert.True(host.RunUntil(() => UIStandIn.Tap("gachaButton_Premium/button")));
             Assert.True(host.RunUntil(() => !gacha.lockGacha && host.Server.Received.Count(r => r.opcode == (int)ePacketOpcode.CG_GACHA_PURCHASE_REQ) == 2, 1200));
             Assert.True(host.RunUntil(() => Singleton<NetDataManager>.Instance.CastleDefense.unitArray.Any(u => u != null && u.unitNo == 1 && u.unitType == (int)DefUnitType.Hero)));
+            // Its growth view plays the card's GetStart clip, whose event shows the new mark and starts the gain; then it closes.
+            var growth = Singleton<UIManager>.Instance.GetUI<UI_CastleDefenseUnitGrowth>("CastleDefenseUnitGrowth");
+            Assert.True(host.RunUntil(() => growth.objectNew.activeSelf && growth.labelExp.text == "0/100"));
+            Assert.True(host.RunUntil(() => growth == null));
             // A reset (the shop's reset request; its animation is the view's) is charged the reset ticket's store price (20 of
             // the 970 left) and starts the counts again; short of it, it is refused.
             Assert.True(Singleton<GachaManager>.Instance.Send_GachaList());
@@ -275,6 +279,26 @@ public class LobbyTests
             Assert.True(host.RunUntil(() => ScrollManager.Instance.scroll == 4 && CastleDefenseManager.Instance.GetSword() == 4, 2400));
             Assert.True(ScrollManager.Instance.GetRemainTime() > 500); // the next one starts a full interval
             Assert.True(notes.Count > before);                         // and the full-time notices are set again
+        }
+        finally { host.Dispose(); }
+    }
+
+    // D12: in the scenario lobby the global menu's scroll timer shows below 5 scrolls and hides with them when the fifth comes.
+    [Fact]
+    public void MenuHidesTheScrollTimerAtFullScrolls()
+    {
+        var host = Lobby(out var state);
+        try
+        {
+            ClearTwoStages(state);
+            lock (state) { state.Player.scroll = 4; state.Player.scrollRegenFrom = StandInServers.ServerClock.Now.AddSeconds(30 - 600); }
+            host = Relogin(host, state);
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickScenarioEnter")));
+            var timer = Object.FindObjectOfType<UI_GlobalMenu>().labelScrollSoldierChargeTime;
+            Assert.True(host.RunUntil(() => timer.gameObject.activeInHierarchy && timer.text.StartsWith("00:0")));
+            Assert.True(host.RunUntil(() => ScrollManager.Instance.scroll == 5, 2400));
+            host.Frames(2);
+            Assert.False(timer.gameObject.activeInHierarchy);
         }
         finally { host.Dispose(); }
     }

@@ -115,7 +115,11 @@ public class ModeTests
         var knight = Singleton<NetDataManager>.Instance.CastleDefense.unitArray.First(u => u != null && u.unitNo == 1);
         Assert.Equal((2, 2, 0), ((int)knight.level, (int)knight.levelMax, knight.exp));
         Assert.Equal(990, Singleton<PlayDataManager>.Instance.UserData.ruby);
-        Assert.True(UIStandIn.Tap("CastleDefenseUnitGrowth/OnNotify_Close")); host.Frames(10);
+        // The growth view plays the card's GetExp clip, whose event starts the gain: it shows the new level, then closes.
+        var growth = Singleton<UIManager>.Instance.GetUI<UI_CastleDefenseUnitGrowth>("CastleDefenseUnitGrowth");
+        host.RunUntil(() => UIStandIn.Tap("OnTouch"), 30);   // the guide box over it stops the time
+        Assert.True(host.RunUntil(() => growth.labelUnitLevel.text == "2" && growth.labelExp.text.StartsWith("0/")));
+        Assert.True(host.RunUntil(() => growth == null));
         Assert.True(UIStandIn.Tap("UnitInfoSimpleView/OnNotify_Close")); host.Frames(10);
         // The archer and gate tabs show their units, the hero tab comes back (each after the guide box it raised).
         void Guide() { host.RunUntil(() => UIStandIn.Tap("OnTouch"), 30); host.Frames(10); }
@@ -168,6 +172,7 @@ public class ModeTests
             more: p => { p.defSword = 1; p.itemTutorialStep = 2; p.AddItem(UI_ItemActive.Scenario_ItemRage, 1); });
         Assert.NotNull(Object.FindObjectOfType<UI_CastleDefenseLobby>());
         Assert.Equal(1, Singleton<CastleDefenseManager>.Instance.GetSword());
+        Assert.Equal(new[] { true, false, false, false, false }, Object.FindObjectOfType<UI_GlobalMenu>().swordImageList.Select(i => i.activeSelf));   // the menu's sword icons
         Assert.Contains(Singleton<NetDataManager>.Instance.CastleDefense.unitArray, u => u != null && u.unitNo == 1 && u.slot == 1);
         Assert.True(UIStandIn.Tap("_EnterButton"));
         Assert.True(host.RunUntil(() => InStage("Stage_Defense_001", StageMode.CastleDefense)));

@@ -302,8 +302,11 @@ public class ScreenTests
         Ok(UIStandIn.Tap("OnNotify_VALRARIX"));
         Ok(host.RunUntil(() => Label("labelUserName")?.text == "Other7"));
         Ok(Sent(host, ePacketOpcode.CG_VALRARIX_LOGIN_REQ));
+        Ok(Label("labelHigestChapter").text == text.GetText(519, 0));   // Other7's furthest stage (none cleared)
         Ok(UIStandIn.Tap("OnClickYes"));
         Ok(host.RunUntil(() => UIStandIn.Type("inputText", text.GetText(54))));
+        // The confirm form: the input with yes and no, without the notice's button.
+        Ok(Object.FindObjectOfType<UI_SwitchAccountMessageBox>().GetComponentsInChildren<UIButton>().Select(b => b.name).SequenceEqual(new[] { "OnClickYes", "OnClickNo" }));
         Ok(UIStandIn.Tap("OnClickYes"));
         Ok(host.RunUntil(() => Label("uiMessageLabel")?.text == Message(1601)));
         Ok(Sent(host, ePacketOpcode.CG_VALRARIX_MAPPING_REQ) && state.Devices.ContainsValue(7));
