@@ -36,7 +36,7 @@ public class BossManager : Singleton<BossManager>
     protected override void Awake()
     {
         base.Awake();
-        _maxBossTicket = ( int )Singleton<GameDataManager>.Instance.GameConstant.constantData.Currency.MaxDefSword;
+        _maxBossTicket = ( int )Singleton<GameDataManager>.Instance.GameConstant.constantData.Currency.MaxBossTicket;
     }
 
     public UIBossStateType GetBossStateType()

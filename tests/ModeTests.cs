@@ -31,7 +31,7 @@ public class ModeTests
         Singleton<NetManager>.Instance.SendPacket(ePacketOpcode.CG_USER_GAME_DATA_SCENARIO_MODE_REQ, ePacketOpcode.GC_USER_GAME_DATA_SCENARIO_MODE_RES, new cCG_USER_GAME_DATA_SCENARIO_MODE_REQ());
         Singleton<NetManager>.Instance.SendPacket(ePacketOpcode.CG_USER_GAME_DATA_CASTLE_DEFENSE_REQ, ePacketOpcode.GC_USER_GAME_DATA_CASTLE_DEFENSE_RES, new cCG_USER_GAME_DATA_CASTLE_DEFENSE_REQ());
         Assert.True(host.RunUntil(() => host.Server.Requests >= before + 2 && Singleton<PlayDataManager>.Instance.IsCleardStage(n - 1)
-            && Singleton<NetDataManager>.Instance.CastleDefense.unitArray.Length == 3));
+            && Singleton<NetDataManager>.Instance.CastleDefense.unitArray.Length >= 3));
         host.Frames(5);
         Singleton<SceneManager>.Instance.LoadSceneByName(Singleton<SceneManager>.Instance.settingVariable.lobbySceneName);
         host.Frames(5);
@@ -214,6 +214,30 @@ public class ModeTests
         Assert.Equal(string.Format(Message(100), swords.price), ShownMessage());
     }
 
+    // C4/C5: the archer tab's three slots take the three held archers, closing sends them, and the next visit shows them there; after a record
+    // (best wave 1) the stage's score meter opens on its best-wave gauge.
+    [Fact]
+    public void ArchersArePlacedAndKeptAndARecordLightsTheMeter()
+    {
+        using var host = ToMode("OnClickCastleDefenseEnter", GameModeLobby.LobbyMode.CastleDefenseLobby, out var state,
+            more: p => { p.units.First(u => u.unitNo == 5).slot = 0; p.cdScore = 500; p.cdWave = 1;
+                foreach (int no in new[] { 7, 8 }) p.units.Add(new StandInServers.CastleDefenseUnit { unitNo = no, unitType = (int)DefUnitType.Archer }); });
+        void Guide() { host.Frames(30); host.RunUntil(() => UIStandIn.Tap("OnTouch"), 30); host.Frames(30); }
+        void Archers() { Assert.True(UIStandIn.Tap("OnClickBarracks")); Guide(); Assert.True(UIStandIn.Tap("ClickArcherButton")); Guide(); }
+        Archers();
+        for (int i = 1; i <= 3; i++) Assert.True(UIStandIn.Drag("Unit_1", "Active_" + i, host.Frame));
+        Assert.True(UIStandIn.Tap("OnClose"));
+        Assert.True(host.RunUntil(() => { lock (state) return state.Player.units.Where(u => u.unitType == (int)DefUnitType.Archer).Sum(u => u.slot) == 31 + 32 + 33; }));
+        host.Frames(10);
+        Archers();
+        lock (state) Assert.All(new[] { 1, 2, 3 }, i => Assert.Equal(state.Player.units.First(u => u.slot == 30 + i).unitNo, GameObject.Find("Active_" + i).GetComponent<UI_UnitCard>().unitInfo.unitNo));
+        Assert.True(UIStandIn.Tap("OnClose"));
+        host.Frames(10);
+        Assert.True(UIStandIn.Tap("_EnterButton"));
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnStartGame")));
+        Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_WaveScoremeter>()?.rendererGaugeEffect.gameObject.activeSelf == true));
+    }
+
     // C6: the boss lobby asks for CG_USER_GAME_DATA_BOSS_REQ and shows the tickets; the deck (UI_BossHeroes)
     // takes the knight and sends CG_BOSS_UPDATE_DECK_REQ on close; the ranking asks CG_BOSS_GET_RANKING_LIST_REQ;
     // attack spends a ticket and loads the boss stage, whose clear sends CG_BOSS_FINISH_ATTACK_REQ and opens
@@ -225,7 +249,7 @@ public class ModeTests
     {
         using var host = ToMode("OnClickBossEnter", GameModeLobby.LobbyMode.BossLobby, out var state, heroSlot: 0);
         var ui = Object.FindObjectOfType<UI_BossLobby>();
-        Assert.True(host.RunUntil(() => ui.labelBossTicket.text.StartsWith("3/")));
+        Assert.True(host.RunUntil(() => ui.labelBossTicket.text == "3/9"));   // MaxBossTicket
         Assert.True(Sent(host, ePacketOpcode.CG_USER_GAME_DATA_BOSS_REQ));
         Assert.Equal((1, 2), (Singleton<NetDataManager>.Instance.Boss.originalBossRotationGuid, Singleton<NetDataManager>.Instance.Boss.scenarioBossRotationGuid));   // each mode's own row
         PlaceKnight(host, "OnClickDeck");
@@ -307,6 +331,26 @@ public class ModeTests
         Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_BOSS_GET_RANKING_REWARD_REQ) && Object.FindObjectOfType<UI_RewardPopup>() != null));
         Assert.NotEqual("0", shown);
         lock (state) Assert.Equal(ruby + long.Parse(shown), state.Player.ruby);
+    }
+
+    // C6: the scenario boss (its condition stage 12 cleared) loads its own stage, Stage_Boss_002, whose timer runs; giving up reaches the result.
+    [Fact]
+    public void ScenarioBossStageRunsItsTimerAndGivesUp()
+    {
+        using var host = ToMode("OnClickBossEnter", GameModeLobby.LobbyMode.BossLobby, out var state,
+            more: p => p.stages.Add(new StandInServers.UnlockedStage { stageGuid = 12, bestClearingTypeEver = 1 }));
+        Assert.True(UIStandIn.Tap("OnClickScenarioBoss"));
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("_AttackButton")));
+        Assert.True(host.RunUntil(() => InStage("Stage_Boss_002", StageMode.Boss) && Object.FindObjectOfType<UI_SceneLoading>() == null && UIStandIn.Tap("OnClose")));
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnStartGame")));
+        Assert.True(host.RunUntil(() => Singleton<StageManager>.Instance.IsPlaying() && Object.FindObjectOfType<UI_BossScoremeter>() != null));
+        var timer = Object.FindObjectOfType<UI_BossScoremeter>().labelRemainTime;
+        string before = timer.text;
+        Assert.True(host.RunUntil(() => timer.text != before));
+        host.Command("home");
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnNotify_GiveUp")));
+        Assert.True(UIStandIn.Tap("OnClickYes"));
+        Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_BossResult>() != null));
     }
 
     // C7: the score-challenge lobby asks CG_USER_GAME_DATA_GAMBLE_REQ and shows the best score and the reward
