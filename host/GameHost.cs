@@ -34,12 +34,17 @@ public class GameHost : IDisposable
         Directory.CreateDirectory(SaveDir);
         if (servers)
         {
-            StandInServers.ServerClock.Source = () => EngineLoop.Now;
+            // The servers' state of the last start in this save folder, their clock going on from where it left off.
+            state ??= StandInServers.ServerState.Load(ServersFile);
+            var ahead = state.SavedAt - EngineLoop.Now;
+            StandInServers.ServerClock.Source = ahead > TimeSpan.Zero ? () => EngineLoop.Now + ahead : () => EngineLoop.Now;
             Server = new StandInServers.GameServer(state: state); Server.Start();
             if (Server.DataDir == null) Server.DataDir = Path.Combine(Root, "Resources", "7.GameDatas");
             Gateway = new StandInServers.PlatformGateway(game: Server); Gateway.Start();
         }
     }
+
+    string ServersFile => Path.Combine(firstSave, "servers.json");
 
     // The checkout this start was built from (its Resources/ is the game's Resources folder).
     public static string FindRoot([System.Runtime.CompilerServices.CallerFilePath] string here = "")
@@ -75,9 +80,13 @@ public class GameHost : IDisposable
         BenzenePluginStandIn.Instance.SetDevice(Device, IdpName);
         BenzenePluginStandIn.Instance.CountryCode = Country;
         var servers = Server?.State;
-        BenzenePluginStandIn.RecordPaid = servers == null ? null : id => { lock (servers) servers.PaidProducts.Add(id); };
+        BenzenePluginStandIn.RecordPaid = servers == null ? null : id => { lock (servers) servers.Player.paidProducts.Add(id); };
         Facebook.Unity.FB.LogOut(); // a new process starts with no Facebook sign-in
         BenzeneSocket.ExecuteOnMainThread.Clear(); // nor with the push socket's answers to an earlier start
+        // nor with the quitting flag an earlier app's quit set on each singleton
+        foreach (var t in typeof(GameFramework).Assembly.GetTypes())
+            if (t.BaseType is { IsGenericType: true } b && b.GetGenericTypeDefinition() == typeof(Singleton<>))
+                b.GetField("applicationIsQuitting", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
         // The plug-in's reply object is made once per process by a static initializer.
         System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(BenzeneUnityPluginController).TypeHandle);
         if (GameObject.Find("BenzeneUnityPluginController") == null)
@@ -189,11 +198,11 @@ public class GameHost : IDisposable
                 else field.SetValue(comp, Convert.ChangeType(parts[2], field.FieldType));
                 return true;
             case "device" when parts.Length > 1 && parts[1] == "new":
-                // The app on another device: its own saves and device id, the game started again; the stand-in servers go on.
-                // `device new NAME`: the IDP account NAME is signed in on it (e.g. the first device's StandInUser).
+                // The app on another device: the first app ends as a quit does, then the second starts with its own saves and
+                // device id; the stand-in servers go on. `device new NAME`: the IDP account NAME is signed in on it (e.g. the first device's StandInUser).
+                Application.Quit();
                 IdpName = parts.Length > 2 ? parts[2] : null;
-                SaveDir = Path.Combine(firstSave, "device" + ++Device);
-                if (Directory.Exists(SaveDir)) Directory.Delete(SaveDir, true);
+                do SaveDir = Path.Combine(firstSave, "device" + ++Device); while (Directory.Exists(SaveDir));   // one no start used
                 Directory.CreateDirectory(SaveDir);
                 Start();
                 return true;
@@ -215,6 +224,7 @@ public class GameHost : IDisposable
 
     public void Dispose()
     {
+        if (Server != null) lock (Server.State) Server.State.Save(ServersFile);
         Server?.Stop(); Server = null;
         Gateway?.Stop(); Gateway = null;
     }

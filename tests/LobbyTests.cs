@@ -67,7 +67,13 @@ public class LobbyTests
             Assert.True(host.RunUntil(() => Singleton<UIManager>.Instance.GetUI<UI_DailyEvents>() != null));
             var days = Singleton<UIManager>.Instance.GetUI<UI_DailyEvents>().GetComponentsInChildren<UILabel>().Where(l => l.name == "_LabelDailyNumber").Select(l => l.text);
             Assert.Equal(new[] { "1", "2", "3", "4", "5", "6", "7" }, days.OrderBy(d => d).ToArray()); // the event's 7 days
-            lock (state) Assert.Single(state.Mails, m => m.itemid == 2 && m.itemcount == 10);              // today's (day 1) reward, mailed once
+            lock (state) Assert.Single(state.Player.mails, m => m.itemid == 2 && m.itemcount == 10);              // today's (day 1) reward, mailed once
+            // The next day of the servers' clock is the second day attended: the calendar shows day 2's reward granted, mailed.
+            StandInServers.ServerClock.Source = () => UnityEngine.StandIn.EngineLoop.Now.AddDays(1);
+            host = Relogin(host, state);
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("OnTodayClose")));
+            Assert.True(host.RunUntil(() => Object.FindObjectsOfType<UI_DailyEventsSlot>().Any(x => x._LabelDailyNumber.text == "2" && x._CheckRewardEffect.activeSelf)));
+            lock (state) Assert.Equal(2, state.Player.mails.Count(m => m.msg == "attendance"));
         }
         finally { host.Dispose(); }
     }
@@ -119,7 +125,7 @@ public class LobbyTests
                 Assert.True(host.RunUntil(() => { lock (state) return state.Player.ruby == 995 + 330; }));   // the tapped row, StoreData 2
             }
             finally { BenzenePluginStandIn.BillingPaid = false; }
-            lock (state) Assert.Empty(state.PaidProducts);
+            lock (state) Assert.Empty(state.Player.paidProducts);
 
             // Too little ruby: the next start has 3, the item costs 5.
             lock (state) state.Player.ruby = 3;

@@ -1,8 +1,9 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// B1: title, sign-up of a new player and the first data load end in the lobby; a second start
-// logs the same player in without sign-up.
+// B1: title, sign-up of a new player and the first data load end in the lobby; a second start on the same
+// save folder logs the same player in without sign-up, with its ruby and stages.
 public class LoginTests
 {
     public static string RunHostProcess(string saveDir, params string[] lines)
@@ -41,14 +42,23 @@ public class LoginTests
     [Fact]
     public void SignUpReachesLobbyAndSecondStartLogsIn()
     {
-        StandInServers.ServerState state;
-        using (var host = SignUpToLobby("Hero1", out state))
+        string dir;
+        using (var host = SignUpToLobby("Hero1", out var state))
         {
             Assert.Equal("Hero1", Singleton<PlayDataManager>.Instance.UserData.playerName);
-            // A second start is a new process on the same device save and the same server.
-            string output = RunHostProcess(host.SaveDir, "frames 400", "tap TouchToStart", "frames 1500", "quit");
-            Assert.Contains("[scene] LobbyScene", output);
-            Assert.DoesNotContain("[view] SignUp", output);
+            lock (state) { state.Player.ruby = 777; state.Player.stages[0].bestClearingTypeEver = 1; state.Player.stages.Add(new StandInServers.UnlockedStage { stageGuid = 2 }); }
+            dir = host.SaveDir;
+        }
+        // A second start on the same save folder, with servers of its own: they read the state the first left there.
+        using (var host = new GameHost(dir) { Out = System.IO.TextWriter.Null })
+        {
+            host.Start();
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("TouchToStart")));
+            Assert.True(host.RunUntil(InLobby));
+            Assert.Equal("Hero1", Singleton<PlayDataManager>.Instance.UserData.playerName);
+            Assert.True(host.RunUntil(() => Label("labelRubyCount") == "777" && Label("_StageNumber")?.Contains("2") == true));
         }
     }
+
+    static string Label(string name) => Object.FindObjectsOfType<UILabel>().LastOrDefault(l => l.name == name && l.gameObject.activeInHierarchy)?.text;
 }

@@ -96,7 +96,7 @@ public class PlatformTests
         lock (state) state.AddMail(1, 2, 100, "GM", "gone");
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnMailBox")));
         host.Frames(60);
-        lock (state) state.Mails.Clear();
+        lock (state) state.Player.mails.Clear();
         Assert.True(host.RunUntil(() => UIStandIn.Tap("buttonReceive")));
         Assert.True(host.RunUntil(() => Shows(Message(1556))));
         Assert.True(UIStandIn.Tap("OnClickOk"));

@@ -54,7 +54,7 @@ public class ScreenTests
         Ok(UIStandIn.Tap("OnClickOk"));
         Ok(UIStandIn.Type("labelCouponCode", "standin") && UIStandIn.Tap("OnNotify_RegisterCoupon"));
         Ok(host.RunUntil(() => Label("uiMessageLabel")?.text == Message(127)));
-        lock (state) Assert.Contains(state.Mails, m => m.msg == "coupon STANDIN" && m.itemid == 2 && m.itemcount == 10);   // the coupon's reward, in the mailbox
+        lock (state) Assert.Contains(state.Player.mails, m => m.msg == "coupon STANDIN" && m.itemid == 2 && m.itemcount == 10);   // the coupon's reward, in the mailbox
         Ok(UIStandIn.Tap("OnClickOk"));
         Ok(UIStandIn.Tap("OnNotify_Terms"));
         Assert.Contains(Benzene.TermsPageUrl, BenzenePluginStandIn.Instance.WebPages);
@@ -138,6 +138,36 @@ public class ScreenTests
         Ok(host.RunUntil(() => Label("uiMessageLabel")?.text == Message(67)) && UIStandIn.Tap("OnClickOk"));
         Ok(host.RunUntil(() => Application.loadedLevelName == "Title" && UIStandIn.Tap("TouchToStart")));
         Ok(host.RunUntil(() => LoginTests.InLobby() && Singleton<PlayDataManager>.Instance.UserData.playerName == "Alpha"));
+    }
+
+    // D9/D10 device switch: with the purchase view open the first app ends as a quit does (nothing logged); the second
+    // device's account uses the coupon the first used, lists its own mail only, and has not received the first's mission,
+    // whose claim is refused until it clears stage 1.
+    [Fact]
+    public void D9_NewDeviceEndsFirstAppAndHasItsOwnMailCouponsAndEvents()
+    {
+        using var host = Lobby("First", out var state);
+        lock (state) { state.AddMail(1, 2, 100, "GM", "first's"); state.Player.usedCoupons.Add("STANDIN"); state.Player.receivedEvents.Add(11); }
+        UIStandIn.Tap("OnTouch");
+        Ok(UIStandIn.Tap("OnTapRuby") && host.RunUntil(() => UIStandIn.Tap("originUI_ShopRubySlot(Clone)")));
+        Ok(host.RunUntil(() => Object.FindObjectOfType<UI_CommonItemPurchase>() != null));
+        host.Command("device new");
+        Assert.DoesNotContain("[error]", Errors.ToString());
+        Ok(host.RunUntil(() => UIStandIn.Tap("TouchToStart")) && host.RunUntil(() => UIStandIn.Type("inputAccount", "Second")));
+        Ok(host.RunUntil(() => UIStandIn.Tap("buttonCreate")) && host.RunUntil(() => UIStandIn.Tap("buttonNicknameConfirm")) && host.RunUntil(LoginTests.InLobby));
+        var mission = Singleton<NetDataManager>.Instance.ClientEvent.missionevent;
+        Ok(host.RunUntil(() => mission.Count > 0));
+        Assert.Equal((0, 0), (mission[0].eventdoc["0"].usercount, mission[0].eventdoc["0"].receiveflag));
+        Singleton<BenzeneManager>.Instance.ReceiveEventItem(11);
+        Ok(host.RunUntil(() => host.Gateway.Received.Any(r => r.path == "/event/receiveeventitem")));
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnSetting")) && host.RunUntil(() => UIStandIn.Tap("OnNotify_CHangeTabInfo") && UIStandIn.Tap("OnNotify_Coupon")));
+        Ok(host.RunUntil(() => UIStandIn.Type("labelCouponCode", "standin")) && UIStandIn.Tap("OnNotify_RegisterCoupon"));
+        Ok(host.RunUntil(() => Label("uiMessageLabel")?.text == Message(127)) && UIStandIn.Tap("OnClickOk") && UIStandIn.Tap("OnNotify_Close"));
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnMailBox")));
+        var mails = Singleton<NetDataManager>.Instance.dicMailLists[UI_MailBox.TabMailBoxType.MailBoxReward].Values;
+        Ok(host.RunUntil(() => mails.Any(m => m.msg == "coupon STANDIN")));
+        Assert.DoesNotContain(mails, m => m.msg == "first's" || m.msg == "event 11");
+        lock (state) Assert.Empty(state.Player.receivedEvents);
     }
 
     // B5: Options > language > English: confirmed, it is saved, the title comes back and the lobby
@@ -267,9 +297,9 @@ public class ScreenTests
         // The board's last row is the mission event.
         Ok(host.RunUntil(() => UIStandIn.Tap("_OriginSlot(Clone)")));
         Ok(host.RunUntil(() => Label("_LabelContent")?.text == "Clear stage 1" && UIStandIn.Tap("_ReceiveButton")));
-        Ok(host.RunUntil(() => state.ReceivedEvents.Contains(11) && Screen().Contains("tap _ComplateButton (disabled)")));
-        lock (state) Assert.Contains(state.Mails, m => m.msg == "event 11" && m.itemid == 2 && m.itemcount == 10);   // the mission's reward, in the mailbox
-        lock (state) Assert.Contains(state.Mails, m => m.msg == "attendance" && m.itemid == 2 && m.itemcount == 10); // and day 1's attendance reward
+        Ok(host.RunUntil(() => state.Player.receivedEvents.Contains(11) && Screen().Contains("tap _ComplateButton (disabled)")));
+        lock (state) Assert.Contains(state.Player.mails, m => m.msg == "event 11" && m.itemid == 2 && m.itemcount == 10);   // the mission's reward, in the mailbox
+        lock (state) Assert.Contains(state.Player.mails, m => m.msg == "attendance" && m.itemid == 2 && m.itemcount == 10); // and day 1's attendance reward
         Ok(UIStandIn.Tap("OnClickClose"));
         host.Frames(5);
         Ok(UIStandIn.Tap("OnClickClose"));

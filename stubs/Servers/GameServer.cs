@@ -556,18 +556,18 @@ namespace StandInServers
             {
                 // Only a purchase that billing recorded as paid, once.
                 var row = State.Tables.Row("StoreData", r.I("nStoreID"));
-                string paid = new[] { "aos_productid", "ios_productid", "one_productid" }.Select(c => DataTables.Str(row, c)).FirstOrDefault(State.PaidProducts.Contains);
+                string paid = new[] { "aos_productid", "ios_productid", "one_productid" }.Select(c => DataTables.Str(row, c)).FirstOrDefault(P.paidProducts.Contains);
                 if (row != null && paid == null) return Err(403); // STORE_INVALID_ACCESS_TO_THE_PRODUCT
                 int rc = ApplyStore(row, true, null);
-                if (rc == 0) State.PaidProducts.Remove(paid);
+                if (rc == 0) P.paidProducts.Remove(paid);
                 return rc != 0 ? Err(rc) : new { ruby = P.ruby };
             };
             h[10054] = r =>
             {
                 long idx = r.L("mailIdx");
-                var m = State.Mails.FirstOrDefault(x => x.mail_idx == idx);
+                var m = P.mails.FirstOrDefault(x => x.mail_idx == idx);
                 if (m == null) return Err(700); // MAIL_THE_MAIL_DOESNT_EXIST
-                State.Mails.Remove(m);
+                P.mails.Remove(m);
                 var gained = new List<ItemInfo>();
                 var units = new List<CastleDefenseUnit>();
                 State.Grant(m.itemid, m.itemcount, gained, units);

@@ -112,6 +112,39 @@ namespace StandInServers
                 State.AddMail(1, items[i].GetValue<int>(), counts[i].GetValue<int>(), "GM", msg);
         }
 
+        // The attendance events of a payload for this account: userachievecount counts the days of the servers' clock it attended.
+        // Attending (checkattendevent) counts today once and mails that day's reward; sendrewardflag says so on that call only.
+        string Attendance(string json, PlayerState p, bool attend)
+        {
+            var events = JsonNode.Parse(json);
+            if (events?["attendevent"] is JsonObject attendEvents)
+                foreach (var e in attendEvents.Select(x => x.Value).Where(e => e != null))
+                {
+                    string idx = e["eventidx"] + ":";
+                    bool today = attend && p.attended.Add(idx + ServerClock.Now.ToString("yyyy-MM-dd"));
+                    int days = p.attended.Count(d => d.StartsWith(idx));
+                    e["userachievecount"] = days;
+                    if (attend) e["sendrewardflag"] = today;
+                    if (today) MailRewards(e, days - 1, 1, "attendance");
+                }
+            return events?.ToJsonString() ?? json;
+        }
+
+        // The group events for this account: a mission counts the stages it cleared up to its eventcount; its reward is
+        // ready (receiveflag 2) when the count is reached, received (1) once claimed, else 0.
+        JsonObject GroupEvents(PlayerState p)
+        {
+            var groups = JsonNode.Parse(State.GroupEventsJson) as JsonObject ?? new JsonObject();
+            foreach (var doc in Docs(groups))
+            {
+                int goal = doc["eventcount"]?.GetValue<int>() ?? 0, count = Math.Min(goal, p.stages.Count(x => x.bestClearingTypeEver > 0));
+                doc["usercount"] = count;
+                doc["receiveflag"] = p.receivedEvents.Contains(doc["eidx"]?.GetValue<int>() ?? 0) ? 1 : count >= goal ? 2 : 0;
+            }
+            return groups;
+        }
+        static IEnumerable<JsonNode> Docs(JsonObject groups) => groups.Select(g => g.Value?["eventdoc"] as JsonObject).Where(d => d != null).SelectMany(d => d.Select(x => x.Value)).Where(d => d != null);
+
         (int, string, string) Json(int code, string dataJson, string key) =>
             (200, "application/json", "{\"code\":" + code + ",\"data\":" + (key != null ? "\"" + Codec.HexAes(key, dataJson) + "\"" : dataJson) + "}");
 
@@ -173,7 +206,7 @@ namespace StandInServers
                     {
                         var o = new JsonObject();
                         foreach (var t in Q("mailtypes").Split(',', StringSplitOptions.RemoveEmptyEntries))
-                            o[t.Trim()] = new JsonObject { ["count"] = State.Mails.Count(m => m.mailtype.ToString() == t.Trim()) };
+                            o[t.Trim()] = new JsonObject { ["count"] = p.mails.Count(m => m.mailtype.ToString() == t.Trim()) };
                         return Json(0, o.ToJsonString(), key);
                     }
                     case "/mail/getmaillist":
@@ -182,47 +215,31 @@ namespace StandInServers
                         long from = long.TryParse(Q("mailidx"), out long x) ? x : 0;
                         int limit = int.TryParse(Q("limit"), out int l) && l > 0 ? l : 30;
                         var o = new JsonObject();
-                        foreach (var m in State.Mails.Where(m => types.Contains(m.mailtype.ToString()) && (from == 0 || m.mail_idx < from)).OrderByDescending(m => m.mail_idx).Take(limit))
+                        foreach (var m in p.mails.Where(m => types.Contains(m.mailtype.ToString()) && (from == 0 || m.mail_idx < from)).OrderByDescending(m => m.mail_idx).Take(limit))
                             o[m.mail_idx.ToString()] = JsonSerializer.SerializeToNode(m, Opts);
                         return Json(0, o.ToJsonString(), key);
                     }
-                    case "/event/getclientevent": return Json(0, State.ClientEventsJson, key);
-                    case "/event/checkattendevent":
-                    {
-                        // Today's attendance reward (the day userachievecount names) goes to the player's mailbox once a day;
-                        // sendrewardflag says so on that call only.
-                        var events = JsonNode.Parse(State.AttendEventsJson);
-                        if (events?["attendevent"] is JsonObject attend)
-                            foreach (var e in attend.Select(x => x.Value).Where(e => e != null))
-                            {
-                                bool mailed = State.AttendRewarded.Add(p.userIdx + ":" + e["eventidx"] + ":" + ServerClock.Now.ToString("yyyy-MM-dd"));
-                                e["sendrewardflag"] = mailed;
-                                if (mailed) MailRewards(e, (e["userachievecount"]?.GetValue<int>() ?? 0) - 1, 1, "attendance");
-                            }
-                        return Json(0, events?.ToJsonString() ?? State.AttendEventsJson, key);
-                    }
-                    case "/event/getclientgroupevent": return Json(0, State.GroupEventsJson, key);
+                    case "/event/getclientevent": return Json(0, Attendance(State.ClientEventsJson, p, false), key);
+                    case "/event/checkattendevent": return Json(0, Attendance(State.AttendEventsJson, p, true), key);
+                    case "/event/getclientgroupevent": return Json(0, GroupEvents(p).ToJsonString(), key);
                     case "/event/getpushevent": return Json(0, State.PushEventsJson, key);
                     case "/notice/mylist": return Json(0, State.NoticesJson, key);
                     case "/event/receiveeventitem":
                     {
+                        // Only a reward that is ready is received: its items go to the mailbox and the account's list shows it received.
                         int idx = int.TryParse(Q("eventidx"), out int e) ? e : 0;
-                        bool first = State.ReceivedEvents.Add(idx);
-                        // The group events list that reward as received from now on; its items go to the mailbox.
-                        if (JsonNode.Parse(State.GroupEventsJson) is JsonObject groups)
-                        {
-                            foreach (var doc in groups.Select(g => g.Value?["eventdoc"] as JsonObject).Where(d => d != null).SelectMany(d => d.Select(x => x.Value)))
-                                if (doc?["eidx"]?.GetValue<int>() == idx) { doc["receiveflag"] = 1; if (first) MailRewards(doc, 0, int.MaxValue, "event " + idx); }
-                            State.GroupEventsJson = groups.ToJsonString();
-                        }
-                        return Json(0, "{\"eidx\":" + idx + ",\"receiveflag\":" + (first ? 1 : 0) + "}", key);
+                        var doc = Docs(GroupEvents(p)).FirstOrDefault(d => d["eidx"]?.GetValue<int>() == idx && d["receiveflag"].GetValue<int>() == 2);
+                        if (doc == null) return Json(1, "{}", key);
+                        p.receivedEvents.Add(idx);
+                        MailRewards(doc, 0, int.MaxValue, "event " + idx);
+                        return Json(0, "{\"eidx\":" + idx + ",\"receiveflag\":1}", key);
                     }
                     case "/event/couponuse":
                     {
                         string c = Q("couponid").Trim();
-                        if (State.UsedCoupons.Contains(c)) return Json(15100, "{}", key);   // Coupon_AlreadyCode1
+                        if (p.usedCoupons.Contains(c)) return Json(15100, "{}", key);   // Coupon_AlreadyCode1
                         if (!State.Coupons.TryGetValue(c, out var reward)) return Json(15098, "{}", key); // Coupon_NotFindCode
-                        State.UsedCoupons.Add(c);
+                        p.usedCoupons.Add(c);
                         State.AddMail(1, reward.itemGuid, reward.itemCount, "GM", "coupon " + c);
                         return Json(0, "{}", key);
                     }

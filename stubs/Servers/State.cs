@@ -1,10 +1,12 @@
-// Stand-in for what the game server and the platform keep about the players: the accounts in memory (each
-// device's game token and IDP id name one), shared by GameServer and PlatformGateway. Field names follow the client's packet classes (JsonFx maps by name).
+// Stand-in for what the game server and the platform keep about the players: the accounts (each device's game token
+// and IDP id name one), shared by GameServer and PlatformGateway, kept between starts in a JSON file. Field names follow the client's packet classes (JsonFx maps by name).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Text.Json.Serialization;
 
 namespace StandInServers
 {
@@ -87,6 +89,12 @@ namespace StandInServers
         // gacha
         public int gachaFreeTicket, purchaseCount, premiumPurchaseCount;
         public DateTime gachaFreeTicketUsedAt = DateTime.MinValue;   // the next free ticket may be used GameConstant's interval after it
+        // the platform's: the mailbox, the coupons used, the products billing recorded as paid and not yet granted, the events
+        // whose reward was received, the days attended ("eventidx:yyyy-MM-dd" of the servers' clock)
+        public List<Mail> mails = new List<Mail>();
+        public HashSet<string> usedCoupons = new HashSet<string>(), attended = new HashSet<string>();
+        public List<string> paidProducts = new List<string>();
+        public HashSet<int> receivedEvents = new HashSet<int>();
 
         public ItemInfo[] ItemList() => items.Where(p => p.Value > 0).Select(p => new ItemInfo { itemGuid = p.Key, itemCount = p.Value }).ToArray();
         public void AddItem(int guid, int count) { if (guid == 0 || count == 0) return; items.TryGetValue(guid, out int c); items[guid] = Math.Max(0, c + count); }
@@ -149,8 +157,7 @@ namespace StandInServers
         public string GameToken = "STANDIN-GAMETOKEN-0001";   // the first device's; device n's ends in n (the plug-in's device login)
         public string SecretKey = "StandInSecret16!";
         public PlayerState Player = new PlayerState();
-        public DataTables Tables = new DataTables(null);
-        public List<Mail> Mails = new List<Mail>();
+        [JsonIgnore] public DataTables Tables = new DataTables(null);
         public long NextMailIdx = 1;
         public List<OtherUser> Others = new List<OtherUser>
         {
@@ -161,33 +168,43 @@ namespace StandInServers
             new OtherUser { userIdx = 1004, playerName = "StandInFriend4", userPortraitGuid = 4, gameFriend = true },
         };
         public Dictionary<string, (DateTime until, long userIdx)> DeviceLinkCodes = new Dictionary<string, (DateTime, long)>();   // code -> its end and the account that made it
-        public HashSet<string> UsedCoupons = new HashSet<string>();
         public Dictionary<string, ItemInfo> Coupons = new Dictionary<string, ItemInfo> { ["STANDIN"] = new ItemInfo { itemGuid = 2, itemCount = 10 } };   // code -> reward
-        public List<string> PaidProducts = new List<string>();   // product ids the billing stand-in recorded as paid and not yet granted
-        public Random Random = new Random();   // the random box's draw (tests may seed it)
+        [JsonIgnore] public Random Random = new Random();   // the random box's draw (tests may seed it)
         // Every account the stand-in made (by userIdx) and the account each device plays (by its game token).
         public Dictionary<long, PlayerState> Accounts = new Dictionary<long, PlayerState>();
         public Dictionary<string, long> Devices = new Dictionary<string, long>();
         // The weekly rounds of castle defense, the score challenge and the boss: each lasts RoundSecs (the start's --round) from
         // RoundStart (the first request's time); RoundNo counts the rounds that ended.
-        public int RoundSecs = 7 * 86400, RoundNo;
+        [JsonIgnore] public int RoundSecs = 7 * 86400;
+        public int RoundNo;
         public DateTime RoundStart;
-        public HashSet<int> ReceivedEvents = new HashSet<int>();
-        public HashSet<string> AttendRewarded = new HashSet<string>();   // "userIdx:eventidx:day" of the attendance rewards mailed
+        public DateTime SavedAt;   // the servers' clock when the state was written
         public List<string> Logs = new List<string>();
         public string PortraitBaseUrl = "http://127.0.0.1:2999/portrait/";
-        // Platform event and notice payloads as the gateway answers them (JSON objects); tests may set them. By default:
-        // a weekly attendance event (today is its first day), a mission event whose reward is 10 rubies, and an image notice.
-        public string AttendEventsJson = "{\"attendevent\":{\"0\":{\"eventidx\":1,\"attendtype\":2,\"maxachievecount\":7,\"userachievecount\":1," +
-            "\"itemnos\":[2,2,2,2,2,2,3],\"itemcounts\":[10,10,10,10,20,20,1],\"sendrewardflag\":false,\"userreceiveflag\":1}}}";
+        // Platform event and notice payloads as the gateway answers them (JSON objects, the account's counts and flags filled in);
+        // tests may set them. By default: a weekly attendance event, a mission event (clear eventcount stages) whose reward is
+        // 10 rubies, and an image notice.
+        public string AttendEventsJson = "{\"attendevent\":{\"0\":{\"eventidx\":1,\"attendtype\":2,\"maxachievecount\":7," +
+            "\"itemnos\":[2,2,2,2,2,2,3],\"itemcounts\":[10,10,10,10,20,20,1],\"userreceiveflag\":1}}}";
         public string ClientEventsJson, PushEventsJson = "{}";
         public string GroupEventsJson = "{\"1\":{\"groupidx\":1,\"grouptype\":5,\"title\":\"Stand-in mission\",\"info\":\"Clear stages\",\"begindate\":\"2026-01-01T00:00:00Z\"," +
             "\"enddate\":\"2099-12-31T00:00:00Z\",\"imglink\":\"\",\"eventdoc\":{\"0\":{\"eidx\":11,\"info\":\"Clear stage 1\",\"rewardinfo\":\"10 ruby\",\"itemnos\":[2],\"itemcounts\":[10]," +
-            "\"missionimglink\":\"http://127.0.0.1:2999/portrait/11.png\",\"usercount\":1,\"eventcount\":1,\"receiveflag\":2}}}}";
+            "\"missionimglink\":\"http://127.0.0.1:2999/portrait/11.png\",\"eventcount\":1}}}}";
         public string NoticesJson = "{\"list\":[{\"noticeidx\":1,\"noticetype\":2,\"startdate\":\"2026-01-01 00:00:00\",\"enddate\":\"2099-01-01 00:00:00\"," +
             "\"content\":{\"url\":\"http://127.0.0.1:2999/portrait/n1.png\",\"infodoc\":{\"gamelink\":{\"shoptype\":0,\"eventidx\":0,\"cafeidx\":0}}}}]}";
 
         public ServerState() { ClientEventsJson = AttendEventsJson; }
+
+        // The state as JSON: its public fields, the tables, the draw and the start's round length left out.
+        static readonly JsonSerializerOptions Json = new JsonSerializerOptions { IncludeFields = true };
+        public void Save(string path) { SavedAt = ServerClock.Now; File.WriteAllText(path, JsonSerializer.Serialize(this, Json)); }
+        public static ServerState Load(string path)
+        {
+            if (!File.Exists(path)) return new ServerState();
+            var s = JsonSerializer.Deserialize<ServerState>(File.ReadAllText(path), Json);
+            s.Select(s.GameToken);   // a start begins on the first device
+            return s;
+        }
 
         // Makes Player the account of the device with this game token: the first device plays the first account,
         // a device not seen before a new one.
@@ -214,7 +231,7 @@ namespace StandInServers
         {
             var m = new Mail { mailtype = mailtype, mail_idx = NextMailIdx++, itemid = itemid, itemcount = itemcount, sender_name = sender, gmname = sender, msg = msg,
                 expire_date = ServerClock.Now.AddDays(7).ToString("yyyy-MM-dd HH:mm:ss") };
-            Mails.Add(m);
+            Player.mails.Add(m);
             return m;
         }
 

@@ -57,8 +57,10 @@ namespace UnityEngine.StandIn
         }
 
         /// Destroys every live object and resets time, queues and the scene (for running several sessions in one process).
+        /// After Application.Quit the objects end with the app, as its process does: none gets another call.
         public static void Reset()
         {
+            if (QuitRequested) foreach (var go in s_objects) { go.m_destroyed = true; foreach (var c in go.m_components) c.m_destroyed = true; }
             for (int i = 0; i < 5 && s_objects.Count > 0; i++) foreach (var go in SceneObjects()) if (go.m_transform.m_parent == null) DestroyNow(go);
             s_objects.Clear(); s_behaviours.Clear(); s_coroutines.Clear(); s_invokes.Clear(); s_destroyQueue.Clear();
             lock (s_mainThread) s_mainThread.Clear();
