@@ -235,7 +235,7 @@ public class PlayDataManager : Singleton<PlayDataManager> {
 	/// <summary>
 	/// 시나리오 랭킹 피해자 목록
 	/// </summary>
-	public long[] scenarioFriendVictimArray;
+	public long[] scenarioFriendVictimArray = new long[0];
 
 	/// <summary>
 	/// 현재 스테이지 랭킹(순위 체크용, DB 갱신 용도 아님)

@@ -191,10 +191,15 @@ public class LobbyTests
             Assert.True(host.RunUntil(() => UIStandIn.Tap("gachaButton_Premium/button")));
             Assert.True(host.RunUntil(() => !gacha.lockGacha && host.Server.Received.Count(r => r.opcode == (int)ePacketOpcode.CG_GACHA_PURCHASE_REQ) == 2, 1200));
             Assert.True(host.RunUntil(() => Singleton<NetDataManager>.Instance.CastleDefense.unitArray.Any(u => u != null && u.unitNo == 1 && u.unitType == (int)DefUnitType.Hero)));
+            // A draw on a currency row (GachaData row 7, 20 rubies) names its prize, which the result view shows.
+            lock (state) state.Random = new System.Random(4);   // 8159 of the premium rows' 10000: row 7
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("gachaButton_Premium/button")));
+            Assert.True(host.RunUntil(() => !gacha.lockGacha && host.Server.Received.Count(r => r.opcode == (int)ePacketOpcode.CG_GACHA_PURCHASE_REQ) == 3, 1200));
+            Assert.Equal("20", Label(Singleton<UIManager>.Instance.GetUI<UI_CommonReceiveItem>("CommonReceiveItem"), "labelCount"));
             // A reset (the shop's reset request; its animation is the view's) is charged the reset ticket's store price (20 of
-            // the 970 left) and starts the counts again; short of it, it is refused.
+            // the 960 left) and starts the counts again; short of it, it is refused.
             Assert.True(Singleton<GachaManager>.Instance.Send_GachaList());
-            Assert.True(host.RunUntil(() => state.Player.ruby == 950 && state.Player.purchaseCount + state.Player.premiumPurchaseCount == 0));
+            Assert.True(host.RunUntil(() => state.Player.ruby == 940 && state.Player.purchaseCount + state.Player.premiumPurchaseCount == 0));
             lock (state) state.Player.ruby = 10;
             Assert.True(Singleton<GachaManager>.Instance.Send_GachaList());
             Assert.True(host.RunUntil(() => Label("uiMessageLabel") == Singleton<GameDataManager>.Instance.messageDataHandler.GetMessage(1612)));   // GACHA_NOT_ENOUGH_RUBY

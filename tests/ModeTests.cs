@@ -219,7 +219,7 @@ public class ModeTests
     // attack spends a ticket and loads the boss stage, whose clear sends CG_BOSS_FINISH_ATTACK_REQ and opens
     // UI_BossResult with the reward of the tier the clear time reaches, whose retry attacks again; the device's home button and back open the
     // pause view, whose give-up fails the attack (no record: no rank) and returns through the result to the boss lobby; back in the lobby without tickets, attack offers the ticket; a closed round's reward
-    // (UI_BossChallengeCalculation) sends CG_BOSS_GET_RANKING_REWARD_REQ.
+    // (UI_BossChallengeCalculation) sends CG_BOSS_GET_RANKING_REWARD_REQ. Another account's faster clear (1 ms) ranks the player 2 of 2.
     [Fact]
     public void BossLobbyDeckRankingAttackAndReward()
     {
@@ -238,6 +238,9 @@ public class ModeTests
         host.Frames(10);
         Assert.True(UIStandIn.Tap("BossRanking/OnClose"));
         host.Frames(10);
+        var rival = new StandInServers.PlayerState { userIdx = 99, created = true, playerName = "Rival" };
+        rival.bossBestClearTime[1] = 1;
+        lock (state) state.Accounts[99] = rival;
         long held; lock (state) held = state.Player.scroll;
         Assert.True(host.RunUntil(() => UIStandIn.Tap("_AttackButton")));
         Assert.True(host.RunUntil(() => InStage("Stage_Boss_001", StageMode.Boss)));
@@ -258,8 +261,8 @@ public class ModeTests
         long t; lock (state) t = System.Text.Json.JsonDocument.Parse(host.Server.Received.Last(r => r.opcode == (int)ePacketOpcode.CG_BOSS_FINISH_ATTACK_REQ).json).RootElement.GetProperty("clearTimeInMillisecs").GetInt64();
         var (item, count) = t <= rot.recordTime1 * 1000 ? (rot.rewardId1, rot.rewardAmount1) : t <= rot.recordTime2 * 1000 ? (rot.rewardId2, rot.rewardAmount2) : (rot.rewardId3, rot.rewardAmount3);
         lock (state) Assert.Equal(count, item == 2 ? state.Player.ruby - 1000 : item == 3 ? state.Player.scroll - held : state.Player.ItemCount(item));
-        Assert.Equal(1, Singleton<NetDataManager>.Instance.Boss.originalRank);
-        lock (state) state.Player.bossBestClearTime[1] = 0;   // a new round: no record
+        Assert.Equal((2L, 2L, 1L), (Singleton<NetDataManager>.Instance.Boss.originalRank, Singleton<NetDataManager>.Instance.Boss.originalTotalUserCount, rival.bossRank[1]));
+        lock (state) { state.Player.bossBestClearTime[1] = 0; state.Player.bossRank[1] = 0; }   // a new round: no record
         // The result's retry attacks again; the boss HUD has no pause button: the device going to the
         // background and back (typed `home`) opens the pause view, whose give-up (asked, message 634) fails
         // the attack with clear time 0, and the result's cancel returns to the boss lobby.
@@ -291,7 +294,7 @@ public class ModeTests
         Assert.StartsWith(Singleton<GameDataManager>.Instance.textDataHandler.GetText(448, ticket.price), ShownMessage());
         Assert.True(UIStandIn.Tap("OnClickNo"));
         // The round closes: the lobby's data shows the pending reward; the lobby button then opens the calculation.
-        lock (state) { state.Player.bossNeedCal[1] = true; state.Player.bossBestClearTime[1] = 95000; }   // its recorded time ranks the player
+        lock (state) { state.Player.bossNeedCal[1] = true; state.Player.bossBestClearTime[1] = 95000; state.Player.bossRank[1] = state.Player.bossUserCount[1] = 2; }   // the round ended with the player 2 of 2
         Assert.True(UIStandIn.Tap("OnModeSelect"));
         Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.MainLobby)));
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickBossEnter")));
@@ -314,17 +317,20 @@ public class ModeTests
     // CG_GAMBLE_FINISH_REQ and opens the result; back in the lobby it asks for the data again (the pot holds the fee); when the round
     // ends by the clock the client's timer asks, the reward is due, the lobby button opens the calculation, whose OK sends
     // CG_GAMBLE_GET_REWARD_REQ, pays what it showed (the pot of the group the percent falls in) and shows the reward popup.
+    // Another account played with a lower best score: the player is 1 of 2 (top 50 %), the other 2 of 2.
     [Fact]
     public void ScoreChallengeBeginFinishAndWeeklyReward()
     {
-        using var host = ToMainLobby(out var state, more: p => { p.gambleBestScore = 4321; p.gambleRank = 1; });
+        using var host = ToMainLobby(out var state, more: p => { p.gambleBestScore = 4321; p.gambleRank = 1; p.gambleUserCount = 2; });
+        var rival = new StandInServers.PlayerState { userIdx = 99, created = true, playerName = "Rival", gambleBestScore = 1000, gambleRank = 2, gambleUserCount = 2 };
+        lock (state) state.Accounts[99] = rival;
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickScoreChallengeEnter")));
         Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.ScoreChallengeLobby)));
         host.RunUntil(() => UIStandIn.Tap("OnTouch"), 60);
         var ui = Object.FindObjectOfType<UI_GambleLobby>();
         Assert.True(host.RunUntil(() => ui.labelBestScore.text == "4,321"));
-        Assert.Equal(Singleton<GameDataManager>.Instance.textDataHandler.GetText(10041, 1L), ui.labelRank.text);
-        Assert.Equal(GambleRewardGrade.Grade1, Singleton<GambleManager>.Instance.GetRewardGradeByPercent((int)Singleton<NetDataManager>.Instance.Gamble.percent));
+        Assert.Equal(Singleton<GameDataManager>.Instance.textDataHandler.GetText(10041, 50L), ui.labelRank.text);
+        Assert.Equal(GambleRewardGrade.Grade5, Singleton<GambleManager>.Instance.GetRewardGradeByPercent((int)Singleton<NetDataManager>.Instance.Gamble.percent));
         Assert.True(Sent(host, ePacketOpcode.CG_USER_GAME_DATA_GAMBLE_REQ));
         Assert.True(host.RunUntil(() => UIStandIn.Tap("_EnterButton")));
         Assert.True(host.RunUntil(() => InStage("Stage_Gamble_001", StageMode.Gamble)));
@@ -350,8 +356,8 @@ public class ModeTests
         Assert.Equal(fee.ToString("n0"), Object.FindObjectOfType<UI_ScoreChallengeCalculation>().lbRewardCount.text);
         Assert.True(UIStandIn.Tap("ScoreChallengeCalculation/OnClickOk"));
         Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_GAMBLE_GET_REWARD_REQ) && Object.FindObjectOfType<UI_RewardPopup>() != null));
-        Assert.Equal(fee, Singleton<NetDataManager>.Instance.Gamble.rewardRuby);   // the week's pot, the one fee paid
-        lock (state) Assert.Equal(1000, state.Player.ruby);
+        Assert.Equal(((long)fee, 1L), (Singleton<NetDataManager>.Instance.Gamble.rewardRuby, Singleton<NetDataManager>.Instance.Gamble.rank));   // the week's pot, the one fee paid
+        lock (state) Assert.Equal((1000L, 2L, 2L, true), (state.Player.ruby, rival.gambleRank, rival.gambleUserCount, rival.gambleNeedCal));
     }
 
 }

@@ -159,4 +159,32 @@ public class StageTests
         Assert.Equal(5, host.Server.State.Player.scroll);
         Assert.Equal(5, ScrollManager.Instance.scroll);
     }
+
+    // C3, D5: stage 3's first clear opens its hero (StageData newheroopen 201): the finish answer's gainedUnitList brings the
+    // knight into the castle-defense units. Its total score passes Facebook friend StandInFriend1 (1200) but not
+    // StandInFriend2 (0, below the old total): newRank 1 and the friends sorted by total, which the friend ranking and
+    // the rank-up view take.
+    [Fact]
+    public void FirstClearOfStage3ListsItsHeroAndPassedFriendsRank()
+    {
+        using var host = (GameHost)Call("SignUp", "Third1", (System.Action<StandInServers.PlayerState>)(p =>
+        {
+            p.stages[0].bestClearingTypeEver = 1; p.stages[0].highestScore = 1000; p.hasLinkedToFacebook = true;
+            p.stages.Add(new StandInServers.UnlockedStage { stageGuid = 2, bestClearingTypeEver = 1 }); p.stages.Add(new StandInServers.UnlockedStage { stageGuid = 3 });
+        }));
+        Call("OpenStageEnter", host, 3);
+        Call("BeginStage", host, "Stage_003");
+        host.RunUntil(() => UIStandIn.Tap("OnTouch"), 60);   // the item guide's box
+        Call("StartPlay", host);
+        Clear(host);
+        var res = NetDataManager.Instance.Scenario.scenarioFinishStageRes;
+        Assert.Equal((1, (int)DefUnitType.Hero), (res.gainedUnitList.Single().unitNo, res.gainedUnitList.Single().unitType));
+        Assert.Contains(NetDataManager.Instance.CastleDefense.unitArray, u => u.unitNo == 1 && u.unitType == (int)DefUnitType.Hero);
+        Assert.Equal(new[] { 1001L }, res.victimFriendUserIdxList);
+        Assert.Equal(1, res.newRank);
+        Assert.Equal(new[] { 1001L, 1002L }, res.finalSortedFacebookFriendInfoList.Select(f => f.userIdx));
+        Assert.Equal(new[] { PlayDataManager.Instance.userIdx, 1001L, 1002L }, NetDataManager.Instance.Friend.GetScenarioRankList().Select(r => r.userIdx).Take(3));
+        Assert.True(host.RunUntil(() => View<UI_ScenarioRankUp>()?.labelRanking.text == "1"));   // the rank-up view names the friend passed
+        Assert.Equal("StandInFriend1", View<UIScenarioRankUpSlot>().labelUserName.text);
+    }
 }

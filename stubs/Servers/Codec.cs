@@ -37,12 +37,6 @@ namespace StandInServers
             return ms.ToArray();
         }
 
-        public static byte[] Unzip(byte[] data, int offset = 0)
-        {
-            using var z = new ZLibStream(new MemoryStream(data, offset, data.Length - offset), CompressionMode.Decompress);
-            var ms = new MemoryStream(); z.CopyTo(ms); return ms.ToArray();
-        }
-
         static byte[] Frame(int opcode, byte[] token, byte[] body)
         {
             var f = new byte[8 + token.Length + body.Length];
@@ -74,15 +68,6 @@ namespace StandInServers
             byte[] body = frame.AsSpan(8 + tl).ToArray();
             if (!Plain.Contains(op)) body = Aes(key, body, false);
             return (op, token, Encoding.UTF8.GetString(body).TrimEnd('\0'));
-        }
-
-        public static (int opcode, string json) DecodeResponse(byte[] frame, string key)
-        {
-            int op = BitConverter.ToUInt16(frame, 4), tl = BitConverter.ToUInt16(frame, 6);
-            byte[] body = frame.AsSpan(8 + tl).ToArray();
-            if (!Plain.Contains(op)) body = Aes(key, body, false);
-            if (Compressed.Contains(op)) body = Unzip(body, 4);
-            return (op, Encoding.UTF8.GetString(body));
         }
 
         // Reads one whole frame (length included) from a stream; null at end of stream.

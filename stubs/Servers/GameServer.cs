@@ -1,5 +1,5 @@
 // Stand-in for the game's own server (TCP, NetManager's frame codec): keeps the players' state in memory (the
-// asking device's game token names its account) and answers each of the client's 62 requests with that state, the
+// asking device's game token names its account) and answers each of the client's 60 requests with that state, the
 // request's own values and the client's tables (the rules the client itself applies, weekly rounds by the clock).
 // Replies echo the sequence number and carry no token; the notices a reply causes follow it.
 using System;
@@ -204,18 +204,21 @@ namespace StandInServers
             int ended = (int)((now - State.RoundStart).TotalSeconds / Math.Max(1, State.RoundSecs));
             if (ended <= 0) return;
             State.RoundStart = State.RoundStart.AddSeconds((double)ended * State.RoundSecs); State.RoundNo += ended;
-            foreach (var a in State.Accounts.Values.Append(P).Distinct())   // every account that played in the round is due its reward
+            foreach (var a in Everyone)   // every account that played in the round is due its reward
             {
                 a.cdNeedCal |= a.cdRank > 0; a.gambleNeedCal |= a.gambleRank > 0;
                 for (int m = 1; m <= 2; m++) a.bossNeedCal[m] |= a.bossBestClearTime[m] > 0;
                 a.weekTotalScore = 0;
             }
         }
+        IEnumerable<PlayerState> Everyone => State.Accounts.Values.Append(P).Distinct();
+        // Ranks a round's players by a record (the smaller key ahead; equal keys share a place): each one's place and their count.
+        static void Places(List<PlayerState> pool, Func<PlayerState, long> key, Action<PlayerState, long, long> set) { foreach (var a in pool) set(a, 1 + pool.Count(o => key(o) < key(a)), pool.Count); }
         long RoundLeft => Math.Max(0, (long)Math.Ceiling((State.RoundStart.AddSeconds(State.RoundSecs) - ServerClock.Now).TotalSeconds));
         // The round's row of a table that rotates (DefWeeklyBuffData, DefWeeklyBuffRaceData, BossAttackRotationData of a boss type).
         int Rotation(IEnumerable<Dictionary<string, string>> rows) { var l = rows.ToList(); return l.Count == 0 ? 0 : DataTables.Int(l[State.RoundNo % l.Count], "id"); }
-        int WeekBuff() => P.weekBuffID != 0 ? P.weekBuffID : Rotation(State.Tables.Rows("DefWeeklyBuffData"));
-        int WeekBuffRace() => P.weekBuffRaceID != 0 ? P.weekBuffRaceID : Rotation(State.Tables.Rows("DefWeeklyBuffRaceData"));
+        int WeekBuff() => Rotation(State.Tables.Rows("DefWeeklyBuffData"));
+        int WeekBuffRace() => Rotation(State.Tables.Rows("DefWeeklyBuffRaceData"));
         int BossRotation(int mode) => Rotation(State.Tables.Rows("BossAttackRotationData").Where(r => DataTables.Str(r, "bosstype") == (mode == 2 ? "BossModeType_Scenario" : "BossModeType_Original")));
 
         // ---- pieces of the replies, built from the state ----
@@ -233,19 +236,25 @@ namespace StandInServers
             socialNotice = new { noticeType = o.noticeType, noticeValue = o.noticeValue, noticeValue2 = o.noticeValue2 },
         };
         object GameFriend(OtherUser o) => new { userIdx = o.userIdx, playerName = o.playerName, portraitGuid = o.userPortraitGuid, totalClearingResultMark = o.stages.Sum(s => s.bestClearingTypeEver), remainingSecsForSendingGift = GiftWait(o.giftSentAt) };
-        // The week's castle-defense map (DefRotationMapData) and the score-challenge stage (StageData's Bonus row) when the state names none.
-        int CdStage() => P.cdStageNo != 0 ? P.cdStageNo : DataTables.Int(State.Tables.Row("DefRotationMapData", 1), "stageid");
+        // The week's castle-defense map (DefRotationMapData) and the score-challenge stage (StageData's Bonus row).
+        int CdStage() => DataTables.Int(State.Tables.Row("DefRotationMapData", 1), "stageid");
         int StoneGuid() => State.ItemOfType("TranscendentalStone");
         // The week's castle-defense total counts against a base that the score does not move (GameConstant's DefWeeklyTotalDefault).
-        long WeekBase() => P.weekTotalBaseScore > 0 ? P.weekTotalBaseScore : Math.Max(1, Const("CastleDefense", "DefWeeklyTotalDefault"));
-        int GambleStage() => P.gambleStageGuid != 0 ? P.gambleStageGuid : DataTables.Int(State.Tables.Rows("StageData").FirstOrDefault(r => DataTables.Str(r, "stagetype") == "Bonus"), "id");
-        // A boss round's reward groups: the rotation row's two record times (BossAttackRotationData, seconds) and everyone else.
+        long WeekBase() => Math.Max(1, Const("CastleDefense", "DefWeeklyTotalDefault"));
+        int GambleStage() => DataTables.Int(State.Tables.Rows("StageData").FirstOrDefault(r => DataTables.Str(r, "stagetype") == "Bonus"), "id");
+        // A boss round's reward groups: the league's bounds (BossAttackRankingRewardData r1end, r2end, r3end of the league grade, 1)
+        // with the rotation row's two record times (BossAttackRotationData, seconds), and everyone else.
         object[] BossGroups(int rotation)
         {
             var row = State.Tables.Row("BossAttackRotationData", rotation);
-            return new object[] { new { percentage = 10, clearTimeInMillisecs = DataTables.Int(row, "recordtime1") * 1000 },
-                new { percentage = 50, clearTimeInMillisecs = DataTables.Int(row, "recordtime2") * 1000 }, new { percentage = 100, clearTimeInMillisecs = 0 } };
+            var league = State.Tables.Row("BossAttackRankingRewardData", 1);
+            return new object[] { new { percentage = DataTables.Int(league, "r1end"), clearTimeInMillisecs = DataTables.Int(row, "recordtime1") * 1000 },
+                new { percentage = DataTables.Int(league, "r2end"), clearTimeInMillisecs = DataTables.Int(row, "recordtime2") * 1000 }, new { percentage = DataTables.Int(league, "r3end"), clearTimeInMillisecs = 0 } };
         }
+        // A mode's round ranks the accounts with a clear in it by their best clear times; a reward still due keeps the rank and
+        // count the round ended with.
+        List<PlayerState> BossPool(int m) => Everyone.Where(a => a.bossBestClearTime[m] > 0 && a.bossNeedCal[m] == P.bossNeedCal[m]).ToList();
+        void RankBoss(int m) => Places(BossPool(m), a => a.bossBestClearTime[m], (a, rank, n) => { a.bossRank[m] = rank; a.bossUserCount[m] = n; });
         // The stage's random box (StageData randomboxprobability %, then its RandomBoxData row by rate): the item
         // or the buff (StageBuffData) it holds, 0 for none.
         (int item, int buff) DrawRandomBox(int stageGuid)
@@ -258,15 +267,23 @@ namespace StandInServers
             foreach (var x in slots) { if (roll < x.rate) return (x.type == "Item" ? x.id : 0, x.type == "Buff" ? x.id : 0); roll -= x.rate; }
             return (0, 0);
         }
-        // The score challenge's week: the only ranked player is in the top 1 %; the reward groups are the client's grade
-        // bounds (GambleManager: top 1, 3, 5, 30, 70, 100 %), each with the lowest best score in it. A percent falls in the
-        // group the client's rule gives (GambleManager.GetRewardGradeByPercent: the smallest bound above it, else the
-        // largest), and the week's pot of entrance fees goes to the group of the best ranked percent.
-        int GamblePercent() => P.gambleRank > 0 ? 1 : 0;
+        // The score challenge's week ranks the accounts that played in it by their best scores (a reward still due keeps the rank
+        // and count the round ended with); the percent is the rank's share of the count, rounded up. The reward groups are the
+        // client's grade bounds (GambleManager: top 1, 3, 5, 30, 70, 100 %), each with the lowest best score within it (none
+        // there: the top score). A percent falls in the group the client's rule gives (GambleManager.GetRewardGradeByPercent: the
+        // smallest bound above it, else the largest), and the week's pot of entrance fees goes to the group of rank 1's percent.
+        static int Percent(long rank, long count) => rank <= 0 ? 0 : (int)((rank * 100 + count - 1) / count);
+        static int GamblePercent(PlayerState a) => Percent(a.gambleRank, a.gambleUserCount);
+        List<PlayerState> GamblePool() => Everyone.Where(a => a.gambleRank > 0 && a.gambleNeedCal == P.gambleNeedCal).ToList();
         static readonly int[] GambleBounds = { 1, 3, 5, 30, 70, 100 };
         static int GambleGroup(int percent) => GambleBounds.Where(b => b > percent).DefaultIfEmpty(GambleBounds.Max()).Min();
-        (int percent, long score, long ruby)[] GambleGroupValues() => GambleBounds
-            .Select(b => (b, GamblePercent() > 0 ? P.gambleBestScore : 0L, b == GambleGroup(1) ? P.gambleAccumulatedRuby : 0L)).ToArray();
+        (int percent, long score, long ruby)[] GambleGroupValues()
+        {
+            var pool = GamblePool();
+            long top = pool.Select(a => a.gambleBestScore).DefaultIfEmpty(0).Max();
+            int pot = GambleGroup(Percent(1, P.gambleRank > 0 ? P.gambleUserCount : Math.Max(1, pool.Count)));
+            return GambleBounds.Select(b => (b, pool.Where(a => GamblePercent(a) <= b).Select(a => a.gambleBestScore).DefaultIfEmpty(top).Min(), b == pot ? P.gambleAccumulatedRuby : 0L)).ToArray();
+        }
         object[] GambleGroups() => GambleGroupValues().Select(g => (object)new { percent = g.percent, score = g.score, ruby = g.ruby, itemGuid = 0, itemCount = 0 }).ToArray();
         // A stage newly cleared with the top mark (ScoreType.Legend's clearing type) is a public notice to every player, and so
         // is its theme (ThemeData's stage1-6) once all of its stages have it.
@@ -278,11 +295,11 @@ namespace StandInServers
             var stages = Enumerable.Range(1, 6).Select(i => DataTables.Int(theme, "stage" + i)).Where(g => g > 0 && g != stageGuid);
             if (theme != null && stages.All(g => P.Stage(g)?.bestClearingTypeEver >= TopMark)) pushes.Add((10058, new { playerName = P.playerName, themeGuid = DataTables.Int(theme, "id") }, true));
         }
-        // A stage's first clear opens the heroes its StageData row names (newheroopen: hero-card items).
-        void FirstClear(int stageGuid)
+        // A stage's first clear opens the heroes its StageData row names (newheroopen: hero-card items), listed in units.
+        void FirstClear(int stageGuid, List<CastleDefenseUnit> units = null)
         {
             foreach (var id in DataTables.Str(State.Tables.Row("StageData", stageGuid), "newheroopen").Split(';'))
-                if (int.TryParse(id, out int item) && item > 0) State.Grant(item, 1, null);
+                if (int.TryParse(id, out int item) && item > 0) State.Grant(item, 1, null, units);
         }
         int LastStageOrder(PlayerState p = null) => (p ?? P).stages.Where(s => s.bestClearingTypeEver > 0).Select(s => s.stageGuid).DefaultIfEmpty(0).Max();
 
@@ -321,8 +338,9 @@ namespace StandInServers
             P.achievementsFrom = now;
         }
         // A clear's rewards as the client reads StageData ("item;count;ratio" joined by '|', ratio in 1/10000): the first-clear
-        // list (reward_1st) or the repeat list (reward_2nd), then reward_onoff; each is granted when its ratio's draw falls in.
-        List<ItemInfo> ClearRewards(int stageGuid, bool first)
+        // list (reward_1st) or the repeat list (reward_2nd), then reward_onoff; each is granted when its ratio's draw falls in
+        // (a hero card's unit listed in units).
+        List<ItemInfo> ClearRewards(int stageGuid, bool first, List<CastleDefenseUnit> units)
         {
             var row = State.Tables.Row("StageData", stageGuid);
             var list = new List<ItemInfo>();
@@ -330,7 +348,7 @@ namespace StandInServers
             {
                 int id = int.Parse(e[0]), count = int.Parse(e[1]);
                 if (id == 0 || State.Random.Next(10000) >= int.Parse(e[2])) continue;
-                State.Grant(id, count, null);
+                State.Grant(id, count, null, units);
                 list.Add(new ItemInfo { itemGuid = id, itemCount = count });
             }
             return list;
@@ -412,7 +430,7 @@ namespace StandInServers
                 // cleared; the gacha's free ticket there again; those players the Facebook friends.
                 if (V("defUnitAllCount") > 0) foreach (var row in State.Tables.Rows("ItemData").Where(x => DataTables.Str(x, "type") == "DefItemBox")) State.Grant(DataTables.Int(row, "id"), (int)V("defUnitAllCount"), null);
                 if (F("bSetDefenseRewardFlag")) P.cdNeedCal = true;
-                if (F("bRankingReset")) { P.cdScore = P.cdRank = P.gambleBestScore = P.gambleRank = 0; P.cdWave = 0; P.bossBestClearTime = new int[4]; }
+                if (F("bRankingReset")) { P.cdScore = P.cdRank = P.gambleBestScore = P.gambleRank = 0; P.cdWave = 0; P.bossBestClearTime = new int[4]; P.bossRank = new long[4]; }
                 if (F("bResetGachaTicketUseTime")) P.gachaFreeTicket = Math.Max(P.gachaFreeTicket, 1);
                 var fb = c.ValueKind == JsonValueKind.Object && c.TryGetProperty("facebookUserIdxs", out var l) && l.ValueKind == JsonValueKind.Array ? l.EnumerateArray().Select(e => (long)e.GetDouble()).ToList() : null;
                 if (fb != null) foreach (var o in State.Others) o.facebookFriend = fb.Contains(o.userIdx);
@@ -429,7 +447,7 @@ namespace StandInServers
                 if (name.Length == 0) return Err(106);          // USER_NAME_IS_TOO_SHORT
                 if (P.created) return Err(101);                 // USER_GAME_DATA_ALREADY_EXISTS
                 if (State.Others.Any(o => o.playerName == name) || State.Accounts.Values.Any(a => a.created && a.playerName == name)) return Err(103); // USER_NAME_ALREADY_EXIST
-                P.created = true; P.playerName = name; P.lang = r.S("lang");
+                P.created = true; P.playerName = name;
                 P.achievements = NewAchievements(); P.achievementsFrom = ServerClock.Now;
                 // Every castle defense starts behind the client's default gate, in the gate slot.
                 int gate = State.Tables.Constant("CastleDefense", "DefaultGate", "ClientConstant");
@@ -496,7 +514,7 @@ namespace StandInServers
             h[10011] = r => new
             {
                 needCal = P.gambleNeedCal, canPlay = P.gambleCanPlay, rank = P.gambleRank, bestScore = P.gambleBestScore, stageGuid = GambleStage(),
-                accumulatedRuby = P.gambleAccumulatedRuby, remainNextCalSecs = RoundLeft, remainNextStartSecs = 0L, percent = (long)GamblePercent(), rewardRuby = 0L,
+                accumulatedRuby = P.gambleAccumulatedRuby, remainNextCalSecs = RoundLeft, remainNextStartSecs = 0L, percent = (long)GamblePercent(P), rewardRuby = 0L,
                 rewardItemGuid = 0, rewardItemCount = 0, groupList = GambleGroups(),
             };
             h[10013] = r => new
@@ -504,7 +522,7 @@ namespace StandInServers
                 leagueNumber = 1, remainingTimeForNextOpenInSecs = (int)RoundLeft, originalBossRotationGuid = BossRotation(1), scenarioBossRotationGuid = BossRotation(2),
                 originalRewardGroupList = BossGroups(BossRotation(1)), scenarioRewardGroupList = BossGroups(BossRotation(2)), needCalOriginalBoss = P.bossNeedCal[1], needCalScenarioBoss = P.bossNeedCal[2],
                 originalBossLeagueGradeGuid = 1, scenarioBossLeagueGradeGuid = 1, originalBossBestClearTime = P.bossBestClearTime[1], scenarioBossBestClearTime = P.bossBestClearTime[2],
-                originalRank = P.bossBestClearTime[1] > 0 ? 1L : 0L, scenarioRank = P.bossBestClearTime[2] > 0 ? 1L : 0L, originalTotalUserCount = 1L, scenarioTotalUserCount = 1L,
+                originalRank = P.bossRank[1], scenarioRank = P.bossRank[2], originalTotalUserCount = P.bossUserCount[1], scenarioTotalUserCount = P.bossUserCount[2],
                 deckUnitInfoList = P.bossDeck, bossTicket = P.bossTicket,
             };
             h[10015] = r => new
@@ -697,10 +715,10 @@ namespace StandInServers
                 if (type == 2) P.premiumPurchaseCount++; else P.purchaseCount++;
                 var gained = new List<ItemInfo>();
                 var units = new List<CastleDefenseUnit>();
-                // One of the type's rows, by their probability column.
+                // One of the type's rows, by their probability column; a currency prize is named too (the result view finds the drawn row by it).
                 var board = GachaBoard(type);
                 int roll = State.Random.Next(Math.Max(1, board.Sum(x => x.probability)));
-                foreach (var g in board) { if (roll < g.probability) { State.Grant(g.itemNo, g.itemCount, gained, units); break; } roll -= g.probability; }
+                foreach (var g in board) { if (roll < g.probability) { State.Grant(g.itemNo, g.itemCount, gained, units); if (gained.Count + units.Count == 0) gained.Add(new ItemInfo { itemGuid = g.itemNo, itemCount = g.itemCount }); break; } roll -= g.probability; }
                 return new
                 {
                     finalGachaFreeTicket = P.gachaFreeTicket, remainingTimeForNextGachaFreeTicketInSecs = FreeTicketLeft, finalRuby = P.ruby, usedTicketItem = used, gainedItemList = gained,
@@ -737,11 +755,6 @@ namespace StandInServers
                 P.randomBoxItemGuid = 0;
                 return new { };
             };
-            h[10506] = r =>
-            {
-                int rc = ApplyStore(KioskStore(r.I("kioskGuid")), false, null);
-                return rc != 0 ? Err(rc) : new { itemTutorialStep = P.itemTutorialStep, finalRuby = P.ruby, finalScenarioInventoryInfo = Inventory() };
-            };
             h[10508] = r =>
             {
                 // The n-th call in the stage takes AddSoldierData's n-th row (past the last: the last, as the client reads it):
@@ -762,9 +775,10 @@ namespace StandInServers
                 long Total(List<UnlockedStage> st) => st.Sum(x => (long)x.highestScore);
                 long before = Total(P.stages);
                 bool first = s.bestClearingTypeEver == 0;
+                var units = new List<CastleDefenseUnit>();
                 if (clearing > 0)
                 {
-                    if (first) FirstClear(s.stageGuid);
+                    if (first) FirstClear(s.stageGuid, units);
                     if (clearing == TopMark && s.bestClearingTypeEver < TopMark) TopMarkNotices(s.stageGuid);
                     Record("SceStageClear", s.stageGuid);
                     s.bestClearingTypeEver = Math.Max(s.bestClearingTypeEver, clearing);
@@ -776,18 +790,21 @@ namespace StandInServers
                 // The item bar's counts in IngameItemType's order (rage, bomb, lightning): what the stage used is spent.
                 int k = 0;
                 foreach (var c in r.A("kioskItemCountList")) { int item = new[] { 101, 111, 121 }[k++]; P.AddItem(item, Math.Min(0, c.GetInt32() - P.ItemCount(item))); }
-                var rewards = clearing > 0 ? ClearRewards(s.stageGuid, first) : new List<ItemInfo>();
+                var rewards = clearing > 0 ? ClearRewards(s.stageGuid, first, units) : new List<ItemInfo>();
                 P.currentStageGuid = 0; P.randomBoxItemGuid = 0;   // the box's item came with its own request
-                // The Facebook friends the new total score passed (the client ranks them itself; newRank stays 0).
+                // The Facebook friends the new total score passed; when it passed any, the player's new place among them and
+                // the friends by total score (else newRank 0: no change).
                 long after = Total(P.stages);
                 long[] victims = Friends(true).Where(o => Total(o.stages) >= before && Total(o.stages) < after).Select(o => o.userIdx).ToArray();
+                var sorted = Friends(true).OrderByDescending(o => Total(o.stages)).ToList();
+                int newRank = victims.Length == 0 ? 0 : 1 + sorted.Count(o => Total(o.stages) >= after);
                 return new
                 {
                     itemTutorialStep = P.itemTutorialStep, score, clearingType = clearing, finalScroll = P.scroll, remainingTimeForNextScrollInSecs = ScrollLeft,
                     losingStreak = s.losingStreak, challengeCount = s.challengeCount, newMinPower = s.minPower, newMaxPower = s.maxPower, newStartPower = s.startPower,
                     finalFreeItemPoint = s.freeItemPoint, newlyUnlockedStageGuid = unlocked, newlyUnlockedStageMinPower = 0, newlyUnlockedStageMaxPower = 0, newlyUnlockedStageStartPower = 0,
-                    finalScenarioInventoryInfo = Inventory(), isBossDeckChanged = false, gainedUnitList = new object[0], itemRewardListForDisplay = rewards, newRank = 0,
-                    finalSortedFacebookFriendInfoList = new object[0], victimFriendUserIdxList = victims,
+                    finalScenarioInventoryInfo = Inventory(), isBossDeckChanged = false, gainedUnitList = units, itemRewardListForDisplay = rewards, newRank,
+                    finalSortedFacebookFriendInfoList = newRank == 0 ? new object[0] : sorted.Select(FacebookFriend).ToArray(), victimFriendUserIdxList = victims,
                 };
             };
             h[10512] = r =>
@@ -859,18 +876,10 @@ namespace StandInServers
             h[11006] = r => new { userList = Members() };
             h[11008] = r =>
             {
-                P.combatPower = r.I("combatPower"); P.combatPowerMax = r.I("combatPowerMax");
                 var slots = r.A("unitSlotList").Select(e => new SlotInfo { unitNo = (int)Req.L(e, "unitNo"), slot = (int)Req.L(e, "slot") }).ToList();
                 foreach (var u in P.units) u.slot = 0;
                 foreach (var sl in slots) { var u = P.units.FirstOrDefault(x => x.unitNo == sl.unitNo); if (u == null) P.units.Add(u = new CastleDefenseUnit { unitNo = sl.unitNo }); u.slot = sl.slot; }
                 return new { unitSlotList = slots };
-            };
-            h[11010] = r =>
-            {
-                int no = r.I("itemNo"), count = r.I("itemCount");
-                if (P.ItemCount(no) < count) return Err(104); // INVENTORY_ITEM_NOT_EXIST
-                P.AddItem(no, -count);
-                return new { unitList = new object[0], itemNo = no, itemCount = P.ItemCount(no), finalItemList = P.ItemList(), legionLevel = P.legionLevel, legionExp = P.legionExp, legionGrade = P.legionGrade };
             };
             h[11012] = r => new { finalDefSword = P.defSword, remainingTimeForNextDefSwordInSecs = SwordLeft, selectedUserIdxList = r.A("selectedUserIdxList").Select(e => (long)e.GetDouble()).ToArray() };
             h[11014] = r =>
@@ -891,7 +900,7 @@ namespace StandInServers
                 u.exp -= need; u.level++; u.levelMax++;
                 return new { unitInfo = u, usedRuby = (long)ruby, finalRuby = P.ruby, stoneItem = new ItemInfo { itemGuid = stoneGuid, itemCount = P.ItemCount(stoneGuid) }, legionLevel = P.legionLevel, legionExp = P.legionExp, legionGrade = P.legionGrade };
             };
-            h[11016] = r => { P.cdTutorialFinished = true; return new { }; };
+            h[11016] = r => new { };
 
             // ---- score challenge (gamble) ----
             h[11500] = r =>
@@ -903,21 +912,23 @@ namespace StandInServers
             };
             h[11502] = r =>
             {
-                long score = r.L("score"), before = P.gambleBestScore;
+                long score = r.L("score"), before = P.gambleBestScore, beforeRank = P.gambleRank;
+                int beforePercent = GamblePercent(P);
                 bool renewal = score > P.gambleBestScore;
                 if (renewal) P.gambleBestScore = score;
-                P.gambleLastScore = score; P.gambleRank = 1;
-                return new { score, beforeRank = before > 0 ? 1L : 0L, afterRank = 1L, beforeRankScore = before, afterRankScore = P.gambleBestScore, bRenewalRecord = renewal, beforePercent = before > 0 ? 1 : 0, afterPercent = GamblePercent(), groupList = GambleGroups() };
+                P.gambleRank = Math.Max(1, P.gambleRank);   // played in the round
+                Places(GamblePool(), a => -a.gambleBestScore, (a, rank, n) => { a.gambleRank = rank; a.gambleUserCount = n; });
+                return new { score, beforeRank, afterRank = P.gambleRank, beforeRankScore = before, afterRankScore = P.gambleBestScore, bRenewalRecord = renewal, beforePercent, afterPercent = GamblePercent(P), groupList = GambleGroups() };
             };
             h[11504] = r =>
             {
                 if (!P.gambleNeedCal) return Err(1050); // GAMBLE_NEED_NOT_CALCULATE
                 P.gambleNeedCal = false;
-                int percent = GamblePercent();
+                int percent = GamblePercent(P);
                 long reward = GambleGroupValues().Where(g => percent > 0 && g.percent == GambleGroup(percent)).Select(g => g.ruby).FirstOrDefault();
                 P.ruby += reward; P.gambleAccumulatedRuby -= reward;
-                var res = new { rank = P.gambleRank, rankScore = P.gambleBestScore, totalUserCount = 1L, finalRuby = P.ruby, percent, rewardRuby = reward, rewardItemGuid = 0, rewardItemCount = 0, bRewardMail = false, finalItemList = P.ItemList() };
-                P.gambleRank = P.gambleBestScore = P.gambleLastScore = 0;   // the next round starts from no record
+                var res = new { rank = P.gambleRank, rankScore = P.gambleBestScore, totalUserCount = P.gambleUserCount, finalRuby = P.ruby, percent, rewardRuby = reward, rewardItemGuid = 0, rewardItemCount = 0, bRewardMail = false, finalItemList = P.ItemList() };
+                P.gambleRank = P.gambleBestScore = P.gambleUserCount = 0;   // the next round starts from no record
                 return res;
             };
 
@@ -927,15 +938,17 @@ namespace StandInServers
             h[12002] = r =>
             {
                 int t = r.I("clearTimeInMillisecs"), m = P.bossMode, best = P.bossBestClearTime[m];
+                long old = P.bossRank[m];
                 if (t > 0 && (best == 0 || t < best)) P.bossBestClearTime[m] = t;
+                RankBoss(m);
                 // A clear earns the reward of the tier its time reaches (the rotation row's recordtime1, recordtime2 in seconds,
-                // else the third); with no record there is no rank.
+                // else the third).
                 var row = State.Tables.Row("BossAttackRotationData", BossRotation(m));
                 int tier = t <= 0 ? 0 : t <= DataTables.Int(row, "recordtime1") * 1000 ? 1 : t <= DataTables.Int(row, "recordtime2") * 1000 ? 2 : 3;
                 int item = DataTables.Int(row, "rewardid" + tier), count = DataTables.Int(row, "rewardamount" + tier);
-                long ruby = P.ruby, rank = P.bossBestClearTime[m] > 0 ? 1 : 0;
+                long ruby = P.ruby;
                 if (tier > 0) State.Grant(item, count, null);
-                return new { clearTimeInMillisecs = t, gainedRuby = P.ruby - ruby, finalRuby = P.ruby, gainedItemGuid = item, gainedItemCount = count, finalInventoryInfo = Inventory(), oldRanking = best > 0 ? 1L : 0L, newRanking = rank, totalRankingUserCount = rank };
+                return new { clearTimeInMillisecs = t, gainedRuby = P.ruby - ruby, finalRuby = P.ruby, gainedItemGuid = item, gainedItemCount = count, finalInventoryInfo = Inventory(), oldRanking = old, newRanking = P.bossRank[m], totalRankingUserCount = P.bossUserCount[m] };
             };
             h[12004] = r =>
             {
@@ -943,17 +956,17 @@ namespace StandInServers
                 if (!P.bossNeedCal[m]) return Err(1305); // BOSS_NO_LEAGUE_REWARD_TO_GET
                 P.bossNeedCal[m] = false;
                 // As the client reads BossAttackRankingRewardData of the league grade (1): the rank percent (the rank itself
-                // while fewer than 100 play) within r1end, r2end or r3end earns r1, r2 or r3 rubies; no record, no rank.
+                // while fewer than 100 play, BossManager.GetRankPercent) within r1end, r2end or r3end earns r1, r2 or r3 rubies; no record, no rank.
                 var row = State.Tables.Row("BossAttackRankingRewardData", 1);
-                int percent = P.bossBestClearTime[m] > 0 ? 1 : 0;
-                long gained = percent == 0 ? 0 : DataTables.Int(row, percent <= DataTables.Int(row, "r1end") ? "r1" : percent <= DataTables.Int(row, "r2end") ? "r2" : "r3");
-                P.ruby += gained; P.bossBestClearTime[m] = 0;   // the next round starts from no record
+                long rank = P.bossRank[m], percent = P.bossUserCount[m] < 100 ? rank : rank * 100 / P.bossUserCount[m];
+                long gained = rank == 0 ? 0 : DataTables.Int(row, percent <= DataTables.Int(row, "r1end") ? "r1" : percent <= DataTables.Int(row, "r2end") ? "r2" : "r3");
+                P.ruby += gained; P.bossBestClearTime[m] = 0; P.bossRank[m] = P.bossUserCount[m] = 0;   // the next round starts from no record
                 return new { bossModeType = m, gainedRuby = gained, isRewardSentToMailbox = false, finalRuby = P.ruby };
             };
             h[12006] = r =>
             {
                 int m = Math.Clamp(r.I("bossModeType"), 0, 3);
-                var list = P.bossBestClearTime[m] > 0 ? new[] { new { userIdx = P.userIdx, playerName = P.playerName, userPortraitGuid = P.userPortraitGuid, ranking = 1L, clearTime = P.bossBestClearTime[m] } } : new[] { new { userIdx = 0L, playerName = "", userPortraitGuid = 0, ranking = 0L, clearTime = 0 } }.Take(0).ToArray();
+                var list = BossPool(m).OrderBy(a => a.bossRank[m]).Select(a => new { userIdx = a.userIdx, playerName = a.playerName, userPortraitGuid = a.userPortraitGuid, ranking = a.bossRank[m], clearTime = a.bossBestClearTime[m] }).ToArray();
                 return new { bossModeType = m, leagueGradeGuid = 1, totalRankingUserCount = (long)list.Length, bossRankingInfoList = list };
             };
             h[12008] = r =>

@@ -46,7 +46,7 @@ namespace StandInServers
         public bool created;
         public bool bBannedUser;   // the account's admin flag (the login reply's bBannedUser): off for a player, on for a developer's account
         public long userIdx = 1;
-        public string playerName = "", lang = "", lmid = "";
+        public string playerName = "", lmid = "";
         public int userPortraitGuid = 1;   // a new player starts on the portrait table's first row
         public long ruby;   // a new player's currencies: GameConstant's initial values (ServerState.InitialValues)
         public short scroll = 5;
@@ -69,21 +69,20 @@ namespace StandInServers
         // castle defense
         public List<CastleDefenseUnit> units = new List<CastleDefenseUnit>();
         public short legionLevel = 1;
-        public int legionExp, legionGrade, defGrade, cdWave, cdStageNo, weekBuffRaceID, weekBuffID;
-        public long leagueNo, cdRank, cdScore, weekTotalScore, weekTotalBaseScore;
+        public int legionExp, legionGrade, defGrade, cdWave;
+        public long leagueNo, cdRank, cdScore, weekTotalScore;
         public string defLeagueCode = "";
         public List<int> openedDefGrades = new List<int>();
-        public bool cdNeedCal, cdTutorialFinished;
-        public int combatPower, combatPowerMax;
+        public bool cdNeedCal;
         // gamble (score challenge)
         public bool gambleCanPlay = true, gambleNeedCal;
-        public long gambleBestScore, gambleRank, gambleLastScore, gambleAccumulatedRuby;
-        public int gambleStageGuid;
+        public long gambleBestScore, gambleRank, gambleUserCount, gambleAccumulatedRuby;   // the rank (0: not played in the round) among that many players
         // boss
         public List<SlotInfo> bossDeck = new List<SlotInfo>();
         public int bossMode;
         public int[] bossBestClearTime = new int[4];
         public bool[] bossNeedCal = new bool[4];
+        public long[] bossRank = new long[4], bossUserCount = new long[4];   // each mode's rank (0: no record) among that many accounts with one
         // gacha
         public int gachaFreeTicket, purchaseCount, premiumPurchaseCount;
         public DateTime gachaFreeTicketUsedAt = DateTime.MinValue;   // the next free ticket may be used GameConstant's interval after it
