@@ -121,11 +121,11 @@ public class GameHost : IDisposable
         if (caught.Length > 0) throw new AggregateException("the engine caught " + caught.Length + " exception(s) in a frame", caught);
     }
 
-    // A developer's start (--dev): the account is an admin (the login's bBannedUser) and the platform
+    // A developer's start (--dev): each account it plays is an admin (the login's bBannedUser) and the platform
     // answers a development env, so the game's developer tools open.
     public void Developer()
     {
-        if (Server != null) lock (Server.State) Server.State.Player.bBannedUser = true;
+        if (Server != null) lock (Server.State) Server.State.Developer = Server.State.Player.bBannedUser = true;
         if (Gateway != null) Gateway.Env = "dev";
     }
 

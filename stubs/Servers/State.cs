@@ -175,6 +175,7 @@ namespace StandInServers
         // The weekly rounds of castle defense, the score challenge and the boss: each lasts RoundSecs (the start's --round) from
         // RoundStart (the first request's time); RoundNo counts the rounds that ended.
         [JsonIgnore] public int RoundSecs = 7 * 86400;
+        [JsonIgnore] public bool Developer;   // a developer's start (--dev): each account played on it is an admin
         public int RoundNo;
         public DateTime RoundStart;
         public DateTime SavedAt;   // the servers' clock when the state was written
@@ -214,6 +215,7 @@ namespace StandInServers
             if (!Devices.TryGetValue(token, out long idx)) Devices[token] = idx = Devices.Count == 0 ? Player.userIdx : Accounts.Keys.Max() + 1;
             if (!Accounts.TryGetValue(idx, out var p)) { Accounts[idx] = p = new PlayerState { userIdx = idx }; InitialValues(p); }
             Player = p;
+            if (Developer) p.bBannedUser = true;
         }
 
         // A player not yet signed up holds GameConstant's initial values (ruby, scroll, sword, gold, the gacha's free ticket).
