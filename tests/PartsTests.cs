@@ -3,8 +3,9 @@ using UnityEngine.StandIn;
 using Xunit;
 
 // The game's own classes that were missing, joined as the program joins them.
-public class PartsTests
+public class PartsTests : System.IDisposable
 {
+    public void Dispose() => EngineLoop.Reset();   // nothing of this bare world reaches the next test
     static void NewWorld() { EngineLoop.Reset(); EngineLoop.Init(Path.Combine(GameHost.FindRoot(), "Resources"), Path.Combine(Path.GetTempPath(), "projecta-parts")); }
 
     [Fact]
@@ -60,6 +61,7 @@ public class ShippedDataTests
     [Fact]
     public void EveryTableLoadsAtStart()
     {
+        EngineLoop.Reset();   // the last test's world ends outside the start's log
         var errors = new StringWriter();
         var stderr = System.Console.Error;
         System.Console.SetError(errors);
