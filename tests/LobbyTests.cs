@@ -32,7 +32,7 @@ public class LobbyTests
         }
     }
 
-    static string Label(string name) => Object.FindObjectsOfType<UILabel>().Where(l => l.name == name && l.gameObject.activeInHierarchy).Select(l => l.text).LastOrDefault();
+    internal static string Label(string name) => Object.FindObjectsOfType<UILabel>().Where(l => l.name == name && l.gameObject.activeInHierarchy).Select(l => l.text).LastOrDefault();
     static string Label(Component view, string name) => view.GetComponentsInChildren<UILabel>().Where(l => l.name == name).Select(l => l.text).FirstOrDefault();
     static bool Sent(GameHost host, ePacketOpcode op) { lock (host.Server.State) return host.Server.Received.Any(r => r.opcode == (int)op); }
 

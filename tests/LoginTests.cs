@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -56,9 +55,7 @@ public class LoginTests
             Assert.True(host.RunUntil(() => UIStandIn.Tap("TouchToStart")));
             Assert.True(host.RunUntil(InLobby));
             Assert.Equal("Hero1", Singleton<PlayDataManager>.Instance.UserData.playerName);
-            Assert.True(host.RunUntil(() => Label("labelRubyCount") == "777" && Label("_StageNumber")?.Contains("2") == true));
+            Assert.True(host.RunUntil(() => LobbyTests.Label("labelRubyCount") == "777" && LobbyTests.Label("_StageNumber")?.Contains("2") == true));
         }
     }
-
-    static string Label(string name) => Object.FindObjectsOfType<UILabel>().LastOrDefault(l => l.name == name && l.gameObject.activeInHierarchy)?.text;
 }
