@@ -3,6 +3,7 @@ using Xunit;
 
 // B1: title, sign-up of a new player and the first data load end in the lobby; a second start on the same
 // save folder logs the same player in without sign-up, with its ruby and stages.
+// E2: the first start is a developer's (its account an admin); the second, a player's, is not.
 public class LoginTests
 {
     public static string RunHostProcess(string saveDir, params string[] lines)
@@ -42,9 +43,10 @@ public class LoginTests
     public void SignUpReachesLobbyAndSecondStartLogsIn()
     {
         string dir;
-        using (var host = SignUpToLobby("Hero1", out var state))
+        using (var host = SignUpToLobby("Hero1", out var state, new StandInServers.ServerState { Developer = true }))   // the servers of a --dev start
         {
             Assert.Equal("Hero1", Singleton<PlayDataManager>.Instance.UserData.playerName);
+            Assert.NotNull(Object.FindObjectOfType<UI_GlobalMenu>().GetComponent<UI_GlobalMenu_Dev>());   // the admin's shortcuts
             lock (state) { state.Player.ruby = 777; state.Player.stages[0].bestClearingTypeEver = 1; state.Player.stages.Add(new StandInServers.UnlockedStage { stageGuid = 2 }); }
             dir = host.SaveDir;
         }
@@ -56,6 +58,7 @@ public class LoginTests
             Assert.True(host.RunUntil(InLobby));
             Assert.Equal("Hero1", Singleton<PlayDataManager>.Instance.UserData.playerName);
             Assert.True(host.RunUntil(() => LobbyTests.Label("labelRubyCount") == "777" && LobbyTests.Label("_StageNumber")?.Contains("2") == true));
+            Assert.Null(Object.FindObjectOfType<UI_GlobalMenu>().GetComponent<UI_GlobalMenu_Dev>());
         }
     }
 }

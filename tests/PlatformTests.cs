@@ -24,7 +24,8 @@ public class PlatformTests
             Assert.False(terms.buttonOK.isEnabled);
             Assert.False(UIStandIn.Tap("TouchToStart"));
             Assert.True(UIStandIn.Tap("toggleTermsService") && UIStandIn.Tap("togglePrivacyPolicy"));
-            Assert.Contains(System.DateTime.Now.Year + "", Object.FindObjectOfType<UI_ToastMessage>().labelText.text);   // the agreement's toast (text 18000)
+            var today = System.DateTime.Now;   // the agreement's toast: text 18000 with the date
+            Assert.Equal(Singleton<GameDataManager>.Instance.textDataHandler.GetText(18000, today.Year, today.Month, today.Day), Object.FindObjectOfType<UI_ToastMessage>().labelText.text);
             Assert.True(terms.buttonOK.isEnabled);
             Assert.True(UIStandIn.Tap("buttonOK"));
             Assert.Equal(1, PlayerPrefs.GetInt(UI_TermsService.SaveTermsSrviceKey, 0));

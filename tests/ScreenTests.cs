@@ -191,7 +191,7 @@ public class ScreenTests
     // D4: Friends: connecting Facebook fetches the friend list (CG_FACEBOOK_FRIEND_LIST_REQ) whose rows
     // show, a friend's news pops up, a gift goes out (CG_FACEBOOK_FRIEND_SEND_GIFT_REQ), an invite is
     // sent, the scroll shop asks a friend for scrolls (UI_RequestScroll); a stage cleared above the
-    // friends' scores ends in the rank-up window, whose share sends the rank-up message to them.
+    // friends' scores ends in the rank-up window, whose share to them pays its ruby reward once.
     [Fact]
     public void D4_FriendsGiftInviteScrollRequestNewsRankUp()
     {
@@ -230,9 +230,18 @@ public class ScreenTests
         StageManager.Instance.SetScore(5000);
         StageManager.Instance.PlayForceClear(ScoreType.Hero, true);
         Ok(host.RunUntil(() => Object.FindObjectOfType<UI_ScenarioRankUp>() != null && Screen().Contains("label labelUserName: StandInFriend1"), 6000));
+        long ruby = Singleton<PlayDataManager>.Instance.UserData.ruby;
         Ok(UIStandIn.Tap("slot0/toggleCheck") && UIStandIn.Tap("buttonShare"));   // StandInFriend1
         Ok(host.RunUntil(() => UIStandIn.Tap("OnClickYes")));
-        Ok(host.RunUntil(() => Sent(host, ePacketOpcode.CG_FACEBOOK_FRIEND_SEND_PUSH_MESSAGE_AFTER_RANK_UP_REQ)));
+        // The share pays GameConstant's FacebookFriendRankUpRubyReward (5) once, with its message; the same share again is refused.
+        Ok(host.RunUntil(() => Label("uiMessageLabel")?.text == Message(78)));
+        Assert.Equal(ruby + 5, Singleton<PlayDataManager>.Instance.UserData.ruby);
+        Ok(UIStandIn.Tap("OnClickOk"));
+        var share = new cCG_FACEBOOK_FRIEND_SEND_PUSH_MESSAGE_AFTER_RANK_UP_REQ { targetFriendUserIdxList = new[] { 1001L } };
+        Singleton<NetManager>.Instance.SendPacket(ePacketOpcode.CG_FACEBOOK_FRIEND_SEND_PUSH_MESSAGE_AFTER_RANK_UP_REQ, ePacketOpcode.GC_FACEBOOK_FRIEND_SEND_PUSH_MESSAGE_AFTER_RANK_UP_RES, share);
+        var texts = Singleton<GameDataManager>.Instance.textDataHandler;
+        Ok(host.RunUntil(() => Label("uiMessageLabel")?.text == string.Format(texts.GetText(3050), texts.GetText(110))));   // FRIEND_THE_FACEBOOK_FRIEND_DOESNT_EXIST
+        Assert.Equal(ruby + 5, Singleton<PlayDataManager>.Instance.UserData.ruby);
     }
 
     static void ConnectFacebook(GameHost host)
@@ -245,7 +254,7 @@ public class ScreenTests
     }
 
     // D5: with the Facebook friends in, the achievement ranking lists the friends and the player by
-    // rank, the friend progress map places their portraits, the scenario ranking lists scores and a
+    // rank with their stars, the friend progress map places their portraits, the scenario ranking lists scores and a
     // stage's entry shows its friend ranking; once that stage is cleared, the map shows its number.
     [Fact]
     public void D5_Rankings()
@@ -257,6 +266,7 @@ public class ScreenTests
         string screen = Screen();
         Assert.Single(screen.Split('\n'), l => l.Contains("label labelFriendName: StandInFriend1"));   // each friend once
         Assert.Contains("label labelFriendName: Ranker", screen);
+        Assert.Contains("label labelStarCount: 1\n    label labelRanking: 1\n    label labelFriendName: StandInFriend1", screen.Replace("\r", ""));   // 1,200 on stage 1: one star
         Ok(UIStandIn.Tap("OnTabScenFriendProgressRanking"));
         Ok(host.RunUntil(() => Object.FindObjectsOfType<UITexture>().Count(t => t.name.StartsWith("texFriendUserPic")) >= 2));
         Ok(UIStandIn.Tap("OnClose"));

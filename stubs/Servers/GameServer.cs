@@ -229,13 +229,16 @@ namespace StandInServers
         object FacebookFriend(OtherUser o) => new
         {
             userIdx = o.userIdx, nickname = o.playerName, profilePicture = State.PortraitBaseUrl + o.userIdx + ".png", userPortraitGuid = o.userPortraitGuid,
-            lastStageOrderNumber = o.stages.Count, totalClearingResultMark = o.stages.Sum(s => s.bestClearingTypeEver),
+            lastStageOrderNumber = o.stages.Count, totalClearingResultMark = Marks(o),
             remainingSecsForSendingGift = GiftWait(o.giftSentAt), remainingSecsForRequestingScroll = GiftWait(o.scrollRequestedAt),
             totalHighestScore = o.stages.Sum(s => s.highestScore),
             unlockedStageInfoList = o.stages.Select(s => new { s.stageGuid, s.highestScore }).ToArray(),
             socialNotice = new { noticeType = o.noticeType, noticeValue = o.noticeValue, noticeValue2 = o.noticeValue2 },
         };
-        object GameFriend(OtherUser o) => new { userIdx = o.userIdx, playerName = o.playerName, portraitGuid = o.userPortraitGuid, totalClearingResultMark = o.stages.Sum(s => s.bestClearingTypeEver), remainingSecsForSendingGift = GiftWait(o.giftSentAt) };
+        // A stand-in friend's stars: each stage's clearing type as its score earns it by StageData's bounds (clear, hero, legend score).
+        int Marks(OtherUser o) => o.stages.Sum(s => new[] { "sce_clear_score", "sce_hero_score", "sce_legend_score" }
+            .Count(c => DataTables.Int(State.Tables.Row("StageData", s.stageGuid), c) is int b && b > 0 && s.highestScore >= b));
+        object GameFriend(OtherUser o) => new { userIdx = o.userIdx, playerName = o.playerName, portraitGuid = o.userPortraitGuid, totalClearingResultMark = Marks(o), remainingSecsForSendingGift = GiftWait(o.giftSentAt) };
         // The week's castle-defense map (DefRotationMapData) and the score-challenge stage (StageData's Bonus row).
         int CdStage() => DataTables.Int(State.Tables.Row("DefRotationMapData", 1), "stageid");
         int StoneGuid() => State.ItemOfType("TranscendentalStone");
@@ -623,7 +626,15 @@ namespace StandInServers
                 if (o != null) { if (GiftWait(o.scrollRequestedAt) > 0) return Err(602); o.scrollRequestedAt = ServerClock.Now; }
                 return new { friendUserIdx = f };
             };
-            h[10036] = r => new { finalRuby = P.ruby };
+            h[10036] = r =>
+            {
+                // Sharing the last finish's rank-up with friends it passed pays Scenario.FacebookFriendRankUpRubyReward once.
+                var targets = r.A("targetFriendUserIdxList").Select(e => (long)e.GetDouble()).ToList();
+                if (targets.Count == 0 || targets.Except(P.rankUpVictims).Any()) return Err(600); // FRIEND_THE_FACEBOOK_FRIEND_DOESNT_EXIST
+                P.rankUpVictims.Clear();
+                P.ruby += Const("Scenario", "FacebookFriendRankUpRubyReward");
+                return new { finalRuby = P.ruby };
+            };
             h[10038] = r => new { gameFriendInfoList = Friends(false).Select(GameFriend).ToArray(), requesterInfoList = State.Others.Where(o => o.requester && !o.gameFriend).Select(GameFriend).ToArray() };
             h[10042] = r => new { friendInfoList = State.Others.Where(o => !o.gameFriend && (r.S("playerName") == "" || o.playerName.IndexOf(r.S("playerName"), StringComparison.OrdinalIgnoreCase) >= 0)).Select(GameFriend).ToArray() };
             h[10044] = r =>
@@ -798,6 +809,7 @@ namespace StandInServers
                 long[] victims = Friends(true).Where(o => Total(o.stages) >= before && Total(o.stages) < after).Select(o => o.userIdx).ToArray();
                 var sorted = Friends(true).OrderByDescending(o => Total(o.stages)).ToList();
                 int newRank = victims.Length == 0 ? 0 : 1 + sorted.Count(o => Total(o.stages) >= after);
+                P.rankUpVictims = victims.ToList();
                 return new
                 {
                     itemTutorialStep = P.itemTutorialStep, score, clearingType = clearing, finalScroll = P.scroll, remainingTimeForNextScrollInSecs = ScrollLeft,

@@ -68,6 +68,7 @@ namespace StandInServers
         public int bonusSoldierCalls;   // the reinforcements bought since the stage began
         public sbyte extendItemSlotCount;
         public List<int> scenarioBookRewardGuidList = new List<int>();
+        public List<long> rankUpVictims = new List<long>();   // the Facebook friends the last stage finish passed, until their share is paid
         // castle defense
         public List<CastleDefenseUnit> units = new List<CastleDefenseUnit>();
         public short legionLevel = 1;
@@ -215,7 +216,7 @@ namespace StandInServers
             if (!Devices.TryGetValue(token, out long idx)) Devices[token] = idx = Devices.Count == 0 ? Player.userIdx : Accounts.Keys.Max() + 1;
             if (!Accounts.TryGetValue(idx, out var p)) { Accounts[idx] = p = new PlayerState { userIdx = idx }; InitialValues(p); }
             Player = p;
-            if (Developer) p.bBannedUser = true;
+            p.bBannedUser = Developer;   // an admin in a developer's start, a player in a player's
         }
 
         // A player not yet signed up holds GameConstant's initial values (ruby, scroll, sword, gold, the gacha's free ticket).
