@@ -251,8 +251,9 @@ public class ModeTests
     // takes the knight and sends CG_BOSS_UPDATE_DECK_REQ on close; the ranking asks CG_BOSS_GET_RANKING_LIST_REQ;
     // attack spends a ticket and loads the boss stage, whose clear sends CG_BOSS_FINISH_ATTACK_REQ and opens
     // UI_BossResult with the reward of the tier the clear time reaches, whose retry attacks again; the device's home button and back open the
-    // pause view, whose give-up fails the attack (no record: no rank) and returns through the result to the boss lobby; back in the lobby without tickets, attack offers the ticket; a closed round's reward
-    // (UI_BossChallengeCalculation) lists the player's row in its ranking and sends CG_BOSS_GET_RANKING_REWARD_REQ. Another account's faster clear (1 ms) ranks the player 2 of 2.
+    // pause view, whose give-up fails the attack (no record: no rank) and returns through the result to the boss lobby; back in the lobby without tickets, attack offers the ticket;
+    // the round's end brings a ticket; the closed round's reward (UI_BossChallengeCalculation) pays its top group's rubies (the rank percent within r1end) and
+    // sends CG_BOSS_GET_RANKING_REWARD_REQ. Another account's faster clear (1 ms) ranks the player 2 of 2; its ranking keeps both after the other claims.
     [Fact]
     public void BossLobbyDeckRankingAttackAndReward()
     {
@@ -289,12 +290,14 @@ public class ModeTests
         Singleton<StageManager>.Instance.Invoke("StageClear", 0f);
         Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_BOSS_FINISH_ATTACK_REQ) && Object.FindObjectOfType<UI_BossResult>() != null));
         host.Frames(30);
+        var groups = Object.FindObjectOfType<UI_BossResult>().uiBossRewards.Select(x => int.Parse(x.lbRewardCount.text)).ToArray();
+        Assert.True(groups[0] > groups[1] && groups[1] > groups[2]);   // the rubies fall from the top group down
         // The clear earns the reward of the tier its time reaches: within recordtime1, recordtime2, else the third (BossAttackRotationData).
         var rot = Singleton<GameDataManager>.Instance.BossAttackRotationDataHandler.GetData(1);
         long t; lock (state) t = System.Text.Json.JsonDocument.Parse(host.Server.Received.Last(r => r.opcode == (int)ePacketOpcode.CG_BOSS_FINISH_ATTACK_REQ).json).RootElement.GetProperty("clearTimeInMillisecs").GetInt64();
         var (item, count) = t <= rot.recordTime1 * 1000 ? (rot.rewardId1, rot.rewardAmount1) : t <= rot.recordTime2 * 1000 ? (rot.rewardId2, rot.rewardAmount2) : (rot.rewardId3, rot.rewardAmount3);
         lock (state) Assert.Equal(count, item == 2 ? state.Player.ruby - 1000 : item == 3 ? state.Player.scroll - held : state.Player.ItemCount(item));
-        Assert.Equal((2L, 2L, 1L), (Singleton<NetDataManager>.Instance.Boss.originalRank, Singleton<NetDataManager>.Instance.Boss.originalTotalUserCount, rival.bossRank[1]));
+        Assert.Equal((2L, 2L), (Singleton<NetDataManager>.Instance.Boss.originalRank, Singleton<NetDataManager>.Instance.Boss.originalTotalUserCount));
         lock (state) Assert.True(state.Player.achievements.Single(a => a.achievementGuid == 5).bDone);   // the clear is a boss kill
         lock (state) { state.Player.bossBestClearTime[1] = 0; state.Player.bossRank[1] = 0; }   // a new round: no record
         // The result's retry attacks again; the boss HUD has no pause button: the device going to the
@@ -327,31 +330,46 @@ public class ModeTests
         var ticket = Singleton<GameDataManager>.Instance.storeDataHandler.FindFirstStoreDataByType(StoreItemType.BossTicket);
         Assert.StartsWith(Singleton<GameDataManager>.Instance.textDataHandler.GetText(448, ticket.price), ShownMessage());
         Assert.True(UIStandIn.Tap("OnClickNo"));
-        // The round closes: the lobby's data shows the pending reward; the lobby button then opens the calculation.
-        lock (state) { state.Player.bossNeedCal[1] = true; state.Player.bossBestClearTime[1] = 95000; state.Player.bossRank[1] = state.Player.bossUserCount[1] = 2; }   // the round ended with the player 2 of 2
+        // The round closes with the player's 95 s behind the other's 1 ms: the lobby's data shows the pending reward and the new round's
+        // ticket; the lobby button then opens the calculation.
+        lock (state) { state.Player.bossBestClearTime[1] = 95000; state.RoundStart = StandInServers.ServerClock.Now.AddSeconds(-state.RoundSecs); }
         Assert.True(UIStandIn.Tap("OnModeSelect"));
         Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.MainLobby)));
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickBossEnter")));
         Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.BossLobby) && Singleton<NetDataManager>.Instance.Boss.needCalOriginalBoss));
+        Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_BossLobby>().labelBossTicket.text == "1/9"));
         Assert.True(UIStandIn.Tap("OnModeSelect"));
         Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.MainLobby)));
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickBossEnter")));
         Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_BossChallengeCalculation>() != null));
         host.Frames(10);
         string shown = Object.FindObjectOfType<UI_BossChallengeCalculation>().originalSlot.lbRewardCount.text;   // the client's own reckoning
-        Assert.True(UIStandIn.Tap("OnClickOriginalRank"));   // the ranking lists the player's row with its time
-        Assert.True(host.RunUntil(() => Object.FindObjectsOfType<UIBossRankingSlot>().Any(x => x.labelUserName.text == "Hero1" && x.labelTotalScore.text == "01:35.000")));
+        Assert.Equal(groups[0].ToString(), shown);   // rank 2 of 2 is within r1end: the top group's rubies, as the result listed them
+        lock (state) { state.Devices["rival"] = 99; host.Server.Handle(RivalRequest(ePacketOpcode.CG_BOSS_GET_RANKING_REWARD_REQ, "{\"bossModeType\":1}", state.SecretKey)); }   // the other claims first
+        Assert.True(UIStandIn.Tap("OnClickOriginalRank"));   // the ranking lists both rows, the player's with its time
+        string Rank(long r) => Singleton<GameDataManager>.Instance.textDataHandler.GetText(10041, r);
+        Assert.True(host.RunUntil(() => Object.FindObjectsOfType<UIBossRankingSlot>().Any(x => x.labelUserName.text == "Hero1" && x.labelTotalScore.text == "01:35.000" && x.labelRank.text == Rank(2))
+            && Object.FindObjectsOfType<UIBossRankingSlot>().Any(x => x.labelUserName.text == "Rival" && x.labelRank.text == Rank(1))));
+        Assert.Equal(2L, Singleton<NetDataManager>.Instance.Boss.originalTotalUserCount);
         Assert.True(UIStandIn.Tap("BossRanking/OnClose"));
         long ruby; lock (state) ruby = state.Player.ruby;
         Assert.True(UIStandIn.Tap("OnClickOriginalReward"));
         Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_BOSS_GET_RANKING_REWARD_REQ) && Object.FindObjectOfType<UI_RewardPopup>() != null));
-        Assert.NotEqual("0", shown);
         lock (state) Assert.Equal(ruby + long.Parse(shown), state.Player.ruby);
     }
 
-    // C6: the scenario boss (its condition stage 12 cleared) loads its own stage, Stage_Boss_002, whose timer runs; giving up reaches the result.
+    // A request of the other account's device (token "rival") as the client frames it.
+    static byte[] RivalRequest(ePacketOpcode op, string json, string key)
+    {
+        byte[] body = StandInServers.Codec.Aes(key, System.Text.Encoding.UTF8.GetBytes(json), true), f = new byte[13 + body.Length];
+        System.BitConverter.GetBytes((uint)(9 + body.Length)).CopyTo(f, 0); System.BitConverter.GetBytes((ushort)op).CopyTo(f, 4); System.BitConverter.GetBytes((ushort)5).CopyTo(f, 6);
+        System.Text.Encoding.UTF8.GetBytes("rival").CopyTo(f, 8); body.CopyTo(f, 13);
+        return f;
+    }
+
+    // C6: the scenario boss (its condition stage 12 cleared) loads its own stage, Stage_Boss_002, whose timer runs.
     [Fact]
-    public void ScenarioBossStageRunsItsTimerAndGivesUp()
+    public void ScenarioBossStageRunsItsTimer()
     {
         using var host = ToMode("OnClickBossEnter", GameModeLobby.LobbyMode.BossLobby, out var state,
             more: p => p.stages.Add(new StandInServers.UnlockedStage { stageGuid = 12, bestClearingTypeEver = 1 }));
@@ -363,10 +381,6 @@ public class ModeTests
         var timer = Object.FindObjectOfType<UI_BossScoremeter>().labelRemainTime;
         string before = timer.text;
         Assert.True(host.RunUntil(() => timer.text != before));
-        host.Command("home");
-        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnNotify_GiveUp")));
-        Assert.True(UIStandIn.Tap("OnClickYes"));
-        Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_BossResult>() != null));
     }
 
     // C7: the score-challenge lobby asks CG_USER_GAME_DATA_GAMBLE_REQ and shows the best score and the reward

@@ -204,12 +204,14 @@ namespace StandInServers
             int ended = (int)((now - State.RoundStart).TotalSeconds / Math.Max(1, State.RoundSecs));
             if (ended <= 0) return;
             State.RoundStart = State.RoundStart.AddSeconds((double)ended * State.RoundSecs); State.RoundNo += ended;
-            foreach (var a in Everyone)   // every account that played in the round is due its reward
+            foreach (var a in Everyone)   // every account that played in the round is due its reward; each boss round that opens brings a ticket
             {
                 a.cdNeedCal |= a.cdRank > 0; a.gambleNeedCal |= a.gambleRank > 0;
-                for (int m = 1; m <= 2; m++) a.bossNeedCal[m] |= a.bossBestClearTime[m] > 0;
+                for (int m = 1; m <= 2; m++) { a.bossNeedCal[m] |= a.bossBestClearTime[m] > 0; a.bossEndedTime[m] = a.bossNeedCal[m] ? a.bossBestClearTime[m] : 0; }
+                a.bossTicket = Math.Max(a.bossTicket, Math.Min(Const("Currency", "MaxBossTicket"), a.bossTicket + ended));
                 a.weekTotalScore = 0;
             }
+            for (int m = 1; m <= 2; m++) Places(Everyone.Where(a => a.bossEndedTime[m] > 0).ToList(), a => a.bossEndedTime[m], (a, rank, n) => { a.bossRank[m] = rank; a.bossUserCount[m] = n; });
         }
         IEnumerable<PlayerState> Everyone => State.Accounts.Values.Append(P).Distinct();
         // Ranks a round's players by a record (the smaller key ahead; equal keys share a place): each one's place and their count.
@@ -967,7 +969,11 @@ namespace StandInServers
             h[12006] = r =>
             {
                 int m = Math.Clamp(r.I("bossModeType"), 0, 3);
-                var list = BossPool(m).OrderBy(a => a.bossRank[m]).Select(a => new { userIdx = a.userIdx, playerName = a.playerName, userPortraitGuid = a.userPortraitGuid, ranking = a.bossRank[m], clearTime = a.bossBestClearTime[m] }).ToArray();
+                // With a reward still due, the round that ended: all its accounts, claimed or not.
+                bool ended = P.bossNeedCal[m];
+                int Time(PlayerState a) => ended ? a.bossEndedTime[m] : a.bossBestClearTime[m];
+                var pool = ended ? Everyone.Where(a => a.bossEndedTime[m] > 0).ToList() : BossPool(m);
+                var list = pool.Select(a => new { userIdx = a.userIdx, playerName = a.playerName, userPortraitGuid = a.userPortraitGuid, ranking = 1L + pool.Count(o => Time(o) < Time(a)), clearTime = Time(a) }).OrderBy(a => a.ranking).ToArray();
                 return new { bossModeType = m, leagueGradeGuid = 1, totalRankingUserCount = (long)list.Length, bossRankingInfoList = list };
             };
             h[12008] = r =>

@@ -85,6 +85,7 @@ namespace StandInServers
         public int[] bossBestClearTime = new int[4];
         public bool[] bossNeedCal = new bool[4];
         public long[] bossRank = new long[4], bossUserCount = new long[4];   // each mode's rank (0: no record) among that many accounts with one
+        public int[] bossEndedTime = new int[4];   // each mode's best time in the round that ended last (0: none), kept after the claim until the next ends
         // gacha
         public int gachaFreeTicket, purchaseCount, premiumPurchaseCount;
         public DateTime gachaFreeTicketUsedAt = DateTime.MinValue;   // the next free ticket may be used GameConstant's interval after it
