@@ -46,6 +46,7 @@ public class LobbyTests
             Assert.Contains("1", Label("_StageNumber"));
             Assert.True(GameObject.Find("Lobby/Scenario/_ArrayScroll_2").activeSelf); // 5 scrolls fill the 3 icons
             var lobby = Object.FindObjectOfType<GameModeLobby>();
+            Assert.Equal(string.Format(GameDataManager.Instance.textDataHandler.GetText(78009), 3), Label("_CloseMessage"));   // castle defense opens at stage 3
             Assert.True(host.RunUntil(() => UIStandIn.Tap("OnTouch"), 600)); // the lobby tutorial's guide box
             // Locked content names the stage that opens it; its popup closes by its own tween.
             foreach (var (button, popup) in new[] { ("OnClickDeactivateDefenseEnter", "LockDefenseChallenge"), ("OnClickDeactivateScoreChallengeEnter", "LockScoreChallenge"), ("dailyTaskSimpleViewer", "LockDailyTask") })
@@ -312,5 +313,15 @@ public class LobbyTests
             Assert.False(timer.gameObject.activeInHierarchy);
         }
         finally { host.Dispose(); }
+    }
+
+    // C1: castle defense's closed message sits in its locked look; once the clears (ModeTests' main lobby, stages 1-5)
+    // open the mode and the lobby's content-open effect has played, the button is active and the message is gone.
+    [Fact]
+    public void CastleDefenseOpensWithoutItsClosedMessage()
+    {
+        using var host = (GameHost)typeof(ModeTests).GetMethod("ToMainLobby", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+            .Invoke(null, new object[] { null, 6, 1, null });
+        Assert.Null(Label("_CloseMessage"));
     }
 }
