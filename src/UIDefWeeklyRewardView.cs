@@ -16,6 +16,9 @@ public class UIDefWeeklyRewardView : MonoBehaviour
 	public Transform transPin;
 	public float gaugeWidth = 600f;
 	public float moveTime = 1.0f;
+	// MoveLocation waits this long first, so the steps it crosses reach a list that the owner opens
+	// meanwhile (UI_CastleDefenseResult lists its rewards after showItemViewDelay, 2 s).
+	public float moveDelay = 2.5f;
 
 	public Action<DefWeeklyTotalData> OnGetRewardItem;
 
@@ -46,6 +49,7 @@ public class UIDefWeeklyRewardView : MonoBehaviour
 
 	private IEnumerator MoveCoroutine(float from, float to)
 	{
+		yield return new WaitForSeconds(moveDelay);
 		float elapsed = 0f;
 		while (elapsed < moveTime)
 		{

@@ -197,9 +197,9 @@ public class LobbyTests
             Assert.True(host.RunUntil(() => UIStandIn.Tap("gachaButton_Premium/button")));
             Assert.True(host.RunUntil(() => !gacha.lockGacha && host.Server.Received.Count(r => r.opcode == (int)ePacketOpcode.CG_GACHA_PURCHASE_REQ) == 2, 1200));
             Assert.True(host.RunUntil(() => Singleton<NetDataManager>.Instance.CastleDefense.unitArray.Any(u => u != null && u.unitNo == 1 && u.unitType == (int)DefUnitType.Hero)));
-            // Its growth view plays the card's GetStart clip, whose event shows the new mark and starts the gain; then it closes.
+            // Its growth view plays the card's GetStart clip, whose event shows the new mark ("NEW") and starts the gain; then it closes.
             var growth = Singleton<UIManager>.Instance.GetUI<UI_CastleDefenseUnitGrowth>("CastleDefenseUnitGrowth");
-            Assert.True(host.RunUntil(() => growth.objectNew.activeSelf && growth.labelExp.text == "0/100"));
+            Assert.True(host.RunUntil(() => growth.objectNew.activeSelf && growth.objectNew.GetComponentInChildren<UILabel>()?.text == "NEW" && growth.labelExp.text == "0/100"));
             Assert.True(host.RunUntil(() => growth == null));
             // A draw on a currency row (GachaData row 7, 20 rubies) names its prize, which the result view shows.
             lock (state) state.Random = new System.Random(4);   // 8159 of the premium rows' 10000: row 7

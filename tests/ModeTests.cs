@@ -91,6 +91,10 @@ public class ModeTests
         Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_CastleDefenseRanking>() != null));
         host.Frames(30);
         Assert.Contains(Object.FindObjectsOfType<UICastleDefenseRankingSlot>(), x => x.labelName.text == "Hero1" && x.labelScore.text.Contains("777"));
+        Assert.True(UIStandIn.Tap("OnNotify_OpenLeagueRewardView"));   // the league rewards (after their guide box), closed by their own control
+        host.RunUntil(() => UIStandIn.Tap("OnTouch"), 30);
+        Assert.True(UIStandIn.Tap("CastleDefenseLeagueRewardView/OnNotify_Close"));
+        Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_CastleDefenseLeagueRewardView>() == null));
         Assert.True(UIStandIn.Tap("OnNotify_Close"));
         host.Frames(30);
         PlaceKnight(host, "OnClickBarracks");
@@ -122,6 +126,7 @@ public class ModeTests
         var growth = Singleton<UIManager>.Instance.GetUI<UI_CastleDefenseUnitGrowth>("CastleDefenseUnitGrowth");
         host.RunUntil(() => UIStandIn.Tap("OnTouch"), 30);   // the guide box over it stops the time
         Assert.True(host.RunUntil(() => growth.labelUnitLevel.text == "2" && growth.labelExp.text.StartsWith("0/")));
+        Assert.False(growth.objectNew.activeSelf);   // a held unit's card: no new mark
         Assert.True(host.RunUntil(() => growth == null));
         Assert.True(UIStandIn.Tap("UnitInfoSimpleView/OnNotify_Close")); host.Frames(10);
         // The archer and gate tabs show their units, the hero tab comes back (each after the guide box it raised).
@@ -134,6 +139,12 @@ public class ModeTests
         Assert.Null(Object.FindObjectOfType<UI_CastleDefenseArchers>());
         Assert.True(UIStandIn.Tap("ClickHeroButton")); Guide();
         Assert.NotNull(Object.FindObjectOfType<UI_CastleDefenseHeroes>());
+        // The status toggle shows the cards' stats (hidden before) at the unit's level: the knight's level 2 (DefUnitLevelData 48 atk, 480 hp).
+        var card = GameObject.Find("Active_1").GetComponent<UI_UnitCard>();
+        Assert.False(card.status.gameObject.activeInHierarchy);
+        Assert.True(UIStandIn.Tap("toggleStatus")); host.Frames(5);
+        Assert.True(card.status.gameObject.activeInHierarchy && !card.objContent.activeSelf);
+        Assert.Equal(("48", "480"), (card.status.labelAtk.text, card.status.labelHp.text));
         // Back to the main lobby closes the barracks, which sends the new slots.
         Assert.True(UIStandIn.Tap("OnModeSelect"));
         Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_UPDATE_UNIT_REQ)));
@@ -213,6 +224,9 @@ public class ModeTests
         Assert.Equal(new[] { (5, 1), (5, 1), (4, 1) }, cd.gainedItemArray.Select(i => (i.itemGuid, i.itemCount)));
         Assert.Equal(new[] { 5, 4 }, cd.gainedWeekAccumulateItemList.Select(i => i.itemGuid));
         lock (state) Assert.Equal(new[] { true, false }, new[] { 2, 5 }.Select(g => state.Player.achievements.Single(a => a.achievementGuid == g).bDone));   // a play, not a boss kill
+        // The result lists the wave's stone and, once the weekly gauge crosses the first step, the step's stone and sword.
+        Assert.True(host.RunUntil(() => Object.FindObjectsOfType<UIRewardItemSlot>().Count(s => s.data != null) == 3, 300));
+        Assert.Equal(new[] { 4, 5, 5 }, Object.FindObjectsOfType<UIRewardItemSlot>().Where(s => s.data != null).Select(s => s.data.itemData.id).OrderBy(i => i));
         lock (state) state.Player.defSword = 0;   // the step's sword spent
         Assert.True(UIStandIn.Tap("OnOk"));
         Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.CastleDefenseLobby)));
