@@ -14,6 +14,12 @@ public class ModeTests
     static GameHost ToMainLobby(out StandInServers.ServerState state, int n = 6, int heroSlot = 1, System.Action<StandInServers.PlayerState> more = null)
     {
         var host = LoginTests.SignUpToLobby("Hero1", out state, setup: p => p.ruby = 1000);
+        OpenModes(host, state, n, heroSlot, more);
+        return host;
+    }
+    // The same for the account a device already signed up (a second device's).
+    static void OpenModes(GameHost host, StandInServers.ServerState state, int n = 6, int heroSlot = 1, System.Action<StandInServers.PlayerState> more = null)
+    {
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnTouch")));   // the lobby tutorial's box
         lock (state)
         {
@@ -42,7 +48,6 @@ public class ModeTests
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnModeSelect")));
         Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.MainLobby) && Singleton<PlayDataManager>.Instance.GetOpenFx_ScoreChallenge() != 0
             && Singleton<UIManager>.Instance.GetUI("LobbyInputBlock") == null));
-        return host;
     }
 
     // Opens a deck view (barracks or boss deck), closes its first-visit box and drags the knight onto the first slot.
@@ -369,52 +374,69 @@ public class ModeTests
         Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_BossResult>() != null));
     }
 
-    // C7: the score-challenge lobby asks CG_USER_GAME_DATA_GAMBLE_REQ and shows the best score and the reward
-    // grade (top percent); start sends CG_GAMBLE_BEGIN_REQ and loads the stage; exit (yes) sends
-    // CG_GAMBLE_FINISH_REQ and opens the result; back in the lobby it asks for the data again (the pot holds the fee); when the round
-    // ends by the clock the client's timer asks, the reward is due, the lobby button opens the calculation, whose OK sends
-    // CG_GAMBLE_GET_REWARD_REQ, pays what it showed (the pot of the group the percent falls in) and shows the reward popup.
-    // Another account played with a lower best score: the player is 1 of 2 (top 50 %), the other 2 of 2.
+    // C7: the score-challenge lobby asks CG_USER_GAME_DATA_GAMBLE_REQ and shows the best score, the reward grade (top percent) and
+    // the round's pot; start sends CG_GAMBLE_BEGIN_REQ and loads the stage; exit (yes) sends CG_GAMBLE_FINISH_REQ and opens the
+    // result; back in the lobby it asks for the data again. A second device's account sees the first one's fee in the pot, scores
+    // less and sees both fees and its rank, 2 of 2 (top 100 %); the round ends by the clock and the client's timer asks. The first
+    // device, started again, opens the calculation (1 of 2: top 50 %, the pot's group), whose OK sends CG_GAMBLE_GET_REWARD_REQ,
+    // pays what it showed (both fees) and shows the reward popup.
     [Fact]
     public void ScoreChallengeBeginFinishAndWeeklyReward()
     {
-        using var host = ToMainLobby(out var state, more: p => { p.gambleBestScore = 4321; p.gambleRank = 1; p.gambleUserCount = 2; });
-        var rival = new StandInServers.PlayerState { userIdx = 99, created = true, playerName = "Rival", gambleBestScore = 1000, gambleRank = 2, gambleUserCount = 2 };
-        lock (state) state.Accounts[99] = rival;
-        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickScoreChallengeEnter")));
-        Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.ScoreChallengeLobby)));
-        host.RunUntil(() => UIStandIn.Tap("OnTouch"), 60);
-        var ui = Object.FindObjectOfType<UI_GambleLobby>();
-        Assert.True(host.RunUntil(() => ui.labelBestScore.text == "4,321"));
-        Assert.Equal(Singleton<GameDataManager>.Instance.textDataHandler.GetText(10041, 50L), ui.labelRank.text);
-        Assert.Equal(GambleRewardGrade.Grade5, Singleton<GambleManager>.Instance.GetRewardGradeByPercent((int)Singleton<NetDataManager>.Instance.Gamble.percent));
-        Assert.True(Sent(host, ePacketOpcode.CG_USER_GAME_DATA_GAMBLE_REQ));
-        Assert.True(host.RunUntil(() => UIStandIn.Tap("_EnterButton")));
-        Assert.True(host.RunUntil(() => InStage("Stage_Gamble_001", StageMode.Gamble)));
-        Assert.True(Sent(host, ePacketOpcode.CG_GAMBLE_BEGIN_REQ));
-        Assert.Equal(1000 - Singleton<GameDataManager>.Instance.GameConstant.constantData.ScoreChallenge.EntranceFee, Singleton<PlayDataManager>.Instance.UserData.ruby);
-        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickPauseExit")));
-        Assert.Equal(Message(1624), ShownMessage());
-        Assert.True(UIStandIn.Tap("OnClickYes"));
-        Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_GAMBLE_FINISH_REQ) && Object.FindObjectOfType<UI_GambleResult>() != null));
-        host.Frames(10);
+        using var host = ToMainLobby(out var state);
+        string first = host.SaveDir;
         int fee = Singleton<GameDataManager>.Instance.GameConstant.constantData.ScoreChallenge.EntranceFee;
+        string Top(long percent) => Singleton<GameDataManager>.Instance.textDataHandler.GetText(10041, percent);
+        UI_GambleLobby ui = null;
+        // From the main lobby: the score-challenge lobby shows the pot, start pays the fee, the stage scores, exit opens the result.
+        void Play(int score, long pot)
+        {
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickScoreChallengeEnter")));
+            Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.ScoreChallengeLobby)));
+            host.RunUntil(() => UIStandIn.Tap("OnTouch"), 60);
+            ui = Object.FindObjectOfType<UI_GambleLobby>();
+            Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_USER_GAME_DATA_GAMBLE_REQ) && ui.labelAccumulatedRuby.text == pot.ToString("n0")));
+            Assert.Equal("-", ui.labelRank.text);
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("_EnterButton")));
+            Assert.True(host.RunUntil(() => InStage("Stage_Gamble_001", StageMode.Gamble) && Object.FindObjectOfType<UI_SceneLoading>() == null));
+            Assert.True(Sent(host, ePacketOpcode.CG_GAMBLE_BEGIN_REQ));
+            Assert.Equal(1000 - fee, Singleton<PlayDataManager>.Instance.UserData.ruby);
+            Singleton<StageManager>.Instance.AddScore(score);   // the stage's kills
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickPauseExit")));
+            Assert.Equal(Message(1624), ShownMessage());
+            Assert.True(UIStandIn.Tap("OnClickYes"));
+            Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_GAMBLE_FINISH_REQ) && Object.FindObjectOfType<UI_GambleResult>() != null));
+            host.Frames(10);
+        }
+        Play(4321, 0);
+        Assert.True(UIStandIn.Tap("GambleResult/OnClickOk"));
+        Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.ScoreChallengeLobby) && (ui = Object.FindObjectOfType<UI_GambleLobby>())?.labelBestScore.text == "4,321"));
+        Assert.True(host.RunUntil(() => ui.labelRank.text == Top(100) && ui.labelAccumulatedRuby.text == fee.ToString("n0")));
+        host.Command("device new");
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("TouchToStart")) && host.RunUntil(() => UIStandIn.Type("inputAccount", "Rival")));
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("buttonCreate")) && host.RunUntil(() => UIStandIn.Tap("buttonNicknameConfirm")) && host.RunUntil(LoginTests.InLobby));
+        OpenModes(host, state, more: p => p.ruby = 1000);
+        Play(1000, fee);
         lock (state) state.RoundStart = StandInServers.ServerClock.Now.AddSeconds(5 - state.RoundSecs);   // the round ends in 5 s
         Assert.True(UIStandIn.Tap("GambleResult/OnClickOk"));
-        Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.ScoreChallengeLobby)));
-        Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_GambleLobby>()?.labelAccumulatedRuby.text == fee.ToString("n0")));
+        Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.ScoreChallengeLobby) && (ui = Object.FindObjectOfType<UI_GambleLobby>())?.labelBestScore.text == "1,000"));
+        Assert.True(host.RunUntil(() => ui.labelRank.text == Top(100) && ui.labelAccumulatedRuby.text == (2 * fee).ToString("n0")));
+        Assert.Equal(2, Singleton<NetDataManager>.Instance.Gamble.rank);
         host.RunUntil(() => UIStandIn.Tap("OnTouch"), 60);
         Assert.True(host.RunUntil(() => Singleton<NetDataManager>.Instance.Gamble.needCal));
-        Assert.True(UIStandIn.Tap("OnModeSelect"));
-        Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.MainLobby)));
-        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickScoreChallengeEnter")));
-        Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_ScoreChallengeCalculation>() != null));
-        host.Frames(10);
-        Assert.Equal(fee.ToString("n0"), Object.FindObjectOfType<UI_ScoreChallengeCalculation>().lbRewardCount.text);
+
+        using var again = new GameHost(first, state: state) { Out = TextWriter.Null };
+        again.Start();
+        Assert.True(again.RunUntil(() => UIStandIn.Tap("TouchToStart")) && again.RunUntil(() => LoginTests.InLobby() && In(GameModeLobby.LobbyMode.MainLobby)));
+        Assert.True(again.RunUntil(() => UIStandIn.Tap("OnClickScoreChallengeEnter")));
+        Assert.True(again.RunUntil(() => Object.FindObjectOfType<UI_ScoreChallengeCalculation>() != null));
+        again.Frames(10);
+        var calc = Object.FindObjectOfType<UI_ScoreChallengeCalculation>();
+        Assert.Equal((Top(50), (2 * fee).ToString("n0")), (calc.lbRankPercent.text, calc.lbRewardCount.text));
         Assert.True(UIStandIn.Tap("ScoreChallengeCalculation/OnClickOk"));
-        Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_GAMBLE_GET_REWARD_REQ) && Object.FindObjectOfType<UI_RewardPopup>() != null));
-        Assert.Equal(((long)fee, 1L), (Singleton<NetDataManager>.Instance.Gamble.rewardRuby, Singleton<NetDataManager>.Instance.Gamble.rank));   // the week's pot, the one fee paid
-        lock (state) Assert.Equal((1000L, 2L, 2L, true), (state.Player.ruby, rival.gambleRank, rival.gambleUserCount, rival.gambleNeedCal));
+        Assert.True(again.RunUntil(() => Sent(again, ePacketOpcode.CG_GAMBLE_GET_REWARD_REQ) && Object.FindObjectOfType<UI_RewardPopup>() != null));
+        var g = Singleton<NetDataManager>.Instance.Gamble;
+        Assert.Equal((2L * fee, 1L, 2L, 1000L + fee), (g.rewardRuby, g.rank, g.totalUserCount, Singleton<PlayDataManager>.Instance.UserData.ruby));   // both fees
     }
 
 }

@@ -204,6 +204,7 @@ namespace StandInServers
             int ended = (int)((now - State.RoundStart).TotalSeconds / Math.Max(1, State.RoundSecs));
             if (ended <= 0) return;
             State.RoundStart = State.RoundStart.AddSeconds((double)ended * State.RoundSecs); State.RoundNo += ended;
+            State.GambleEndedPot += State.GamblePot; State.GamblePot = 0;   // the score challenge's pot waits for its group
             foreach (var a in Everyone)   // every account that played in the round is due its reward
             {
                 a.cdNeedCal |= a.cdRank > 0; a.gambleNeedCal |= a.gambleRank > 0;
@@ -271,7 +272,8 @@ namespace StandInServers
         // and count the round ended with); the percent is the rank's share of the count, rounded up. The reward groups are the
         // client's grade bounds (GambleManager: top 1, 3, 5, 30, 70, 100 %), each with the lowest best score within it (none
         // there: the top score). A percent falls in the group the client's rule gives (GambleManager.GetRewardGradeByPercent: the
-        // smallest bound above it, else the largest), and the week's pot of entrance fees goes to the group of rank 1's percent.
+        // smallest bound above it, else the largest), and the round's pot, every account's entrance fees, goes to the group of rank 1's
+        // percent, shared by the accounts in it (each one's part of what is left when it takes its reward).
         static int Percent(long rank, long count) => rank <= 0 ? 0 : (int)((rank * 100 + count - 1) / count);
         static int GamblePercent(PlayerState a) => Percent(a.gambleRank, a.gambleUserCount);
         List<PlayerState> GamblePool() => Everyone.Where(a => a.gambleRank > 0 && a.gambleNeedCal == P.gambleNeedCal).ToList();
@@ -282,8 +284,10 @@ namespace StandInServers
             var pool = GamblePool();
             long top = pool.Select(a => a.gambleBestScore).DefaultIfEmpty(0).Max();
             int pot = GambleGroup(Percent(1, P.gambleRank > 0 ? P.gambleUserCount : Math.Max(1, pool.Count)));
-            return GambleBounds.Select(b => (b, pool.Where(a => GamblePercent(a) <= b).Select(a => a.gambleBestScore).DefaultIfEmpty(top).Min(), b == pot ? P.gambleAccumulatedRuby : 0L)).ToArray();
+            long share = RoundPot / Math.Max(1, pool.Count(a => GambleGroup(GamblePercent(a)) == pot));
+            return GambleBounds.Select(b => (b, pool.Where(a => GamblePercent(a) <= b).Select(a => a.gambleBestScore).DefaultIfEmpty(top).Min(), b == pot ? share : 0L)).ToArray();
         }
+        long RoundPot => P.gambleNeedCal ? State.GambleEndedPot : State.GamblePot;   // the pot of the round the player's record is in
         object[] GambleGroups() => GambleGroupValues().Select(g => (object)new { percent = g.percent, score = g.score, ruby = g.ruby, itemGuid = 0, itemCount = 0 }).ToArray();
         // A stage newly cleared with the top mark (ScoreType.Legend's clearing type) is a public notice to every player, and so
         // is its theme (ThemeData's stage1-6) once all of its stages have it.
@@ -514,7 +518,7 @@ namespace StandInServers
             h[10011] = r => new
             {
                 needCal = P.gambleNeedCal, canPlay = P.gambleCanPlay, rank = P.gambleRank, bestScore = P.gambleBestScore, stageGuid = GambleStage(),
-                accumulatedRuby = P.gambleAccumulatedRuby, remainNextCalSecs = RoundLeft, remainNextStartSecs = 0L, percent = (long)GamblePercent(P), rewardRuby = 0L,
+                accumulatedRuby = RoundPot, remainNextCalSecs = RoundLeft, remainNextStartSecs = 0L, percent = (long)GamblePercent(P), rewardRuby = 0L,
                 rewardItemGuid = 0, rewardItemCount = 0, groupList = GambleGroups(),
             };
             h[10013] = r => new
@@ -907,7 +911,7 @@ namespace StandInServers
             {
                 int fee = Const("ScoreChallenge", "EntranceFee");   // rubies
                 if (P.ruby < fee) return Err(1054); // GAMBLE_NOT_ENOUGH_RUBY
-                P.ruby -= fee; P.gambleAccumulatedRuby += fee;   // the week's pot
+                P.ruby -= fee; State.GamblePot += fee;   // the round's pot
                 return new { finalRuby = P.ruby, stageGuid = GambleStage(), rewardGroupList = GambleGroups() };
             };
             h[11502] = r =>
@@ -923,10 +927,9 @@ namespace StandInServers
             h[11504] = r =>
             {
                 if (!P.gambleNeedCal) return Err(1050); // GAMBLE_NEED_NOT_CALCULATE
-                P.gambleNeedCal = false;
                 int percent = GamblePercent(P);
-                long reward = GambleGroupValues().Where(g => percent > 0 && g.percent == GambleGroup(percent)).Select(g => g.ruby).FirstOrDefault();
-                P.ruby += reward; P.gambleAccumulatedRuby -= reward;
+                long reward = GambleGroupValues().Where(g => percent > 0 && g.percent == GambleGroup(percent)).Select(g => g.ruby).FirstOrDefault();   // in the ended round
+                P.ruby += reward; State.GambleEndedPot -= reward; P.gambleNeedCal = false;
                 var res = new { rank = P.gambleRank, rankScore = P.gambleBestScore, totalUserCount = P.gambleUserCount, finalRuby = P.ruby, percent, rewardRuby = reward, rewardItemGuid = 0, rewardItemCount = 0, bRewardMail = false, finalItemList = P.ItemList() };
                 P.gambleRank = P.gambleBestScore = P.gambleUserCount = 0;   // the next round starts from no record
                 return res;

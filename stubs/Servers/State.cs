@@ -78,7 +78,7 @@ namespace StandInServers
         public bool cdNeedCal;
         // gamble (score challenge)
         public bool gambleCanPlay = true, gambleNeedCal;
-        public long gambleBestScore, gambleRank, gambleUserCount, gambleAccumulatedRuby;   // the rank (0: not played in the round) among that many players
+        public long gambleBestScore, gambleRank, gambleUserCount;   // the rank (0: not played in the round) among that many players
         // boss
         public List<SlotInfo> bossDeck = new List<SlotInfo>();
         public int bossMode;
@@ -177,6 +177,7 @@ namespace StandInServers
         [JsonIgnore] public int RoundSecs = 7 * 86400;
         [JsonIgnore] public bool Developer;   // a developer's start (--dev): each account played on it is an admin
         public int RoundNo;
+        public long GamblePot, GambleEndedPot;   // the score challenge's entrance fees: the round's, and the ended rounds' not yet paid
         public DateTime RoundStart;
         public DateTime SavedAt;   // the servers' clock when the state was written
         public List<string> Logs = new List<string>();
