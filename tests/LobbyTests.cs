@@ -320,8 +320,7 @@ public class LobbyTests
     [Fact]
     public void CastleDefenseOpensWithoutItsClosedMessage()
     {
-        using var host = (GameHost)typeof(ModeTests).GetMethod("ToMainLobby", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
-            .Invoke(null, new object[] { null, 6, 1, null });
+        using var host = ModeTests.ToMainLobby(out _);
         Assert.Null(Label("_CloseMessage"));
     }
 }

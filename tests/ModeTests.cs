@@ -11,7 +11,7 @@ public class ModeTests
     // GameConstant's activation stage order numbers; stage 3 opened the knight (StageData newheroopen 201)
     // and the castle has the default gate and an archer. The client fetches its data again as after a
     // stage, then visits the scenario lobby and comes back, which plays the lobby's content-open effects.
-    static GameHost ToMainLobby(out StandInServers.ServerState state, int n = 6, int heroSlot = 1, System.Action<StandInServers.PlayerState> more = null)
+    internal static GameHost ToMainLobby(out StandInServers.ServerState state, int n = 6, int heroSlot = 1, System.Action<StandInServers.PlayerState> more = null)
     {
         var host = LoginTests.SignUpToLobby("Hero1", out state, setup: p => p.ruby = 1000);
         OpenModes(host, state, n, heroSlot, more);
@@ -378,13 +378,8 @@ public class ModeTests
     }
 
     // A request of the other account's device (token "rival") as the client frames it.
-    static byte[] RivalRequest(ePacketOpcode op, string json, string key)
-    {
-        byte[] body = StandInServers.Codec.Aes(key, System.Text.Encoding.UTF8.GetBytes(json), true), f = new byte[13 + body.Length];
-        System.BitConverter.GetBytes((uint)(9 + body.Length)).CopyTo(f, 0); System.BitConverter.GetBytes((ushort)op).CopyTo(f, 4); System.BitConverter.GetBytes((ushort)5).CopyTo(f, 6);
-        System.Text.Encoding.UTF8.GetBytes("rival").CopyTo(f, 8); body.CopyTo(f, 13);
-        return f;
-    }
+    static byte[] RivalRequest(ePacketOpcode op, string json, string key) => StandInServers.Codec.Frame((int)op, System.Text.Encoding.UTF8.GetBytes("rival"),
+        StandInServers.Codec.Aes(key, System.Text.Encoding.UTF8.GetBytes(json), true));
 
     // C6: the scenario boss (its condition stage 12 cleared) loads its own stage, Stage_Boss_002, whose timer runs.
     [Fact]

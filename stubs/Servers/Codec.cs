@@ -37,7 +37,7 @@ namespace StandInServers
             return ms.ToArray();
         }
 
-        static byte[] Frame(int opcode, byte[] token, byte[] body)
+        public static byte[] Frame(int opcode, byte[] token, byte[] body)
         {
             var f = new byte[8 + token.Length + body.Length];
             BitConverter.GetBytes((uint)(4 + token.Length + body.Length)).CopyTo(f, 0);
