@@ -240,6 +240,19 @@ public class ModeTests
         host.Frames(5);
         var swords = Singleton<GameDataManager>.Instance.storeDataHandler.FindFirstStoreDataByType(StoreItemType.DefenseSoldier);
         Assert.Equal(string.Format(Message(100), swords.price), ShownMessage());
+        // Swords bought, the next stage's meter marks the league member ahead in its wave (StandInFriend1, wave 4, 8000),
+        // and the score passing that member opens the rank-up with it.
+        Assert.True(UIStandIn.Tap("OnClickYes"));
+        Assert.True(host.RunUntil(() => Singleton<CastleDefenseManager>.Instance.GetSword() > 0));
+        Assert.True(UIStandIn.Tap("_EnterButton"));
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnStartGame")));
+        Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_WaveScoremeter>()?.labelScore.text == "0" && Singleton<StageManager>.Instance.IsPlaying()));
+        Singleton<StageManager>.Instance.SetScore(6000);
+        Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_WaveScoremeter>().labelWave.text == "4"));
+        Assert.Equal(new[] { 1001L }, Object.FindObjectsOfType<UICastleDefenseFriendScoreSlot>().Select(s => s.userInfo.userIdx));
+        Singleton<StageManager>.Instance.SetScore(8000);
+        var member = cd.leagueMemberList.Single(m => m.userIdx == 1001);
+        Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_CastleDefenseRankUp>()?.labelRank.text == Singleton<GameDataManager>.Instance.textDataHandler.GetText(10044, member.rank)));
     }
 
     // C4/C5: the archer tab's three slots take the three held archers, closing sends them, and the next visit shows them there; after a record
