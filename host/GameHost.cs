@@ -81,8 +81,7 @@ public class GameHost : IDisposable
         BenzenePluginStandIn.Instance.CountryCode = Country;
         var servers = Server?.State;
         BenzenePluginStandIn.RecordPaid = servers == null ? null : id => { lock (servers) servers.Player.paidProducts.Add(id); };
-        Facebook.Unity.FB.LogOut(); // a new process starts with no Facebook sign-in
-        BenzeneSocket.ExecuteOnMainThread.Clear(); // nor with the push socket's answers to an earlier start
+        BenzeneSocket.ExecuteOnMainThread.Clear(); // a new process starts with none of the push socket's answers to an earlier start
         // nor with the quitting flag an earlier app's quit set on each singleton
         foreach (var t in typeof(GameFramework).Assembly.GetTypes())
             if (t.BaseType is { IsGenericType: true } b && b.GetGenericTypeDefinition() == typeof(Singleton<>))

@@ -201,6 +201,7 @@ public class ScreenTests
         lock (state) state.Player.ruby = 1000;
         Ok(host.RunUntil(() => UIStandIn.Tap("OnFriend")));
         Ok(host.RunUntil(() => UIStandIn.Tap("buttonConnectFb")));
+        Assert.DoesNotContain("tap buttonSend", Screen());   // the slot templates start hidden: no send button without a friend
         Ok(host.RunUntil(() => UIStandIn.Tap("OnClickYes")));
         Ok(host.RunUntil(() => Screen().Contains("label labelFriendName: StandInFriend2")));
         Ok(Sent(host, ePacketOpcode.CG_FACEBOOK_FRIEND_LIST_REQ));
@@ -231,17 +232,18 @@ public class ScreenTests
         StageManager.Instance.PlayForceClear(ScoreType.Hero, true);
         Ok(host.RunUntil(() => Object.FindObjectOfType<UI_ScenarioRankUp>() != null && Screen().Contains("label labelUserName: StandInFriend1"), 6000));
         long ruby = Singleton<PlayDataManager>.Instance.UserData.ruby;
+        int reward = Singleton<GameDataManager>.Instance.GameConstant.constantData.Scenario.FacebookFriendRankUpRubyReward;
         Ok(UIStandIn.Tap("slot0/toggleCheck") && UIStandIn.Tap("buttonShare"));   // StandInFriend1
         Ok(host.RunUntil(() => UIStandIn.Tap("OnClickYes")));
-        // The share pays GameConstant's FacebookFriendRankUpRubyReward (5) once, with its message; the same share again is refused.
+        // The share pays GameConstant's FacebookFriendRankUpRubyReward once, with its message; the same share again is refused.
         Ok(host.RunUntil(() => Label("uiMessageLabel")?.text == Message(78)));
-        Assert.Equal(ruby + 5, Singleton<PlayDataManager>.Instance.UserData.ruby);
+        Assert.Equal(ruby + reward, Singleton<PlayDataManager>.Instance.UserData.ruby);
         Ok(UIStandIn.Tap("OnClickOk"));
         var share = new cCG_FACEBOOK_FRIEND_SEND_PUSH_MESSAGE_AFTER_RANK_UP_REQ { targetFriendUserIdxList = new[] { 1001L } };
         Singleton<NetManager>.Instance.SendPacket(ePacketOpcode.CG_FACEBOOK_FRIEND_SEND_PUSH_MESSAGE_AFTER_RANK_UP_REQ, ePacketOpcode.GC_FACEBOOK_FRIEND_SEND_PUSH_MESSAGE_AFTER_RANK_UP_RES, share);
         var texts = Singleton<GameDataManager>.Instance.textDataHandler;
-        Ok(host.RunUntil(() => Label("uiMessageLabel")?.text == string.Format(texts.GetText(3050), texts.GetText(110))));   // FRIEND_THE_FACEBOOK_FRIEND_DOESNT_EXIST
-        Assert.Equal(ruby + 5, Singleton<PlayDataManager>.Instance.UserData.ruby);
+        Ok(host.RunUntil(() => Label("uiMessageLabel")?.text == string.Format(texts.GetText(3050), "페이스북")));   // FRIEND_THE_FACEBOOK_FRIEND_DOESNT_EXIST names the network (text 110)
+        Assert.Equal(ruby + reward, Singleton<PlayDataManager>.Instance.UserData.ruby);
     }
 
     static void ConnectFacebook(GameHost host)
@@ -253,20 +255,29 @@ public class ScreenTests
         Ok(UIStandIn.Tap("OnClose"));
     }
 
-    // D5: with the Facebook friends in, the achievement ranking lists the friends and the player by
-    // rank with their stars, the friend progress map places their portraits, the scenario ranking lists scores and a
-    // stage's entry shows its friend ranking; once that stage is cleared, the map shows its number.
+    // D5: with the Facebook friends in (linked before a restart on the same save), the achievement ranking lists the
+    // friends and the player by rank with their stars, and its refresh brings in a new friend; the friend progress map
+    // places their portraits, the scenario ranking lists scores and a stage's entry shows its friend ranking; once that
+    // stage is cleared, the map shows its number.
     [Fact]
     public void D5_Rankings()
     {
-        using var host = Lobby("Ranker", out var state);
-        ConnectFacebook(host);
+        var first = Lobby("Ranker", out _);
+        ConnectFacebook(first);
+        first.Dispose();   // quit; the next start on the same save is still signed in to Facebook
+        using var host = new GameHost(first.SaveDir) { Out = TextWriter.Null };
+        host.Start();
+        Ok(host.RunUntil(() => UIStandIn.Tap("TouchToStart")) && host.RunUntil(LoginTests.InLobby));
+        var state = host.Server.State;
         Ok(host.RunUntil(() => UIStandIn.Tap("OnRanking")));
         Ok(host.RunUntil(() => Screen().Contains("label labelRanking: 3")));
         string screen = Screen();
         Assert.Single(screen.Split('\n'), l => l.Contains("label labelFriendName: StandInFriend1"));   // each friend once
         Assert.Contains("label labelFriendName: Ranker", screen);
         Assert.Contains("label labelStarCount: 1\n    label labelRanking: 1\n    label labelFriendName: StandInFriend1", screen.Replace("\r", ""));   // 1,200 on stage 1: one star
+        lock (state) state.Others.First(o => o.playerName == "StandInFriend4").facebookFriend = true;
+        Ok(UIStandIn.Tap("OnNotify_Refresh"));
+        Ok(host.RunUntil(() => Screen().Contains("label labelFriendName: StandInFriend4")));
         Ok(UIStandIn.Tap("OnTabScenFriendProgressRanking"));
         Ok(host.RunUntil(() => Object.FindObjectsOfType<UITexture>().Count(t => t.name.StartsWith("texFriendUserPic")) >= 2));
         Ok(UIStandIn.Tap("OnClose"));

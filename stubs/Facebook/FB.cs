@@ -1,8 +1,9 @@
 // Stand-in for the Facebook SDK for Unity (namespace Facebook.Unity): init succeeds so FB.IsInitialized turns true;
-// login, invites and feed posts answer from the stand-in's own account and friends, one frame later as the SDK does;
+// login (kept in the save folder until logout), invites and feed posts answer from the stand-in's own account and friends, one frame later as the SDK does;
 // app events are recorded and do nothing else.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine.StandIn;
 
@@ -33,7 +34,13 @@ namespace Facebook.Unity
 
     public class AccessToken
     {
-        public static AccessToken CurrentAccessToken { get; internal set; }
+        // The SDK keeps its token on the device: a file in the app's save folder, until LogOut.
+        static string Saved => Path.Combine(UnityEngine.Application.persistentDataPath, "FacebookAccessToken.txt");
+        public static AccessToken CurrentAccessToken
+        {
+            get { var l = File.Exists(Saved) ? File.ReadAllLines(Saved) : null; return l == null ? null : new AccessToken { TokenString = l[0], UserId = l[1] }; }
+            internal set { if (value == null) File.Delete(Saved); else File.WriteAllLines(Saved, new[] { value.TokenString, value.UserId }); }
+        }
         public string TokenString { get; internal set; }
         public string UserId { get; internal set; }
     }
