@@ -272,7 +272,8 @@ public class ModeTests
     // UI_BossResult with the reward of the tier the clear time reaches, whose retry attacks again; the device's home button and back open the
     // pause view, whose give-up fails the attack (no record: no rank) and returns through the result to the boss lobby; back in the lobby without tickets, attack offers the ticket;
     // the round's end brings a ticket; the closed round's reward (UI_BossChallengeCalculation) pays its top group's rubies (the rank percent within r1end) and
-    // sends CG_BOSS_GET_RANKING_REWARD_REQ. Another account's faster clear (1 ms) ranks the player 2 of 2; its ranking keeps both after the other claims.
+    // sends CG_BOSS_GET_RANKING_REWARD_REQ. Another account's faster clear (1 ms) ranks the player 2 of 2; its ranking keeps both after the other claims
+    // and a second round ends; the claim leaves a clear of the round in play.
     [Fact]
     public void BossLobbyDeckRankingAttackAndReward()
     {
@@ -365,16 +366,18 @@ public class ModeTests
         string shown = Object.FindObjectOfType<UI_BossChallengeCalculation>().originalSlot.lbRewardCount.text;   // the client's own reckoning
         Assert.Equal(groups[0].ToString(), shown);   // rank 2 of 2 is within r1end: the top group's rubies, as the result listed them
         lock (state) { state.Devices["rival"] = 99; host.Server.Handle(RivalRequest(ePacketOpcode.CG_BOSS_GET_RANKING_REWARD_REQ, "{\"bossModeType\":1}", state.SecretKey)); }   // the other claims first
-        Assert.True(UIStandIn.Tap("OnClickOriginalRank"));   // the ranking lists both rows, the player's with its time
+        lock (state) state.RoundStart = StandInServers.ServerClock.Now.AddSeconds(-state.RoundSecs);   // and a second round ends, with no clear
+        Assert.True(UIStandIn.Tap("OnClickOriginalRank"));   // the ranking of the first lists both rows, the player's with its time
         string Rank(long r) => Singleton<GameDataManager>.Instance.textDataHandler.GetText(10041, r);
         Assert.True(host.RunUntil(() => Object.FindObjectsOfType<UIBossRankingSlot>().Any(x => x.labelUserName.text == "Hero1" && x.labelTotalScore.text == "01:35.000" && x.labelRank.text == Rank(2))
             && Object.FindObjectsOfType<UIBossRankingSlot>().Any(x => x.labelUserName.text == "Rival" && x.labelRank.text == Rank(1))));
         Assert.Equal(2L, Singleton<NetDataManager>.Instance.Boss.originalTotalUserCount);
         Assert.True(UIStandIn.Tap("BossRanking/OnClose"));
-        long ruby; lock (state) ruby = state.Player.ruby;
-        Assert.True(UIStandIn.Tap("OnClickOriginalReward"));
-        Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_BOSS_GET_RANKING_REWARD_REQ) && Object.FindObjectOfType<UI_RewardPopup>() != null));
+        long ruby; lock (state) { ruby = state.Player.ruby; state.Player.bossBestClearTime[1] = 80000; }   // a clear of the round in play
+        Assert.True(UIStandIn.Tap("OnClickOriginalReward"));   // the client's own claim (beside the other's) pays the first round's reward and keeps the new record
+        Assert.True(host.RunUntil(() => { lock (state) return host.Server.Received.Count(r => r.opcode == (int)ePacketOpcode.CG_BOSS_GET_RANKING_REWARD_REQ) == 2 && Object.FindObjectOfType<UI_RewardPopup>() != null; }));
         lock (state) Assert.Equal(ruby + long.Parse(shown), state.Player.ruby);
+        Assert.True(host.RunUntil(() => Singleton<NetDataManager>.Instance.Boss.originalBossBestClearTime == 80000 && Singleton<NetDataManager>.Instance.Boss.originalRank == 1));
     }
 
     // A request of the other account's device (token "rival") as the client frames it.
@@ -400,9 +403,10 @@ public class ModeTests
     // C7: the score-challenge lobby asks CG_USER_GAME_DATA_GAMBLE_REQ and shows the best score, the reward grade (top percent) and
     // the round's pot; start sends CG_GAMBLE_BEGIN_REQ and loads the stage; exit (yes) sends CG_GAMBLE_FINISH_REQ and opens the
     // result; back in the lobby it asks for the data again. A second device's account sees the first one's fee in the pot, scores
-    // less and sees both fees and its rank, 2 of 2 (top 100 %); the round ends by the clock and the client's timer asks. The first
-    // device, started again, opens the calculation (1 of 2: top 50 %, the pot's group), whose OK sends CG_GAMBLE_GET_REWARD_REQ,
-    // pays what it showed (both fees) and shows the reward popup.
+    // less and sees both fees and its rank, 2 of 2 (top 100 %); the round ends by the clock and the client's timer asks. It then plays
+    // (scoring more than the first) in the next round, which ends too. The first device, started again, opens the calculation of
+    // its round as it ended (1 of 2: top 50 %, the pot's group), whose OK sends CG_GAMBLE_GET_REWARD_REQ, pays what it showed (both
+    // fees, not the next round's) and shows the reward popup.
     [Fact]
     public void ScoreChallengeBeginFinishAndWeeklyReward()
     {
@@ -447,6 +451,13 @@ public class ModeTests
         Assert.Equal(2, Singleton<NetDataManager>.Instance.Gamble.rank);
         host.RunUntil(() => UIStandIn.Tap("OnTouch"), 60);
         Assert.True(host.RunUntil(() => Singleton<NetDataManager>.Instance.Gamble.needCal));
+        lock (state)   // the second account's device plays a game of the next round (ahead of the first) and that round ends too
+        {
+            state.Devices["rival"] = state.Player.userIdx;
+            host.Server.Handle(RivalRequest(ePacketOpcode.CG_GAMBLE_BEGIN_REQ, "{}", state.SecretKey));
+            host.Server.Handle(RivalRequest(ePacketOpcode.CG_GAMBLE_FINISH_REQ, "{\"score\":5000}", state.SecretKey));
+            state.RoundStart = StandInServers.ServerClock.Now.AddSeconds(-state.RoundSecs);
+        }
 
         using var again = new GameHost(first, state: state) { Out = TextWriter.Null };
         again.Start();

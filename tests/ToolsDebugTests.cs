@@ -132,7 +132,7 @@ public class ToolsDebugTests
     // E3: five quick Shop taps load the Console scene; the test console's IMGUI buttons sign in to the
     // platform, point the game connection at this machine (a fixed address of the server select, mapped by
     // the start's setting) and send each request; values are typed into its fields; every reply, errors
-    // included, is logged; the friend list's requester is accepted; the cheat's typed ruby and stage and a
+    // included, is logged; the friend list's requester is accepted; the cheat's typed ruby, stage and unit (of its type) and a
     // tapped toggle reach the server.
     [Fact]
     public void E3_NetworkTestConsole()
@@ -188,13 +188,14 @@ public class ToolsDebugTests
         Do(host, "tap 약관동의");
 
         // A toggle is tapped by the label drawn before it.
-        Expect("packet=GC_DEV_CHEAT_RES, result=RESULT_SUCCESS", "tap 치트", "type 루비 777", "type Stage완료 4", "type 업적번호 1", "tap 모든업적완료", "tap 치트적용");
+        Expect("packet=GC_DEV_CHEAT_RES, result=RESULT_SUCCESS", "tap 치트", "type 루비 777", "type Stage완료 4", "type 업적번호 1", "type 수성Unit(Unit번호,레벨) 7,2", "tap 모든업적완료", "tap 치트적용");
         var p = host.Server.State.Player;
         Assert.True(p.achievements.Single(a => a.achievementGuid == 1).bDone);
         Assert.Equal(777, p.ruby);
         Assert.True(host.RunUntil(() => UnityEngine.Object.FindObjectOfType<TestNetworkController>().session.user.ruby == 777));
         Assert.Equal(new[] { 1, 1, 1, 0 }, Enumerable.Range(1, 4).Select(g => p.Stage(g).bestClearingTypeEver).ToArray());
         Assert.Contains(p.units, u => u.unitNo == 1 && u.unitType == (int)DefUnitType.Hero);   // stage 3's first clear opens its hero (StageData newheroopen)
+        Assert.Contains(p.units, u => u.unitNo == 7 && u.unitType == (int)DefUnitType.Archer && u.level == 2);   // the unit cheat's archer (DefUnitData)
 
         // Back in the lobby the global menu shows the new ruby, and castle defense is open (stage 3 cleared).
         Do(host, "tap 로비씬");

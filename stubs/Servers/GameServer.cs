@@ -196,7 +196,8 @@ namespace StandInServers
         int SwordLeft => Left(P.defSword, P.defSwordRegenFrom, SwordInterval, Const("Currency", "MaxDefSword"));
 
         // ---- weekly rounds: they end by the clock; a mode the player played in the round that ended is due its reward
-        // (needCal) until it is taken, and the week's castle-defense total starts again ----
+        // (needCal) until it is taken, and the week's castle-defense total starts again. The ended round is kept as it ended
+        // (an account still due an earlier one keeps that) and the new round starts from no record ----
         void EndRounds()
         {
             var now = ServerClock.Now;
@@ -204,16 +205,32 @@ namespace StandInServers
             int ended = (int)((now - State.RoundStart).TotalSeconds / Math.Max(1, State.RoundSecs));
             if (ended <= 0) return;
             State.RoundStart = State.RoundStart.AddSeconds((double)ended * State.RoundSecs); State.RoundNo += ended;
-            State.GambleEndedPot += State.GamblePot; State.GamblePot = 0;   // the score challenge's pot waits for its group
+            var rounds = new[] { GambleRound(false), BossRound(1, false), BossRound(2, false) };   // as they end (the score challenge's pot waits for its group)
+            State.GamblePot = 0;
             foreach (var a in Everyone)   // every account that played in the round is due its reward; each boss round that opens brings a ticket
             {
-                a.cdNeedCal |= a.cdRank > 0; a.gambleNeedCal |= a.gambleRank > 0;
-                for (int m = 1; m <= 2; m++) { a.bossNeedCal[m] |= a.bossBestClearTime[m] > 0; a.bossEndedTime[m] = a.bossNeedCal[m] ? a.bossBestClearTime[m] : 0; }
+                if (a.cdRank > 0 && a.cdEndedScore < 0) { a.cdNeedCal = true; a.cdEndedScore = a.cdScore; a.cdEndedWave = a.cdWave; }
+                Due(rounds[0], a, ref a.gambleNeedCal); Due(rounds[1], a, ref a.bossNeedCal[1]); Due(rounds[2], a, ref a.bossNeedCal[2]);
+                a.cdScore = a.cdRank = a.gambleBestScore = a.gambleRank = a.gambleUserCount = 0; a.cdWave = 0; a.bossBestClearTime = new int[4]; a.bossRank = new long[4]; a.bossUserCount = new long[4];
                 a.bossTicket = Math.Max(a.bossTicket, Math.Min(Const("Currency", "MaxBossTicket"), a.bossTicket + ended));
                 a.weekTotalScore = 0;
             }
-            for (int m = 1; m <= 2; m++) Places(Everyone.Where(a => a.bossEndedTime[m] > 0).ToList(), a => a.bossEndedTime[m], (a, rank, n) => { a.bossRank[m] = rank; a.bossUserCount[m] = n; });
+            State.EndedRounds.AddRange(rounds); State.EndedRounds.RemoveAll(e => e.unpaid.Count == 0);
         }
+        // An account with a record in the round is due its reward, unless it is still due an earlier round's, which it keeps.
+        static void Due(Round e, PlayerState a, ref bool due) { if (due) e.unpaid.Remove(a.userIdx); due |= e.records.ContainsKey(a.userIdx); }
+        // A mode's round: with due, the ended one whose reward the player is due, as it ended; else the round in play (its records, all due, its pot).
+        Round ModeRound(string mode, bool due, IEnumerable<PlayerState> pool, Func<PlayerState, long> record, long pot = 0)
+        {
+            if (due) return State.EndedRounds.FirstOrDefault(e => e.mode == mode && e.unpaid.Contains(P.userIdx)) ?? new Round { mode = mode };
+            var round = new Round { mode = mode, pot = pot };
+            foreach (var a in pool) { round.records[a.userIdx] = record(a); round.unpaid.Add(a.userIdx); }
+            return round;
+        }
+        Round GambleRound(bool due) => ModeRound("Gamble", due, GamblePool(), a => a.gambleBestScore, State.GamblePot);
+        Round BossRound(int m, bool due) => ModeRound("Boss" + m, due, BossPool(m), a => a.bossBestClearTime[m]);
+        // An account's place in a round, 0 without a record: the smaller record ahead (sign -1: the larger, as scores).
+        static long Place(Round e, long userIdx, int sign = 1) => e.records.TryGetValue(userIdx, out long t) ? 1 + e.records.Values.Count(o => sign * o < sign * t) : 0;
         IEnumerable<PlayerState> Everyone => State.Accounts.Values.Append(P).Distinct();
         // Ranks a round's players by a record (the smaller key ahead; equal keys share a place): each one's place and their count.
         static void Places(List<PlayerState> pool, Func<PlayerState, long> key, Action<PlayerState, long, long> set) { foreach (var a in pool) set(a, 1 + pool.Count(o => key(o) < key(a)), pool.Count); }
@@ -257,10 +274,14 @@ namespace StandInServers
             return new object[] { new { percentage = DataTables.Int(league, "r1end"), clearTimeInMillisecs = DataTables.Int(row, "recordtime1") * 1000 },
                 new { percentage = DataTables.Int(league, "r2end"), clearTimeInMillisecs = DataTables.Int(row, "recordtime2") * 1000 }, new { percentage = DataTables.Int(league, "r3end"), clearTimeInMillisecs = 0 } };
         }
-        // A mode's round ranks the accounts with a clear in it by their best clear times; a reward still due keeps the rank and
-        // count the round ended with.
-        List<PlayerState> BossPool(int m) => Everyone.Where(a => a.bossBestClearTime[m] > 0 && a.bossNeedCal[m] == P.bossNeedCal[m]).ToList();
+        // A mode's round ranks the accounts with a clear in it by their best clear times.
+        List<PlayerState> BossPool(int m) => Everyone.Where(a => a.bossBestClearTime[m] > 0).ToList();
         void RankBoss(int m) => Places(BossPool(m), a => a.bossBestClearTime[m], (a, rank, n) => { a.bossRank[m] = rank; a.bossUserCount[m] = n; });
+        // A boss mode's record, place and count that the player shows: in the ended round while its reward is due, else in the round.
+        (int time, long rank, long count) BossShown(int m) { var e = BossRound(m, P.bossNeedCal[m]); return ((int)e.records.GetValueOrDefault(P.userIdx), Place(e, P.userIdx), e.records.Count); }
+        // The castle-defense record and rank that the player shows: the ended round's while its reward is due, else the round's (also
+        // when the console's bSetDefenseRewardFlag made it due with no round ended).
+        (long score, int wave, long rank) Cd => P.cdNeedCal && P.cdEndedScore >= 0 ? (P.cdEndedScore, P.cdEndedWave, 1 + State.Others.Count(o => o.cdScore > P.cdEndedScore)) : (P.cdScore, P.cdWave, P.cdRank);
         // The stage's random box (StageData randomboxprobability %, then its RandomBoxData row by rate): the item
         // or the buff (StageBuffData) it holds, 0 for none.
         (int item, int buff) DrawRandomBox(int stageGuid)
@@ -273,27 +294,25 @@ namespace StandInServers
             foreach (var x in slots) { if (roll < x.rate) return (x.type == "Item" ? x.id : 0, x.type == "Buff" ? x.id : 0); roll -= x.rate; }
             return (0, 0);
         }
-        // The score challenge's week ranks the accounts that played in it by their best scores (a reward still due keeps the rank
-        // and count the round ended with); the percent is the rank's share of the count, rounded up. The reward groups are the
+        // The score challenge's week ranks the accounts that played in it by their best scores (a reward still due: as the round
+        // ended); the percent is the rank's share of the count, rounded up. The reward groups are the
         // client's grade bounds (GambleManager: top 1, 3, 5, 30, 70, 100 %), each with the lowest best score within it (none
         // there: the top score). A percent falls in the group the client's rule gives (GambleManager.GetRewardGradeByPercent: the
         // smallest bound above it, else the largest), and the round's pot, every account's entrance fees, goes to the group of rank 1's
         // percent, shared by the accounts in it (each one's part of what is left when it takes its reward).
         static int Percent(long rank, long count) => rank <= 0 ? 0 : (int)((rank * 100 + count - 1) / count);
-        static int GamblePercent(PlayerState a) => Percent(a.gambleRank, a.gambleUserCount);
-        List<PlayerState> GamblePool() => Everyone.Where(a => a.gambleRank > 0 && a.gambleNeedCal == P.gambleNeedCal).ToList();
+        static int GamblePercent(Round e, long userIdx) => Percent(Place(e, userIdx, -1), e.records.Count);
+        List<PlayerState> GamblePool() => Everyone.Where(a => a.gambleRank > 0).ToList();
         static readonly int[] GambleBounds = { 1, 3, 5, 30, 70, 100 };
         static int GambleGroup(int percent) => GambleBounds.Where(b => b > percent).DefaultIfEmpty(GambleBounds.Max()).Min();
-        (int percent, long score, long ruby)[] GambleGroupValues()
+        (int percent, long score, long ruby)[] GambleGroupValues(Round e)
         {
-            var pool = GamblePool();
-            long top = pool.Select(a => a.gambleBestScore).DefaultIfEmpty(0).Max();
-            int pot = GambleGroup(Percent(1, P.gambleRank > 0 ? P.gambleUserCount : Math.Max(1, pool.Count)));
-            long share = RoundPot / Math.Max(1, pool.Count(a => GambleGroup(GamblePercent(a)) == pot));
-            return GambleBounds.Select(b => (b, pool.Where(a => GamblePercent(a) <= b).Select(a => a.gambleBestScore).DefaultIfEmpty(top).Min(), b == pot ? share : 0L)).ToArray();
+            long top = e.records.Values.DefaultIfEmpty(0).Max();
+            int pot = GambleGroup(Percent(1, Math.Max(1, e.records.Count)));
+            long share = e.pot / Math.Max(1, e.unpaid.Count(i => GambleGroup(GamblePercent(e, i)) == pot));
+            return GambleBounds.Select(b => (b, e.records.Where(x => GamblePercent(e, x.Key) <= b).Select(x => x.Value).DefaultIfEmpty(top).Min(), b == pot ? share : 0L)).ToArray();
         }
-        long RoundPot => P.gambleNeedCal ? State.GambleEndedPot : State.GamblePot;   // the pot of the round the player's record is in
-        object[] GambleGroups() => GambleGroupValues().Select(g => (object)new { percent = g.percent, score = g.score, ruby = g.ruby, itemGuid = 0, itemCount = 0 }).ToArray();
+        object[] GambleGroups(Round e) => GambleGroupValues(e).Select(g => (object)new { percent = g.percent, score = g.score, ruby = g.ruby, itemGuid = 0, itemCount = 0 }).ToArray();
         // A stage newly cleared with the top mark (ScoreType.Legend's clearing type) is a public notice to every player, and so
         // is its theme (ThemeData's stage1-6) once all of its stages have it.
         const int TopMark = 3;
@@ -429,7 +448,7 @@ namespace StandInServers
                 var it = T("item_info").Split(',').Select(x => int.TryParse(x.Trim(), out int n) ? n : 0).ToArray();
                 if (it.Length == 2 && it[0] != 0) State.Grant(it[0], it[1] - P.ItemCount(it[0]), null);   // filed by its ItemData type; an inventory item gets the count
                 var ul = T("unit_level_info").Split(',').Select(x => int.TryParse(x.Trim(), out int n) ? n : 0).ToArray();
-                if (ul.Length == 2) { var u = P.units.FirstOrDefault(x => x.unitNo == ul[0]); if (u == null) P.units.Add(u = new CastleDefenseUnit { unitNo = ul[0] }); u.level = (short)ul[1]; u.levelMax = Math.Max(u.levelMax, u.level); }
+                if (ul.Length == 2) { var u = P.units.FirstOrDefault(x => x.unitNo == ul[0]); if (u == null) P.units.Add(u = new CastleDefenseUnit { unitNo = ul[0], unitType = ServerState.UnitType(DataTables.Str(State.Tables.Row("DefUnitData", ul[0]), "unittype")) }); u.level = (short)ul[1]; u.levelMax = Math.Max(u.levelMax, u.level); }
                 if (V("achievement_no") != 0) { var a = P.achievements.FirstOrDefault(x => x.achievementGuid == V("achievement_no")); if (a == null) P.achievements.Add(a = new AchievementInfo { achievementGuid = (int)V("achievement_no") }); a.achievementValue = (int)V("achievement_value"); a.bDone = a.achievementValue >= DataTables.Int(AchievementRow(a), "comparisonvalue"); }
                 if (F("bClearAchievementAll")) P.achievements.Clear();
                 if (F("bSetAchievementAll")) foreach (var a in P.achievements) a.bDone = true;
@@ -515,29 +534,30 @@ namespace StandInServers
             h[10007] = r => new { scenarioInventoryInfo = Inventory(), unlockedStageInfoList = P.stages, itemTutorialStep = P.itemTutorialStep, extendItemSlotCount = P.extendItemSlotCount, scenarioBookRewardGuidList = P.scenarioBookRewardGuidList };
             h[10009] = r => new
             {
-                leagueNo = P.leagueNo, defGrade = P.defGrade, needCal = P.cdNeedCal, rank = P.cdRank, score = P.cdScore, wave = P.cdWave, stageNo = CdStage(),
+                leagueNo = P.leagueNo, defGrade = P.defGrade, needCal = P.cdNeedCal, rank = Cd.rank, score = Cd.score, wave = Cd.wave, stageNo = CdStage(),
                 weekBuffRaceID = WeekBuffRace(), weekBuffID = WeekBuff(), remainNextCalSecs = RoundLeft, unitList = P.units, itemList = P.ItemList(),
                 legionLevel = P.legionLevel, legionExp = P.legionExp, legionGrade = P.legionGrade, remainNextWeekCalSecs = RoundLeft,
                 weekTotalScore = P.weekTotalScore, weekTotalBaseScore = WeekBase(), defLeagueCode = P.defLeagueCode, openedDefGrades = P.openedDefGrades,
             };
-            h[10011] = r => new
+            h[10011] = r =>
             {
-                needCal = P.gambleNeedCal, canPlay = P.gambleCanPlay, rank = P.gambleRank, bestScore = P.gambleBestScore, stageGuid = GambleStage(),
-                accumulatedRuby = RoundPot, remainNextCalSecs = RoundLeft, remainNextStartSecs = 0L, percent = (long)GamblePercent(P), rewardRuby = 0L,
-                rewardItemGuid = 0, rewardItemCount = 0, groupList = GambleGroups(),
+                var e = GambleRound(P.gambleNeedCal);   // the round of the player's record
+                return new { needCal = P.gambleNeedCal, canPlay = P.gambleCanPlay, rank = Place(e, P.userIdx, -1), bestScore = e.records.GetValueOrDefault(P.userIdx), stageGuid = GambleStage(),
+                    accumulatedRuby = e.pot, remainNextCalSecs = RoundLeft, remainNextStartSecs = 0L, percent = (long)GamblePercent(e, P.userIdx), rewardRuby = 0L,
+                    rewardItemGuid = 0, rewardItemCount = 0, groupList = GambleGroups(e) };
             };
-            h[10013] = r => new
+            h[10013] = r => { var (o, s) = (BossShown(1), BossShown(2)); return new
             {
                 leagueNumber = 1, remainingTimeForNextOpenInSecs = (int)RoundLeft, originalBossRotationGuid = BossRotation(1), scenarioBossRotationGuid = BossRotation(2),
                 originalRewardGroupList = BossGroups(BossRotation(1)), scenarioRewardGroupList = BossGroups(BossRotation(2)), needCalOriginalBoss = P.bossNeedCal[1], needCalScenarioBoss = P.bossNeedCal[2],
-                originalBossLeagueGradeGuid = 1, scenarioBossLeagueGradeGuid = 1, originalBossBestClearTime = P.bossBestClearTime[1], scenarioBossBestClearTime = P.bossBestClearTime[2],
-                originalRank = P.bossRank[1], scenarioRank = P.bossRank[2], originalTotalUserCount = P.bossUserCount[1], scenarioTotalUserCount = P.bossUserCount[2],
+                originalBossLeagueGradeGuid = 1, scenarioBossLeagueGradeGuid = 1, originalBossBestClearTime = o.time, scenarioBossBestClearTime = s.time,
+                originalRank = o.rank, scenarioRank = s.rank, originalTotalUserCount = o.count, scenarioTotalUserCount = s.count,
                 deckUnitInfoList = P.bossDeck, bossTicket = P.bossTicket,
-            };
+            }; };
             h[10015] = r => new
             {
                 scroll = P.scroll, remainingTimeForNextScrollInSecs = ScrollLeft, defSword = P.defSword, remainingTimeForNextDefSwordInSecs = SwordLeft,
-                contentActivationList = P.contentActivationList, castleDefenceNeedCal = P.cdNeedCal, castleDefenseRank = P.cdRank, castleDefenseStageNo = CdStage(),
+                contentActivationList = P.contentActivationList, castleDefenceNeedCal = P.cdNeedCal, castleDefenseRank = Cd.rank, castleDefenseStageNo = CdStage(),
                 weekBuffRaceID = WeekBuffRace(), weekBuffID = WeekBuff(), remainNextCalSecs = RoundLeft, legionLevel = P.legionLevel, legionExp = P.legionExp,
                 legionGrade = P.legionGrade, needCalGamble = P.gambleNeedCal, canPlayGamble = P.gambleCanPlay, remainNextCalGambleSecs = RoundLeft, remainNextStartGambleSecs = 0L,
             };
@@ -839,10 +859,10 @@ namespace StandInServers
             };
 
             // ---- castle defense ----
-            // The league: the player beside the stand-in's other players, ranked by the round's best score.
-            long Rank(long score) => 1 + State.Others.Count(o => o.cdScore > score) + (P.cdScore > score ? 1 : 0);
-            object[] Members() => P.leagueNo <= 0 ? new object[0] : State.Others.Select(o => (object)new { userIdx = o.userIdx, playerName = o.playerName, rank = Rank(o.cdScore), wave = o.cdWave, score = o.cdScore, userPortraitGuid = o.userPortraitGuid })
-                .Prepend(Self(Rank(P.cdScore), P.cdScore, P.cdWave)).ToArray();
+            // The league: the player (the record it shows) beside the stand-in's other players, ranked by the round's best score.
+            long Rank(long score) => 1 + State.Others.Count(o => o.cdScore > score);
+            object[] Members() => P.leagueNo <= 0 ? new object[0] : State.Others.Select(o => (object)new { userIdx = o.userIdx, playerName = o.playerName, rank = Rank(o.cdScore) + (Cd.score > o.cdScore ? 1 : 0), wave = o.cdWave, score = o.cdScore, userPortraitGuid = o.userPortraitGuid })
+                .Prepend(Self(Rank(Cd.score), Cd.score, Cd.wave)).ToArray();
             // The week's total reaches the DefWeeklyTotalData steps at their percent of the base.
             List<Dictionary<string, string>> Steps(long total) => State.Tables.Rows("DefWeeklyTotalData").Where(x => DataTables.Int(x, "percent") <= total * 100 / WeekBase()).ToList();
             h[11000] = r => P.defSword <= 0 ? Err(1001) /* CASTLE_DEFENSE_NOT_ENOUGH_SWORD */ : new { finalDefSword = --P.defSword, remainingTimeForNextDefSwordInSecs = SwordLeft, castleDefenseStageNo = CdStage(), weekBuffRaceID = WeekBuffRace(), weekBuffID = WeekBuff(), defGrade = P.defGrade, defLeagueCode = P.defLeagueCode };
@@ -883,12 +903,13 @@ namespace StandInServers
             h[11004] = r =>
             {
                 if (!P.cdNeedCal) return Err(1000); // CASTLE_DEFENSE_NEED_NOT_CALCULATE
-                P.cdNeedCal = false;
+                var (score, wave, _) = Cd;   // the ended round's record
                 // The league's reward for the rank, as the client reads DefLeagueData: r1..r8 of the player's grade (past 8: r8).
-                long rank = P.cdScore > 0 ? Rank(P.cdScore) : 0;
+                long rank = score > 0 ? Rank(score) : 0;
                 if (rank > 0) P.ruby += DataTables.Int(State.Tables.Row("DefLeagueData", P.defGrade), "r" + Math.Min(rank, 8));
-                var res = new { rank, rankScore = P.cdScore, totalUserCount = (long)Members().Length, wave = P.cdWave, finalRuby = P.ruby, finalDefSword = P.defSword, remainingTimeForNextDefSwordInSecs = SwordLeft, bRewardMail = false };
-                P.cdScore = P.cdRank = 0; P.cdWave = 0;   // the next round starts from no record
+                var res = new { rank, rankScore = score, totalUserCount = (long)Members().Length, wave, finalRuby = P.ruby, finalDefSword = P.defSword, remainingTimeForNextDefSwordInSecs = SwordLeft, bRewardMail = false };
+                if (P.cdEndedScore < 0) { P.cdScore = P.cdRank = 0; P.cdWave = 0; }   // due by the console: the next round starts from no record
+                P.cdNeedCal = false; P.cdEndedScore = -1;
                 return res;
             };
             h[11006] = r => new { userList = Members() };
@@ -926,27 +947,27 @@ namespace StandInServers
                 int fee = Const("ScoreChallenge", "EntranceFee");   // rubies
                 if (P.ruby < fee) return Err(1054); // GAMBLE_NOT_ENOUGH_RUBY
                 P.ruby -= fee; State.GamblePot += fee;   // the round's pot
-                return new { finalRuby = P.ruby, stageGuid = GambleStage(), rewardGroupList = GambleGroups() };
+                return new { finalRuby = P.ruby, stageGuid = GambleStage(), rewardGroupList = GambleGroups(GambleRound(false)) };
             };
             h[11502] = r =>
             {
                 long score = r.L("score"), before = P.gambleBestScore, beforeRank = P.gambleRank;
-                int beforePercent = GamblePercent(P);
+                int beforePercent = GamblePercent(GambleRound(false), P.userIdx);
                 bool renewal = score > P.gambleBestScore;
                 if (renewal) P.gambleBestScore = score;
                 P.gambleRank = Math.Max(1, P.gambleRank);   // played in the round
                 Places(GamblePool(), a => -a.gambleBestScore, (a, rank, n) => { a.gambleRank = rank; a.gambleUserCount = n; });
-                return new { score, beforeRank, afterRank = P.gambleRank, beforeRankScore = before, afterRankScore = P.gambleBestScore, bRenewalRecord = renewal, beforePercent, afterPercent = GamblePercent(P), groupList = GambleGroups() };
+                var e = GambleRound(false);
+                return new { score, beforeRank, afterRank = P.gambleRank, beforeRankScore = before, afterRankScore = P.gambleBestScore, bRenewalRecord = renewal, beforePercent, afterPercent = GamblePercent(e, P.userIdx), groupList = GambleGroups(e) };
             };
             h[11504] = r =>
             {
                 if (!P.gambleNeedCal) return Err(1050); // GAMBLE_NEED_NOT_CALCULATE
-                int percent = GamblePercent(P);
-                long reward = GambleGroupValues().Where(g => percent > 0 && g.percent == GambleGroup(percent)).Select(g => g.ruby).FirstOrDefault();   // in the ended round
-                P.ruby += reward; State.GambleEndedPot -= reward; P.gambleNeedCal = false;
-                var res = new { rank = P.gambleRank, rankScore = P.gambleBestScore, totalUserCount = P.gambleUserCount, finalRuby = P.ruby, percent, rewardRuby = reward, rewardItemGuid = 0, rewardItemCount = 0, bRewardMail = false, finalItemList = P.ItemList() };
-                P.gambleRank = P.gambleBestScore = P.gambleUserCount = 0;   // the next round starts from no record
-                return res;
+                var e = GambleRound(true);   // the ended round, as it ended
+                int percent = GamblePercent(e, P.userIdx);
+                long reward = GambleGroupValues(e).Where(g => percent > 0 && g.percent == GambleGroup(percent)).Select(g => g.ruby).FirstOrDefault();
+                P.ruby += reward; e.pot -= reward; e.unpaid.Remove(P.userIdx); P.gambleNeedCal = false;
+                return new { rank = Place(e, P.userIdx, -1), rankScore = e.records.GetValueOrDefault(P.userIdx), totalUserCount = (long)e.records.Count, finalRuby = P.ruby, percent, rewardRuby = reward, rewardItemGuid = 0, rewardItemCount = 0, bRewardMail = false, finalItemList = P.ItemList() };
             };
 
             // ---- boss ----
@@ -972,23 +993,23 @@ namespace StandInServers
             {
                 int m = Math.Clamp(r.I("bossModeType"), 0, 3);
                 if (!P.bossNeedCal[m]) return Err(1305); // BOSS_NO_LEAGUE_REWARD_TO_GET
-                P.bossNeedCal[m] = false;
+                var e = BossRound(m, true);   // the ended round, as it ended
+                e.unpaid.Remove(P.userIdx); P.bossNeedCal[m] = false;
                 // As the client reads BossAttackRankingRewardData of the league grade (1): the rank percent (the rank itself
                 // while fewer than 100 play, BossManager.GetRankPercent) within r1end, r2end or r3end earns r1, r2 or r3 rubies; no record, no rank.
                 var row = State.Tables.Row("BossAttackRankingRewardData", 1);
-                long rank = P.bossRank[m], percent = P.bossUserCount[m] < 100 ? rank : rank * 100 / P.bossUserCount[m];
+                long rank = Place(e, P.userIdx), percent = e.records.Count < 100 ? rank : rank * 100 / e.records.Count;
                 long gained = rank == 0 ? 0 : DataTables.Int(row, percent <= DataTables.Int(row, "r1end") ? "r1" : percent <= DataTables.Int(row, "r2end") ? "r2" : "r3");
-                P.ruby += gained; P.bossBestClearTime[m] = 0; P.bossRank[m] = P.bossUserCount[m] = 0;   // the next round starts from no record
+                P.ruby += gained;
                 return new { bossModeType = m, gainedRuby = gained, isRewardSentToMailbox = false, finalRuby = P.ruby };
             };
             h[12006] = r =>
             {
                 int m = Math.Clamp(r.I("bossModeType"), 0, 3);
-                // With a reward still due, the round that ended: all its accounts, claimed or not.
-                bool ended = P.bossNeedCal[m];
-                int Time(PlayerState a) => ended ? a.bossEndedTime[m] : a.bossBestClearTime[m];
-                var pool = ended ? Everyone.Where(a => a.bossEndedTime[m] > 0).ToList() : BossPool(m);
-                var list = pool.Select(a => new { userIdx = a.userIdx, playerName = a.playerName, userPortraitGuid = a.userPortraitGuid, ranking = 1L + pool.Count(o => Time(o) < Time(a)), clearTime = Time(a) }).OrderBy(a => a.ranking).ToArray();
+                // With a reward still due, the round that ended, as it ended: all its accounts, claimed or not.
+                var e = BossRound(m, P.bossNeedCal[m]);
+                var list = Everyone.Where(a => e.records.ContainsKey(a.userIdx)).Select(a => new { userIdx = a.userIdx, playerName = a.playerName, userPortraitGuid = a.userPortraitGuid, ranking = Place(e, a.userIdx), clearTime = (int)e.records[a.userIdx] })
+                    .OrderBy(a => a.ranking).ToArray();
                 return new { bossModeType = m, leagueGradeGuid = 1, totalRankingUserCount = (long)list.Length, bossRankingInfoList = list };
             };
             h[12008] = r =>

@@ -74,6 +74,7 @@ namespace StandInServers
         public short legionLevel = 1;
         public int legionExp, legionGrade, defGrade, cdWave;
         public long leagueNo, cdRank, cdScore, weekTotalScore;
+        public long cdEndedScore = -1; public int cdEndedWave;   // the record of the round that ended (-1: none), kept apart until its reward is taken
         public string defLeagueCode = "";
         public List<int> openedDefGrades = new List<int>();
         public bool cdNeedCal;
@@ -86,7 +87,6 @@ namespace StandInServers
         public int[] bossBestClearTime = new int[4];
         public bool[] bossNeedCal = new bool[4];
         public long[] bossRank = new long[4], bossUserCount = new long[4];   // each mode's rank (0: no record) among that many accounts with one
-        public int[] bossEndedTime = new int[4];   // each mode's best time in the round that ended last (0: none), kept after the claim until the next ends
         // gacha
         public int gachaFreeTicket, purchaseCount, premiumPurchaseCount;
         public DateTime gachaFreeTicketUsedAt = DateTime.MinValue;   // the next free ticket may be used GameConstant's interval after it
@@ -102,6 +102,10 @@ namespace StandInServers
         public int ItemCount(int guid) => items.TryGetValue(guid, out int c) ? c : 0;
         public UnlockedStage Stage(int guid) => stages.FirstOrDefault(s => s.stageGuid == guid);
     }
+
+    // A round of the score challenge or of a boss mode ("Gamble", "Boss1", "Boss2"): each account's record in it by userIdx (a score,
+    // a clear time), the accounts still due its reward and the pot not yet paid. A round that ended is kept as it ended.
+    public class Round { public string mode = ""; public Dictionary<long, long> records = new Dictionary<long, long>(); public HashSet<long> unpaid = new HashSet<long>(); public long pot; }
 
     // Rows of the client's own data tables (Resources game data), read when present so that a store
     // purchase, a mail or a book reward grants what the client itself shows.
@@ -179,7 +183,8 @@ namespace StandInServers
         [JsonIgnore] public int RoundSecs = 7 * 86400;
         [JsonIgnore] public bool Developer;   // a developer's start (--dev): each account played on it is an admin
         public int RoundNo;
-        public long GamblePot, GambleEndedPot;   // the score challenge's entrance fees: the round's, and the ended rounds' not yet paid
+        public long GamblePot;   // the score challenge's entrance fees of the round
+        public List<Round> EndedRounds = new List<Round>();   // the rounds that ended, while a reward of theirs is due
         public DateTime RoundStart;
         public DateTime SavedAt;   // the servers' clock when the state was written
         public List<string> Logs = new List<string>();
@@ -247,12 +252,15 @@ namespace StandInServers
         // The experience a castle-defense unit needs at a level (DefUnitLevelData exp), 0 when the table has no row.
         public int UnitLevelExp(int unitNo, int level) => DataTables.Int(Tables.Rows("DefUnitLevelData").FirstOrDefault(r => DataTables.Int(r, "defunitid") == unitNo && DataTables.Int(r, "level") == level), "exp");
 
+        // A castle-defense unit type's number (DefUnitType) by its name in the tables.
+        public static int UnitType(string name) => Array.IndexOf(new[] { "None", "Hero", "Gate", "Archer" }, name);
+
         // Grants an item to the player: currencies by the item table's type, everything else into the inventory.
         public void Grant(int itemid, int count, List<ItemInfo> gainedItems, List<CastleDefenseUnit> gainedUnits = null)
         {
             var p = Player;
             var row = Tables.Row("ItemData", itemid);
-            int unitType = Array.IndexOf(new[] { "None", "Hero", "Gate", "Archer" }, DataTables.Str(row, "type_val1"));
+            int unitType = UnitType(DataTables.Str(row, "type_val1"));
             switch (ItemType(itemid))
             {
                 // A castle-defense unit's box (a hero card) is the unit type_val2 of its type (DefUnitType), gained once.
