@@ -147,8 +147,10 @@ public class ModeTests
         // The status toggle shows the cards' stats (hidden before) at the unit's level: the knight's level 2 (DefUnitLevelData 48 atk, 480 hp).
         var card = GameObject.Find("Active_1").GetComponent<UI_UnitCard>();
         Assert.False(card.status.gameObject.activeInHierarchy);
+        Assert.True(card.labelLevel.gameObject.activeInHierarchy && card.labelCost.gameObject.activeInHierarchy && card.sliderExp.gameObject.activeInHierarchy);
         Assert.True(UIStandIn.Tap("toggleStatus")); host.Frames(5);
         Assert.True(card.status.gameObject.activeInHierarchy && !card.objContent.activeSelf);
+        Assert.False(card.labelLevel.gameObject.activeInHierarchy || card.labelCost.gameObject.activeInHierarchy || card.sliderExp.gameObject.activeInHierarchy);   // only the stats show
         Assert.Equal(("48", "480"), (card.status.labelAtk.text, card.status.labelHp.text));
         // Back to the main lobby closes the barracks, which sends the new slots.
         Assert.True(UIStandIn.Tap("OnModeSelect"));

@@ -240,6 +240,7 @@ public class ScenarioTests
         Assert.Equal(2, LastClearingType(host));
         Assert.Equal(2, host.Server.State.Player.Stage(1).challengeCount);
         Assert.Equal(3, host.Server.State.Player.scroll);   // each begin spent one of the 5
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("buttonOk")));   // the scenario rank-up popup, before the victory's buttons
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnGotoLobby")));
         Assert.True(host.RunUntil(() => InScenarioLobby()));
     }
@@ -284,6 +285,7 @@ public class ScenarioTests
         StartPlay(host);
         StageManager.Instance.PlayForceClear(ScoreType.Legend, true);
         Assert.True(host.RunUntil(() => View<UI_Victory>() != null));
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("buttonOk")));   // the scenario rank-up popup, before the victory's buttons
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnGotoLobby")));
         Assert.True(host.RunUntil(() => InScenarioLobby() && View<UI_ScenarioLobby>() != null));
         var count = View<UI_ScenarioLobby>().labelBookStarCount;

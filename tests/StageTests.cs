@@ -188,27 +188,30 @@ public class StageTests
         Assert.Equal("StandInFriend1", View<UIScenarioRankUpSlot>().labelUserName.text);
     }
 
-    // C3: stage 2's first clear (the develop panel's TestClearGame, shown to --dev's admin account) opens daily quests and the gacha
-    // (GameConstant's ActivationStageOrderNumber 2): UI_PopupContentsOpen shows each in turn with its open text, and
-    // tapping its OK closes it; the victory then shows its buttons and goes on to the lobby.
+    // C3: from a developer's start (its account an admin, so the stage's develop panel stays), the panel's TestClearGame
+    // clears stage 2 for the first time, which opens daily quests and the gacha (GameConstant's ActivationStageOrderNumber 2):
+    // UI_PopupContentsOpen shows each in turn with its open text while the victory's buttons stay hidden, and tapping its
+    // OK closes it; the victory then shows its buttons and goes on to the lobby.
     [Fact]
     public void FirstClearOfStage2ShowsOpenedModesThenLobby()
     {
-        using var host = (GameHost)Call("SignUp", "Second1", (System.Action<StandInServers.PlayerState>)(p =>
+        using var host = LoginTests.SignUpToLobby("Second1", out _, new StandInServers.ServerState { Developer = true }, p =>
         {
-            p.bBannedUser = true; p.stages[0].bestClearingTypeEver = 3; p.stages.Add(new StandInServers.UnlockedStage { stageGuid = 2 });
-        }));
+            p.stages[0].bestClearingTypeEver = 3; p.stages.Add(new StandInServers.UnlockedStage { stageGuid = 2 });
+        });
         Call("OpenStageEnter", host, 2);
         Call("BeginStage", host, "Stage_002");
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnTouch") || View<UI_Dialog>()?.labelTalk.text.Length > 0));   // the item guide's box
         Assert.True(host.RunUntil(() => View<UI_Dialog>()?.labelTalk.text.Length > 0) && UIStandIn.Tap("objectSkip"));
         Call("StartPlay", host);
+        host.Frames(5);   // past UI_ForDevelop.Start
         Assert.True(UIStandIn.Tap("TestClearGame"));   // the stage pause view's develop panel
         Assert.True(host.RunUntil(() => View<UI_Victory>() != null));
         Assert.True(host.RunUntil(() => UIStandIn.Tap("buttonOk")));   // the scenario rank-up popup
         foreach (int id in new[] { 80072, 80073 })   // "Daily quests are open!", "The gacha is open!"
         {
             Assert.True(host.RunUntil(() => View<UI_PopupContentsOpen>()?.labelOpenText.text == GameDataManager.Instance.textDataHandler.GetText(id)));
+            Assert.False(UIStandIn.Tap("OnGotoLobby"));
             Assert.True(UIStandIn.Tap("OnOk"));
             host.Frame();
         }
