@@ -208,7 +208,7 @@ public class StageTests
         Assert.True(UIStandIn.Tap("TestClearGame"));   // the stage pause view's develop panel
         Assert.True(host.RunUntil(() => View<UI_Victory>() != null));
         Assert.True(host.RunUntil(() => UIStandIn.Tap("buttonOk")));   // the scenario rank-up popup
-        foreach (int id in new[] { 80072, 80073 })   // "Daily quests are open!", "The gacha is open!"
+        foreach (int id in new[] { 80072, 80073 })   // "Daily Tasks are open!", "The gacha is open!"
         {
             Assert.True(host.RunUntil(() => View<UI_PopupContentsOpen>()?.labelOpenText.text == GameDataManager.Instance.textDataHandler.GetText(id)));
             Assert.False(UIStandIn.Tap("OnGotoLobby"));
