@@ -10,7 +10,7 @@ public class LobbyTests
     static GameHost Lobby(out StandInServers.ServerState state) => LoginTests.SignUpToLobby("Hero1", out state, setup: p => p.ruby = 1000);
 
     // A new start of the program on the same device save and server: logs in to the lobby.
-    static GameHost Relogin(GameHost old, StandInServers.ServerState state)
+    internal static GameHost Relogin(GameHost old, StandInServers.ServerState state)
     {
         string save = old.SaveDir;
         old.Dispose();

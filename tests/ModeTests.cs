@@ -334,7 +334,7 @@ public class ModeTests
         lock (state) Assert.Equal(count, item == 2 ? state.Player.ruby - 1000 : item == 3 ? state.Player.scroll - held : state.Player.ItemCount(item));
         Assert.Equal((2L, 2L), (Singleton<NetDataManager>.Instance.Boss.originalRank, Singleton<NetDataManager>.Instance.Boss.originalTotalUserCount));
         lock (state) Assert.True(state.Player.achievements.Single(a => a.achievementGuid == 5).bDone);   // the clear is a boss kill
-        lock (state) { state.Player.bossBestClearTime[1] = 0; state.Player.bossRank[1] = 0; }   // a new round: no record
+        lock (state) { state.Player.bossBestClearTime[1] = 0; }   // a new round: no record
         // The result's retry attacks again; the boss HUD has no pause button: the device going to the
         // background and back (typed `home`) opens the pause view, whose give-up (asked, message 634) fails
         // the attack with clear time 0, and the result's cancel returns to the boss lobby.

@@ -262,13 +262,9 @@ public class ScreenTests
     [Fact]
     public void D5_Rankings()
     {
-        var first = Lobby("Ranker", out _);
+        var first = Lobby("Ranker", out var state);
         ConnectFacebook(first);
-        first.Dispose();   // quit; the next start on the same save is still signed in to Facebook
-        using var host = new GameHost(first.SaveDir) { Out = TextWriter.Null };
-        host.Start();
-        Ok(host.RunUntil(() => UIStandIn.Tap("TouchToStart")) && host.RunUntil(LoginTests.InLobby));
-        var state = host.Server.State;
+        using var host = LobbyTests.Relogin(first, state);   // quit; the next start on the same save is still signed in to Facebook
         Ok(host.RunUntil(() => UIStandIn.Tap("OnRanking")));
         Ok(host.RunUntil(() => Screen().Contains("label labelRanking: 3")));
         string screen = Screen();

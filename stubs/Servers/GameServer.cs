@@ -211,7 +211,7 @@ namespace StandInServers
             {
                 if (a.cdRank > 0 && a.cdEndedScore < 0) { a.cdNeedCal = true; a.cdEndedScore = a.cdScore; a.cdEndedWave = a.cdWave; }
                 Due(rounds[0], a, ref a.gambleNeedCal); Due(rounds[1], a, ref a.bossNeedCal[1]); Due(rounds[2], a, ref a.bossNeedCal[2]);
-                a.cdScore = a.cdRank = a.gambleBestScore = a.gambleRank = a.gambleUserCount = 0; a.cdWave = 0; a.bossBestClearTime = new int[4]; a.bossRank = new long[4]; a.bossUserCount = new long[4];
+                a.cdScore = a.cdRank = a.gambleBestScore = a.gambleRank = 0; a.cdWave = 0; a.bossBestClearTime = new int[4];
                 a.bossTicket = Math.Max(a.bossTicket, Math.Min(Const("Currency", "MaxBossTicket"), a.bossTicket + ended));
                 a.weekTotalScore = 0;
             }
@@ -232,8 +232,6 @@ namespace StandInServers
         // An account's place in a round, 0 without a record: the smaller record ahead (sign -1: the larger, as scores).
         static long Place(Round e, long userIdx, int sign = 1) => e.records.TryGetValue(userIdx, out long t) ? 1 + e.records.Values.Count(o => sign * o < sign * t) : 0;
         IEnumerable<PlayerState> Everyone => State.Accounts.Values.Append(P).Distinct();
-        // Ranks a round's players by a record (the smaller key ahead; equal keys share a place): each one's place and their count.
-        static void Places(List<PlayerState> pool, Func<PlayerState, long> key, Action<PlayerState, long, long> set) { foreach (var a in pool) set(a, 1 + pool.Count(o => key(o) < key(a)), pool.Count); }
         long RoundLeft => Math.Max(0, (long)Math.Ceiling((State.RoundStart.AddSeconds(State.RoundSecs) - ServerClock.Now).TotalSeconds));
         // The round's row of a table that rotates (DefWeeklyBuffData, DefWeeklyBuffRaceData, BossAttackRotationData of a boss type).
         int Rotation(IEnumerable<Dictionary<string, string>> rows) { var l = rows.ToList(); return l.Count == 0 ? 0 : DataTables.Int(l[State.RoundNo % l.Count], "id"); }
@@ -276,12 +274,13 @@ namespace StandInServers
         }
         // A mode's round ranks the accounts with a clear in it by their best clear times.
         List<PlayerState> BossPool(int m) => Everyone.Where(a => a.bossBestClearTime[m] > 0).ToList();
-        void RankBoss(int m) => Places(BossPool(m), a => a.bossBestClearTime[m], (a, rank, n) => { a.bossRank[m] = rank; a.bossUserCount[m] = n; });
         // A boss mode's record, place and count that the player shows: in the ended round while its reward is due, else in the round.
         (int time, long rank, long count) BossShown(int m) { var e = BossRound(m, P.bossNeedCal[m]); return ((int)e.records.GetValueOrDefault(P.userIdx), Place(e, P.userIdx), e.records.Count); }
+        // A castle-defense score's place among the stand-in's other players.
+        long Rank(long score) => 1 + State.Others.Count(o => o.cdScore > score);
         // The castle-defense record and rank that the player shows: the ended round's while its reward is due, else the round's (also
         // when the console's bSetDefenseRewardFlag made it due with no round ended).
-        (long score, int wave, long rank) Cd => P.cdNeedCal && P.cdEndedScore >= 0 ? (P.cdEndedScore, P.cdEndedWave, 1 + State.Others.Count(o => o.cdScore > P.cdEndedScore)) : (P.cdScore, P.cdWave, P.cdRank);
+        (long score, int wave, long rank) Cd => P.cdNeedCal && P.cdEndedScore >= 0 ? (P.cdEndedScore, P.cdEndedWave, Rank(P.cdEndedScore)) : (P.cdScore, P.cdWave, P.cdRank);
         // The stage's random box (StageData randomboxprobability %, then its RandomBoxData row by rate): the item
         // or the buff (StageBuffData) it holds, 0 for none.
         (int item, int buff) DrawRandomBox(int stageGuid)
@@ -458,7 +457,7 @@ namespace StandInServers
                 // cleared; the gacha's free ticket there again; those players the Facebook friends.
                 if (V("defUnitAllCount") > 0) foreach (var row in State.Tables.Rows("ItemData").Where(x => DataTables.Str(x, "type") == "DefItemBox")) State.Grant(DataTables.Int(row, "id"), (int)V("defUnitAllCount"), null);
                 if (F("bSetDefenseRewardFlag")) P.cdNeedCal = true;
-                if (F("bRankingReset")) { P.cdScore = P.cdRank = P.gambleBestScore = P.gambleRank = 0; P.cdWave = 0; P.bossBestClearTime = new int[4]; P.bossRank = new long[4]; }
+                if (F("bRankingReset")) { P.cdScore = P.cdRank = P.gambleBestScore = P.gambleRank = 0; P.cdWave = 0; P.bossBestClearTime = new int[4]; }
                 if (F("bResetGachaTicketUseTime")) P.gachaFreeTicket = Math.Max(P.gachaFreeTicket, 1);
                 var fb = c.ValueKind == JsonValueKind.Object && c.TryGetProperty("facebookUserIdxs", out var l) && l.ValueKind == JsonValueKind.Array ? l.EnumerateArray().Select(e => (long)e.GetDouble()).ToList() : null;
                 if (fb != null) foreach (var o in State.Others) o.facebookFriend = fb.Contains(o.userIdx);
@@ -860,7 +859,6 @@ namespace StandInServers
 
             // ---- castle defense ----
             // The league: the player (the record it shows) beside the stand-in's other players, ranked by the round's best score.
-            long Rank(long score) => 1 + State.Others.Count(o => o.cdScore > score);
             object[] Members() => P.leagueNo <= 0 ? new object[0] : State.Others.Select(o => (object)new { userIdx = o.userIdx, playerName = o.playerName, rank = Rank(o.cdScore) + (Cd.score > o.cdScore ? 1 : 0), wave = o.cdWave, score = o.cdScore, userPortraitGuid = o.userPortraitGuid })
                 .Prepend(Self(Rank(Cd.score), Cd.score, Cd.wave)).ToArray();
             // The week's total reaches the DefWeeklyTotalData steps at their percent of the base.
@@ -951,14 +949,14 @@ namespace StandInServers
             };
             h[11502] = r =>
             {
-                long score = r.L("score"), before = P.gambleBestScore, beforeRank = P.gambleRank;
-                int beforePercent = GamblePercent(GambleRound(false), P.userIdx);
+                var b = GambleRound(false);
+                long score = r.L("score"), before = P.gambleBestScore, beforeRank = Place(b, P.userIdx, -1);
+                int beforePercent = GamblePercent(b, P.userIdx);
                 bool renewal = score > P.gambleBestScore;
                 if (renewal) P.gambleBestScore = score;
-                P.gambleRank = Math.Max(1, P.gambleRank);   // played in the round
-                Places(GamblePool(), a => -a.gambleBestScore, (a, rank, n) => { a.gambleRank = rank; a.gambleUserCount = n; });
+                P.gambleRank = 1;   // played in the round
                 var e = GambleRound(false);
-                return new { score, beforeRank, afterRank = P.gambleRank, beforeRankScore = before, afterRankScore = P.gambleBestScore, bRenewalRecord = renewal, beforePercent, afterPercent = GamblePercent(e, P.userIdx), groupList = GambleGroups(e) };
+                return new { score, beforeRank, afterRank = Place(e, P.userIdx, -1), beforeRankScore = before, afterRankScore = P.gambleBestScore, bRenewalRecord = renewal, beforePercent, afterPercent = GamblePercent(e, P.userIdx), groupList = GambleGroups(e) };
             };
             h[11504] = r =>
             {
@@ -976,10 +974,9 @@ namespace StandInServers
             h[12002] = r =>
             {
                 int t = r.I("clearTimeInMillisecs"), m = P.bossMode, best = P.bossBestClearTime[m];
-                long old = P.bossRank[m];
+                long old = Place(BossRound(m, false), P.userIdx);   // the places in the round in play
                 if (t > 0 && (best == 0 || t < best)) P.bossBestClearTime[m] = t;
                 if (t > 0) Record("BossKill", 1);   // a clear (a time) is a boss kill
-                RankBoss(m);
                 // A clear earns the reward of the tier its time reaches (the rotation row's recordtime1, recordtime2 in seconds,
                 // else the third).
                 var row = State.Tables.Row("BossAttackRotationData", BossRotation(m));
@@ -987,7 +984,8 @@ namespace StandInServers
                 int item = DataTables.Int(row, "rewardid" + tier), count = DataTables.Int(row, "rewardamount" + tier);
                 long ruby = P.ruby;
                 if (tier > 0) State.Grant(item, count, null);
-                return new { clearTimeInMillisecs = t, gainedRuby = P.ruby - ruby, finalRuby = P.ruby, gainedItemGuid = item, gainedItemCount = count, finalInventoryInfo = Inventory(), oldRanking = old, newRanking = P.bossRank[m], totalRankingUserCount = P.bossUserCount[m] };
+                var now = BossRound(m, false);
+                return new { clearTimeInMillisecs = t, gainedRuby = P.ruby - ruby, finalRuby = P.ruby, gainedItemGuid = item, gainedItemCount = count, finalInventoryInfo = Inventory(), oldRanking = old, newRanking = Place(now, P.userIdx), totalRankingUserCount = (long)now.records.Count };
             };
             h[12004] = r =>
             {

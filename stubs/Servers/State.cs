@@ -80,13 +80,12 @@ namespace StandInServers
         public bool cdNeedCal;
         // gamble (score challenge)
         public bool gambleCanPlay = true, gambleNeedCal;
-        public long gambleBestScore, gambleRank, gambleUserCount;   // the rank (0: not played in the round) among that many players
+        public long gambleBestScore, gambleRank;   // gambleRank 1: played in the round (0: not); the places are reckoned from the round
         // boss
         public List<SlotInfo> bossDeck = new List<SlotInfo>();
         public int bossMode;
         public int[] bossBestClearTime = new int[4];
         public bool[] bossNeedCal = new bool[4];
-        public long[] bossRank = new long[4], bossUserCount = new long[4];   // each mode's rank (0: no record) among that many accounts with one
         // gacha
         public int gachaFreeTicket, purchaseCount, premiumPurchaseCount;
         public DateTime gachaFreeTicketUsedAt = DateTime.MinValue;   // the next free ticket may be used GameConstant's interval after it
