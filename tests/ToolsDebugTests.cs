@@ -199,7 +199,8 @@ public class ToolsDebugTests
 
         // Back in the lobby the global menu shows the new ruby, and castle defense is open (stage 3 cleared).
         Do(host, "tap 로비씬");
-        Assert.True(host.RunUntil(() => LoginTests.InLobby() && UnityEngine.Object.FindObjectOfType<UI_GlobalMenu>().labelRubyCount.text == "777"));
-        Assert.True(Singleton<PlayDataManager>.Instance.isOpenDefCastleMode());
+        // (the stages come in their own reply, which may follow the ruby's)
+        Assert.True(host.RunUntil(() => LoginTests.InLobby() && UnityEngine.Object.FindObjectOfType<UI_GlobalMenu>().labelRubyCount.text == "777"
+            && Singleton<PlayDataManager>.Instance.isOpenDefCastleMode()));
     }
 }
