@@ -83,9 +83,11 @@ public class ScenarioTests
         Assert.True(UIStandIn.Tap("OnClose"));
         Assert.True(host.RunUntil(() => View<UI_ScenarioPlayer>() == null));
 
-        var chest = Object.FindObjectsOfType<UIBookRewardGroupData>().First(r => r.buttonCollider.enabled && r.gameObject.activeInHierarchy);
-        Assert.True(Tap(chest.buttonItem.gameObject));
-        Assert.True(host.RunUntil(() => player.scenarioBookRewardGuidList.Contains(chest.dataId) && View<UI_RewardPopup>() != null));
+        // The star chests: the theme's three show, its unused fourth slot hidden whole; the first (6 stars) is claimed as order 1, 500 gold.
+        Assert.Equal(new[] { 1, 2, 3 }, Object.FindObjectsOfType<UIBookRewardGroupData>().Select(r => r.dataId).OrderBy(i => i));
+        int gold = player.ItemCount(1);
+        Assert.True(UIStandIn.Tap("buttonItem#1"));
+        Assert.True(host.RunUntil(() => player.scenarioBookRewardGuidList.SequenceEqual(new[] { 1 }) && player.ItemCount(1) == gold + 500 && View<UI_RewardPopup>() != null));
         Assert.True(UIStandIn.Tap("OnScenarioRanking"));
         Assert.True(host.RunUntil(() => View<UI_ScenarioRanking>()?.GetComponentsInChildren<UILabel>().Any(l => l.text == "StandInFriend1") == true));
         OpenStageEnter(host, 1);
@@ -172,7 +174,7 @@ public class ScenarioTests
     // power, OnStop/OnFire toggle launching, an item slot spends the item on the stage's
     // item bar. Out of soldiers, reinforcement is offered and bought; offered again and declined, the stage fails:
     // CG_SCENARIO_FINISH_STAGE_REQ carries clearing type 0 and the bar's item counts (the server keeps them)
-    // and its handler opens UI_Defeat; retry begins the stage again; a clear with the hero score sends
+    // and its handler opens UI_Defeat, whose buttons show at the end of its flow, next locked; retry begins the stage again; a clear with the hero score sends
     // clearing type 2 and the handler opens UI_Victory, whose lobby button returns to the scenario lobby.
     [Fact]
     public void StageFinishSendsClearingGradeAndHandlerOpensDefeatThenVictory()
@@ -226,7 +228,11 @@ public class ScenarioTests
         Assert.Equal(0, LastClearingType(host));
         Assert.Equal(1, host.Server.State.Player.ItemCount(UI_ItemActive.Scenario_ItemRage));
 
-        Assert.True(UIStandIn.Tap("OnRetry"));
+        // Its buttons wait in groupButton until its flow ends; stage 2 is not open, so next stays locked.
+        Assert.False(UIStandIn.Tap("buttonPlayAgain"));
+        Assert.True(host.RunUntil(() => View<UI_Defeat>().groupButton.activeSelf));
+        Assert.False(UIStandIn.Tap("buttonPlayNext"));
+        Assert.True(UIStandIn.Tap("buttonPlayAgain"));
         Assert.True(host.RunUntil(() => View<UI_StageEnter>() != null));
         BeginStage(host, "Stage_001");
         StartPlay(host);
