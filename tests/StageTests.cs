@@ -186,10 +186,20 @@ public class StageTests
         Assert.Equal(new[] { PlayDataManager.Instance.userIdx, 1001L, 1002L }, NetDataManager.Instance.Friend.GetScenarioRankList().Select(r => r.userIdx).Take(3));
         Assert.True(host.RunUntil(() => View<UI_ScenarioRankUp>()?.labelRanking.text == "1"));   // the rank-up view names the friend passed
         Assert.Equal("StandInFriend1", View<UIScenarioRankUpSlot>().labelUserName.text);
+        // C3: the victory's play-next enters stage 4 (its stand-in scene Stage_004), which plays and clears.
+        Assert.True(UIStandIn.Tap("buttonOk"));
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnOk")));   // "Castle defense is open!"
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnPlayNext")));
+        Assert.True(host.RunUntil(() => View<UI_StageEnter>() != null));
+        Call("BeginStage", host, "Stage_004");
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnTouch")));   // the item guide's next box
+        Call("StartPlay", host);
+        Clear(host);
+        Assert.Equal(5, NetDataManager.Instance.Scenario.scenarioFinishStageRes.newlyUnlockedStageGuid);
     }
 
     // C3: from a developer's start (its account an admin, so the stage's develop panel stays), the panel's TestClearGame
-    // clears stage 2 for the first time, which opens daily quests and the gacha (GameConstant's ActivationStageOrderNumber 2):
+    // clears stage 2 for the first time, which opens Daily Tasks and the gacha (GameConstant's ActivationStageOrderNumber 2):
     // UI_PopupContentsOpen shows each in turn with its open text while the victory's buttons stay hidden, and tapping its
     // OK closes it; the victory then shows its buttons and goes on to the lobby.
     [Fact]
