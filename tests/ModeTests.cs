@@ -82,8 +82,9 @@ public class ModeTests
     static string ShownMessage() { var m = Object.FindObjectsOfType<UI_MessageBox>().FirstOrDefault(x => x.gameObject.activeInHierarchy); return m == null ? null : m.uiMessageLabel.text; }
 
     // C4: the barracks equip the knight (dragged onto the first hero slot) and closing sends the slots; the knight's info shows no level-up
-    // buttons short of its level's exp until a mailed card of the held knight adds that exp (DefUnitLevelData); the level-up then checks stones
-    // (too few: message 124), then rubies, asks, and sends LEVEL_MAX_UP, which spends the exp; the league ranking shows.
+    // buttons short of its level's exp until mailed cards of the held knight add that exp (DefUnitLevelData); the level-up then checks stones
+    // (too few: message 124), then rubies, asks, and sends LEVEL_MAX_UP, which spends the exp; the growth view's own buttons level it up
+    // again (stones: too few, then mailed ones); the league ranking shows.
     [Fact]
     public void CastleDefenseBarracksRankingAndLevelUp()
     {
@@ -107,9 +108,10 @@ public class ModeTests
         host.Frames(30);
         var info = Object.FindObjectOfType<UI_UnitInfoSimpleView>();
         Assert.False(info.objLevelupRoot.activeSelf || info.labelTip.gameObject.activeSelf);   // short of exp: no level-up buttons
-        long mail; lock (state) mail = state.AddMail(1, 201, 1).mail_idx;   // the knight's card (ItemData 201)
-        Singleton<NetManager>.Instance.SendPacket(ePacketOpcode.CG_MAIL_READ_REQ, ePacketOpcode.GC_MAIL_READ_RES, new cCG_MAIL_READ_REQ { mailIdx = mail });
-        Assert.True(host.RunUntil(() => Singleton<NetDataManager>.Instance.CastleDefense.unitArray.First(u => u != null && u.unitNo == 1).exp == 100));
+        void Mail(int item, int count) { long mail; lock (state) mail = state.AddMail(1, item, count).mail_idx;
+            Singleton<NetManager>.Instance.SendPacket(ePacketOpcode.CG_MAIL_READ_REQ, ePacketOpcode.GC_MAIL_READ_RES, new cCG_MAIL_READ_REQ { mailIdx = mail }); }
+        Mail(201, 3);   // three of the knight's cards (ItemData 201): the exp of levels 1 and 2
+        Assert.True(host.RunUntil(() => Singleton<NetDataManager>.Instance.CastleDefense.unitArray.First(u => u != null && u.unitNo == 1).exp == 300));
         Assert.True(UIStandIn.Tap("Active_1") && UIStandIn.Tap("Active_1"));   // the card again: the view shows the buttons
         host.Frames(10);
         Assert.True(UIStandIn.Tap("btnLevelupStone"));
@@ -126,13 +128,21 @@ public class ModeTests
         // The reply is applied: the new level cap and the ruby left.
         Assert.True(host.RunUntil(() => Singleton<PlayDataManager>.Instance.UserData.ruby == 990));
         var knight = Singleton<NetDataManager>.Instance.CastleDefense.unitArray.First(u => u != null && u.unitNo == 1);
-        Assert.Equal((2, 2, 0), ((int)knight.level, (int)knight.levelMax, knight.exp));
-        // The growth view plays the card's GetExp clip, whose event starts the gain: it shows the new level, then closes.
+        Assert.Equal((2, 2, 200), ((int)knight.level, (int)knight.levelMax, knight.exp));
+        // The growth view plays the card's GetExp clip, whose event starts the gain: it shows the new level, then its buttons.
         var growth = Singleton<UIManager>.Instance.GetUI<UI_CastleDefenseUnitGrowth>("CastleDefenseUnitGrowth");
         host.RunUntil(() => UIStandIn.Tap("OnTouch"), 30);   // the guide box over it stops the time
-        Assert.True(host.RunUntil(() => growth.labelUnitLevel.text == "2" && growth.labelExp.text.StartsWith("0/")));
-        Assert.False(growth.objectNew.activeSelf);   // a held unit's card: no new mark
-        Assert.True(host.RunUntil(() => growth == null));
+        Assert.True(host.RunUntil(() => growth.labelUnitLevel.text == "2" && growth.labelExp.text.StartsWith("200/")));
+        Assert.False(growth.objectNew.activeSelf || growth.objCloseButton.activeSelf);   // a held unit's card: no new mark; no close while it plays
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnNotify_LevelUpStone")));
+        Assert.Equal(Message(124), ShownMessage());
+        Assert.True(UIStandIn.Tap("OnClickOk"));
+        Mail(ItemDataHandler.levelUpStoneGuid, 10);   // level 3's stones
+        Assert.True(host.RunUntil(() => Singleton<PlayDataManager>.Instance.UserData.GetScenarioItemCount(ItemDataHandler.levelUpStoneGuid) == 10));
+        Assert.True(UIStandIn.Tap("OnNotify_LevelUpStone") && UIStandIn.Tap("OnClickYes"));
+        Assert.True(host.RunUntil(() => Singleton<NetDataManager>.Instance.CastleDefense.unitArray.First(u => u != null && u.unitNo == 1).level == 3));
+        growth = Singleton<UIManager>.Instance.GetUI<UI_CastleDefenseUnitGrowth>("CastleDefenseUnitGrowth");
+        Assert.True(host.RunUntil(() => growth == null));   // the top level: no more buttons, it closes
         Assert.True(UIStandIn.Tap("UnitInfoSimpleView/OnNotify_Close")); host.Frames(10);
         // The archer and gate tabs show their units, the hero tab comes back (each after the guide box it raised).
         void Guide() { host.RunUntil(() => UIStandIn.Tap("OnTouch"), 30); host.Frames(10); }
@@ -144,14 +154,14 @@ public class ModeTests
         Assert.Null(Object.FindObjectOfType<UI_CastleDefenseArchers>());
         Assert.True(UIStandIn.Tap("ClickHeroButton")); Guide();
         Assert.NotNull(Object.FindObjectOfType<UI_CastleDefenseHeroes>());
-        // The status toggle shows the cards' stats (hidden before) at the unit's level: the knight's level 2 (DefUnitLevelData 48 atk, 480 hp).
+        // The status toggle shows the cards' stats (hidden before) at the unit's level: the knight's level 3 (DefUnitLevelData 56 atk, 560 hp).
         var card = GameObject.Find("Active_1").GetComponent<UI_UnitCard>();
         Assert.False(card.status.gameObject.activeInHierarchy);
         Assert.True(card.labelLevel.gameObject.activeInHierarchy && card.labelCost.gameObject.activeInHierarchy && card.sliderExp.gameObject.activeInHierarchy);
         Assert.True(UIStandIn.Tap("toggleStatus")); host.Frames(5);
         Assert.True(card.status.gameObject.activeInHierarchy && !card.objContent.activeSelf);
         Assert.False(card.labelLevel.gameObject.activeInHierarchy || card.labelCost.gameObject.activeInHierarchy || card.sliderExp.gameObject.activeInHierarchy);   // only the stats show
-        Assert.Equal(("48", "480"), (card.status.labelAtk.text, card.status.labelHp.text));
+        Assert.Equal(("56", "560"), (card.status.labelAtk.text, card.status.labelHp.text));
         // Back to the main lobby closes the barracks, which sends the new slots.
         Assert.True(UIStandIn.Tap("OnModeSelect"));
         Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_UPDATE_UNIT_REQ)));
@@ -195,6 +205,10 @@ public class ModeTests
         Assert.Equal(1, Singleton<CastleDefenseManager>.Instance.GetSword());
         Assert.Equal(new[] { true, false, false, false, false }, Object.FindObjectOfType<UI_GlobalMenu>().swordImageList.Select(i => i.activeSelf));   // the menu's sword icons
         Assert.Contains(Singleton<NetDataManager>.Instance.CastleDefense.unitArray, u => u != null && u.unitNo == 1 && u.slot == 1);
+        Assert.True(UIStandIn.Tap("HeroSlot_0"));   // the equipped knight's tooltip
+        Assert.EndsWith("\nLv.1", Object.FindObjectOfType<UI_Tooltip>().label.text);
+        Assert.True(UIStandIn.Tap("prefabSlot(Clone)#2"));   // the second weekly reward (DefWeeklyTotalData)
+        Assert.Equal(Singleton<GameDataManager>.Instance.DefWeeklyTotalDataHandler.GetDataList()[1].desc, Object.FindObjectOfType<UI_Tooltip>().label.text);
         Assert.True(UIStandIn.Tap("_EnterButton"));
         Assert.True(host.RunUntil(() => InStage("Stage_Defense_001", StageMode.CastleDefense)));
         Assert.True(Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_BEGIN_REQ));
