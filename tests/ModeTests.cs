@@ -83,7 +83,8 @@ public class ModeTests
 
     // C4: the barracks equip the knight (dragged onto the first hero slot) and closing sends the slots; the knight's info shows no level-up
     // buttons short of its level's exp until a mailed card of the held knight adds that exp (DefUnitLevelData); the level-up then checks stones
-    // (too few: message 124), then rubies, asks, and sends LEVEL_MAX_UP, which spends the exp; the league ranking shows.
+    // (too few: message 124), then rubies, asks, and sends LEVEL_MAX_UP, which spends the exp; the league ranking shows; the round's end
+    // (the stand-in's clock) keeps its record in the lobby and ranking until its reward, which pays its rank; the new round has no record.
     [Fact]
     public void CastleDefenseBarracksRankingAndLevelUp()
     {
@@ -168,24 +169,31 @@ public class ModeTests
         Assert.True(UIStandIn.Tap("ShopDefSword/OnClickClose"));   // closes the shops
         host.Frames(5);
         Assert.Null(Singleton<UIManager>.Instance.GetUI<UI_Shop>());
-        // The league closes: the lobby's castle-defense button shows the ranking with the reward.
-        lock (state) state.Player.cdNeedCal = true;
+        // The round ends with the player's 777 at wave 3 (rank 4, as its finish placed it): the lobby's data shows the ended round's record,
+        // the lobby's castle-defense button the ranking with the reward, which pays that rank; then the new round shows no record.
+        lock (state) { state.Player.cdRank = 4; state.Player.cdWave = 3; state.RoundStart = StandInServers.ServerClock.Now.AddSeconds(-state.RoundSecs); }
         int before = host.Server.Requests;
         Singleton<NetManager>.Instance.SendPacket(ePacketOpcode.CG_USER_GAME_DATA_CASTLE_DEFENSE_REQ, ePacketOpcode.GC_USER_GAME_DATA_CASTLE_DEFENSE_RES, new cCG_USER_GAME_DATA_CASTLE_DEFENSE_REQ());
         Assert.True(host.RunUntil(() => host.Server.Requests > before && Singleton<CastleDefenseManager>.Instance.leagueState == LeagueState.Close));
+        var cdInfo = Singleton<NetDataManager>.Instance.CastleDefense;
+        Assert.Equal((777L, 3, 4L), (cdInfo.score, cdInfo.wave, cdInfo.rank));
         host.Frames(10);
         Assert.True(UIStandIn.Tap("OnClickCastleDefenseEnter"));
         host.Frames(60);
+        Assert.Contains(Object.FindObjectsOfType<UICastleDefenseRankingSlot>(), x => x.labelName.text == "Hero1" && x.labelScore.text == "777" && x.labelRanking.text == "4");
         Assert.True(UIStandIn.Tap("objRewardButton"));
         Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_GET_REWARD_REQ) && Object.FindObjectOfType<UI_RewardPopup>() != null));
+        Assert.Equal((4L, 777L, 3, 5L), (cdInfo.calcRank, cdInfo.calcRankScore, cdInfo.calcWave, cdInfo.calcTotalUserCount));
         int league = Singleton<GameDataManager>.Instance.DefLeagueDataHandler.FindLeagueReward(1, 4);   // grade 1, rank 4: three other players scored more than 777
         Assert.True(league > 0);
         lock (state) Assert.Equal(990 + league, state.Player.ruby);
+        Assert.True(host.RunUntil(() => !cdInfo.needCal && (cdInfo.score, cdInfo.wave, cdInfo.rank) == (0L, 0, 0L)));
     }
 
     // C5: begin spends a sword (CG_CASTLE_DEFENSE_BEGIN_REQ) and loads the castle-defense stage; giving up
     // (pause exit, yes) ends it through StageManager's fail, which sends CG_CASTLE_DEFENSE_FINISH_REQ and
-    // opens the result; back in the lobby without swords, enter offers to buy them (message 100).
+    // opens the result, which places the player in the league; back in the lobby without swords, enter offers to buy them (message 100);
+    // bought, the next stage's meter marks the league member ahead in its wave, and passing that member's score opens the rank-up.
     [Fact]
     public void CastleDefenseBeginLoadsStageAndFinishOpensResult()
     {

@@ -901,9 +901,8 @@ namespace StandInServers
             h[11004] = r =>
             {
                 if (!P.cdNeedCal) return Err(1000); // CASTLE_DEFENSE_NEED_NOT_CALCULATE
-                var (score, wave, _) = Cd;   // the ended round's record
+                var (score, wave, rank) = Cd;   // the ended round's record and the rank the ranking showed (0: no play)
                 // The league's reward for the rank, as the client reads DefLeagueData: r1..r8 of the player's grade (past 8: r8).
-                long rank = score > 0 ? Rank(score) : 0;
                 if (rank > 0) P.ruby += DataTables.Int(State.Tables.Row("DefLeagueData", P.defGrade), "r" + Math.Min(rank, 8));
                 var res = new { rank, rankScore = score, totalUserCount = (long)Members().Length, wave, finalRuby = P.ruby, finalDefSword = P.defSword, remainingTimeForNextDefSwordInSecs = SwordLeft, bRewardMail = false };
                 if (P.cdEndedScore < 0) { P.cdScore = P.cdRank = 0; P.cdWave = 0; }   // due by the console: the next round starts from no record
