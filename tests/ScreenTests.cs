@@ -191,7 +191,7 @@ public class ScreenTests
     // D4: Friends: connecting Facebook fetches the friend list (CG_FACEBOOK_FRIEND_LIST_REQ) whose rows
     // show, a friend's news pops up, a gift goes out (CG_FACEBOOK_FRIEND_SEND_GIFT_REQ), an invite is
     // sent, the scroll shop asks a friend for scrolls (UI_RequestScroll); a stage cleared above the
-    // friends' scores ends in the rank-up window, whose share to them pays its ruby reward once.
+    // friends' scores ends in the rank-up window, whose share to them pays its ruby reward once; a second account has its own waits.
     [Fact]
     public void D4_FriendsGiftInviteScrollRequestNewsRankUp()
     {
@@ -200,6 +200,9 @@ public class ScreenTests
         using var host = Lobby("Social", out var state, given);
         lock (state) state.Player.ruby = 1000;
         Ok(host.RunUntil(() => UIStandIn.Tap("OnFriend")));
+        var texts = Singleton<GameDataManager>.Instance.textDataHandler;
+        Ok(host.RunUntil(() => Label("labelConnectSuggestion")?.text == texts.GetText(3050, texts.GetText(110))));   // not linked: connect to Facebook first
+        Assert.Equal(texts.GetText(3051, texts.GetText(110)), Object.FindObjectOfType<UI_Friend>().tabFbFriend.labelInviteSuggestion.text);   // shown with an empty list
         Ok(host.RunUntil(() => UIStandIn.Tap("buttonConnectFb")));
         Assert.DoesNotContain("tap buttonSend", Screen());   // the slot templates start hidden: no send button without a friend
         Ok(host.RunUntil(() => UIStandIn.Tap("OnClickYes")));
@@ -241,9 +244,20 @@ public class ScreenTests
         Ok(UIStandIn.Tap("OnClickOk"));
         var share = new cCG_FACEBOOK_FRIEND_SEND_PUSH_MESSAGE_AFTER_RANK_UP_REQ { targetFriendUserIdxList = new[] { 1001L } };
         Singleton<NetManager>.Instance.SendPacket(ePacketOpcode.CG_FACEBOOK_FRIEND_SEND_PUSH_MESSAGE_AFTER_RANK_UP_REQ, ePacketOpcode.GC_FACEBOOK_FRIEND_SEND_PUSH_MESSAGE_AFTER_RANK_UP_RES, share);
-        var texts = Singleton<GameDataManager>.Instance.textDataHandler;
         Ok(host.RunUntil(() => Label("uiMessageLabel")?.text == string.Format(texts.GetText(3050), "페이스북")));   // FRIEND_THE_FACEBOOK_FRIEND_DOESNT_EXIST names the network (text 110)
         Assert.Equal(ruby + reward, Singleton<PlayDataManager>.Instance.UserData.ruby);
+        // A second account (another device) keeps its own waits: it may send to and ask scrolls of the friends the first just did.
+        // Linked, it opens the friend view on the list, without the connect button.
+        host.Command("device new");
+        Ok(host.RunUntil(() => UIStandIn.Tap("TouchToStart")) && host.RunUntil(() => UIStandIn.Type("inputAccount", "Second")));
+        Ok(host.RunUntil(() => UIStandIn.Tap("buttonCreate")) && host.RunUntil(() => UIStandIn.Tap("buttonNicknameConfirm")) && host.RunUntil(LoginTests.InLobby));
+        ConnectFacebook(host);
+        Assert.All(Singleton<NetDataManager>.Instance.Friend.facebookFriendListRes.facebookFriendInfoList, f => Assert.Equal((0, 0), (f.remainingSecsForSendingGift, f.remainingSecsForRequestingScroll)));
+        Ok(host.RunUntil(() => Object.FindObjectOfType<UI_Friend>() == null) && host.RunUntil(() => UIStandIn.Tap("OnFriend")));   // the closed view gone, it opens again
+        Ok(host.RunUntil(() => Screen().Contains("label labelFriendName: StandInFriend1")));
+        Assert.DoesNotContain("tap buttonConnectFb", Screen());
+        Ok(UIStandIn.Tap("buttonSend") && host.RunUntil(() => Screen().Contains("label labelRemainTime: 24시간")));
+        lock (host.Server.Received) Assert.Equal(2, host.Server.Received.Count(r => r.opcode == (int)ePacketOpcode.CG_FACEBOOK_FRIEND_SEND_GIFT_REQ && r.json.Contains("\"friendUserIdx\":1002")));   // both accounts to StandInFriend2
     }
 
     static void ConnectFacebook(GameHost host)
@@ -267,6 +281,7 @@ public class ScreenTests
         using var host = LobbyTests.Relogin(first, state);   // quit; the next start on the same save is still signed in to Facebook
         Ok(host.RunUntil(() => UIStandIn.Tap("OnRanking")));
         Ok(host.RunUntil(() => Screen().Contains("label labelRanking: 3")));
+        Assert.False(Object.FindObjectOfType<UI_FriendRanking>().tabScenFriendProgressRanking.gameObject.activeSelf);   // it opens on the achievement ranking
         string screen = Screen();
         Assert.Single(screen.Split('\n'), l => l.Contains("label labelFriendName: StandInFriend1"));   // each friend once
         Assert.Contains("label labelFriendName: Ranker", screen);

@@ -248,7 +248,7 @@ namespace StandInServers
         {
             userIdx = o.userIdx, nickname = o.playerName, profilePicture = State.PortraitBaseUrl + o.userIdx + ".png", userPortraitGuid = o.userPortraitGuid,
             lastStageOrderNumber = o.stages.Count, totalClearingResultMark = Marks(o),
-            remainingSecsForSendingGift = GiftWait(o.giftSentAt), remainingSecsForRequestingScroll = GiftWait(o.scrollRequestedAt),
+            remainingSecsForSendingGift = GiftWait(P.giftSentAt.GetValueOrDefault(o.userIdx)), remainingSecsForRequestingScroll = GiftWait(P.scrollRequestedAt.GetValueOrDefault(o.userIdx)),
             totalHighestScore = o.stages.Sum(s => s.highestScore),
             unlockedStageInfoList = o.stages.Select(s => new { s.stageGuid, s.highestScore }).ToArray(),
             socialNotice = new { noticeType = o.noticeType, noticeValue = o.noticeValue, noticeValue2 = o.noticeValue2 },
@@ -256,7 +256,7 @@ namespace StandInServers
         // A stand-in friend's stars: each stage's clearing type as its score earns it by StageData's bounds (clear, hero, legend score).
         int Marks(OtherUser o) => o.stages.Sum(s => new[] { "sce_clear_score", "sce_hero_score", "sce_legend_score" }
             .Count(c => DataTables.Int(State.Tables.Row("StageData", s.stageGuid), c) is int b && b > 0 && s.highestScore >= b));
-        object GameFriend(OtherUser o) => new { userIdx = o.userIdx, playerName = o.playerName, portraitGuid = o.userPortraitGuid, totalClearingResultMark = Marks(o), remainingSecsForSendingGift = GiftWait(o.giftSentAt) };
+        object GameFriend(OtherUser o) => new { userIdx = o.userIdx, playerName = o.playerName, portraitGuid = o.userPortraitGuid, totalClearingResultMark = Marks(o), remainingSecsForSendingGift = GiftWait(P.giftSentAt.GetValueOrDefault(o.userIdx)) };
         // The week's castle-defense map (DefRotationMapData) and the score-challenge stage (StageData's Bonus row).
         int CdStage() => DataTables.Int(State.Tables.Row("DefRotationMapData", 1), "stageid");
         int StoneGuid() => State.ItemOfType("TranscendentalStone");
@@ -452,7 +452,7 @@ namespace StandInServers
                 if (F("bClearAchievementAll")) P.achievements.Clear();
                 if (F("bSetAchievementAll")) foreach (var a in P.achievements) a.bDone = true;
                 if (F("bFriendReset")) foreach (var o in State.Others) o.gameFriend = o.requester = o.requested = false;
-                if (F("bResetMailGiftTime")) foreach (var o in State.Others) o.giftSentAt = o.scrollRequestedAt = DateTime.MinValue;
+                if (F("bResetMailGiftTime")) { P.giftSentAt.Clear(); P.scrollRequestedAt.Clear(); }
                 // Every castle-defense unit's card (DefItemBox) that many times; castle defense's reward due; the records of the rankings
                 // cleared; the gacha's free ticket there again; those players the Facebook friends.
                 if (V("defUnitAllCount") > 0) foreach (var row in State.Tables.Rows("ItemData").Where(x => DataTables.Str(x, "type") == "DefItemBox")) State.Grant(DataTables.Int(row, "id"), (int)V("defUnitAllCount"), null);
@@ -640,15 +640,15 @@ namespace StandInServers
                 long f = r.L("friendUserIdx");
                 var o = State.Others.FirstOrDefault(x => x.userIdx == f && (x.gameFriend || x.facebookFriend));
                 if (o == null) return Err(603);
-                if (GiftWait(o.giftSentAt) > 0) return Err(601);
-                o.giftSentAt = ServerClock.Now;
+                if (GiftWait(P.giftSentAt.GetValueOrDefault(f)) > 0) return Err(601);
+                P.giftSentAt[f] = ServerClock.Now;
                 return new { friendUserIdx = f };
             };
             h[10034] = r =>
             {
                 long f = r.L("friendUserIdx");
                 var o = State.Others.FirstOrDefault(x => x.userIdx == f);
-                if (o != null) { if (GiftWait(o.scrollRequestedAt) > 0) return Err(602); o.scrollRequestedAt = ServerClock.Now; }
+                if (o != null) { if (GiftWait(P.scrollRequestedAt.GetValueOrDefault(f)) > 0) return Err(602); P.scrollRequestedAt[f] = ServerClock.Now; }
                 return new { friendUserIdx = f };
             };
             h[10036] = r =>

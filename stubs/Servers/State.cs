@@ -38,7 +38,6 @@ namespace StandInServers
         public long userIdx; public string playerName; public int userPortraitGuid;
         public bool facebookFriend, gameFriend, requester, requested;
         public List<UnlockedStage> stages = new List<UnlockedStage>();
-        public DateTime giftSentAt = DateTime.MinValue, scrollRequestedAt = DateTime.MinValue;
         public int noticeType; public long noticeValue, noticeValue2;   // the friend's news (SocialNewsData id), 0 = none
         public long cdScore; public int cdWave;   // the best castle-defense score and wave of the round (the player's league)
     }
@@ -68,6 +67,7 @@ namespace StandInServers
         public int bonusSoldierCalls;   // the reinforcements bought since the stage began
         public sbyte extendItemSlotCount;
         public List<int> scenarioBookRewardGuidList = new List<int>();
+        public Dictionary<long, DateTime> giftSentAt = new Dictionary<long, DateTime>(), scrollRequestedAt = new Dictionary<long, DateTime>();   // by friend: when this account last sent a gift, asked for scrolls
         public List<long> rankUpVictims = new List<long>();   // the Facebook friends the last stage finish passed, until their share is paid
         // castle defense
         public List<CastleDefenseUnit> units = new List<CastleDefenseUnit>();
