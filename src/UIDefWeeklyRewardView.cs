@@ -26,15 +26,6 @@ public class UIDefWeeklyRewardView : MonoBehaviour
 	private float _location = 0f;
 	private Coroutine _moveCoroutine;
 
-	// The castle-defense lobby lists the rewards without a rate; an owner that sets one (the result) has made the slots by then.
-	void Start()
-	{
-		if (_slotList.Count == 0)
-		{
-			InitLocation(_location);
-		}
-	}
-
 	public void InitLocation(float rate)
 	{
 		if (null != _moveCoroutine)

@@ -212,6 +212,8 @@ public class UI_CastleDefenseLobby : UIBase
 	
 	void initializeRewardProgressBar()
 	{
+		CastleDefenseInfo info = Singleton<NetDataManager>.Instance.CastleDefense;
+		weeklyRewardView.InitLocation((float)info.weekTotalScore / info.weekTotalBaseScore);
 	}
 
 	void initializeButton()

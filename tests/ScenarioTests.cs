@@ -86,7 +86,7 @@ public class ScenarioTests
         // The star chests: the theme's three show, its unused fourth slot hidden whole; the first (6 stars) is claimed as order 1, 500 gold.
         Assert.Equal(new[] { 1, 2, 3 }, Object.FindObjectsOfType<UIBookRewardGroupData>().Select(r => r.dataId).OrderBy(i => i));
         int gold = player.ItemCount(1);
-        Assert.True(UIStandIn.Tap("buttonItem#1"));
+        Assert.True(UIStandIn.Tap("buttonItem"));
         Assert.True(host.RunUntil(() => player.scenarioBookRewardGuidList.SequenceEqual(new[] { 1 }) && player.ItemCount(1) == gold + 500 && View<UI_RewardPopup>() != null));
         Assert.True(UIStandIn.Tap("OnScenarioRanking"));
         Assert.True(host.RunUntil(() => View<UI_ScenarioRanking>()?.GetComponentsInChildren<UILabel>().Any(l => l.text == "StandInFriend1") == true));

@@ -211,7 +211,7 @@ public class ScreenTests
         Ok(host.RunUntil(() => Label("labelRubyCount")?.text == "1,010"));   // the link's reward, GameConstant's FacebookLinkingRewardRuby
         Ok(host.RunUntil(() => Label("_news")?.text == Singleton<GameDataManager>.Instance.textDataHandler.GetText(99601, 3, 0)));
         Ok(UIStandIn.Tap("OnClickClose") && UIStandIn.Tap("buttonSend"));
-        Ok(host.RunUntil(() => Sent(host, ePacketOpcode.CG_FACEBOOK_FRIEND_SEND_GIFT_REQ) && Label("labelRemainTime") != null));
+        Ok(host.RunUntil(() => Sent(host, ePacketOpcode.CG_FACEBOOK_FRIEND_SEND_GIFT_REQ) && Screen().Contains("label labelRemainTime: 24시간")));
         Ok(UIStandIn.Tap("buttonInviteFriends"));
         Ok(host.RunUntil(() => Facebook.Unity.FB.AppRequests.Count > 0));
         Ok(UIStandIn.Tap("OnClose") && UIStandIn.Tap("OnShop"));

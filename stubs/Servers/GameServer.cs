@@ -820,7 +820,7 @@ namespace StandInServers
                     s.bestClearingTypeEver = Math.Max(s.bestClearingTypeEver, clearing);
                     s.highestScore = Math.Max(s.highestScore, score);
                     s.losingStreak = 0;
-                    if (P.Stage(s.stageGuid + 1) == null) { P.stages.Add(new UnlockedStage { stageGuid = s.stageGuid + 1 }); unlocked = s.stageGuid + 1; }
+                    if (P.Stage(s.stageGuid + 1) == null && State.Tables.Row("StageData", s.stageGuid + 1) != null) { P.stages.Add(new UnlockedStage { stageGuid = s.stageGuid + 1 }); unlocked = s.stageGuid + 1; }
                 }
                 else s.losingStreak++;
                 // The item bar's counts in IngameItemType's order (rage, bomb, lightning): what the stage used is spent.
