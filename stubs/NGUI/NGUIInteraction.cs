@@ -29,11 +29,7 @@ public class UICamera : MonoBehaviour
 	// One touch on go, as NGUI delivers it: OnPress(true), OnPress(false), OnClick. False when go would not take it.
 	internal static bool Touch(GameObject go)
 	{
-		if (go == null || !go.activeInHierarchy) return false;
-		Collider col = go.GetComponent<Collider>();
-		if (col != null && !col.enabled) return false;
-		UIButton button = go.GetComponent<UIButton>();
-		if (button != null && !button.isEnabled) return false;
+		if (!TakesTouch(go)) return false;
 
 		At(go);
 		currentScheme = ControlScheme.Touch;
@@ -47,6 +43,16 @@ public class UICamera : MonoBehaviour
 		Guard(() => Notify(go, "OnClick", null));
 		hoveredObject = null;
 		return true;
+	}
+
+	// Whether go would take a touch: active, its collider and button (if any) enabled.
+	internal static bool TakesTouch(GameObject go)
+	{
+		if (go == null || !go.activeInHierarchy) return false;
+		Collider col = go.GetComponent<Collider>();
+		if (col != null && !col.enabled) return false;
+		UIButton button = go.GetComponent<UIButton>();
+		return button == null || button.isEnabled;
 	}
 
 	// A finger held on go (pressed) or lifted from it, as NGUI delivers it: OnPress(true/false).

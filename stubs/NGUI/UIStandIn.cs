@@ -9,7 +9,7 @@ public static class UIStandIn
 	// Clicks the active object named name (one that is enabled first, or found by path "A/B") as UICamera would: OnPress, OnClick, UIButton/UIEventListener delegates.
 	public static bool Tap(string name)
 	{
-		GameObject go = Find(name, g => TakesClick(g) && !(g.GetComponent<Collider>() is Collider c && !c.enabled) && !(g.GetComponent<UIButton>() is UIButton b && !b.isEnabled));
+		GameObject go = Find(name, g => TakesClick(g) && UICamera.TakesTouch(g));
 		return go != null && UICamera.Touch(go);
 	}
 
