@@ -163,7 +163,8 @@ public class StageTests
     // C3, D5: stage 3's first clear opens its hero (StageData newheroopen 201): the finish answer's gainedUnitList brings the
     // knight into the castle-defense units. Its total score passes Facebook friend StandInFriend1 (1200) but not
     // StandInFriend2 (0, below the old total): newRank 1 and the friends sorted by total, which the friend ranking and
-    // the rank-up view take.
+    // the rank-up view take. C3, C2: the victory's play-next then enters stage 4, which clears and unlocks stage 5; back
+    // in the stage select its landing stars drop stage 4's castle-defense item, showing the item's icon.
     [Fact]
     public void FirstClearOfStage3ListsItsHeroAndPassedFriendsRank()
     {
@@ -196,6 +197,15 @@ public class StageTests
         Call("StartPlay", host);
         Clear(host);
         Assert.Equal(5, NetDataManager.Instance.Scenario.scenarioFinishStageRes.newlyUnlockedStageGuid);
+        // C2: back in the stage select, with castle defense open each star landing on the book drops stage 4's item
+        // (StageData stardefitem 4), whose sprite shows the item's icon.
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnOk")));   // "Score challenge is open!"
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnGotoLobby")));
+        Assert.True(host.RunUntil(() => View<UI_ScenarioLobby>()?.labelBookStarCount.text == "6 / 18"));
+        host.Frame();   // the last drop's Start
+        var drops = Object.FindObjectsOfType<UI_DropItem>();
+        Assert.NotEmpty(drops);
+        Assert.All(drops, d => Assert.Equal(GameDataManager.Instance.itemDataHandler.GetData(4).icon, d.GetComponentInChildren<UISprite>().spriteName));
     }
 
     // C3: from a developer's start (its account an admin, so the stage's develop panel stays), the panel's TestClearGame
