@@ -101,6 +101,14 @@ public class UI_CastleDefenseLobby : UIBase
 		}
 	}
 
+	public override void Awake()
+	{
+		base.Awake();
+		// Subscribed once per instance, like the other touch views; left in OnDestroy.
+		touchGesture.event_DragEnd += OnDragEnd;
+		touchGesture.event_Click += OnClick;
+	}
+
 	private void OnEnable()
 	{
 		this.Initialize();
@@ -465,6 +473,8 @@ public class UI_CastleDefenseLobby : UIBase
 	{
 		base.OnDestroy();
 		subEventListener();
+		touchGesture.event_DragEnd -= OnDragEnd;
+		touchGesture.event_Click -= OnClick;
 	}
 
 	void addEventListener()

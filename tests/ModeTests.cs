@@ -136,6 +136,7 @@ public class ModeTests
         Assert.True(host.RunUntil(() => growth.labelUnitLevel.text == "2" && growth.labelExp.text.StartsWith("200/")));
         Assert.False(growth.objectNew.activeSelf || growth.objCloseButton.activeSelf);   // a held unit's card: no new mark; no close while it plays
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnNotify_LevelUpStone")));
+        Assert.Equal((Color.red, Color.white), (growth.labelLevelUpStone.label.color, growth.labelLevelUpRuby.label.color));   // stones short, rubies enough
         Assert.Equal(Message(124), ShownMessage());
         Assert.True(UIStandIn.Tap("OnClickOk"));
         Mail(ItemDataHandler.levelUpStoneGuid, 10);   // level 3's stones
@@ -179,7 +180,7 @@ public class ModeTests
         Assert.True(UIStandIn.Tap("ShopDefSword/OnClickClose"));   // closes the shops
         host.Frames(5);
         Assert.Null(Singleton<UIManager>.Instance.GetUI<UI_Shop>());
-        // The round ends with the player's 777 at wave 3 (rank 4, as its finish placed it): the lobby's data shows the ended round's record,
+        // The round ends with the player's 777 at wave 3 (the test sets rank 4, the rank that a finish of 777 would place): the lobby's data shows the ended round's record,
         // the lobby's castle-defense button the ranking with the reward, which pays that rank; then the new round shows no record.
         lock (state) { state.Player.cdRank = 4; state.Player.cdWave = 3; state.RoundStart = StandInServers.ServerClock.Now.AddSeconds(-state.RoundSecs); }
         int before = host.Server.Requests;
@@ -200,9 +201,10 @@ public class ModeTests
         Assert.True(host.RunUntil(() => !cdInfo.needCal && (cdInfo.score, cdInfo.wave, cdInfo.rank) == (0L, 0, 0L)));
     }
 
-    // C5: begin spends a sword (CG_CASTLE_DEFENSE_BEGIN_REQ) and loads the castle-defense stage; giving up
+    // C5: the lobby's taps on a hero slot and a weekly reward show their tooltips, and a short drag on the lobby hides the tooltip and
+    // the panels (a second shows the panels); begin spends a sword (CG_CASTLE_DEFENSE_BEGIN_REQ) and loads the castle-defense stage; giving up
     // (pause exit, yes) ends it through StageManager's fail, which sends CG_CASTLE_DEFENSE_FINISH_REQ and
-    // opens the result, which places the player in the league; back in the lobby without swords, enter offers to buy them (message 100);
+    // opens the result, which places the player in the league (its weekly reward's tooltip closes by the background); back in the lobby without swords, enter offers to buy them (message 100);
     // bought, the next stage's meter marks the league member ahead in its wave, and passing that member's score opens the rank-up.
     [Fact]
     public void CastleDefenseBeginLoadsStageAndFinishOpensResult()
@@ -217,6 +219,12 @@ public class ModeTests
         Assert.EndsWith("\nLv.1", Object.FindObjectOfType<UI_Tooltip>().label.text);
         Assert.True(UIStandIn.Tap("prefabSlot(Clone)#2"));   // the second weekly reward (DefWeeklyTotalData)
         Assert.Equal(Singleton<GameDataManager>.Instance.DefWeeklyTotalDataHandler.GetDataList()[1].desc, Object.FindObjectOfType<UI_Tooltip>().label.text);
+        // A short drag on the lobby (its touch gesture's drag end) hides the tooltip and the panels; a second shows the panels again.
+        var lobby = Object.FindObjectOfType<UI_CastleDefenseLobby>();
+        Assert.True(UIStandIn.Drag("HeroSlot_0", "HeroSlot_1", host.Frame));
+        Assert.True(!lobby._Tooltip.active && lobby._playHideLobby);
+        Assert.True(UIStandIn.Drag("HeroSlot_0", "HeroSlot_1", host.Frame));
+        Assert.False(lobby._playHideLobby);
         Assert.True(UIStandIn.Tap("_EnterButton"));
         Assert.True(host.RunUntil(() => InStage("Stage_Defense_001", StageMode.CastleDefense)));
         Assert.True(Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_BEGIN_REQ));
@@ -256,6 +264,9 @@ public class ModeTests
         // The result lists the wave's stone and, once the weekly gauge crosses the first step, the step's stone and sword.
         Assert.True(host.RunUntil(() => Object.FindObjectsOfType<UIRewardItemSlot>().Count(s => s.data != null) == 3, 300));
         Assert.Equal(new[] { 4, 5, 5 }, Object.FindObjectsOfType<UIRewardItemSlot>().Where(s => s.data != null).Select(s => s.data.itemData.id).OrderBy(i => i));
+        var result = Object.FindObjectOfType<UI_CastleDefenseResult>();   // a weekly reward's tooltip, closed by the background
+        Assert.True(UIStandIn.Tap("prefabSlot(Clone)") && result.tooltip.active);
+        Assert.True(UIStandIn.Tap("OnEndITooltip") && !result.tooltip.active);
         lock (state) state.Player.defSword = 0;   // the step's sword spent
         Assert.True(UIStandIn.Tap("OnOk"));
         Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.CastleDefenseLobby)));
