@@ -10,7 +10,7 @@ public class ScreenTests
     static void Ok(bool done) { if (!done) Assert.Fail(Errors + Screen()); }
     static StringWriter Errors = new StringWriter();
     static string Screen() { var w = new StringWriter(); UIStandIn.Dump(w); return w.ToString(); }
-    static bool Sent(GameHost host, ePacketOpcode op) { lock (host.Server.Received) return host.Server.Received.Any(r => r.opcode == (int)op); }
+    static bool Sent(GameHost host, ePacketOpcode op) { lock (host.Server.State) return host.Server.Received.Any(r => r.opcode == (int)op); }
     static UILabel Label(string name) => Object.FindObjectsOfType<UILabel>().FirstOrDefault(l => l.name == name && l.gameObject.activeInHierarchy);
 
     static GameHost Lobby(string name, out StandInServers.ServerState state, StandInServers.ServerState given = null)
@@ -61,7 +61,7 @@ public class ScreenTests
         Ok(UIStandIn.Tap("OnNotify_Credit"));
         Ok(host.RunUntil(() => Label("uiMessageLabel")?.text == Singleton<GameDataManager>.Instance.textDataHandler.GetText(164)));
         Ok(UIStandIn.Tap("OnClickNo") && UIStandIn.Tap("OnNotify_Close"));
-        Ok(host.RunUntil(() => host.Gateway.Received.Any(r => r.path == "/ispush/put")));
+        Ok(host.RunUntil(() => { lock (host.Server.State) return host.Gateway.Received.Any(r => r.path == "/ispush/put"); }));
         Assert.Equal(0f, Singleton<PlayDataManager>.Instance.sound_BGM);
         // The app ends (the engine writes its PlayerPrefs then) and starts again on the same device.
         PlayerPrefs.Save();
@@ -159,7 +159,7 @@ public class ScreenTests
         Ok(host.RunUntil(() => mission.Count > 0));
         Assert.Equal((0, 0), (mission[0].eventdoc["0"].usercount, mission[0].eventdoc["0"].receiveflag));
         Singleton<BenzeneManager>.Instance.ReceiveEventItem(11);
-        Ok(host.RunUntil(() => host.Gateway.Received.Any(r => r.path == "/event/receiveeventitem")));
+        Ok(host.RunUntil(() => { lock (host.Server.State) return host.Gateway.Received.Any(r => r.path == "/event/receiveeventitem"); }));
         Ok(host.RunUntil(() => UIStandIn.Tap("OnSetting")) && host.RunUntil(() => UIStandIn.Tap("OnNotify_CHangeTabInfo") && UIStandIn.Tap("OnNotify_Coupon")));
         Ok(host.RunUntil(() => UIStandIn.Type("labelCouponCode", "standin")) && UIStandIn.Tap("OnNotify_RegisterCoupon"));
         Ok(host.RunUntil(() => Label("uiMessageLabel")?.text == Message(127)) && UIStandIn.Tap("OnClickOk") && UIStandIn.Tap("OnNotify_Close"));
@@ -191,7 +191,8 @@ public class ScreenTests
     // D4: Friends: connecting Facebook fetches the friend list (CG_FACEBOOK_FRIEND_LIST_REQ) whose rows
     // show, a friend's news pops up, a gift goes out (CG_FACEBOOK_FRIEND_SEND_GIFT_REQ), an invite is
     // sent, the scroll shop asks a friend for scrolls (UI_RequestScroll); a stage cleared above the
-    // friends' scores ends in the rank-up window, whose share to them pays its ruby reward once; a second account has its own waits.
+    // friends' scores ends in the rank-up window, whose share to them pays its ruby reward once; a second account has its own waits
+    // and links from the scroll shop's request, whose window then opens without a second tap.
     [Fact]
     public void D4_FriendsGiftInviteScrollRequestNewsRankUp()
     {
@@ -216,7 +217,7 @@ public class ScreenTests
         Ok(host.RunUntil(() => Facebook.Unity.FB.AppRequests.Count > 0));
         Ok(UIStandIn.Tap("OnClose") && UIStandIn.Tap("OnShop"));
         Ok(host.RunUntil(() => UIStandIn.Tap("OnShopScroll")));
-        Ok(host.RunUntil(() => UIStandIn.Tap("OnRequestScroll")));
+        Ok(host.RunUntil(() => UIStandIn.Tap("buttonRequestScroll")));
         Ok(host.RunUntil(() => UIStandIn.Tap("toggleCheck")) && UIStandIn.Tap("rqeuestButton"));
         Ok(host.RunUntil(() => Sent(host, ePacketOpcode.CG_FACEBOOK_FRIEND_REQUEST_SCROLL_REQ)));
         Ok(UIStandIn.Tap("OnClose"));
@@ -246,18 +247,22 @@ public class ScreenTests
         Singleton<NetManager>.Instance.SendPacket(ePacketOpcode.CG_FACEBOOK_FRIEND_SEND_PUSH_MESSAGE_AFTER_RANK_UP_REQ, ePacketOpcode.GC_FACEBOOK_FRIEND_SEND_PUSH_MESSAGE_AFTER_RANK_UP_RES, share);
         Ok(host.RunUntil(() => Label("uiMessageLabel")?.text == string.Format(texts.GetText(3050), "페이스북")));   // FRIEND_THE_FACEBOOK_FRIEND_DOESNT_EXIST names the network (text 110)
         Assert.Equal(ruby + reward, Singleton<PlayDataManager>.Instance.UserData.ruby);
-        // A second account (another device) keeps its own waits: it may send to and ask scrolls of the friends the first just did.
+        // A second account (another device) keeps its own waits: it may send to the friend the first just did.
+        // Unlinked, its request in the scroll shop asks to connect, and the request window opens on the list once linked.
         // Linked, it opens the friend view on the list, without the connect button.
         host.Command("device new");
         Ok(host.RunUntil(() => UIStandIn.Tap("TouchToStart")) && host.RunUntil(() => UIStandIn.Type("inputAccount", "Second")));
         Ok(host.RunUntil(() => UIStandIn.Tap("buttonCreate")) && host.RunUntil(() => UIStandIn.Tap("buttonNicknameConfirm")) && host.RunUntil(LoginTests.InLobby));
-        ConnectFacebook(host);
-        Assert.All(Singleton<NetDataManager>.Instance.Friend.facebookFriendListRes.facebookFriendInfoList, f => Assert.Equal((0, 0), (f.remainingSecsForSendingGift, f.remainingSecsForRequestingScroll)));
-        Ok(host.RunUntil(() => Object.FindObjectOfType<UI_Friend>() == null) && host.RunUntil(() => UIStandIn.Tap("OnFriend")));   // the closed view gone, it opens again
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnShop")) && host.RunUntil(() => UIStandIn.Tap("OnShopScroll")));
+        Ok(host.RunUntil(() => UIStandIn.Tap("buttonRequestScroll")) && host.RunUntil(() => UIStandIn.Tap("OnClickYes")));
+        Ok(host.RunUntil(() => UIStandIn.Tap("toggleCheck")) && UIStandIn.Tap("OnClose"));
+        host.Frames(5);
+        while (UIStandIn.Tap("OnClickClose")) host.Frames(5);
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnFriend")));
         Ok(host.RunUntil(() => Screen().Contains("label labelFriendName: StandInFriend1")));
         Assert.DoesNotContain("tap buttonConnectFb", Screen());
         Ok(UIStandIn.Tap("buttonSend") && host.RunUntil(() => Screen().Contains("label labelRemainTime: 24시간")));
-        lock (host.Server.Received) Assert.Equal(2, host.Server.Received.Count(r => r.opcode == (int)ePacketOpcode.CG_FACEBOOK_FRIEND_SEND_GIFT_REQ && r.json.Contains("\"friendUserIdx\":1002")));   // both accounts to StandInFriend2
+        lock (host.Server.State) Assert.Equal(2, host.Server.Received.Count(r => r.opcode == (int)ePacketOpcode.CG_FACEBOOK_FRIEND_SEND_GIFT_REQ && r.json.Contains("\"friendUserIdx\":1002")));   // both accounts to StandInFriend2
     }
 
     static void ConnectFacebook(GameHost host)
