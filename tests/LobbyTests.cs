@@ -196,7 +196,7 @@ public class LobbyTests
             // The first premium prize is a hero card: the reply's gainedUnitList brings the castle-defense hero.
             result.DestroySelf();
             Assert.True(host.RunUntil(() => UIStandIn.Tap("gachaButton_Premium/button")));
-            Assert.True(host.RunUntil(() => !gacha.lockGacha && host.Server.Received.Count(r => r.opcode == (int)ePacketOpcode.CG_GACHA_PURCHASE_REQ) == 2, 1200));
+            Assert.True(host.RunUntil(() => { lock (host.Server.State) return !gacha.lockGacha && host.Server.Received.Count(r => r.opcode == (int)ePacketOpcode.CG_GACHA_PURCHASE_REQ) == 2; }, 1200));
             Assert.True(host.RunUntil(() => Singleton<NetDataManager>.Instance.CastleDefense.unitArray.Any(u => u != null && u.unitNo == 1 && u.unitType == (int)DefUnitType.Hero)));
             // Its growth view plays the card's GetStart clip, whose event shows the new mark ("NEW") and starts the gain; then it closes.
             var growth = Singleton<UIManager>.Instance.GetUI<UI_CastleDefenseUnitGrowth>("CastleDefenseUnitGrowth");
@@ -205,7 +205,7 @@ public class LobbyTests
             // A draw on a currency row (GachaData row 7, 20 rubies) names its prize, which the result view shows.
             lock (state) state.Random = new System.Random(4);   // 8159 of the premium rows' 10000: row 7
             Assert.True(host.RunUntil(() => UIStandIn.Tap("gachaButton_Premium/button")));
-            Assert.True(host.RunUntil(() => !gacha.lockGacha && host.Server.Received.Count(r => r.opcode == (int)ePacketOpcode.CG_GACHA_PURCHASE_REQ) == 3, 1200));
+            Assert.True(host.RunUntil(() => { lock (host.Server.State) return !gacha.lockGacha && host.Server.Received.Count(r => r.opcode == (int)ePacketOpcode.CG_GACHA_PURCHASE_REQ) == 3; }, 1200));
             Assert.Equal("20", Label(Singleton<UIManager>.Instance.GetUI<UI_CommonReceiveItem>("CommonReceiveItem"), "labelCount"));
             // A reset (the shop's reset request; its animation is the view's) is charged the reset ticket's store price (20 of
             // the 960 left) and starts the counts again; short of it, it is refused.

@@ -11,7 +11,8 @@ public class ScenarioTests
     // A touch on this very object (list rows share their names), delivered as the NGUI touch stand-in does.
     static bool Tap(GameObject go) => (bool)typeof(UICamera).GetMethod("Touch", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { go });
     static T View<T>() where T : Component => Object.FindObjectsOfType<T>().FirstOrDefault(v => v.gameObject.activeInHierarchy);
-    static bool Sent(GameHost host, int op) => host.Server.Received.Any(r => r.Item1 == op);
+    static bool Sent(GameHost host, int op) { lock (host.Server.State) return host.Server.Received.Any(r => r.Item1 == op); }
+    static int Count(GameHost host, int op) { lock (host.Server.State) return host.Server.Received.Count(r => r.Item1 == op); }
     static string Text(int id) => GameDataManager.Instance.textDataHandler.GetText(id);
 
     // Lobby → scenario lobby (its tutorial box closed) → the pin of the stage → UI_StageEnter.
@@ -30,12 +31,12 @@ public class ScenarioTests
     // Zoom_01 clip sends its end event).
     static void BeginStage(GameHost host, string scene)
     {
-        int begun = host.Server.Received.Count(r => r.Item1 == 10500);
+        int begun = Count(host, 10500);
         string loaded = null;
         System.Action<string> onLoaded = n => loaded = n;
         UnityEngine.StandIn.EngineLoop.SceneLoaded += onLoaded;
         Assert.True(UIStandIn.Tap("OnEnterStage"));
-        Assert.True(host.RunUntil(() => host.Server.Received.Count(r => r.Item1 == 10500) > begun && View<UI_StageEnter>() == null));
+        Assert.True(host.RunUntil(() => Count(host, 10500) > begun && View<UI_StageEnter>() == null));
         Assert.True(host.RunUntil(() => loaded == scene && GameFramework.Instance.GetGameModeType() == GameModeType.Stage));
         UnityEngine.StandIn.EngineLoop.SceneLoaded -= onLoaded;
     }
@@ -59,7 +60,7 @@ public class ScenarioTests
         Assert.DoesNotContain("[view] TutorialBox", output);
     }
 
-    // C2: scenario lobby views (star chest, ranking), a stage pin opens UI_StageEnter with its items and friend
+    // C2: scenario lobby views (book shelf swipes, star chest, ranking), a stage pin opens UI_StageEnter with its items and friend
     // ranking; with no scroll it offers the heart store; after buying, the stage begins and its scene loads.
     [Fact]
     public void ScenarioLobbyStageEnterRefusesWithoutScrollThenBeginsStage()
@@ -68,6 +69,7 @@ public class ScenarioTests
         {
             p.scroll = 0; p.stages[0].bestClearingTypeEver = 3;
             p.stages.Add(new StandInServers.UnlockedStage { stageGuid = 2, bestClearingTypeEver = 3 });
+            for (int g = 3; g <= 8; g++) p.stages.Add(new StandInServers.UnlockedStage { stageGuid = g, bestClearingTypeEver = g < 8 ? 1 : 0 });
         });
         var player = host.Server.State.Player;
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickScenarioEnter")));
@@ -83,6 +85,14 @@ public class ScenarioTests
         Assert.True(UIStandIn.Tap("OnClose"));
         Assert.True(host.RunUntil(() => View<UI_ScenarioPlayer>() == null));
 
+        // Stage 7 cleared shows book 2; a right swipe turns back to book 1, a left one to book 2 again.
+        var lobby = View<UI_ScenarioLobby>();
+        Assert.Equal("2", lobby.labelBookNumber.text);
+        foreach (var (dir, book, stage) in new[] { ("right", "1", 1), ("left", "2", 7), ("right", "1", 1) })
+        {
+            Assert.True(UIStandIn.Drag("SelectStageObjects", dir, host.Frame));
+            Assert.True(host.RunUntil(() => lobby.labelBookNumber.text == book && Object.FindObjectsOfType<UI_MapSpot>().Any(s => s.StageID == stage)));
+        }
         // The star chests: the theme's three show, its unused fourth slot hidden whole; the first (6 stars) is claimed as order 1, 500 gold.
         Assert.Equal(new[] { 1, 2, 3 }, Object.FindObjectsOfType<UIBookRewardGroupData>().Select(r => r.dataId).OrderBy(i => i));
         int gold = player.ItemCount(1);
@@ -167,8 +177,10 @@ public class ScenarioTests
     static bool InScenarioLobby() => Application.loadedLevelName == "LobbyScene" && GameFramework.Instance.GetGameModeType() == GameModeType.ScenarioLobby
         && Object.FindObjectOfType<UI_GlobalMenu>() != null;
 
-    static int LastClearingType(GameHost host) =>
-        System.Text.Json.JsonDocument.Parse(host.Server.Received.Last(r => r.Item1 == 10510).Item2).RootElement.GetProperty("clearingType").GetInt32();
+    static int LastClearingType(GameHost host)
+    {
+        lock (host.Server.State) return System.Text.Json.JsonDocument.Parse(host.Server.Received.Last(r => r.Item1 == 10510).Item2).RootElement.GetProperty("clearingType").GetInt32();
+    }
 
     // C3: the stand-in Stage_001 scene holds the Stage and launcher objects. The power gauge sets the launch
     // power, OnStop/OnFire toggle launching, an item slot spends the item on the stage's

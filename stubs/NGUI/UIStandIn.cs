@@ -15,11 +15,13 @@ public static class UIStandIn
 
 	// Drags the active object from onto the object to as a finger would: press, move up over a few frames
 	// (frame runs one) and on to over to (from gets OnDrag there, e.g. a slider's value at to), lift over to.
+	// A to of "left" or "right" is a swipe: the finger moves 200 pixels that way and lifts over from.
 	public static bool Drag(string from, string to, System.Action frame)
 	{
-		GameObject a = Find(from, TakesClick), b = Find(to, TakesClick);
+		int side = to == "left" ? -1 : to == "right" ? 1 : 0;
+		GameObject a = Find(from, TakesClick), b = side != 0 ? a : Find(to, TakesClick);
 		if (a == null || b == null) return false;
-		Vector2 p = Vector2.zero, q = new Vector2(0f, 40f);
+		Vector2 p = Vector2.zero, q = side != 0 ? new Vector2(200f * side, 0f) : new Vector2(0f, 40f);
 		UnityEngine.StandIn.EngineLoop.Touches = new[] { new Touch { position = p, phase = TouchPhase.Began } };
 		UICamera.Press(a, true);
 		frame();
