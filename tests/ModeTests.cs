@@ -222,9 +222,9 @@ public class ModeTests
         // A short drag on the lobby (its touch gesture's drag end) hides the tooltip and the panels; a second shows the panels again.
         var lobby = Object.FindObjectOfType<UI_CastleDefenseLobby>();
         Assert.True(UIStandIn.Drag("HeroSlot_0", "HeroSlot_1", host.Frame));
-        Assert.True(!lobby._Tooltip.active && lobby._playHideLobby);
-        Assert.True(UIStandIn.Drag("HeroSlot_0", "HeroSlot_1", host.Frame));
-        Assert.False(lobby._playHideLobby);
+        Assert.False(lobby._Tooltip.active);
+        Assert.True(host.RunUntil(() => !lobby._PanelMyInfo.activeSelf && !lobby._playHideLobby));   // its hide tween's end
+        Assert.True(UIStandIn.Drag("HeroSlot_0", "HeroSlot_1", host.Frame) && lobby._PanelMyInfo.activeSelf);
         Assert.True(UIStandIn.Tap("_EnterButton"));
         Assert.True(host.RunUntil(() => InStage("Stage_Defense_001", StageMode.CastleDefense)));
         Assert.True(Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_BEGIN_REQ));
