@@ -87,7 +87,7 @@ public class UI_OperationalEventsMoveShop : UI_OperationalEventsSlot
 	/// </summary>
 	public	void	OnClickMoveShop()
 	{
-		Singleton<UIManager>.Instance.DestroyUI("Operationalevents");
+		Singleton<UIManager>.Instance.DestroyUI("OperationalEvents");
 
 		switch( _shopType )
 		{

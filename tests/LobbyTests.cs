@@ -161,6 +161,11 @@ public class LobbyTests
         Assert.True(host.RunUntil(() => popup.GetComponentsInChildren<UILabel>().Any(l => l.name == "labelreceiveCount" && l.text == "+3")));
         lock (state) Assert.Equal(8, state.Player.scroll);
         Assert.True(Object.FindObjectsOfType<UIQuestItemRenderer>().First(r => r._achievementInfo?.packetData?.achievementGuid == 3)._achievementInfo.reciveReward);
+        // A row's details open and close; the game-service login (on since sign-up) shows the platform's achievements button.
+        Assert.True(UIStandIn.Tap("buttonDetailView_Open"));
+        Assert.True(host.RunUntil(() => Object.FindObjectOfType<UIQuestDetail_Desc>() is { } d && d.labelDesc.text == GameDataManager.Instance.textDataHandler.GetText(d._achievementInfo.scriptData.explanationID, d._achievementInfo.scriptData.comparisonValue) && UIStandIn.Tap("buttonDetailView_Close")));
+        Assert.True(host.RunUntil(() => Object.FindObjectOfType<UIQuestDetail_Desc>() == null));
+        Assert.True(UIStandIn.Tap("OnNotify_ShowVALRARIXAchievements") && BenzenePluginStandIn.Instance.AchievementViews == 1);
         // The other tabs list their group's achievements only; close ends the view.
         static EAchieveClassType[] Rows() => Object.FindObjectsOfType<UIQuestItemRenderer>().Select(r => r._achievementInfo.scriptData.classType).ToArray();
         Assert.True(UIStandIn.Tap("OnNotify_CastleDefense"));
@@ -170,6 +175,9 @@ public class LobbyTests
         Assert.NotEmpty(Rows());
         Assert.True(UIStandIn.Tap("OnNotify_Close"));
         Assert.True(host.RunUntil(() => Singleton<UIManager>.Instance.GetUI<UI_Quest>() == null));
+        // Logged out of the game service (Options, Info), Quest hides the button.
+        Assert.True(UIStandIn.Tap("OnSetting") && host.RunUntil(() => UIStandIn.Tap("OnNotify_CHangeTabInfo")) && UIStandIn.Tap("OnNotify_VALRARIX") && host.RunUntil(() => !Benzene.Instance.IsValrarixLogin));
+        Assert.True(UIStandIn.Tap("OnQuest") && host.RunUntil(() => Singleton<UIManager>.Instance.GetUI<UI_Quest>() is { } q && !q.transform.Find("OnNotify_ShowVALRARIXAchievements").gameObject.activeSelf));
     }
 
     [Fact]

@@ -327,6 +327,7 @@ public class ScreenTests
     {
         var given = new StandInServers.ServerState();
         given.Player.stages[0].bestClearingTypeEver = 3;
+        given.Player.items[101] = 3;   // the in-app event's 3 rage potions
         using var host = Lobby("Eventful", out var state, given);
         Ok(host.RunUntil(() => Object.FindObjectOfType<UI_EventImagePopup>() != null) && UIStandIn.Tap("OnTodayClose"));
         Assert.NotEqual("0", PlayerPrefs.GetString("EventImagePopup", "0"));
@@ -344,6 +345,12 @@ public class ScreenTests
         lock (state) Assert.Contains(state.Player.mails, m => m.msg == "event 11" && m.itemid == 2 && m.itemcount == 10);   // the mission's reward, in the mailbox
         lock (state) Assert.Contains(state.Player.mails, m => m.msg == "attendance" && m.itemid == 2 && m.itemcount == 10); // and day 1's attendance reward
         Ok(UIStandIn.Tap("OnClickClose"));
+        host.Frames(5);
+        // The board's second row is the in-app event: its banner, progress and ready reward; its shop slot leaves for the support-item shop.
+        Ok(UIStandIn.Tap("_OriginSlot(Clone)#2"));
+        Ok(host.RunUntil(() => Screen() is var s && s.Contains("label _LabelTitle: Stand-in potions") && s.Contains("label _LabelCount: (3 / 3)") && s.Contains("label _LabelReward: " + Singleton<GameDataManager>.Instance.itemDataHandler.GetItemData(2).name + " x20") && UIStandIn.Tap("_ReceiveButton")));
+        Ok(host.RunUntil(() => state.Player.receivedEvents.Contains(21) && Screen().Contains("tap _ComplateButton (disabled)") && UIStandIn.Tap("OnClickMoveShop")));
+        Ok(host.RunUntil(() => Singleton<UIManager>.Instance.GetUI("ShopScenarioItem") != null && Singleton<UIManager>.Instance.GetUI("OperationalEvents") == null) && UIStandIn.Tap("OnClickClose"));
         host.Frames(5);
         Ok(UIStandIn.Tap("OnClickClose"));
         host.Frames(5);

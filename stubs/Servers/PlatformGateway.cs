@@ -130,20 +130,29 @@ namespace StandInServers
             return events?.ToJsonString() ?? json;
         }
 
-        // The group events for this account: a mission counts the stages it cleared up to its eventcount; its reward is
-        // ready (receiveflag 2) when the count is reached, received (1) once claimed, else 0.
+        // The group events for this account: a mission counts the stages it cleared up to its eventcount, an in-app event
+        // (GameShop or InApp group, gaining items) the items of its itemid the account holds up to the group's eventcount; a
+        // reward is ready (receiveflag 2) when the count is reached, received (1) once claimed, else 0.
         JsonObject GroupEvents(PlayerState p)
         {
             var groups = JsonNode.Parse(State.GroupEventsJson) as JsonObject ?? new JsonObject();
-            foreach (var doc in Docs(groups))
+            foreach (var g in groups.Select(x => x.Value).OfType<JsonObject>())
             {
-                int goal = doc["eventcount"]?.GetValue<int>() ?? 0, count = Math.Min(goal, p.stages.Count(x => x.bestClearingTypeEver > 0));
-                doc["usercount"] = count;
-                doc["receiveflag"] = p.receivedEvents.Contains(doc["eidx"]?.GetValue<int>() ?? 0) ? 1 : count >= goal ? 2 : 0;
+                bool inApp = g["grouptype"]?.GetValue<int>() is 2 or 3;
+                int held = Math.Min(g["eventcount"]?.GetValue<int>() ?? 0, p.ItemCount(g["itemid"]?.GetValue<int>() ?? 0));
+                if (inApp) g["usercount"] = held;
+                foreach (var doc in EventDocs(g))
+                {
+                    int goal = (inApp ? g : doc)["eventcount"]?.GetValue<int>() ?? 0;
+                    int count = inApp ? held : Math.Min(goal, p.stages.Count(x => x.bestClearingTypeEver > 0));
+                    if (!inApp) doc["usercount"] = count;
+                    doc["receiveflag"] = p.receivedEvents.Contains(doc["eidx"]?.GetValue<int>() ?? 0) ? 1 : count >= goal ? 2 : 0;
+                }
             }
             return groups;
         }
-        static IEnumerable<JsonNode> Docs(JsonObject groups) => groups.Select(g => g.Value?["eventdoc"] as JsonObject).Where(d => d != null).SelectMany(d => d.Select(x => x.Value)).Where(d => d != null);
+        static IEnumerable<JsonNode> EventDocs(JsonNode g) => (g["eventdoc"] as JsonObject)?.Select(x => x.Value).Where(d => d != null) ?? Enumerable.Empty<JsonNode>();
+        static IEnumerable<JsonNode> Docs(JsonObject groups) => groups.Select(g => g.Value).OfType<JsonObject>().SelectMany(EventDocs);
 
         (int, string, string) Json(int code, string dataJson, string key) =>
             (200, "application/json", "{\"code\":" + code + ",\"data\":" + (key != null ? "\"" + Codec.HexAes(key, dataJson) + "\"" : dataJson) + "}");
