@@ -8,12 +8,14 @@ public class StageTests
     // The scenario tests' own steps: sign-up to the lobby, the stage pin to UI_StageEnter, the begin to the stage scene.
     static object Call(string name, params object[] a) => typeof(ScenarioTests).GetMethod(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, a);
     static T View<T>() where T : Component => Object.FindObjectsOfType<T>().FirstOrDefault(v => v.gameObject.activeInHierarchy);
+    static void Press(GameObject go, bool down) => typeof(UICamera).GetMethod("Press", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { go, down });
 
     // The rage slot is empty: tapping it offers the store row of its item (ruby price), and buying sends
     // CG_PURCHASE_STORE_ITEM_REQ; the answer's inventory fills the slot and ruby drops by the price.
     // The begin answer names the box's item (Rage, 101); the stand-in Stage_001's RandomBox appears once the stage
     // time passes the stage's randomboxtime; a lethal hit kills it: UI_ItemNotify shows the item, the Rage slot's
-    // count rises, CG_SCENARIO_GAINED_ITEM_FROM_RANDOM_BOX_REQ is sent and its answer handled.
+    // count rises, CG_SCENARIO_GAINED_ITEM_FROM_RANDOM_BOX_REQ is sent and its answer handled. C3: the stage's start shows
+    // its score condition (text 551); a clear with the clear score earns one star, after which the victory's stamp shows.
     [Fact]
     public void RandomBoxGivesItsItem()
     {
@@ -25,6 +27,7 @@ public class StageTests
         Assert.Equal(UI_ItemActive.Scenario_ItemRage, PlayDataManager.Instance.ScenarioBeginItemGuidFromRandomBox);
         Assert.True(host.RunUntil(() => View<UI_Dialog>()?.labelTalk.text.Length > 0));
         Assert.True(UIStandIn.Tap("objectSkip"));
+        Assert.True(host.RunUntil(() => View<UI_VictoryCondition>()?.labelCondition2.text.Contains(GameDataManager.Instance.textDataHandler.GetText(551, StageManager.Instance.currentStageData.clearScore.ToString("n0"))) == true));   // "Score 1,000 or more"
         Call("StartPlay", host);
         var store = GameDataManager.Instance.storeDataHandler.FindMinNumDataByItemID(UI_ItemActive.Scenario_ItemRage);
         Assert.Equal(PaymentType.Ruby, store.payment);
@@ -48,19 +51,21 @@ public class StageTests
         // The next request goes out only once the box's answer is handled: the clear's finish carries the box's item,
         // which the server does not grant twice.
         StageManager.Instance.SetClearCount(StageManager.Instance.currentStageData.scenarioClearCount);
-        StageManager.Instance.SetScore(StageManager.Instance.currentStageData.heroScore);
+        StageManager.Instance.SetScore(StageManager.Instance.currentStageData.clearScore);
         Assert.True(host.RunUntil(() => StageManager.Instance.GetPlayType() == EStagePlayType.LastRewardSoldierShot));
         Object.FindObjectOfType<SoldierLauncher>().SoldierCount = 0;
         Assert.True(host.RunUntil(() => View<UI_Victory>() != null));
+        var v = View<UI_Victory>();   // one star: the stamp shows once its appearance ends
+        Assert.True(host.RunUntil(() => v.spriteStamp.gameObject.activeSelf) && v.spriteStarArray[0].gameObject.activeSelf && !v.spriteStarArray[1].gameObject.activeSelf);
         Assert.Contains("\"gainedItemGuidFromRandomBoxSoFar\":101", host.Server.Received.Last(r => r.Item1 == 10510).Item2);
         Assert.Equal(2, host.Server.State.Player.ItemCount(UI_ItemActive.Scenario_ItemRage));
     }
 
-    // Clears the running stage with the hero score (as the scenario tests do) and waits for UI_Victory.
-    static void Clear(GameHost host)
+    // Clears the running stage with the hero score (as the scenario tests do; or the legend score) and waits for UI_Victory.
+    static void Clear(GameHost host, bool legend = false)
     {
         StageManager.Instance.SetClearCount(StageManager.Instance.currentStageData.scenarioClearCount);
-        StageManager.Instance.SetScore(StageManager.Instance.currentStageData.heroScore);
+        StageManager.Instance.SetScore(legend ? StageManager.Instance.currentStageData.legendScore : StageManager.Instance.currentStageData.heroScore);
         Assert.True(host.RunUntil(() => StageManager.Instance.GetPlayType() == EStagePlayType.LastRewardSoldierShot));
         Object.FindObjectOfType<SoldierLauncher>().SoldierCount = 0;
         Assert.True(host.RunUntil(() => View<UI_Victory>() != null));
@@ -68,7 +73,8 @@ public class StageTests
     static (int, int)[] Listed() => NetDataManager.Instance.Scenario.scenarioFinishStageRes.itemRewardListForDisplay.Select(i => (i.itemGuid, i.itemCount)).ToArray();
 
     // A first clear of stage 1 grants and lists StageData's reward_1st, and the play-again clear its reward_2nd
-    // (reward_onoff's entries follow when their draw falls in); the victory's reward list shows them.
+    // (reward_onoff's entries follow when their draw falls in); the victory's reward list shows them. The play-again clear
+    // has the legend score: its stamp waits for the third star.
     [Fact]
     public void StageClearGrantsFirstThenRepeatRewards()
     {
@@ -91,7 +97,10 @@ public class StageTests
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnPlayAgain")));
         Assert.True(host.RunUntil(() => host.Server.Received.Count(r => r.Item1 == 10500) == 2 && NetDataManager.Instance.Scenario.scenarioFinishStageRes == null));
         Call("StartPlay", host);
-        Clear(host);
+        Clear(host, true);
+        var v = View<UI_Victory>();   // three stars: the stamp waits for the third one's appearance to end
+        Assert.True(host.RunUntil(() => v.spriteStarArray[2].gameObject.activeSelf) && !v.spriteStamp.gameObject.activeSelf);
+        Assert.True(host.RunUntil(() => v.spriteStamp.gameObject.activeSelf));
         Assert.Equal(stage.reward2ndArray.Select(r => (r.itemId, r.itemCount)), Listed().Take(1));   // gold 200
         Assert.Equal(gold + Listed().Where(i => i.Item1 == 1).Sum(i => i.Item2), p.ItemCount(1));
     }
@@ -170,7 +179,7 @@ public class StageTests
     {
         using var host = (GameHost)Call("SignUp", "Third1", (System.Action<StandInServers.PlayerState>)(p =>
         {
-            p.stages[0].bestClearingTypeEver = 1; p.stages[0].highestScore = 1000; p.hasLinkedToFacebook = true;
+            p.stages[0].bestClearingTypeEver = 1; p.stages[0].highestScore = 1000; p.hasLinkedToFacebook = true; p.itemTutorialStep = 2;
             p.stages.Add(new StandInServers.UnlockedStage { stageGuid = 2, bestClearingTypeEver = 1 }); p.stages.Add(new StandInServers.UnlockedStage { stageGuid = 3 });
         }));
         Call("OpenStageEnter", host, 3);
@@ -192,6 +201,15 @@ public class StageTests
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnOk")));   // "Castle defense is open!"
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnPlayNext")));
         Assert.True(host.RunUntil(() => View<UI_StageEnter>() != null));
+        // C3: at its enter view a tap on the rage slot (none held) opens the support-item shop, the view fading out until the shop
+        // closes; a held press shows the item's explanation in the tooltip (inactive till then) and the release fades it out.
+        var enter = View<UI_StageEnter>(); var slot = enter.freeItemGroup.itemSlot.gameObject; var tip = enter.tooltip.GetComponent<UIPanel>();
+        Assert.True(!tip.gameObject.activeSelf && UIStandIn.Tap("itemSlot") && host.RunUntil(() => View<UI_ShopScenarioItem>() != null && enter.GetComponent<UIPanel>().alpha == 0));
+        Assert.True(UIStandIn.Tap("OnClickClose") && host.RunUntil(() => View<UI_ShopScenarioItem>() == null && enter.GetComponent<UIPanel>().alpha == 1));
+        Press(slot, true);
+        Assert.True(host.RunUntil(() => tip.alpha == 1) && enter.tooltip.label.text == GameDataManager.Instance.textDataHandler.GetText(91601));
+        Press(slot, false);
+        Assert.True(host.RunUntil(() => tip.alpha == 0));
         Call("BeginStage", host, "Stage_004");
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnTouch")));   // the item guide's next box
         Call("StartPlay", host);
