@@ -2513,9 +2513,6 @@ public class UIManager : Singleton<UIManager>
 		if (null != GetUI("Friend"))
 			GetUI<UI_Friend>("Friend").ReceivedFbFriendList();
 
-		if (null != GetUI("ShopScroll"))
-			GetUI<UI_ShopScroll>("ShopScroll").ReceivedFbFriendList();
-
 		if (null != GetUI("Lobby"))
 			GetUI<UI_Lobby>().UpdateUI();
 

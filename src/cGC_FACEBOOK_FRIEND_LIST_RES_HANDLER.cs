@@ -31,6 +31,10 @@ public class cGC_FACEBOOK_FRIEND_LIST_RES_HANDLER : RecvPacketHandler
 		// reply.
 		Singleton<NetDataManager>.Instance.Friend.lastFbFriendListReceivedTime = UnityEngine.Time.realtimeSinceStartup;
 		Singleton<NetDataManager>.Instance.Friend.facebookFriendListRes = cGC_FACEBOOK_FRIEND_LIST_RES;
+		if (null != Singleton<UIManager>.Instance.GetUI("ShopScroll"))
+		{
+			Singleton<UIManager>.Instance.GetUI<UI_ShopScroll>("ShopScroll").ReceivedFbFriendList();
+		}
 		Singleton<UIManager>.Instance.UpdateSNSState();
 		Singleton<NetDataManager>.Instance.Friend.SortScenarioRanking();
 		if (null != Singleton<UIManager>.Instance.GetUI("GlobalMenu"))

@@ -189,10 +189,10 @@ public class ScreenTests
     }
 
     // D4: Friends: connecting Facebook fetches the friend list (CG_FACEBOOK_FRIEND_LIST_REQ) whose rows
-    // show, a friend's news pops up, a gift goes out (CG_FACEBOOK_FRIEND_SEND_GIFT_REQ), an invite is
+    // show, a friend's news pops up (a held press on a news or friend row shows its text in a tooltip until the release), a gift goes out (CG_FACEBOOK_FRIEND_SEND_GIFT_REQ), an invite is
     // sent, the scroll shop asks a friend for scrolls (UI_RequestScroll); a stage cleared above the
     // friends' scores ends in the rank-up window, whose share to them pays its ruby reward once; a second account has its own waits
-    // and links from the scroll shop's request, whose window then opens without a second tap.
+    // and links from the scroll shop's request, whose window then opens without a second tap; its Facebook logout there opens none.
     [Fact]
     public void D4_FriendsGiftInviteScrollRequestNewsRankUp()
     {
@@ -211,7 +211,10 @@ public class ScreenTests
         Ok(Sent(host, ePacketOpcode.CG_FACEBOOK_FRIEND_LIST_REQ));
         Ok(host.RunUntil(() => Label("labelRubyCount")?.text == "1,010"));   // the link's reward, GameConstant's FacebookLinkingRewardRuby
         Ok(host.RunUntil(() => Label("_news")?.text == Singleton<GameDataManager>.Instance.textDataHandler.GetText(99601, 3, 0)));
-        Ok(UIStandIn.Tap("OnClickClose") && UIStandIn.Tap("buttonSend"));
+        Held(host, "Slot(Clone)", Object.FindObjectOfType<UI_FriendNews>().tooltip, texts.GetText(99601, 3, 0));
+        Ok(UIStandIn.Tap("OnClickClose"));
+        Held(host, "tabFbFriend/scrollPanel/FriendSlot", Object.FindObjectOfType<UI_Friend>().tooltip, GameObject.Find("tabFbFriend/scrollPanel/FriendSlot").GetComponent<UIFriendSlot>().labelChapter.text);
+        Ok(UIStandIn.Tap("buttonSend"));
         Ok(host.RunUntil(() => Sent(host, ePacketOpcode.CG_FACEBOOK_FRIEND_SEND_GIFT_REQ) && Screen().Contains("label labelRemainTime: 24시간")));
         Ok(UIStandIn.Tap("buttonInviteFriends"));
         Ok(host.RunUntil(() => Facebook.Unity.FB.AppRequests.Count > 0));
@@ -263,6 +266,18 @@ public class ScreenTests
         Assert.DoesNotContain("tap buttonConnectFb", Screen());
         Ok(UIStandIn.Tap("buttonSend") && host.RunUntil(() => Screen().Contains("label labelRemainTime: 24시간")));
         lock (host.Server.State) Assert.Equal(2, host.Server.Received.Count(r => r.opcode == (int)ePacketOpcode.CG_FACEBOOK_FRIEND_SEND_GIFT_REQ && r.json.Contains("\"friendUserIdx\":1002")));   // both accounts to StandInFriend2
+        // Logging out of Facebook in Options, over the scroll shop, clears the list and opens no request window.
+        Ok(UIStandIn.Tap("OnClose") && UIStandIn.Tap("OnTouch") && host.RunUntil(() => UIStandIn.Tap("OnShop")) && host.RunUntil(() => UIStandIn.Tap("OnShopScroll")));   // the first-visit box held the game's time
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnSetting")) && host.RunUntil(() => UIStandIn.Tap("OnNotify_CHangeTabInfo")) && host.RunUntil(() => UIStandIn.Tap("OnNotify_FaceBook")) && host.RunUntil(() => UIStandIn.Tap("OnClickYes")));
+        Ok(host.RunUntil(() => Singleton<NetDataManager>.Instance.Friend.facebookFriendListRes == null) && !host.RunUntil(() => Object.FindObjectOfType<UI_RequestScroll>() != null, 30));
+    }
+
+    // A held press on a row shows text in its view's tooltip, inactive until then; the release fades the tooltip out.
+    static void Held(GameHost host, string row, UI_Tooltip tip, string text)
+    {
+        bool hidden = !tip.gameObject.activeSelf, shown = false;
+        Ok(UIStandIn.Drag(row, row, () => { host.Frame(); shown |= tip.gameObject.activeSelf && tip.label.text == text && tip.GetComponent<UIPanel>().alpha > 0; }));
+        Ok(hidden && shown && host.RunUntil(() => tip.GetComponent<UIPanel>().alpha == 0));
     }
 
     static void ConnectFacebook(GameHost host)
