@@ -136,7 +136,7 @@ public class ScreenTests
         Ok(host.RunUntil(() => UIStandIn.Tap("OnNotify_NewDevice")) && UIStandIn.Type("inputCode", code) && UIStandIn.Tap("OnNotify_CheckCode"));
         Ok(host.RunUntil(() => Label("labelPlayerInfo")?.text == "Alpha") && UIStandIn.Tap("OnNotify_DeviceLinkConfirm"));
         Ok(host.RunUntil(() => Label("uiMessageLabel")?.text == Message(67)) && UIStandIn.Tap("OnClickOk"));
-        Ok(host.RunUntil(() => Application.loadedLevelName == "Title" && UIStandIn.Tap("TouchToStart")));
+        Ok(host.RunUntil(() => Application.loadedLevelName == "Title" && BenzeneManager.Instance.IsDeviceLogin && UIStandIn.Tap("TouchToStart")));
         Ok(host.RunUntil(() => LoginTests.InLobby() && Singleton<PlayDataManager>.Instance.UserData.playerName == "Alpha"));
     }
 
@@ -181,7 +181,7 @@ public class ScreenTests
         Ok(host.RunUntil(() => UIStandIn.Tap("langugeButton(Clone)")));
         Ok(host.RunUntil(() => UIStandIn.Tap("OnApply")));
         Ok(host.RunUntil(() => UIStandIn.Tap("OnClickOk")));
-        Ok(host.RunUntil(() => Application.loadedLevelName == "Title" && UIStandIn.Tap("TouchToStart")));
+        Ok(host.RunUntil(() => Application.loadedLevelName == "Title" && BenzeneManager.Instance.IsDeviceLogin && UIStandIn.Tap("TouchToStart")));
         Ok(host.RunUntil(LoginTests.InLobby));
         Ok(host.RunUntil(() => Screen().Contains("label Label: Options")));
         Assert.Equal(LocalizeManager.LanguageEnglishId, Singleton<LocalizeManager>.Instance.CurrentLanguage);
@@ -408,7 +408,9 @@ public class ScreenTests
         Ok(UIStandIn.Tap("OnClickOk"));
         Ok(host.RunUntil(() => Application.loadedLevelName == "Title" && Object.FindObjectOfType<UI_Title>() != null));
         // The next login answers the linked account.
-        Ok(host.RunUntil(() => UIStandIn.Tap("TouchToStart")));
+        // The restart begins the platform login again, and the title's start begins it once more; a tap before the first has
+        // logged in lets the patch read the config that the second is reloading (as a quick tap on a device would).
+        Ok(host.RunUntil(() => BenzeneManager.Instance.IsDeviceLogin && UIStandIn.Tap("TouchToStart")));
         Ok(host.RunUntil(() => LoginTests.InLobby() && Singleton<PlayDataManager>.Instance.UserData.playerName == "Other7"));
     }
 
