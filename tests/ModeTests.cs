@@ -78,10 +78,11 @@ public class ModeTests
     static bool InStage(string scene, StageMode mode) => Application.loadedLevelName == scene && GameFramework.Instance.GetGameModeType() == GameModeType.Stage
         && Singleton<StageManager>.Instance.stageMode == mode;
 
+    static string Screen() { var w = new StringWriter(); UIStandIn.Dump(w); return w.ToString(); }
     static string Message(int id) => Singleton<GameDataManager>.Instance.messageDataHandler.GetMessage(id);
     static string ShownMessage() { var m = Object.FindObjectsOfType<UI_MessageBox>().FirstOrDefault(x => x.gameObject.activeInHierarchy); return m == null ? null : m.uiMessageLabel.text; }
 
-    // C4: the barracks equip the knight (dragged onto the first hero slot) and closing sends the slots; the knight's info shows no level-up
+    // C4: the barracks equip the knight (dragged onto the first hero slot; the deck cost within its maximum is not red) and the first back key closes them; the knight's info shows no level-up
     // buttons short of its level's exp until mailed cards of the held knight add that exp (DefUnitLevelData); the level-up then checks stones
     // (too few: message 124), then rubies, asks, and sends LEVEL_MAX_UP, which spends the exp; the growth view's own buttons level it up
     // again (stones: too few, then mailed ones); the league ranking shows; the round's end (the stand-in's clock) keeps its record in the
@@ -105,6 +106,8 @@ public class ModeTests
         Assert.True(UIStandIn.Tap("OnNotify_Close"));
         host.Frames(30);
         PlaceKnight(host, "OnClickBarracks");
+        var cost = Object.FindObjectOfType<UICastleDefensePlayerInfo>().labelCost;   // the deck's cost, within its maximum, in the normal colour
+        Assert.Equal(cost.colorNormal, cost.label.color);
         Assert.True(UIStandIn.Tap("Active_1"));
         host.Frames(30);
         var info = Object.FindObjectOfType<UI_UnitInfoSimpleView>();
@@ -164,8 +167,9 @@ public class ModeTests
         Assert.True(card.status.gameObject.activeInHierarchy && !card.objContent.activeSelf);
         Assert.False(card.labelLevel.gameObject.activeInHierarchy || card.labelCost.gameObject.activeInHierarchy || card.sliderExp.gameObject.activeInHierarchy);   // only the stats show
         Assert.Equal(("56", "560"), (card.status.labelAtk.text, card.status.labelHp.text));
-        // Back to the main lobby closes the barracks, which sends the new slots.
-        Assert.True(UIStandIn.Tap("OnModeSelect"));
+        // The back key closes the barracks at once (the hero tab's filter starts closed), which sends the new slots.
+        UnityEngine.StandIn.EngineLoop.PressKey(KeyCode.Escape); host.Frames(2);
+        Assert.Null(Singleton<UIManager>.Instance.GetUI("CastleDefenseBarracks"));
         Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_UPDATE_UNIT_REQ)));
         host.RunUntil(() => UIStandIn.Tap("OnTouch"), 30);   // the castle-defense lobby's next guide box
         Assert.True(UIStandIn.Tap("OnModeSelect"));
@@ -219,12 +223,17 @@ public class ModeTests
         Assert.EndsWith("\nLv.1", Object.FindObjectOfType<UI_Tooltip>().label.text);
         Assert.True(UIStandIn.Tap("prefabSlot(Clone)#2"));   // the second weekly reward (DefWeeklyTotalData)
         Assert.Equal(Singleton<GameDataManager>.Instance.DefWeeklyTotalDataHandler.GetDataList()[1].desc, Object.FindObjectOfType<UI_Tooltip>().label.text);
-        // A short drag on the lobby (its touch gesture's drag end) hides the tooltip and the panels; a second shows the panels again.
+        // A short drag on the lobby (its touch gesture's drag end) fades the tooltip and the panels (slots, combat power, weekly rewards) off the screen; a second shows the panels again.
         var lobby = Object.FindObjectOfType<UI_CastleDefenseLobby>();
+        string[] shown = { lobby._Tooltip.label.text, "tap HeroSlot_0", "label labelCombatPower", "tap prefabSlot(Clone)" };
+        host.Frames(10);
+        Assert.All(shown, x => Assert.Contains(x, Screen()));
         Assert.True(UIStandIn.Drag("HeroSlot_0", "HeroSlot_1", host.Frame));
         Assert.False(lobby._Tooltip.active);
         Assert.True(host.RunUntil(() => !lobby._PanelMyInfo.activeSelf && !lobby._playHideLobby));   // its hide tween's end
-        Assert.True(UIStandIn.Drag("HeroSlot_0", "HeroSlot_1", host.Frame) && lobby._PanelMyInfo.activeSelf);
+        Assert.All(shown, x => Assert.DoesNotContain(x, Screen()));
+        Assert.True(UIStandIn.Drag("touchGesture", "touchGesture", host.Frame) && lobby._PanelMyInfo.activeSelf);
+        Assert.True(host.RunUntil(() => shown.Skip(1).All(Screen().Contains)));
         Assert.True(UIStandIn.Tap("_EnterButton"));
         Assert.True(host.RunUntil(() => InStage("Stage_Defense_001", StageMode.CastleDefense)));
         Assert.True(Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_BEGIN_REQ));
@@ -265,8 +274,8 @@ public class ModeTests
         Assert.True(host.RunUntil(() => Object.FindObjectsOfType<UIRewardItemSlot>().Count(s => s.data != null) == 3, 300));
         Assert.Equal(new[] { 4, 5, 5 }, Object.FindObjectsOfType<UIRewardItemSlot>().Where(s => s.data != null).Select(s => s.data.itemData.id).OrderBy(i => i));
         var result = Object.FindObjectOfType<UI_CastleDefenseResult>();   // a weekly reward's tooltip, closed by the background
-        Assert.True(UIStandIn.Tap("prefabSlot(Clone)") && result.tooltip.active);
-        Assert.True(UIStandIn.Tap("OnEndITooltip") && !result.tooltip.active);
+        Assert.True(UIStandIn.Tap("prefabSlot(Clone)") && result.tooltip.active && host.RunUntil(() => Screen().Contains(result.tooltip.label.text), 10));
+        Assert.True(UIStandIn.Tap("OnEndITooltip") && !result.tooltip.active && host.RunUntil(() => !Screen().Contains(result.tooltip.label.text), 10));
         lock (state) state.Player.defSword = 0;   // the step's sword spent
         Assert.True(UIStandIn.Tap("OnOk"));
         Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.CastleDefenseLobby)));

@@ -49,18 +49,19 @@ public static class UIStandIn
 		return true;
 	}
 
-	// One block per view (UIBase, else the top UIPanel): its active labels' text, inputs and tappable objects.
+	// One block per view (UIBase, else the top UIPanel): its active labels' text, inputs and tappable objects
+	// (labels and taps under a rect of alpha 0 are left out: nothing is drawn there).
 	public static void Dump(TextWriter w)
 	{
 		var owners = new List<Component>();
 		var lines = new Dictionary<Component, List<string>>();
 		foreach (UIBase ui in Object.FindObjectsOfType<UIBase>()) Owner(ui, owners, lines);
 		foreach (UILabel l in Object.FindObjectsOfType<UILabel>())
-			if (l.enabled && l.text.Length > 0 && !Under<UIInput>(l.transform)) Add(l, "label " + l.name + ": " + l.text.Replace("\n", "\\n"), owners, lines);
+			if (l.enabled && l.text.Length > 0 && !Under<UIInput>(l.transform) && !Faded(l.transform)) Add(l, "label " + l.name + ": " + l.text.Replace("\n", "\\n"), owners, lines);
 		foreach (UIInput i in Object.FindObjectsOfType<UIInput>()) Add(i, "input " + i.name + ": " + i.value, owners, lines);
 		foreach (UIProgressBar b in Object.FindObjectsOfType<UIProgressBar>()) Add(b, "slider " + b.name + ": " + b.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture), owners, lines);
 		foreach (Transform t in Object.FindObjectsOfType<Transform>())
-			if (t.GetComponent<UIInput>() == null && TakesClick(t.gameObject))
+			if (t.GetComponent<UIInput>() == null && TakesClick(t.gameObject) && !Faded(t))
 			{
 				UIButton b = t.GetComponent<UIButton>();
 				Add(t, "tap " + t.name + (b != null && !b.isEnabled ? " (disabled)" : ""), owners, lines);
@@ -71,6 +72,14 @@ public static class UIStandIn
 			w.WriteLine("[" + o.GetType().Name + "] " + Path(o.transform));
 			foreach (string s in lines[o]) w.WriteLine("    " + s);
 		}
+	}
+
+	// Whether t or a parent is a panel or widget of alpha 0, which NGUI does not draw.
+	static bool Faded(Transform t)
+	{
+		for (; t != null; t = t.parent)
+			foreach (UIRect r in t.GetComponents<UIRect>()) if (r.alpha < 0.001f) return true;
+		return false;
 	}
 
 	static bool Under<T>(Transform t) where T : Component { return NGUITools.FindInParents<T>(t.gameObject) != null; }
