@@ -2014,6 +2014,12 @@ public class UI_BookShelf : MonoBehaviour {
 		}
 	}
 	
+	void UnlockTheme()
+	{
+		_themeUnlockReserved = false;
+		FocusOnMove(GetThemeIndexByID(PlayerPrefs.GetInt("FinalThemeId", 1)));
+	}
+	
 	void HideBookCompleteEffect()
 	{
 		Singleton<UIManager>.Instance.DestroyUI( "BookComplete" );			

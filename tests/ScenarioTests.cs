@@ -69,7 +69,7 @@ public class ScenarioTests
         {
             p.scroll = 0; p.stages[0].bestClearingTypeEver = 3;
             p.stages.Add(new StandInServers.UnlockedStage { stageGuid = 2, bestClearingTypeEver = 3 });
-            for (int g = 3; g <= 8; g++) p.stages.Add(new StandInServers.UnlockedStage { stageGuid = g, bestClearingTypeEver = g < 8 ? 1 : 0 });
+            for (int g = 3; g <= 8; g++) p.stages.Add(new StandInServers.UnlockedStage { stageGuid = g, bestClearingTypeEver = g < 7 ? 3 : g < 8 ? 1 : 0 });
         });
         var player = host.Server.State.Player;
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickScenarioEnter")));
@@ -93,11 +93,14 @@ public class ScenarioTests
             Assert.True(UIStandIn.Drag("SelectStageObjects", dir, host.Frame));
             Assert.True(host.RunUntil(() => lobby.labelBookNumber.text == book && Object.FindObjectsOfType<UI_MapSpot>().Any(s => s.StageID == stage)));
         }
-        // The star chests: the theme's three show, its unused fourth slot hidden whole; the first (6 stars) is claimed as order 1, 500 gold.
+        // The star chests: the theme's three show, its unused fourth slot hidden whole; the first (6 stars) is claimed as order 1, 500 gold,
+        // the third (18 stars) as order 3, 10 rubies, whose popup shows them.
         Assert.Equal(new[] { 1, 2, 3 }, Object.FindObjectsOfType<UIBookRewardGroupData>().Select(r => r.dataId).OrderBy(i => i));
-        int gold = player.ItemCount(1);
-        Assert.True(UIStandIn.Tap("buttonItem"));
+        long gold = player.ItemCount(1), ruby = player.ruby;
+        Assert.True(Tap(Object.FindObjectsOfType<UIBookRewardGroupData>().First(r => r.dataId == 1).buttonItem.gameObject));
         Assert.True(host.RunUntil(() => player.scenarioBookRewardGuidList.SequenceEqual(new[] { 1 }) && player.ItemCount(1) == gold + 500 && View<UI_RewardPopup>() != null));
+        Assert.True(Tap(Object.FindObjectsOfType<UIBookRewardGroupData>().First(r => r.dataId == 3).buttonItem.gameObject));
+        Assert.True(host.RunUntil(() => player.ruby == ruby + 10 && Object.FindObjectsOfType<UIRewardSlot>().Any(s => s.gameObject.activeInHierarchy && s.labelreceiveCount.text == "+10")));
         Assert.True(UIStandIn.Tap("OnScenarioRanking"));
         Assert.True(host.RunUntil(() => View<UI_ScenarioRanking>()?.GetComponentsInChildren<UILabel>().Any(l => l.text == "StandInFriend1") == true));
         OpenStageEnter(host, 1);
@@ -291,15 +294,19 @@ public class ScenarioTests
     }
 
     // C2: a first clear with the legend score, back in the scenario lobby, flies the stage's three stars from its map
-    // spot to the book, and each landing raises the book's star count.
+    // spot to the book, and each landing raises the book's star count; book 1's last stage fills it, and the shelf turns to book 2.
     [Fact]
     public void FirstLegendClearFliesStarsToBookCount()
     {
-        using var host = SignUp("Starry");
-        Assert.True(host.RunUntil(() => View<UI_TutorialBox>() != null) && UIStandIn.Tap("OnTouch"));
-        OpenStageEnter(host, 1);
-        BeginStage(host, "Stage_001");
-        Assert.True(host.RunUntil(() => View<UI_Dialog>()?.labelTalk.text.Length > 0) && UIStandIn.Tap("objectSkip"));
+        using var host = SignUp("Starry", p => { p.stages[0].bestClearingTypeEver = 3; for (int g = 2; g <= 6; g++) p.stages.Add(new StandInServers.UnlockedStage { stageGuid = g, bestClearingTypeEver = g < 6 ? 3 : 0 }); });
+        // Stage 6's pin, before its clear, shows the hero it opens; a tap opens the hero's info, which the back key closes.
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickScenarioEnter")) && host.RunUntil(() => Object.FindObjectsOfType<UI_MapSpot>().Any(s => s.StageID == 6)));
+        var spot = Object.FindObjectsOfType<UI_MapSpot>().First(s => s.StageID == 6);
+        Assert.True(spot.textureHero.mainTexture != null && Tap(spot.heroObject) && host.RunUntil(() => View<UI_UnitInfo>() != null));
+        UnityEngine.StandIn.EngineLoop.PressKey(KeyCode.Escape);
+        Assert.True(host.RunUntil(() => View<UI_UnitInfo>() == null));
+        OpenStageEnter(host, 6);
+        BeginStage(host, "Stage_006");
         StartPlay(host);
         StageManager.Instance.PlayForceClear(ScoreType.Legend, true);
         Assert.True(host.RunUntil(() => View<UI_Victory>() != null));
@@ -307,8 +314,9 @@ public class ScenarioTests
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnGotoLobby")));
         Assert.True(host.RunUntil(() => InScenarioLobby() && View<UI_ScenarioLobby>() != null));
         var count = View<UI_ScenarioLobby>().labelBookStarCount;
-        Assert.Equal("0 / 18", count.text);
-        Assert.True(host.RunUntil(() => count.text == "3 / 18"));
+        Assert.Equal("15 / 18", count.text);
+        Assert.True(host.RunUntil(() => count.text == "18 / 18"));
+        Assert.True(host.RunUntil(() => View<UI_ScenarioLobby>().labelBookNumber.text == "2"));
     }
 
     // C9: credits from the options screen load the credit scene, whose CinematicProcessor opens UI_Cinematic; when
