@@ -299,12 +299,11 @@ public class ScenarioTests
     public void FirstLegendClearFliesStarsToBookCount()
     {
         using var host = SignUp("Starry", p => { p.stages[0].bestClearingTypeEver = 3; for (int g = 2; g <= 6; g++) p.stages.Add(new StandInServers.UnlockedStage { stageGuid = g, bestClearingTypeEver = g < 6 ? 3 : 0 }); });
-        // Stage 6's pin, before its clear, shows the hero it opens; a tap opens the hero's info, which the back key closes.
+        // Stage 6's pin, before its clear, shows the hero it opens; a tap opens the hero's info, which its close button closes.
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickScenarioEnter")) && host.RunUntil(() => Object.FindObjectsOfType<UI_MapSpot>().Any(s => s.StageID == 6)));
         var spot = Object.FindObjectsOfType<UI_MapSpot>().First(s => s.StageID == 6);
         Assert.True(spot.textureHero.mainTexture != null && Tap(spot.heroObject) && host.RunUntil(() => View<UI_UnitInfo>() != null));
-        UnityEngine.StandIn.EngineLoop.PressKey(KeyCode.Escape);
-        Assert.True(host.RunUntil(() => View<UI_UnitInfo>() == null));
+        Assert.True(Tap(View<UI_UnitInfo>().transform.Find("OnClose").gameObject) && host.RunUntil(() => View<UI_UnitInfo>() == null));
         OpenStageEnter(host, 6);
         BeginStage(host, "Stage_006");
         StartPlay(host);

@@ -179,7 +179,7 @@ public class StageTests
     {
         using var host = (GameHost)Call("SignUp", "Third1", (System.Action<StandInServers.PlayerState>)(p =>
         {
-            p.stages[0].bestClearingTypeEver = 1; p.stages[0].highestScore = 1000; p.hasLinkedToFacebook = true; p.itemTutorialStep = 2;
+            p.stages[0].bestClearingTypeEver = 1; p.stages[0].highestScore = 1000; p.hasLinkedToFacebook = true; p.itemTutorialStep = 2;   // stage 2's clear
             p.stages.Add(new StandInServers.UnlockedStage { stageGuid = 2, bestClearingTypeEver = 1 }); p.stages.Add(new StandInServers.UnlockedStage { stageGuid = 3 });
         }));
         Call("OpenStageEnter", host, 3);
@@ -188,6 +188,7 @@ public class StageTests
         Call("StartPlay", host);
         Clear(host);
         var res = NetDataManager.Instance.Scenario.scenarioFinishStageRes;
+        Assert.Equal(3, PlayDataManager.Instance.UserData.tutorialCompleteStageOrderId);   // the clear passed stage 3's item guide: its slot opens
         Assert.Equal((1, (int)DefUnitType.Hero), (res.gainedUnitList.Single().unitNo, res.gainedUnitList.Single().unitType));
         Assert.Contains(NetDataManager.Instance.CastleDefense.unitArray, u => u.unitNo == 1 && u.unitType == (int)DefUnitType.Hero);
         Assert.Equal(new[] { 1001L }, res.victimFriendUserIdxList);

@@ -820,6 +820,8 @@ namespace StandInServers
                     s.bestClearingTypeEver = Math.Max(s.bestClearingTypeEver, clearing);
                     s.highestScore = Math.Max(s.highestScore, score);
                     s.losingStreak = 0;
+                    // The stage's item guide is done (the client opens an item slot once this reaches the slot's stage order).
+                    P.itemTutorialStep = Math.Max(P.itemTutorialStep, DataTables.Int(State.Tables.Row("StageData", s.stageGuid), "orderid"));
                     if (P.Stage(s.stageGuid + 1) == null && State.Tables.Row("StageData", s.stageGuid + 1) != null) { P.stages.Add(new UnlockedStage { stageGuid = s.stageGuid + 1 }); unlocked = s.stageGuid + 1; }
                 }
                 else s.losingStreak++;
