@@ -202,13 +202,15 @@ public class StageTests
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnOk")));   // "Castle defense is open!"
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnPlayNext")));
         Assert.True(host.RunUntil(() => View<UI_StageEnter>() != null));
-        // C3: at its enter view a tap on the rage slot (none held) opens the support-item shop, the view fading out until the shop
-        // closes; a held press shows the item's explanation in the tooltip (inactive till then) and the release fades it out.
-        var enter = View<UI_StageEnter>(); var slot = enter.freeItemGroup.itemSlot.gameObject; var tip = enter.tooltip.GetComponent<UIPanel>();
-        Assert.True(!tip.gameObject.activeSelf && UIStandIn.Tap("itemSlot") && host.RunUntil(() => View<UI_ShopScenarioItem>() != null && enter.GetComponent<UIPanel>().alpha == 0));
+        // C3: at its enter view a tap on the second item's slot, which stage 3's clear opened (none held: no clear reward gives
+        // item 102), opens the support-item shop, the view fading out until the shop closes; a held press shows the item's
+        // explanation in the tooltip (inactive till then) and the release fades it out.
+        var enter = View<UI_StageEnter>(); var tip = enter.tooltip.GetComponent<UIPanel>();
+        var slot = enter.freeItemGroup.itemSlot.transform.parent.GetComponentsInChildren<UIStageEnterItemSlot>()[1].gameObject;
+        Assert.True(!tip.gameObject.activeSelf && (bool)Call("Tap", slot) && host.RunUntil(() => View<UI_ShopScenarioItem>() != null && enter.GetComponent<UIPanel>().alpha == 0));
         Assert.True(UIStandIn.Tap("OnClickClose") && host.RunUntil(() => View<UI_ShopScenarioItem>() == null && enter.GetComponent<UIPanel>().alpha == 1));
         Press(slot, true);
-        Assert.True(host.RunUntil(() => tip.alpha == 1) && enter.tooltip.label.text == GameDataManager.Instance.textDataHandler.GetText(91601));
+        Assert.True(host.RunUntil(() => tip.alpha == 1) && enter.tooltip.label.text == GameDataManager.Instance.textDataHandler.GetText(91602));
         Press(slot, false);
         Assert.True(host.RunUntil(() => tip.alpha == 0));
         Call("BeginStage", host, "Stage_004");
