@@ -78,7 +78,6 @@ public class ModeTests
     static bool InStage(string scene, StageMode mode) => Application.loadedLevelName == scene && GameFramework.Instance.GetGameModeType() == GameModeType.Stage
         && Singleton<StageManager>.Instance.stageMode == mode;
 
-    static string Screen() { var w = new StringWriter(); UIStandIn.Dump(w); return w.ToString(); }
     static string Message(int id) => Singleton<GameDataManager>.Instance.messageDataHandler.GetMessage(id);
     static string ShownMessage() { var m = Object.FindObjectsOfType<UI_MessageBox>().FirstOrDefault(x => x.gameObject.activeInHierarchy); return m == null ? null : m.uiMessageLabel.text; }
 
@@ -227,13 +226,13 @@ public class ModeTests
         var lobby = Object.FindObjectOfType<UI_CastleDefenseLobby>();
         string[] shown = { lobby._Tooltip.label.text, "tap HeroSlot_0", "label labelCombatPower", "tap prefabSlot(Clone)" };
         host.Frames(10);
-        Assert.All(shown, x => Assert.Contains(x, Screen()));
+        Assert.All(shown, x => Assert.Contains(x, ScreenTests.Screen()));
         Assert.True(UIStandIn.Drag("HeroSlot_0", "HeroSlot_1", host.Frame));
         Assert.False(lobby._Tooltip.active);
         Assert.True(host.RunUntil(() => !lobby._PanelMyInfo.activeSelf && !lobby._playHideLobby));   // its hide tween's end
-        Assert.All(shown, x => Assert.DoesNotContain(x, Screen()));
+        Assert.All(shown, x => Assert.DoesNotContain(x, ScreenTests.Screen()));
         Assert.True(UIStandIn.Drag("touchGesture", "touchGesture", host.Frame) && lobby._PanelMyInfo.activeSelf);
-        Assert.True(host.RunUntil(() => shown.Skip(1).All(Screen().Contains)));
+        Assert.True(host.RunUntil(() => shown.Skip(1).All(ScreenTests.Screen().Contains)));
         Assert.True(UIStandIn.Tap("_EnterButton"));
         Assert.True(host.RunUntil(() => InStage("Stage_Defense_001", StageMode.CastleDefense)));
         Assert.True(Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_BEGIN_REQ));
@@ -274,8 +273,8 @@ public class ModeTests
         Assert.True(host.RunUntil(() => Object.FindObjectsOfType<UIRewardItemSlot>().Count(s => s.data != null) == 3, 300));
         Assert.Equal(new[] { 4, 5, 5 }, Object.FindObjectsOfType<UIRewardItemSlot>().Where(s => s.data != null).Select(s => s.data.itemData.id).OrderBy(i => i));
         var result = Object.FindObjectOfType<UI_CastleDefenseResult>();   // a weekly reward's tooltip, closed by the background
-        Assert.True(UIStandIn.Tap("prefabSlot(Clone)") && result.tooltip.active && host.RunUntil(() => Screen().Contains(result.tooltip.label.text), 10));
-        Assert.True(UIStandIn.Tap("OnEndITooltip") && !result.tooltip.active && host.RunUntil(() => !Screen().Contains(result.tooltip.label.text), 10));
+        Assert.True(UIStandIn.Tap("prefabSlot(Clone)") && result.tooltip.active && host.RunUntil(() => ScreenTests.Screen().Contains(result.tooltip.label.text), 10));
+        Assert.True(UIStandIn.Tap("OnEndITooltip") && !result.tooltip.active && host.RunUntil(() => !ScreenTests.Screen().Contains(result.tooltip.label.text), 10));
         lock (state) state.Player.defSword = 0;   // the step's sword spent
         Assert.True(UIStandIn.Tap("OnOk"));
         Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.CastleDefenseLobby)));

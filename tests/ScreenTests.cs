@@ -9,7 +9,7 @@ public class ScreenTests
     // A step that did not happen fails with what the screen showed.
     static void Ok(bool done) { if (!done) Assert.Fail(Errors + Screen()); }
     static StringWriter Errors = new StringWriter();
-    static string Screen() { var w = new StringWriter(); UIStandIn.Dump(w); return w.ToString(); }
+    internal static string Screen() { var w = new StringWriter(); UIStandIn.Dump(w); return w.ToString(); }
     static bool Sent(GameHost host, ePacketOpcode op) { lock (host.Server.State) return host.Server.Received.Any(r => r.opcode == (int)op); }
     static UILabel Label(string name) => Object.FindObjectsOfType<UILabel>().FirstOrDefault(l => l.name == name && l.gameObject.activeInHierarchy);
 
