@@ -196,6 +196,10 @@ public class UI_Shop : UI_SubShopBase
         // Any coroutine already running for this slot is stopped before a new one starts, so
         // re-entering the screen never leaves two timers writing the same label.
         InAppEvent eventData = Singleton<NetDataManager>.Instance.ClientEvent.GetFirstCloseInAppEvent( eEventType.EventType_Billing , true );
+        showSlotEvent( eventSlot , eventData );
+    }
+
+    private void showSlotEvent( int eventSlot , InAppEvent eventData ) {
         SlotInfo slotInfo = _slotInfo[eventSlot];
 
         if( slotInfo._UIEventIcon != null )
@@ -217,6 +221,13 @@ public class UI_Shop : UI_SubShopBase
     }
 
     private void updateEvent( int slot ) {
+        // The running in-app event of this slot's shop (ShopType is the slot + 1) that ends first.
+        InAppEvent eventData = null;
+        foreach( InAppEvent iaEvent in Singleton<NetDataManager>.Instance.ClientEvent.inAppEvent ) {
+            if( iaEvent.shoptype == slot + 1 && BenzeneClientEvent.checkEventTime( iaEvent ) && ( eventData == null || iaEvent.enddate < eventData.enddate ) )
+                eventData = iaEvent;
+        }
+        showSlotEvent( slot , eventData );
     }
 
     /// <summary>

@@ -117,6 +117,7 @@ public class UI_ShopScroll : UI_SubShopBase
 	
 	public void OnInviteFriend()
 	{
+		Singleton<BenzeneManager>.Instance.BenzeneFaceBookInvite(string.Format(Singleton<GameDataManager>.Instance.textDataHandler.GetText(100),Singleton<PlayDataManager>.Instance.UserData.playerName), string.Format(Singleton<GameDataManager>.Instance.textDataHandler.GetText(158)));
 	}
 	
 	void SetGoldPrice()

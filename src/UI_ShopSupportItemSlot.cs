@@ -33,7 +33,7 @@ public class UI_ShopSupportItemSlot : UI_ShopSlot
 	private void ClickBuyYes()
 	{
 		// When gold is short, the player is sent to the gold shop instead of sending a request.
-		if (Singleton<PlayDataManager>.Instance.UserData.gold < _storeData.price) {
+		if (Singleton<PlayDataManager>.Instance.UserData.GetScenarioItemCount((int)ItemType.Gold) < _storeData.price) {
 			Singleton<UIManager>.Instance.MessageBox (Singleton<GameDataManager>.Instance.messageDataHandler.GetMessage((int)(MESSAGE.STORE_GOLD_GOTO_GOLD_SHOP_MSG_34)), gameObject, "gotoGoldShop", string.Empty, true);
 		} else {
 			OnBuyYes_NoMsgBox();

@@ -353,7 +353,7 @@ public class UserGameDataInfoExtend : UserGameDataInfo
     {
         switch (itemType)
         {
-        case ItemType.Gold: return this.gold;
+        case ItemType.Gold: return this.GetScenarioItemCount((int)ItemType.Gold);
         case ItemType.Ruby: return this.ruby;
         case ItemType.Scroll: return Singleton<ScrollManager>.Instance.scroll;
         case ItemType.DefSword: return Singleton<CastleDefenseManager>.Instance.GetSword();

@@ -87,6 +87,9 @@ public class LobbyTests
         {
             Assert.True(host.RunUntil(() => UIStandIn.Tap("OnTouch"), 600));
             Assert.True(UIStandIn.Tap("OnShop"));
+            // The item shop's in-app event (the stand-in's shoptype 3) counts down on its button; the gacha's shows none.
+            Assert.True(host.RunUntil(() => Singleton<NetDataManager>.Instance.ClientEvent.inAppEvent.Select(e => e.enddate - System.DateTime.UtcNow).Any(left => GameObject.Find("Shop/_slotInfo_2/_LabelEventRemainTime")?.GetComponent<UILabel>().text == Singleton<GameDataManager>.Instance.textDataHandler.GetText(2352, left.Days, left.Hours, left.Minutes))));
+            Assert.Null(GameObject.Find("Shop/_slotInfo_1/_LabelEventRemainTime"));
             // The gold shop lists the store's gold items of its first tab (item 1); the scroll shop its
             // scroll row, which is sold only to a player without scrolls.
             Assert.True(host.RunUntil(() => UIStandIn.Tap("OnShopGold")));
@@ -129,10 +132,17 @@ public class LobbyTests
             lock (state) Assert.Empty(state.Player.paidProducts);
 
             // Too little ruby: the next start has 3, the item costs 5.
-            lock (state) state.Player.ruby = 3;
+            lock (state) { state.Player.ruby = 3; state.Player.items[1] = 150; }   // and 150 gold (item 1)
             ClearTwoStages(state);
             host = Relogin(host, state);
             Assert.True(host.RunUntil(() => UIStandIn.Tap("OnShop")));
+            // The iron armour costs 100 gold: bought once, the second buy offers the gold shop.
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("OnShopGold")) && host.RunUntil(() => UIStandIn.Tap("OnIronArmor")) && host.RunUntil(() => UIStandIn.Tap("OnClickBuy")) && host.RunUntil(() => UIStandIn.Tap("OnClickYes")));
+            Assert.True(host.RunUntil(() => Singleton<PlayDataManager>.Instance.UserData.GetPlayerCurrency(ItemType.Gold) == 50 && UIStandIn.Tap("OnClick_Close")));
+            lock (state) Assert.Equal(50, state.Player.ItemCount(1));
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickBuy")) && host.RunUntil(() => UIStandIn.Tap("OnClickYes")));
+            Assert.True(host.RunUntil(() => Label("uiMessageLabel") == Singleton<GameDataManager>.Instance.messageDataHandler.GetMessage((int)MESSAGE.STORE_GOLD_GOTO_GOLD_SHOP_MSG_34)));
+            Assert.True(UIStandIn.Tap("OnClickYes") && UIStandIn.Tap("OnClickBack"));
             Assert.True(host.RunUntil(() => UIStandIn.Tap("Shop/_slotInfo_2/_UIButton")));
             Assert.True(host.RunUntil(() => UIStandIn.Tap("_Button")));
             Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickBuy_PayRuby")));

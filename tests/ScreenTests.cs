@@ -219,7 +219,9 @@ public class ScreenTests
         Ok(UIStandIn.Tap("buttonInviteFriends"));
         Ok(host.RunUntil(() => Facebook.Unity.FB.AppRequests.Count > 0));
         Ok(UIStandIn.Tap("OnClose") && UIStandIn.Tap("OnShop"));
-        Ok(host.RunUntil(() => UIStandIn.Tap("OnShopScroll")));
+        int invites = Facebook.Unity.FB.AppRequests.Count;
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnShopScroll")) && UIStandIn.Tap("buttonInvite"));   // the scroll shop invites as the friend view does
+        Ok(Facebook.Unity.FB.AppRequests.Count > invites && Facebook.Unity.FB.AppRequests.Last() == texts.GetText(100, "Social") + "\n" + texts.GetText(158));
         Ok(host.RunUntil(() => UIStandIn.Tap("buttonRequestScroll")));
         Ok(host.RunUntil(() => UIStandIn.Tap("toggleCheck")) && UIStandIn.Tap("rqeuestButton"));
         Ok(host.RunUntil(() => Sent(host, ePacketOpcode.CG_FACEBOOK_FRIEND_REQUEST_SCROLL_REQ)));

@@ -51,7 +51,7 @@ namespace Facebook.Unity
         public static string UserId = "100000000000001", Token = "STANDIN-FB-TOKEN-0001";
         public static List<string> FriendIds = new List<string> { "100000000001001", "100000000001002" };
         public static readonly List<string> LoggedEvents = new List<string>();
-        public static readonly List<string> AppRequests = new List<string>();   // invite messages sent
+        public static readonly List<string> AppRequests = new List<string>();   // invites sent: title, a new line, message
 
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null;
@@ -85,7 +85,7 @@ namespace Facebook.Unity
 
         public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
         {
-            AppRequests.Add(message);
+            AppRequests.Add(title + "\n" + message);
             var ids = (to ?? FriendIds).ToList();
             var r = new Result { RawResult = "{\"request\":\"1\",\"to\":[" + string.Join(",", ids.Select(i => "\"" + i + "\"")) + "]}" };
             r.ResultDictionary["request"] = "1"; r.ResultDictionary["to"] = ids;

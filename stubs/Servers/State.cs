@@ -199,7 +199,7 @@ namespace StandInServers
             "\"enddate\":\"2099-12-31T00:00:00Z\",\"imglink\":\"\",\"eventdoc\":{\"0\":{\"eidx\":11,\"info\":\"Clear stage 1\",\"rewardinfo\":\"10 ruby\",\"itemnos\":[2],\"itemcounts\":[10]," +
             "\"missionimglink\":\"http://127.0.0.1:2999/portrait/11.png\",\"eventcount\":1}}}," +
             "\"2\":{\"groupidx\":2,\"grouptype\":3,\"title\":\"Stand-in potions\",\"info\":\"Gain rage potions\",\"begindate\":\"2025-12-01T00:00:00Z\"," +
-            "\"enddate\":\"2099-12-31T00:00:00Z\",\"imglink\":\"\",\"eventtype\":12,\"itemid\":101,\"linkshoptype\":3,\"eventcount\":3,\"eventdoc\":{\"0\":{\"eidx\":21," +
+            "\"enddate\":\"2099-12-31T00:00:00Z\",\"imglink\":\"\",\"eventtype\":12,\"itemid\":101,\"shoptype\":3,\"linkshoptype\":3,\"eventcount\":3,\"eventdoc\":{\"0\":{\"eidx\":21," +
             "\"eventtype\":12,\"missionimglink\":\"http://127.0.0.1:2999/portrait/21.png\",\"productname\":\"\",\"itemcount\":3,\"itemnos\":[2],\"itemcounts\":[20]}}}}";
         public string NoticesJson = "{\"list\":[{\"noticeidx\":1,\"noticetype\":2,\"startdate\":\"2026-01-01 00:00:00\",\"enddate\":\"2099-01-01 00:00:00\"," +
             "\"content\":{\"url\":\"http://127.0.0.1:2999/portrait/n1.png\",\"infodoc\":{\"gamelink\":{\"shoptype\":0,\"eventidx\":0,\"cafeidx\":0}}}}]}";
