@@ -151,6 +151,19 @@ public class UI_CastleDefenseLobby : UIBase
 
 	void initializeWeekBuff()
 	{
+		DefWeeklyBuffData buffData = Singleton<GameDataManager>.Instance.DefWeeklyBuffDataHandler.GetData(Singleton<NetDataManager>.Instance.CastleDefense.weekBuffID);
+		DefWeeklyBuffRaceData buffRaceData = Singleton<GameDataManager>.Instance.DefWeeklyBuffRaceDataHandler.GetData(Singleton<NetDataManager>.Instance.CastleDefense.weekBuffRaceID);
+
+		float posX = _OriginWeekBuff.transform.localPosition.x + setWeekBuffIcon(_OriginWeekBuff, false, buffData.icon) + _WeekBuffSpace;
+		for (int i = 0; i < buffRaceData.icons.Length; i++)
+		{
+			UnityEngine.GameObject go = UnityEngine.GameObject.Instantiate(_OriginWeekBuff) as UnityEngine.GameObject;
+			go.transform.SetParent(_OriginWeekBuff.transform.parent);
+			go.transform.localScale = UnityEngine.Vector3.one;
+			go.transform.localPosition = new UnityEngine.Vector3(posX, _OriginWeekBuff.transform.localPosition.y, 0.0f);
+			_WeekBuffList.Add(go);
+			posX += setWeekBuffIcon(go, true, buffRaceData.icons[i]) + _WeekBuffSpace;
+		}
 	}
 
 	/// <summary>

@@ -60,6 +60,9 @@ public class UI_LegionLevelUp : UIBase {
     }
 
     void InitGradeUp(){
+        objGradeUpFx.SetActive(false);
+        textureFinalIcon.gameObject.SetActive(false);
+        labelGradeUp.transform.parent.gameObject.SetActive(false);
     }
 
     /// <summary>

@@ -94,6 +94,11 @@ public class ModeTests
         Assert.True(Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_TOTAL_RANKING_INFO_REQ));
         Assert.True(UIStandIn.Tap("OnTooltip_WeekBuff"));   // the week buff's text (DefWeeklyBuffData) with its value, 10 shown as 10 %, above its races
         Assert.Contains("+10%\n", Object.FindObjectOfType<UI_Tooltip>().label.text);
+        // The week buff's icon, then one per race of the week (DefWeeklyBuffRaceData); the lobby's debug touch readout is not shown.
+        string[] WeekIcons() => Object.FindObjectOfType<UI_CastleDefenseLobby>()._OriginWeekBuff.transform.parent.GetComponentsInChildren<UISprite>().Where(x => x.gameObject.activeSelf && x.name != "Back").Select(x => x.spriteName).ToArray();
+        var weekIcons = Singleton<GameDataManager>.Instance.DefWeeklyBuffRaceDataHandler.GetData(Singleton<NetDataManager>.Instance.CastleDefense.weekBuffRaceID).icons.Prepend(Singleton<NetDataManager>.Instance.CastleDefense.weeklyBuffData.icon).ToArray();
+        Assert.Equal(weekIcons, WeekIcons());
+        Assert.DoesNotContain("Press: False", ScreenTests.Screen());
         Assert.True(UIStandIn.Tap("OnClickRanking"));
         Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_CastleDefenseRanking>() != null));
         host.Frames(30);
@@ -171,6 +176,7 @@ public class ModeTests
         Assert.Null(Singleton<UIManager>.Instance.GetUI("CastleDefenseBarracks"));
         Assert.True(host.RunUntil(() => Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_UPDATE_UNIT_REQ)));
         host.RunUntil(() => UIStandIn.Tap("OnTouch"), 30);   // the castle-defense lobby's next guide box
+        Assert.Equal(weekIcons, WeekIcons());   // the lobby shown again: no extra clones
         Assert.True(UIStandIn.Tap("OnModeSelect"));
         Assert.True(host.RunUntil(() => In(GameModeLobby.LobbyMode.MainLobby)));
         lock (state) Assert.Equal(1, state.Player.units.First(u => u.unitNo == 1).slot);
@@ -185,12 +191,15 @@ public class ModeTests
         Assert.Null(Singleton<UIManager>.Instance.GetUI<UI_Shop>());
         // The round ends with the player's 777 at wave 3 (the test sets rank 4, the rank that a finish of 777 would place): the lobby's data shows the ended round's record,
         // the lobby's castle-defense button the ranking with the reward, which pays that rank; then the new round shows no record.
-        lock (state) { state.Player.cdRank = 4; state.Player.cdWave = 3; state.RoundStart = StandInServers.ServerClock.Now.AddSeconds(-state.RoundSecs); }
+        lock (state) { state.Player.cdRank = 4; state.Player.cdWave = 3; state.RoundStart = StandInServers.ServerClock.Now.AddSeconds(-state.RoundSecs); state.Player.legionLevel = 2; }
         int before = host.Server.Requests;
         Singleton<NetManager>.Instance.SendPacket(ePacketOpcode.CG_USER_GAME_DATA_CASTLE_DEFENSE_REQ, ePacketOpcode.GC_USER_GAME_DATA_CASTLE_DEFENSE_RES, new cCG_USER_GAME_DATA_CASTLE_DEFENSE_REQ());
         Assert.True(host.RunUntil(() => host.Server.Requests > before && Singleton<CastleDefenseManager>.Instance.leagueState == LeagueState.Close));
         var cdInfo = Singleton<NetDataManager>.Instance.CastleDefense;
         Assert.Equal((777L, 3, 4L), (cdInfo.score, cdInfo.wave, cdInfo.rank));
+        // The legion's level 2 keeps its grade (CombatGradeData): the level-up popup shows no new grade.
+        Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_LegionLevelUp>() is var up && up != null && up.labelLevel.text == "2"
+            && !up.objGradeUpFx.activeSelf && !up.textureFinalIcon.gameObject.activeSelf && !up.labelGradeUp.transform.parent.gameObject.activeSelf));
         host.Frames(10);
         Assert.True(UIStandIn.Tap("OnClickCastleDefenseEnter"));
         host.Frames(60);
