@@ -91,6 +91,17 @@ public class UI_CommonReceiveItem : UIBase
 
     private void ShowTopStageUI(bool isShow)
     {
+		Singleton<UIAlphaProcessor>.Instance.Remove(Singleton<UIManager>.Instance.topStageUI.gameObject);
+
+		if (isShow)
+		{
+			Singleton<UIManager>.Instance.topStageUI.gameObject.SetActive(true);
+			Singleton<UIAlphaProcessor>.Instance.AddUI(Singleton<UIManager>.Instance.topStageUI, 0f, 1f, 5f, null);
+		}
+		else
+		{
+			Singleton<UIAlphaProcessor>.Instance.AddUI(Singleton<UIManager>.Instance.topStageUI, 1f, 0f, -5f, OnNotify_TopStageHideFinished);
+		}
     }
 
 	void OnNotify_TopStageHideFinished(UIRect ui, float finalAlpha)

@@ -475,7 +475,7 @@ public class UI_ItemActive : UIBase
                         }
                         else
                         {
-                            --itemActiveInfos[i].count;
+                            uiIcon.SetHaveCount(true, --itemActiveInfos[i].count);
                         }
 
                         for (int j = 0; j < itemIconParentArray.Length; ++j)

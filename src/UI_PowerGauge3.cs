@@ -558,6 +558,19 @@ public class UI_PowerGauge3 : UIBase
 
 	private void PlayParticleGear4()
 	{
+		// Takes the first copy from particleIndex on that is not playing; when all are, the one at
+		// particleIndex restarts.
+		int index = this.particleIndex;
+		for (int i = 0; i < ParticleGear4Count; i++)
+		{
+			if (!this.particleGear4Array[(this.particleIndex + i) % ParticleGear4Count].IsPlaying())
+			{
+				index = (this.particleIndex + i) % ParticleGear4Count;
+				break;
+			}
+		}
+		this.particleGear4Array[index].StartFx();
+		this.particleIndex = (index + 1) % ParticleGear4Count;
 	}
 
 	private float GetPowerRatio()

@@ -38,7 +38,10 @@ public class StageTests
         Assert.True(host.RunUntil(() => View<UI_CommonReceiveItem>() != null && View<UI_CommonItemPurchase>() == null));
         Assert.Equal(1, View<UI_ItemActive>().itemActiveInfos[0].count);
         Assert.Equal(ruby - store.price, PlayDataManager.Instance.UserData.ruby);
+        var top = UIManager.Instance.topStageUI;
+        Assert.True(host.RunUntil(() => !top.gameObject.activeSelf));   // the stage's top view fades out behind the receive window
         Assert.True(UIStandIn.Tap("OnClick_Close"));
+        Assert.True(host.RunUntil(() => top.gameObject.activeSelf && top.alpha == 1f));   // and comes back when it closes
         var box = StageManager.Instance.stage.GetComponentsInChildren<RandomBox>(true).Single();
         Assert.True(host.RunUntil(() => box.gameObject.activeSelf, 2000));
         var rage = View<UI_ItemActive>().itemActiveInfos.First(i => i.buffData?.id == UI_ItemActive.Scenario_ItemRage);
@@ -48,6 +51,8 @@ public class StageTests
         Assert.True(host.RunUntil(() => host.Server.State.Player.ItemCount(UI_ItemActive.Scenario_ItemRage) == 2));   // granted by the box's own request
         Assert.Equal(GameDataManager.Instance.textDataHandler.GetText(91101), View<UI_ItemNotify>().labelItemTitle.text);   // "Rage Potion"
         Assert.Equal(count + 1, rage.count);
+        Assert.True(UIStandIn.Tap("item" + (System.Array.IndexOf(View<UI_ItemActive>().itemActiveInfos, rage) + 1)));   // a use of the held potion
+        Assert.True(host.RunUntil(() => rage.count == count && rage.uiIcon.lbHaveCount.text == count.ToString()));   // the bar shows the lowered count
         // The next request goes out only once the box's answer is handled: the clear's finish carries the box's item,
         // which the server does not grant twice.
         StageManager.Instance.SetClearCount(StageManager.Instance.currentStageData.scenarioClearCount);
@@ -58,7 +63,7 @@ public class StageTests
         var v = View<UI_Victory>();   // one star: the stamp shows once its appearance ends
         Assert.True(host.RunUntil(() => v.spriteStamp.gameObject.activeSelf) && v.spriteStarArray[0].gameObject.activeSelf && !v.spriteStarArray[1].gameObject.activeSelf);
         Assert.Contains("\"gainedItemGuidFromRandomBoxSoFar\":101", host.Server.Received.Last(r => r.Item1 == 10510).Item2);
-        Assert.Equal(2, host.Server.State.Player.ItemCount(UI_ItemActive.Scenario_ItemRage));
+        Assert.Equal(1, host.Server.State.Player.ItemCount(UI_ItemActive.Scenario_ItemRage));   // less the one used
     }
 
     // Clears the running stage with the hero score (as the scenario tests do; or the legend score) and waits for UI_Victory.
