@@ -648,7 +648,8 @@ public class TestNetworkController : MonoBehaviour, RecvDefaultPacketHandler
 
     public void OnEndStage(cGC_SCENARIO_FINISH_STAGE_RES data)
     {
-
+        session.user.scroll                         = data.finalScroll;
+        session.user.remainingTimeForNextScrollInSecs = data.remainingTimeForNextScrollInSecs;
     }
 
     // 증원군

@@ -265,7 +265,7 @@ public class ModeTests
         // the cleared wave's stone (DefWaveData) and the first weekly step (10 % of DefWeeklyTotalDefault: a stone and a sword) are gained.
         var cd = Singleton<NetDataManager>.Instance.CastleDefense;
         Assert.Equal((4L, 3L, 1L), (cd.beforeRank, cd.afterRank, cd.leagueNo));
-        Assert.Equal(string.Format(Singleton<GameDataManager>.Instance.textDataHandler.GetText(31000), "1"), Object.FindObjectOfType<UI_CastleDefenseResult>().labelRankChanged.text);
+        Assert.Equal("1위 상승!", Object.FindObjectOfType<UI_CastleDefenseResult>().labelRankChanged.text);   // text 31000 with the places moved
         Assert.Equal(new[] { (5, 1), (5, 1), (4, 1) }, cd.gainedItemArray.Select(i => (i.itemGuid, i.itemCount)));
         Assert.Equal(new[] { 5, 4 }, cd.gainedWeekAccumulateItemList.Select(i => i.itemGuid));
         lock (state) Assert.Equal(new[] { true, false }, new[] { 2, 5 }.Select(g => state.Player.achievements.Single(a => a.achievementGuid == g).bDone));   // a play, not a boss kill

@@ -156,7 +156,8 @@ public class ToolsDebugTests
         Expect("packet=GC_GACHA_LIST_RES, result=RESULT_SUCCESS", "tap 가차창", "tap 일반조회");
         Do(host, "tap 닫기");
         Expect("packet=GC_SCENARIO_BEGIN_STAGE_RES", "tap 게임시작", "type Stage번호 1", "tap 게임시작");
-        Expect("packet=GC_SCENARIO_FINISH_STAGE_RES", "tap 게임종료", "tap 게임종료");
+        Expect("packet=GC_SCENARIO_FINISH_STAGE_RES", "tap 게임종료", "type 결과(1:C,2:H,3:L) 0", "tap 게임종료");   // lost: the scroll stays spent
+        short scroll = host.Server.State.Player.scroll;
         Expect("packet=GC_GAME_FRIEND_LIST_RES, result=RESULT_SUCCESS", "tap 소셜창", "tap 친구조회");
         Expect("packet=GC_GAME_FRIEND_ACCEPT_RES, result=RESULT_SUCCESS", "tap 친구수락");   // the first requester
         Assert.True(host.Server.State.Others.Single(o => o.userIdx == 1003).gameFriend);
@@ -192,6 +193,7 @@ public class ToolsDebugTests
         var p = host.Server.State.Player;
         Assert.True(p.achievements.Single(a => a.achievementGuid == 1).bDone);
         Assert.Equal(777, p.ruby);
+        Assert.Equal(scroll, p.scroll);   // the cheat window held the scroll count after the stage
         Assert.True(host.RunUntil(() => UnityEngine.Object.FindObjectOfType<TestNetworkController>().session.user.ruby == 777));
         Assert.Equal(new[] { 1, 1, 1, 0 }, Enumerable.Range(1, 4).Select(g => p.Stage(g).bestClearingTypeEver).ToArray());
         Assert.Contains(p.units, u => u.unitNo == 1 && u.unitType == (int)DefUnitType.Hero);   // stage 3's first clear opens its hero (StageData newheroopen)

@@ -854,9 +854,9 @@ namespace StandInServers
                 int id = DataTables.Int(row, "id");
                 if (P.scenarioBookRewardGuidList.Contains(id)) return Err(227); // SCENARIO_ALREADY_GAINED_BOOK_REWARD
                 P.scenarioBookRewardGuidList.Add(id);
-                var gained = new ItemInfo { itemGuid = DataTables.Int(row, "itemid"), itemCount = DataTables.Int(row, "count") };
-                State.Grant(gained.itemGuid, gained.itemCount, null);   // listed whatever its type: a currency too
-                return new { rewardItemInfoList = new[] { gained } };
+                var gained = new List<ItemInfo>();
+                State.Grant(DataTables.Int(row, "itemid"), DataTables.Int(row, "count"), gained);
+                return new { rewardItemInfoList = gained };
             };
 
             // ---- castle defense ----
