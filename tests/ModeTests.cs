@@ -186,7 +186,7 @@ public class ModeTests
         Assert.True(host.RunUntil(() => UIStandIn.Tap("_ShopCastleDefenseSoldierSlot(Clone)/OnClickBuy")));
         Assert.Equal(Message(116), ShownMessage());
         Assert.True(UIStandIn.Tap("OnClickOk"));
-        Assert.True(UIStandIn.Tap("ShopDefSword/OnClickClose"));   // closes the shops
+        Assert.True(UIStandIn.Tap("ShopDefSword/OnClickBack") && UIStandIn.Tap("Shop/OnClickClose"));   // back to the shop (a second shop shows Back, not Close), which closes
         host.Frames(5);
         Assert.Null(Singleton<UIManager>.Instance.GetUI<UI_Shop>());
         // The round ends with the player's 777 at wave 3 (the test sets rank 4, the rank that a finish of 777 would place): the lobby's data shows the ended round's record,
