@@ -142,6 +142,10 @@ public class ModeTests
         host.RunUntil(() => UIStandIn.Tap("OnTouch"), 30);   // the guide box over it stops the time
         Assert.True(host.RunUntil(() => growth.labelUnitLevel.text == "2" && growth.labelExp.text.StartsWith("200/")));
         Assert.False(growth.objectNew.activeSelf || growth.objCloseButton.activeSelf);   // a held unit's card: no new mark; no close while it plays
+        // Its stats by name with their gains (DefUnitLevelData: the knight's level 1 to 2), a stat that stays the same without one.
+        UIUnitGrowthStatus[] Stats() => growth.appendStatusGrid.GetComponentsInChildren<UIUnitGrowthStatus>();
+        Assert.True(host.RunUntil(() => Stats().Length == 3));
+        Assert.Equal(new[] { ("공격력", "48", "+8"), ("체력", "480", "+80"), ("병사", "5", "") }, Stats().Select(x => (x.labelStatusName.text, x.labelStatusValue.text, x.labelStatusAddValue.text)));
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnNotify_LevelUpStone")));
         Assert.Equal((Color.red, Color.white), (growth.labelLevelUpStone.label.color, growth.labelLevelUpRuby.label.color));   // stones short, rubies enough
         Assert.Equal(Message(124), ShownMessage());

@@ -75,6 +75,7 @@ public class ScenarioTests
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickScenarioEnter")));
         Assert.True(host.RunUntil(() => View<UI_ScenarioLobby>() != null));
         host.Frames(30);
+        Assert.DoesNotContain("Press:", ScreenTests.Screen());   // the lobby's debug touch readout is not shown
         // The played-scenario list replays stage 1's prologue in UI_Dialog.
         Assert.True(UIStandIn.Tap("OnShowPlayedScenario"));
         Assert.True(host.RunUntil(() => Object.FindObjectsOfType<UIScenarioPlayerSlot>().Any(x => x.transform.parent.name == "draggablePanelScenario" && x.buttonPrologue.isEnabled)));
