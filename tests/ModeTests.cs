@@ -84,7 +84,8 @@ public class ModeTests
     // C4: the barracks equip the knight (dragged onto the first hero slot; the deck cost within its maximum is not red) and the first back key closes them; the knight's info shows no level-up
     // buttons short of its level's exp until mailed cards of the held knight add that exp (DefUnitLevelData); the level-up then checks stones
     // (too few: message 124), then rubies, asks, and sends LEVEL_MAX_UP, which spends the exp; the growth view's own buttons level it up
-    // again (stones: too few, then mailed ones); the league ranking shows; the round's end (the stand-in's clock) keeps its record in the
+    // again (stones: too few, then mailed ones); each level-up adds the exp it spent to the legion, whose level-up popup shows and
+    // closes by its hide tween (the second with a new grade); the league ranking shows; the round's end (the stand-in's clock) keeps its record in the
     // lobby and ranking until its reward, which pays its rank; the new round has no record.
     [Fact]
     public void CastleDefenseBarracksRankingAndLevelUp()
@@ -137,19 +138,30 @@ public class ModeTests
         Assert.True(host.RunUntil(() => Singleton<PlayDataManager>.Instance.UserData.ruby == 990));
         var knight = Singleton<NetDataManager>.Instance.CastleDefense.unitArray.First(u => u != null && u.unitNo == 1);
         Assert.Equal((2, 2, 200), ((int)knight.level, (int)knight.levelMax, knight.exp));
+        // The legion gains the 100 exp it spent, what its level 1 needs (DefCombatLevelData): its popup shows level 2, in the same grade (CombatGradeData).
+        lock (state) Assert.Equal((2, 0, 1), ((int)state.Player.legionLevel, state.Player.legionExp, state.Player.legionGrade));
+        var up = Object.FindObjectOfType<UI_LegionLevelUp>();
+        Assert.True(up != null && up.labelLevel.text == "2" && !up.objGradeUpFx.activeSelf && !up.labelGradeUp.transform.parent.gameObject.activeSelf);
         // The growth view plays the card's GetExp clip, whose event starts the gain: it shows the new level, then its buttons.
         var growth = Singleton<UIManager>.Instance.GetUI<UI_CastleDefenseUnitGrowth>("CastleDefenseUnitGrowth");
         host.RunUntil(() => UIStandIn.Tap("OnTouch"), 30);   // the guide box over it stops the time
         Assert.True(host.RunUntil(() => growth.labelUnitLevel.text == "2" && growth.labelExp.text.StartsWith("200/")));
         Assert.False(growth.objectNew.activeSelf || growth.objCloseButton.activeSelf);   // a held unit's card: no new mark; no close while it plays
+        Assert.True(host.RunUntil(() => up == null && Singleton<UIManager>.Instance.GetUI("LobbyInputBlock") == null));   // its hide tween's end closed it, and the notice flow's block
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnNotify_LevelUpStone")));
         Assert.Equal((Color.red, Color.white), (growth.labelLevelUpStone.label.color, growth.labelLevelUpRuby.label.color));   // stones short, rubies enough
         Assert.Equal(Message(124), ShownMessage());
         Assert.True(UIStandIn.Tap("OnClickOk"));
         Mail(ItemDataHandler.levelUpStoneGuid, 10);   // level 3's stones
         Assert.True(host.RunUntil(() => Singleton<PlayDataManager>.Instance.UserData.GetScenarioItemCount(ItemDataHandler.levelUpStoneGuid) == 10));
+        lock (state) state.Player.legionExp = 1200;   // as if other units' level-ups had added it: with the next 200 it covers levels 2 to 4 (200 + 400 + 800)
         Assert.True(UIStandIn.Tap("OnNotify_LevelUpStone") && UIStandIn.Tap("OnClickYes"));
         Assert.True(host.RunUntil(() => Singleton<NetDataManager>.Instance.CastleDefense.unitArray.First(u => u != null && u.unitNo == 1).level == 3));
+        // Level 5 (the table's last, exp left 0) reaches the second grade's combatlv: the second popup plays the grade change, then closes.
+        lock (state) Assert.Equal((5, 0, 2), ((int)state.Player.legionLevel, state.Player.legionExp, state.Player.legionGrade));
+        Assert.True(host.RunUntil(() => (up = Object.FindObjectOfType<UI_LegionLevelUp>()) != null && up.labelLevel.text == "5"));
+        Assert.True(host.RunUntil(() => up.objGradeUpFx.activeSelf && up.textureFinalIcon.gameObject.activeSelf && up.labelGradeUp.transform.parent.gameObject.activeSelf));
+        Assert.True(host.RunUntil(() => up == null));
         growth = Singleton<UIManager>.Instance.GetUI<UI_CastleDefenseUnitGrowth>("CastleDefenseUnitGrowth");
         Assert.True(host.RunUntil(() => growth == null));   // the top level: no more buttons, it closes
         Assert.True(UIStandIn.Tap("UnitInfoSimpleView/OnNotify_Close")); host.Frames(10);
@@ -191,15 +203,12 @@ public class ModeTests
         Assert.Null(Singleton<UIManager>.Instance.GetUI<UI_Shop>());
         // The round ends with the player's 777 at wave 3 (the test sets rank 4, the rank that a finish of 777 would place): the lobby's data shows the ended round's record,
         // the lobby's castle-defense button the ranking with the reward, which pays that rank; then the new round shows no record.
-        lock (state) { state.Player.cdRank = 4; state.Player.cdWave = 3; state.RoundStart = StandInServers.ServerClock.Now.AddSeconds(-state.RoundSecs); state.Player.legionLevel = 2; }
+        lock (state) { state.Player.cdRank = 4; state.Player.cdWave = 3; state.RoundStart = StandInServers.ServerClock.Now.AddSeconds(-state.RoundSecs); }
         int before = host.Server.Requests;
         Singleton<NetManager>.Instance.SendPacket(ePacketOpcode.CG_USER_GAME_DATA_CASTLE_DEFENSE_REQ, ePacketOpcode.GC_USER_GAME_DATA_CASTLE_DEFENSE_RES, new cCG_USER_GAME_DATA_CASTLE_DEFENSE_REQ());
         Assert.True(host.RunUntil(() => host.Server.Requests > before && Singleton<CastleDefenseManager>.Instance.leagueState == LeagueState.Close));
         var cdInfo = Singleton<NetDataManager>.Instance.CastleDefense;
         Assert.Equal((777L, 3, 4L), (cdInfo.score, cdInfo.wave, cdInfo.rank));
-        // The legion's level 2 keeps its grade (CombatGradeData): the level-up popup shows no new grade.
-        Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_LegionLevelUp>() is var up && up != null && up.labelLevel.text == "2"
-            && !up.objGradeUpFx.activeSelf && !up.textureFinalIcon.gameObject.activeSelf && !up.labelGradeUp.transform.parent.gameObject.activeSelf));
         host.Frames(10);
         Assert.True(UIStandIn.Tap("OnClickCastleDefenseEnter"));
         host.Frames(60);
