@@ -216,7 +216,7 @@ public class GameHost : IDisposable
                 Application.Quit();
                 return false;
             default:
-                Out.WriteLine("commands: tap NAME | type NAME TEXT | key NAME | drag FROM TO|left|right | set TYPE.FIELD VALUE | home | frames N | screen | device new [IDP] | server stop|start|restart-notice | quit");
+                Out.WriteLine("commands: tap NAME | type NAME TEXT | key NAME | drag FROM TO|left|right|up|down | set TYPE.FIELD VALUE | home | frames N | screen | device new [IDP] | server stop|start|restart-notice | quit");
                 return true;
         }
     }

@@ -188,7 +188,7 @@ public class ScenarioTests
     }
 
     // C3: the stand-in Stage_001 scene holds the Stage and launcher objects. The power gauge sets the launch
-    // power, OnStop/OnFire toggle launching, an item slot spends the item on the stage's
+    // power (a drag up or down moves it), OnStop/OnFire toggle launching, an item slot spends the item on the stage's
     // item bar. Out of soldiers, reinforcement is offered and bought; offered again and declined, the stage fails:
     // CG_SCENARIO_FINISH_STAGE_REQ carries clearing type 0 and the bar's item counts (the server keeps them)
     // and its handler opens UI_Defeat, whose buttons show at the end of its flow, next locked; retry begins the stage again; a clear with the hero score sends
@@ -209,6 +209,15 @@ public class ScenarioTests
         // The gauge's launch power comes from the stage's saved power range; its buttons stop and resume launching.
         var launcher = Object.FindObjectOfType<SoldierLauncher>();
         Assert.True(host.RunUntil(() => launcher.shotPower == 800f && View<UI_PowerGauge3>().GetCurrentPower() == 800f));
+        // A swipe up on the gauge (200 pixels, more than its height) raises the launch power to the top and the gear's
+        // spark plays (PlayParticleGear4 moves particleIndex on); a swipe down lowers it to the bottom.
+        var gauge = View<UI_PowerGauge3>();
+        var spark = typeof(UI_PowerGauge3).GetField("particleIndex", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        int sparks = (int)spark.GetValue(gauge);
+        Assert.True(UIStandIn.Drag("colliderGaugeTouchArea", "up", host.Frame));
+        Assert.True(launcher.shotPower == 1200f && (int)spark.GetValue(gauge) != sparks);
+        Assert.True(UIStandIn.Drag("colliderGaugeTouchArea", "down", host.Frame));
+        Assert.True(launcher.shotPower == 500f);
         // The pause stops time; continue resumes it.
         Assert.True(UIStandIn.Tap("OnClickPauseButton"));
         Assert.True(host.RunUntil(() => View<UI_ScenarioPause>() != null && Time.timeScale == 0f));

@@ -15,19 +15,20 @@ public static class UIStandIn
 
 	// Drags the active object from onto the object to as a finger would: press, move up over a few frames
 	// (frame runs one) and on to over to (from gets OnDrag there, e.g. a slider's value at to), lift over to.
-	// A to of "left" or "right" is a swipe: the finger moves 200 pixels that way and lifts over from.
+	// A to of "left", "right", "up" or "down" is a swipe: the finger (UICamera.lastEventPosition) moves 200 pixels that way and lifts over from.
 	public static bool Drag(string from, string to, System.Action frame)
 	{
-		int side = to == "left" ? -1 : to == "right" ? 1 : 0;
-		GameObject a = Find(from, TakesClick), b = side != 0 ? a : Find(to, TakesClick);
+		Vector2 swipe = to == "left" ? new Vector2(-200f, 0f) : to == "right" ? new Vector2(200f, 0f) : to == "up" ? new Vector2(0f, 200f) : to == "down" ? new Vector2(0f, -200f) : Vector2.zero;
+		GameObject a = Find(from, TakesClick), b = swipe != Vector2.zero ? a : Find(to, TakesClick);
 		if (a == null || b == null) return false;
-		Vector2 p = Vector2.zero, q = side != 0 ? new Vector2(200f * side, 0f) : new Vector2(0f, 40f);
+		Vector2 p = Vector2.zero, q = swipe != Vector2.zero ? swipe : new Vector2(0f, 40f);
 		UnityEngine.StandIn.EngineLoop.Touches = new[] { new Touch { position = p, phase = TouchPhase.Began } };
 		UICamera.Press(a, true);
 		frame();
 		UnityEngine.StandIn.EngineLoop.Touches = new[] { new Touch { position = q, deltaPosition = q - p, phase = TouchPhase.Moved } };
 		frame(); frame();
 		UICamera.Drag(a, b, q - p);
+		if (swipe != Vector2.zero) UICamera.lastEventPosition += swipe;
 		UICamera.hoveredObject = UICamera.mRayHitObject = b;
 		UnityEngine.StandIn.EngineLoop.Touches = new[] { new Touch { position = q, phase = TouchPhase.Ended } };
 		frame();
