@@ -82,7 +82,7 @@ public class LobbyTests
     [Fact]
     public void ShopBuysForRubyAndCashPurchaseIsUnpaid()
     {
-        var host = Lobby(out var state);
+        var host = LoginTests.SignUpToLobby("Hero1", out var state, setup: p => { p.ruby = 1000; p.itemTutorialStep = 4; });   // the item guides done: the items open
         try
         {
             Assert.True(host.RunUntil(() => UIStandIn.Tap("OnTouch"), 600));
@@ -104,34 +104,34 @@ public class LobbyTests
             Assert.True(host.RunUntil(() => Object.FindObjectsOfType<UILabel>().Any(l => l.text == haveScrolls)));
             Assert.True(UIStandIn.Tap("OnClickBack"));
             Assert.True(host.RunUntil(() => UIStandIn.Tap("Shop/_slotInfo_2/_UIButton"))); // item shop
-            Assert.True(host.RunUntil(() => UIStandIn.Tap("_Button")));                    // the bomb, 5 ruby
-            Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickBuy_PayRuby")));
-            Assert.True(host.RunUntil(() => Label("labelRubyCount") == "995"));
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("_Button")));                    // the lightning, 10 ruby
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickBuy")));
+            Assert.True(host.RunUntil(() => Label("labelRubyCount") == "990"));
             Assert.True(Sent(host, ePacketOpcode.CG_PURCHASE_STORE_ITEM_REQ));
             Assert.Equal("1", Label(Singleton<UIManager>.Instance.GetUI<UI_CommonReceiveItem>("CommonReceiveItem"), "labelCount")); // the received item
-            lock (state) Assert.Equal(995, state.Player.ruby);
+            lock (state) Assert.Equal(990, state.Player.ruby);
 
             Assert.True(UIStandIn.Tap("OnClickBack"));
             Assert.True(host.RunUntil(() => UIStandIn.Tap("Shop/_slotInfo_0/_UIButton"))); // ruby shop: cash items
             Assert.True(host.RunUntil(() => UIStandIn.Tap("originUI_ShopRubySlot(Clone)")));
-            Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickBuy_PayCash")));
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickBuy")));
             string failed = Singleton<GameDataManager>.Instance.messageDataHandler.GetMessage(MessageData.ePURCHASE_FAIL);
             Assert.True(host.RunUntil(() => Label("uiMessageLabel") == failed));
             Assert.Contains(BenzenePluginStandIn.Instance.Purchases, p => p.StartsWith("ruby_")); // a Ruby row's product id
-            lock (state) Assert.Equal(995, state.Player.ruby);
+            lock (state) Assert.Equal(990, state.Player.ruby);
             // Paid (the billing switch only a test sets): the game server grants the row once billing recorded it.
             BenzenePluginStandIn.BillingPaid = true;
             try
             {
                 Assert.True(UIStandIn.Tap("OnClickOk"));
                 Assert.True(host.RunUntil(() => UIStandIn.Tap("originUI_ShopRubySlot(Clone)")));
-                Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickBuy_PayCash")));
-                Assert.True(host.RunUntil(() => { lock (state) return state.Player.ruby == 995 + 330; }));   // the tapped row, StoreData 2
+                Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickBuy")));
+                Assert.True(host.RunUntil(() => { lock (state) return state.Player.ruby == 990 + 330; }));   // the tapped row, StoreData 2
             }
             finally { BenzenePluginStandIn.BillingPaid = false; }
             lock (state) Assert.Empty(state.Player.paidProducts);
 
-            // Too little ruby: the next start has 3, the item costs 5.
+            // Too little ruby: the next start has 3, the item costs 10.
             lock (state) { state.Player.ruby = 3; state.Player.items[1] = 150; }   // and 150 gold (item 1)
             ClearTwoStages(state);
             host = Relogin(host, state);
@@ -145,7 +145,7 @@ public class LobbyTests
             Assert.True(UIStandIn.Tap("OnClickYes") && UIStandIn.Tap("OnClickBack"));
             Assert.True(host.RunUntil(() => UIStandIn.Tap("Shop/_slotInfo_2/_UIButton")));
             Assert.True(host.RunUntil(() => UIStandIn.Tap("_Button")));
-            Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickBuy_PayRuby")));
+            Assert.True(host.RunUntil(() => UIStandIn.Tap("OnClickBuy")));
             string notEnough = Singleton<GameDataManager>.Instance.messageDataHandler.GetMessage(14);
             Assert.True(host.RunUntil(() => Label("uiMessageLabel") == notEnough));
         }

@@ -94,13 +94,13 @@ public class ScenarioTests
             Assert.True(host.RunUntil(() => lobby.labelBookNumber.text == book && Object.FindObjectsOfType<UI_MapSpot>().Any(s => s.StageID == stage)));
         }
         // The star chests: the theme's three show, its unused fourth slot hidden whole; the first (6 stars) is claimed as order 1, 500 gold,
-        // the third (18 stars) as order 3, two of item 103 filed in the inventory, whose popup shows them; no ruby comes.
+        // the third (18 stars) as order 3, two of the lightning (121) filed in the inventory, whose popup shows them; no ruby comes.
         Assert.Equal(new[] { 1, 2, 3 }, Object.FindObjectsOfType<UIBookRewardGroupData>().Select(r => r.dataId).OrderBy(i => i));
         long gold = player.ItemCount(1), ruby = player.ruby;
         Assert.True(Tap(Object.FindObjectsOfType<UIBookRewardGroupData>().First(r => r.dataId == 1).buttonItem.gameObject));
         Assert.True(host.RunUntil(() => player.scenarioBookRewardGuidList.SequenceEqual(new[] { 1 }) && player.ItemCount(1) == gold + 500 && View<UI_RewardPopup>() != null));
         Assert.True(Tap(Object.FindObjectsOfType<UIBookRewardGroupData>().First(r => r.dataId == 3).buttonItem.gameObject));
-        Assert.True(host.RunUntil(() => player.ItemCount(103) == 2 && Singleton<PlayDataManager>.Instance.UserData.GetScenarioItemCount(103) == 2
+        Assert.True(host.RunUntil(() => player.ItemCount(UI_ItemActive.Scenario_Lightning) == 2 && Singleton<PlayDataManager>.Instance.UserData.GetScenarioItemCount(UI_ItemActive.Scenario_Lightning) == 2
             && Object.FindObjectsOfType<UIRewardSlot>().Any(s => s.gameObject.activeInHierarchy && s.labelreceiveCount.text == "+2")));
         Assert.Equal(ruby, player.ruby);
         Assert.True(UIStandIn.Tap("OnScenarioRanking"));

@@ -208,17 +208,17 @@ public class StageTests
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnPlayNext")));
         Assert.True(host.RunUntil(() => View<UI_StageEnter>() != null));
         // C3: at its enter view a tap on the second item's slot, which stage 3's clear opened (none held: no clear reward gives
-        // item 102), opens the support-item shop, the view fading out until the shop closes; a held press shows the item's
+        // the bomb, 111), opens the support-item shop, the view fading out until the shop closes; a held press shows the item's
         // explanation in the tooltip (inactive till then) and the release fades it out.
         var enter = View<UI_StageEnter>(); var tip = enter.tooltip.GetComponent<UIPanel>();
         var slots = enter.freeItemGroup.itemSlot.transform.parent.GetComponentsInChildren<UIStageEnterItemSlot>(); var slot = slots[1].gameObject;
         Assert.Equal(GameDataManager.Instance.textDataHandler.GetText(10096, 4), slots[2].labelUnlockChapter.text);   // the locked third slot: "4 스테이지에서 열림"
         Assert.True(!tip.gameObject.activeSelf && (bool)Call("Tap", slot) && host.RunUntil(() => View<UI_ShopScenarioItem>() != null && enter.GetComponent<UIPanel>().alpha == 0));
-        // C3: the shop sells the iron skin (102), open (no stage line), with Close and no Back; its row is bought.
-        var iron = View<UI_ShopScenarioItem>().GetComponentsInChildren<UI_ShopScenarioItemList>().Single(l => l._LabelTitle.text == GameDataManager.Instance.itemDataHandler.GetData(102).name);
-        Assert.True(!iron._LabelChapter.gameObject.activeInHierarchy && !UIStandIn.Tap("OnClickBack") && (bool)Call("Tap", iron.GetComponentInChildren<UIButton>().gameObject));
-        Assert.True(host.RunUntil(() => View<UI_CommonItemPurchase>()?.GetStoreData().typeVal1 == 102) && UIStandIn.Tap("OnClickBuy"));
-        Assert.True(host.RunUntil(() => PlayDataManager.Instance.UserData.GetScenarioItemCount(102) == 1 && View<UI_CommonReceiveItem>() != null) && UIStandIn.Tap("OnClick_Close"));
+        // C3: the shop sells the bomb (111), open (no stage line), with Close and no Back; its row is bought.
+        var bomb = View<UI_ShopScenarioItem>().GetComponentsInChildren<UI_ShopScenarioItemList>().Single(l => l._LabelTitle.text == GameDataManager.Instance.itemDataHandler.GetData(UI_ItemActive.Scenario_ItemBomb).name);
+        Assert.True(!bomb._LabelChapter.gameObject.activeInHierarchy && !UIStandIn.Tap("OnClickBack") && (bool)Call("Tap", bomb.GetComponentInChildren<UIButton>().gameObject));
+        Assert.True(host.RunUntil(() => View<UI_CommonItemPurchase>()?.GetStoreData().typeVal1 == UI_ItemActive.Scenario_ItemBomb) && UIStandIn.Tap("OnClickBuy"));
+        Assert.True(host.RunUntil(() => PlayDataManager.Instance.UserData.GetScenarioItemCount(UI_ItemActive.Scenario_ItemBomb) == 1 && View<UI_CommonReceiveItem>() != null) && UIStandIn.Tap("OnClick_Close"));
         Assert.True(UIStandIn.Tap("OnClickClose") && host.RunUntil(() => View<UI_ShopScenarioItem>() == null && enter.GetComponent<UIPanel>().alpha == 1));
         Press(slot, true);
         Assert.True(host.RunUntil(() => tip.alpha == 1) && enter.tooltip.label.text == GameDataManager.Instance.textDataHandler.GetText(91602));
@@ -227,6 +227,9 @@ public class StageTests
         Call("BeginStage", host, "Stage_004");
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnTouch")));   // the item guide's next box
         Call("StartPlay", host);
+        // The bar's bomb slot holds the bought bomb.
+        var held = View<UI_ItemActive>().itemActiveInfos[1];
+        Assert.Equal((UI_ItemActive.Scenario_ItemBomb, 1), (held.buffData.id, held.count));
         Clear(host);
         Assert.Equal(5, NetDataManager.Instance.Scenario.scenarioFinishStageRes.newlyUnlockedStageGuid);
         // C2: back in the stage select, with castle defense open each star landing on the book drops stage 4's item
