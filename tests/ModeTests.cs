@@ -91,7 +91,7 @@ public class ModeTests
     public void CastleDefenseBarracksRankingAndLevelUp()
     {
         using var host = ToMode("OnClickCastleDefenseEnter", GameModeLobby.LobbyMode.CastleDefenseLobby, out var state, heroSlot: 0,
-            more: p => { p.leagueNo = 1; p.defGrade = 1; p.cdScore = 777; });
+            more: p => { p.leagueNo = 1; p.cdScore = 777; });
         Assert.True(Sent(host, ePacketOpcode.CG_CASTLE_DEFENSE_TOTAL_RANKING_INFO_REQ));
         Assert.True(UIStandIn.Tap("OnTooltip_WeekBuff"));   // the week buff's text (DefWeeklyBuffData) with its value, 10 shown as 10 %, above its races
         Assert.Contains("+10%\n", Object.FindObjectOfType<UI_Tooltip>().label.text);
@@ -103,6 +103,8 @@ public class ModeTests
         Assert.True(UIStandIn.Tap("OnClickRanking"));
         Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_CastleDefenseRanking>() != null));
         host.Frames(30);
+        var ranking = Object.FindObjectOfType<UI_CastleDefenseRanking>();   // no league grade yet: the new legion's (level 1: CombatGradeData's bronze)
+        Assert.Equal(("Lv.1", "브론즈 리그"), (ranking.labelLeagueLevel.text, ranking.labelLeagueGrade.text));
         Assert.Contains(Object.FindObjectsOfType<UICastleDefenseRankingSlot>(), x => x.labelName.text == "Hero1" && x.labelScore.text.Contains("777"));
         Assert.True(UIStandIn.Tap("OnNotify_OpenLeagueRewardView"));   // the league rewards (after their guide box), closed by their own control
         host.RunUntil(() => UIStandIn.Tap("OnTouch"), 30);
@@ -205,9 +207,9 @@ public class ModeTests
         Assert.True(UIStandIn.Tap("ShopDefSword/OnClickBack") && UIStandIn.Tap("Shop/OnClickClose"));   // back to the shop (a second shop shows Back, not Close), which closes
         host.Frames(5);
         Assert.Null(Singleton<UIManager>.Instance.GetUI<UI_Shop>());
-        // The round ends with the player's 777 at wave 3 (the test sets rank 4, the rank that a finish of 777 would place): the lobby's data shows the ended round's record,
+        // The round ends with the player's 777 at wave 3 (the test sets rank 4 in grade 1's league, the rank that a finish of 777 would place): the lobby's data shows the ended round's record,
         // the lobby's castle-defense button the ranking with the reward, which pays that rank; then the new round shows no record.
-        lock (state) { state.Player.cdRank = 4; state.Player.cdWave = 3; state.RoundStart = StandInServers.ServerClock.Now.AddSeconds(-state.RoundSecs); }
+        lock (state) { state.Player.cdRank = 4; state.Player.cdWave = 3; state.Player.defGrade = 1; state.RoundStart = StandInServers.ServerClock.Now.AddSeconds(-state.RoundSecs); }
         int before = host.Server.Requests;
         Singleton<NetManager>.Instance.SendPacket(ePacketOpcode.CG_USER_GAME_DATA_CASTLE_DEFENSE_REQ, ePacketOpcode.GC_USER_GAME_DATA_CASTLE_DEFENSE_RES, new cCG_USER_GAME_DATA_CASTLE_DEFENSE_REQ());
         Assert.True(host.RunUntil(() => host.Server.Requests > before && Singleton<CastleDefenseManager>.Instance.leagueState == LeagueState.Close));

@@ -937,10 +937,10 @@ namespace StandInServers
                 P.ruby -= ruby; P.AddItem(stoneGuid, -stones);
                 u.exp -= need; u.level++; u.levelMax++;
                 // The legion gains that exp. DefCombatLevelData's exp is what a level needs for the next (up to the table's last
-                // level); the grade is CombatGradeData's last whose combatlv the level reaches.
+                // level), and the grade is its level's (ServerState.LegionGrade).
                 Dictionary<string, string> Lv(int lv) => State.Tables.Rows("DefCombatLevelData").FirstOrDefault(x => DataTables.Int(x, "lv") == lv);
                 for (P.legionExp += need; Lv(P.legionLevel + 1) != null && P.legionExp >= DataTables.Int(Lv(P.legionLevel), "exp"); P.legionLevel++) P.legionExp -= DataTables.Int(Lv(P.legionLevel), "exp");
-                P.legionGrade = DataTables.Int(State.Tables.Rows("CombatGradeData").LastOrDefault(x => DataTables.Int(x, "combatlv") <= P.legionLevel), "id");
+                P.legionGrade = State.LegionGrade(P.legionLevel);
                 return new { unitInfo = u, usedRuby = (long)ruby, finalRuby = P.ruby, stoneItem = new ItemInfo { itemGuid = stoneGuid, itemCount = P.ItemCount(stoneGuid) }, legionLevel = P.legionLevel, legionExp = P.legionExp, legionGrade = P.legionGrade };
             };
             h[11016] = r => new { };

@@ -229,12 +229,13 @@ namespace StandInServers
             p.bBannedUser = Developer;   // an admin in a developer's start, a player in a player's
         }
 
-        // A player not yet signed up holds GameConstant's initial values (ruby, scroll, sword, gold, the gacha's free ticket).
+        // A player not yet signed up holds GameConstant's initial values (ruby, scroll, sword, gold, the gacha's free ticket) and its legion level's grade.
         public void InitialValues(PlayerState p)
         {
             if (p.created) return;
             p.ruby = Tables.Constant("Player", "InitialRuby"); p.scroll = (short)Tables.Constant("Player", "InitialScroll"); p.defSword = Tables.Constant("Player", "InitialDefSword");
             p.gachaFreeTicket = Tables.Constant("Gacha", "InitialGachaFreeTicket");
+            p.legionGrade = LegionGrade(p.legionLevel);
             int gold = ItemOfType("Gold");
             if (gold != 0) p.items[gold] = Tables.Constant("Player", "InitialGold");
         }
@@ -251,6 +252,9 @@ namespace StandInServers
         public string ItemType(int itemid) => DataTables.Str(Tables.Row("ItemData", itemid), "type");
         // The first item of that type (Gold, TranscendentalStone ...), 0 when none.
         public int ItemOfType(string type) => DataTables.Int(Tables.Rows("ItemData").FirstOrDefault(x => DataTables.Str(x, "type") == type), "id");
+
+        // The legion's grade at a level: CombatGradeData's last whose combatlv the level reaches.
+        public int LegionGrade(int level) => DataTables.Int(Tables.Rows("CombatGradeData").LastOrDefault(x => DataTables.Int(x, "combatlv") <= level), "id");
 
         // The experience a castle-defense unit needs at a level (DefUnitLevelData exp), 0 when the table has no row.
         public int UnitLevelExp(int unitNo, int level) => DataTables.Int(Tables.Rows("DefUnitLevelData").FirstOrDefault(r => DataTables.Int(r, "defunitid") == unitNo && DataTables.Int(r, "level") == level), "exp");
