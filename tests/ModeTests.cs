@@ -187,6 +187,12 @@ public class ModeTests
         Assert.True(card.status.gameObject.activeInHierarchy && !card.objContent.activeSelf);
         Assert.False(card.labelLevel.gameObject.activeInHierarchy || card.labelCost.gameObject.activeInHierarchy || card.sliderExp.gameObject.activeInHierarchy);   // only the stats show
         Assert.Equal(("56", "560"), (card.status.labelAtk.text, card.status.labelHp.text));
+        // a sideways swipe on a card is no scroll (these lists have none): the card takes drags after it, off the deck (dropped on no card) and on again
+        int Slot() => Singleton<NetDataManager>.Instance.CastleDefense.unitArray.First(u => u != null && u.unitNo == 1).slot;
+        Assert.True(UIStandIn.Drag("Active_1", "left", host.Frame) && UIStandIn.Drag("Active_1", "ClickHeroButton", host.Frame)); host.Frames(10);
+        Assert.Equal(0, Slot());
+        Assert.True(UIStandIn.Drag("Unit_1", "left", host.Frame) && UIStandIn.Drag("Unit_1", "Active_1", host.Frame)); host.Frames(10);
+        Assert.Equal(1, Slot());
         // The back key closes the barracks at once (the hero tab's filter starts closed), which sends the new slots.
         UnityEngine.StandIn.EngineLoop.PressKey(KeyCode.Escape); host.Frames(2);
         Assert.Null(Singleton<UIManager>.Instance.GetUI("CastleDefenseBarracks"));
