@@ -331,7 +331,10 @@ public class ModeTests
         void Guide() { host.Frames(30); host.RunUntil(() => UIStandIn.Tap("OnTouch"), 30); host.Frames(30); }
         void Archers() { Assert.True(UIStandIn.Tap("OnClickBarracks")); Guide(); Assert.True(UIStandIn.Tap("ClickArcherButton")); Guide(); }
         Archers();
-        for (int i = 1; i <= 3; i++) Assert.True(UIStandIn.Drag("Unit_1", "Active_" + i, host.Frame));
+        Assert.True(UIStandIn.Drag("Unit_1", "Active_1", host.Frame));
+        // a typed tap lifts its finger: after a tap on the placed archer's card (its info), the next card takes the drag onto the next slot
+        Assert.True(UIStandIn.Tap("Active_1")); host.Frames(10);
+        for (int i = 2; i <= 3; i++) Assert.True(UIStandIn.Drag("Unit_1", "Active_" + i, host.Frame));
         Assert.True(UIStandIn.Tap("OnClose"));
         Assert.True(host.RunUntil(() => { lock (state) return state.Player.units.Where(u => u.unitType == (int)DefUnitType.Archer).Sum(u => u.slot) == 31 + 32 + 33; }));
         host.Frames(10);

@@ -66,9 +66,10 @@ public class ScreenTests
         // The app ends (the engine writes its PlayerPrefs then) and starts again on the same device.
         PlayerPrefs.Save();
         string output = LoginTests.RunHostProcess(host.SaveDir, "frames 400", "tap TouchToStart", "frames 1500", "tap OnSetting", "frames 30", "screen",
-            "drag sliderSound_BGM/background sliderSound_BGM/foreground", "frames 30", "screen", "quit");
-        Assert.Contains("slider sliderSound_BGM: 0\n", output.Replace("\r", ""));
-        Assert.Contains("slider sliderSound_BGM: 0.5", output);   // the muted volume, raised by a drag on the slider
+            "drag sliderSound_BGM/background sliderSound_BGM/foreground", "frames 30", "screen", "drag sliderSound_BGM/background right", "frames 30", "screen",
+            "drag sliderSound_BGM/background left", "frames 30", "screen", "quit");
+        // The muted volume, raised by a drag on the slider to half, by a swipe right to full, and a swipe left mutes it.
+        Assert.Equal(new[] { "0", "0.5", "1", "0" }, System.Text.RegularExpressions.Regex.Matches(output, @"slider sliderSound_BGM: (\S+)").Select(m => m.Groups[1].Value));
         Assert.Contains("slider toggleLowGraphic: 1", output);
         Assert.Contains("slider togglePushOn: 0", output);
     }

@@ -63,16 +63,19 @@ public class UICamera : MonoBehaviour
 		Guard(() => Notify(go, "OnPress", pressed));
 	}
 
-	// A finger moved from the pressed object to over go: OnDrag(delta) to the pressed one, at go's position.
-	internal static void Drag(GameObject pressed, GameObject go, Vector2 delta)
+	// A finger moved from the pressed object to over go: OnDrag(delta) to the pressed one, at go's position (and moved pixels past it).
+	internal static void Drag(GameObject pressed, GameObject go, Vector2 delta, Vector2 moved)
 	{
 		At(go);
+		lastEventPosition += moved;
 		Guard(() => Notify(pressed, "OnDrag", delta));
 	}
 
+	// The event's camera: the UI camera go is drawn under, else the first camera of go's layer.
 	static void At(GameObject go)
 	{
-		currentCamera = NGUITools.FindCameraForLayer(go.layer);
+		UICamera ui = NGUITools.FindInParents<UICamera>(go);
+		currentCamera = ui != null ? ui.cachedCamera : NGUITools.FindCameraForLayer(go.layer);
 		lastWorldPosition = go.transform.position;
 		lastEventPosition = currentCamera != null ? (Vector2)currentCamera.WorldToScreenPoint(lastWorldPosition) : Vector2.zero;
 	}

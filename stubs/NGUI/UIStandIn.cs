@@ -7,10 +7,15 @@ using UnityEngine;
 public static class UIStandIn
 {
 	// Clicks the active object named name (one that is enabled first, or found by path "A/B") as UICamera would: OnPress, OnClick, UIButton/UIEventListener delegates.
+	// A finger is down on the screen while it is pressed, and the next frame sees it lifted.
 	public static bool Tap(string name)
 	{
 		GameObject go = Find(name, g => TakesClick(g) && UICamera.TakesTouch(g));
-		return go != null && UICamera.Touch(go);
+		if (!UICamera.TakesTouch(go)) return false;
+		UnityEngine.StandIn.EngineLoop.Touches = new[] { new Touch { phase = TouchPhase.Began } };
+		UICamera.Touch(go);
+		UnityEngine.StandIn.EngineLoop.Touches = new[] { new Touch { phase = TouchPhase.Ended } };
+		return true;
 	}
 
 	// Drags the active object from onto the object to as a finger would: press, move up over a few frames
@@ -27,8 +32,7 @@ public static class UIStandIn
 		frame();
 		UnityEngine.StandIn.EngineLoop.Touches = new[] { new Touch { position = q, deltaPosition = q - p, phase = TouchPhase.Moved } };
 		frame(); frame();
-		UICamera.Drag(a, b, q - p);
-		if (swipe != Vector2.zero) UICamera.lastEventPosition += swipe;
+		UICamera.Drag(a, b, q - p, swipe);
 		UICamera.hoveredObject = UICamera.mRayHitObject = b;
 		UnityEngine.StandIn.EngineLoop.Touches = new[] { new Touch { position = q, phase = TouchPhase.Ended } };
 		frame();

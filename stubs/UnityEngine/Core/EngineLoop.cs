@@ -34,7 +34,7 @@ namespace UnityEngine.StandIn
         static readonly Queue<Action> s_mainThread = new Queue<Action>();
         static readonly HashSet<KeyCode> s_pressNext = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> s_keysDown = new HashSet<KeyCode>(), s_keysUp = new HashSet<KeyCode>();
-        public static Touch[] Touches = new Touch[0];   // the fingers on the screen this frame (a drag of the host's)
+        public static Touch[] Touches = new Touch[0];   // the fingers on the screen this frame (a tap or drag of the host's)
         static (string name, bool additive, AsyncOperation op)? s_pendingScene;
         internal static float s_time, s_unscaledTime, s_deltaTime, s_unscaledDelta, s_timeScale = 1f, s_levelLoadTime;
         internal static int s_frame;
@@ -129,6 +129,7 @@ namespace UnityEngine.StandIn
             foreach (var d in s_destroyQueue.ToArray())
                 if (d.due <= s_time) { s_destroyQueue.Remove(d); DestroyNow(d.obj); }
             if (s_pendingScene is { } p) { s_pendingScene = null; DoLoadScene(p.name, p.additive, p.op); }
+            Touches = Array.FindAll(Touches, t => t.phase != TouchPhase.Ended);   // a lifted finger is gone after its frame
         }
 
         static bool Live(MonoBehaviour mb) => !mb.m_destroyed && mb.m_enabled && mb.m_go.activeInHierarchy;
