@@ -82,8 +82,8 @@ public class ScenarioTests
         host.Frames(30);
         Assert.True(Tap(Object.FindObjectsOfType<UIScenarioPlayerSlot>().First(x => x.transform.parent.name == "draggablePanelScenario" && x.buttonPrologue.isEnabled).buttonPrologue.gameObject));
         Assert.True(host.RunUntil(() => View<UI_Dialog>() != null));
-        Assert.True(host.RunUntil(() => !UIStandIn.Tap("TouchArea") || View<UI_Dialog>() == null));
-        Assert.True(UIStandIn.Tap("OnClose"));
+        Assert.True(host.RunUntil(() => { UIStandIn.Tap("TouchArea"); return View<UI_Dialog>() == null; }));   // each page (the dialog fades in before it takes a tap)
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("ScenarioPlayer/OnClose")));   // once the replay has ended (the lobby's notice popup has its own OnClose)
         Assert.True(host.RunUntil(() => View<UI_ScenarioPlayer>() == null));
 
         // Stage 7 cleared shows book 2; a right swipe turns back to book 1, a left one to book 2 again.

@@ -207,8 +207,8 @@ public class StageTests
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnOk")));   // "Castle defense is open!"
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnPlayNext")));
         Assert.True(host.RunUntil(() => View<UI_StageEnter>() != null));
-        // The victory's own panel fades out under the enter view: the screen no longer shows its buttons.
-        Assert.True(host.RunUntil(() => View<UI_Victory>().GetComponent<UIPanel>().alpha == 0) && !ScreenTests.Screen().Contains("tap OnPlayNext"));
+        // The victory's own panel fades out under the enter view: the screen no longer shows its buttons, nor do they take a tap.
+        Assert.True(host.RunUntil(() => View<UI_Victory>().GetComponent<UIPanel>().alpha == 0) && !ScreenTests.Screen().Contains("tap OnPlayNext") && !UIStandIn.Tap("OnGotoLobby"));
         // C3: at its enter view a tap on the second item's slot, which stage 3's clear opened (none held: no clear reward gives
         // the bomb, 111), opens the support-item shop, the view fading out until the shop closes; a held press shows the item's
         // explanation in the tooltip (inactive till then) and the release fades it out.
