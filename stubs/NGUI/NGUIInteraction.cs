@@ -45,10 +45,10 @@ public class UICamera : MonoBehaviour
 		return true;
 	}
 
-	// Whether go would take a touch: active, its collider and button (if any) enabled.
+	// Whether go would take a touch: active, not faded to alpha 0 (NGUI's raycast passes over it), its collider and button (if any) enabled.
 	internal static bool TakesTouch(GameObject go)
 	{
-		if (go == null || !go.activeInHierarchy) return false;
+		if (go == null || !go.activeInHierarchy || UIStandIn.Faded(go.transform)) return false;
 		Collider col = go.GetComponent<Collider>();
 		if (col != null && !col.enabled) return false;
 		UIButton button = go.GetComponent<UIButton>();

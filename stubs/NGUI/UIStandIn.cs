@@ -7,11 +7,11 @@ using UnityEngine;
 public static class UIStandIn
 {
 	// Clicks the active object named name (one that is enabled first, or found by path "A/B") as UICamera would: OnPress, OnClick, UIButton/UIEventListener delegates.
-	// A finger is down on the screen while it is pressed, and the next frame sees it lifted. As NGUI's raycast, it passes over what is faded to alpha 0.
+	// A finger is down on the screen while it is pressed, and the next frame sees it lifted.
 	public static bool Tap(string name)
 	{
-		GameObject go = Find(name, g => TakesClick(g) && UICamera.TakesTouch(g) && !Faded(g.transform));
-		if (!UICamera.TakesTouch(go) || Faded(go.transform)) return false;
+		GameObject go = Find(name, g => TakesClick(g) && UICamera.TakesTouch(g));
+		if (!UICamera.TakesTouch(go)) return false;
 		UnityEngine.StandIn.EngineLoop.Touches = new[] { new Touch { phase = TouchPhase.Began } };
 		UICamera.Touch(go);
 		UnityEngine.StandIn.EngineLoop.Touches = new[] { new Touch { phase = TouchPhase.Ended } };
@@ -80,7 +80,7 @@ public static class UIStandIn
 	}
 
 	// Whether t or a parent is a panel or widget of alpha 0, which NGUI does not draw.
-	static bool Faded(Transform t)
+	internal static bool Faded(Transform t)
 	{
 		for (; t != null; t = t.parent)
 			foreach (UIRect r in t.GetComponents<UIRect>()) if (r.alpha < 0.001f) return true;
