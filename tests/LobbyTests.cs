@@ -168,7 +168,7 @@ public class LobbyTests
         Assert.True(host.RunUntil(() => Singleton<UIManager>.Instance.GetUI<UI_RewardPopup>() != null));
         Assert.True(Sent(host, ePacketOpcode.CG_ACHIEVEMENT_REWARD_REQ));
         var popup = Singleton<UIManager>.Instance.GetUI<UI_RewardPopup>();
-        Assert.True(host.RunUntil(() => popup.GetComponentsInChildren<UILabel>().Any(l => l.name == "labelreceiveCount" && l.text == "+3")));
+        Assert.True(host.RunUntil(() => popup.GetComponentsInChildren<UILabel>().Where(l => l.name == "labelreceiveCount").Select(l => l.text).SequenceEqual(new[] { "+3" })));   // the slot alone, not its template
         lock (state) Assert.Equal(8, state.Player.scroll);
         Assert.True(Object.FindObjectsOfType<UIQuestItemRenderer>().First(r => r._achievementInfo?.packetData?.achievementGuid == 3)._achievementInfo.reciveReward);
         // A row's details open and close; the game-service login (on since sign-up) shows the platform's achievements button.

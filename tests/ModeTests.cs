@@ -328,14 +328,16 @@ public class ModeTests
         Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_CastleDefenseRankUp>()?.labelRank.text == Singleton<GameDataManager>.Instance.textDataHandler.GetText(10044, member.rank)));
     }
 
-    // C4/C5: the archer tab's three slots take the three held archers, closing sends them, and the next visit shows them there; after a record
-    // (best wave 1) the stage's score meter opens on its best-wave gauge.
+    // C4/C5: the archer tab's three slots take the three held archers, closing sends them, and the next visit shows them there; with a second gate
+    // held, enter warns that the default gate is equipped (message 132), whose move opens the gate tab, where the second gate is switched in and sent
+    // in slot 20; after a record (best wave 1) the stage's score meter opens on its best-wave gauge.
     [Fact]
-    public void ArchersArePlacedAndKeptAndARecordLightsTheMeter()
+    public void ArchersAndGateArePlacedAndKeptAndARecordLightsTheMeter()
     {
         using var host = ToMode("OnClickCastleDefenseEnter", GameModeLobby.LobbyMode.CastleDefenseLobby, out var state,
             more: p => { p.units.First(u => u.unitNo == 5).slot = 0; p.cdScore = 500; p.cdWave = 1;
-                foreach (int no in new[] { 7, 8 }) p.units.Add(new StandInServers.CastleDefenseUnit { unitNo = no, unitType = (int)DefUnitType.Archer }); });
+                foreach (int no in new[] { 7, 8 }) p.units.Add(new StandInServers.CastleDefenseUnit { unitNo = no, unitType = (int)DefUnitType.Archer });
+                p.units.Add(new StandInServers.CastleDefenseUnit { unitNo = 9, unitType = (int)DefUnitType.Gate }); });
         void Guide() { host.Frames(30); host.RunUntil(() => UIStandIn.Tap("OnTouch"), 30); host.Frames(30); }
         void Archers() { Assert.True(UIStandIn.Tap("OnClickBarracks")); Guide(); Assert.True(UIStandIn.Tap("ClickArcherButton")); Guide(); }
         Archers();
@@ -349,6 +351,15 @@ public class ModeTests
         Archers();
         lock (state) Assert.All(new[] { 1, 2, 3 }, i => Assert.Equal(state.Player.units.First(u => u.slot == 30 + i).unitNo, GameObject.Find("Active_" + i).GetComponent<UI_UnitCard>().unitInfo.unitNo));
         Assert.True(UIStandIn.Tap("OnClose"));
+        host.Frames(10);
+        Assert.True(UIStandIn.Tap("_EnterButton"));
+        host.Frames(5);
+        Assert.Equal(Message(132), ShownMessage());
+        Assert.True(UIStandIn.Tap("OnClickNo")); Guide();
+        Assert.NotNull(Object.FindObjectOfType<UI_CastleDefenseGates>());
+        Assert.True(UIStandIn.Drag("Unit_1", "prefabUnitCard(Clone)", host.Frame));
+        Assert.True(UIStandIn.Tap("OnClose"));
+        Assert.True(host.RunUntil(() => { lock (state) return state.Player.units.Single(u => u.slot == 20).unitNo == 9; }));
         host.Frames(10);
         Assert.True(UIStandIn.Tap("_EnterButton"));
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnStartGame")));
