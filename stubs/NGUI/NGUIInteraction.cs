@@ -27,10 +27,12 @@ public class UICamera : MonoBehaviour
 	}
 
 	// One touch on go, as NGUI delivers it: OnPress(true), OnPress(false), OnClick. False when go would not take it.
+	// A finger is down on the screen while it presses, and the next frame sees it lifted.
 	internal static bool Touch(GameObject go)
 	{
 		if (!TakesTouch(go)) return false;
 
+		UnityEngine.StandIn.EngineLoop.Touches = new[] { new Touch { phase = TouchPhase.Began } };
 		At(go);
 		currentScheme = ControlScheme.Touch;
 		hoveredObject = mRayHitObject = go;
@@ -42,6 +44,7 @@ public class UICamera : MonoBehaviour
 		Guard(() => Notify(go, "OnPress", false));
 		Guard(() => Notify(go, "OnClick", null));
 		hoveredObject = null;
+		UnityEngine.StandIn.EngineLoop.Touches = new[] { new Touch { phase = TouchPhase.Ended } };
 		return true;
 	}
 

@@ -7,15 +7,10 @@ using UnityEngine;
 public static class UIStandIn
 {
 	// Clicks the active object named name (one that is enabled first, or found by path "A/B") as UICamera would: OnPress, OnClick, UIButton/UIEventListener delegates.
-	// A finger is down on the screen while it is pressed, and the next frame sees it lifted.
 	public static bool Tap(string name)
 	{
 		GameObject go = Find(name, g => TakesClick(g) && UICamera.TakesTouch(g));
-		if (!UICamera.TakesTouch(go)) return false;
-		UnityEngine.StandIn.EngineLoop.Touches = new[] { new Touch { phase = TouchPhase.Began } };
-		UICamera.Touch(go);
-		UnityEngine.StandIn.EngineLoop.Touches = new[] { new Touch { phase = TouchPhase.Ended } };
-		return true;
+		return go != null && UICamera.Touch(go);
 	}
 
 	// Drags the active object from onto the object to as a finger would: press, move up over a few frames
