@@ -18,6 +18,7 @@ public class AI_Play_LTweenMotion : AI_Base {
 	/// </summary>
 	public override void PlayAI()
 	{
+		_playMotion = false;
 		if(!string.IsNullOrEmpty(action))
 		{
 			_unit.PlayAction(action);
