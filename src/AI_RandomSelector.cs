@@ -58,6 +58,8 @@ public class AI_RandomSelector : AI_Base {
 			{
 				// Every step is reset, not only the chosen ones, so no stale completion carries
 				// over from an earlier play.
+				if(AI_RandomArray[i].aiDatas[j] == null) continue;
+
 				AI_RandomArray[i].aiDatas[j].ResetAI();
 			}
 		}
@@ -83,7 +85,8 @@ public class AI_RandomSelector : AI_Base {
 			return;
 		}
 		// Moving on to the next step takes a separate update, so each step change costs one frame.
-		if(selectAI.aiDatas[_currentIdx].IsCompleteAI())
+		// An empty step counts as complete.
+		if(selectAI.aiDatas[_currentIdx] == null || selectAI.aiDatas[_currentIdx].IsCompleteAI())
 		{
 			if(selectAI.aiDatas.Length <= _currentIdx + 1)
 			{
