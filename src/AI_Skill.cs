@@ -121,9 +121,9 @@ public class AI_Skill : AI_Base {
 			qt.x = 0.0f;
 			qt.y = 0.0f;
 			_unit.transform.rotation = Quaternion.RotateTowards(_unit.transform.rotation, Quaternion.Euler(qt.eulerAngles), angluarSpeed * deltaTime);
-			// Compares raw Euler z values, so facing near 0/360 may read as a large gap and keep
-			// turning.
-			if(Mathf.Abs(_unit.transform.rotation.eulerAngles.z - qt.eulerAngles.z) < 0.005f)
+			// Compares Euler z values by their shortest angular difference, so the 0/360 wrap
+			// reads as a small gap.
+			if(Mathf.Abs(Mathf.DeltaAngle(_unit.transform.rotation.eulerAngles.z, qt.eulerAngles.z)) < 0.005f)
 			{
 				_rotateEnd = true;
 			}
