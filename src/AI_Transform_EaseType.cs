@@ -42,6 +42,7 @@ public class AI_Transform_EaseType : AI_Animation {
 	/// </summary>
 	public override void UpdateAI(float deltaTime)
 	{
+		_elpasedTime += deltaTime;
 		if(_elpasedTime < posDuration)
 		{
 			_unit.transform.position = Interpolate.Ease(transEaseFunction, startPos, distPos, _elpasedTime, posDuration);
