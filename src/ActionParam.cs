@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Xml;
+using System.Globalization;
 using System.Collections.Generic;
 
 /// <summary>
@@ -33,16 +34,24 @@ public class Action_Param
 		// A missing attribute gives a null from Attributes, and reading .Value on it throws, so
 		// every attribute is required.
 		name = actionParamNode.Attributes["Name"].Value;
-		// float.Parse and ToString use the current culture, so a file saved under a comma-decimal
-		// culture can fail to load or change values elsewhere.
-		time = float.Parse(actionParamNode.Attributes["Time"].Value);
+		// Numbers are written with the invariant culture; older files written in the current
+		// culture are still read.
+		time = ParseFloat(actionParamNode.Attributes["Time"].Value);
+	}
+	
+	private static float ParseFloat(string s)
+	{
+		float value;
+		if (float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+			return value;
+		return float.Parse(s);
 	}
 	
 	// Save
 	public virtual void Save(XmlDocument xmlDoc, XmlElement element)
 	{
 		// These attribute names must match the ones Load reads.
-		element.SetAttribute("Time", time.ToString());
+		element.SetAttribute("Time", time.ToString(CultureInfo.InvariantCulture));
 		element.SetAttribute("Name", name);
 		element.SetAttribute("ActionParamType", GetType().ToString());
 	}
@@ -291,7 +300,7 @@ public class ActionInfo
 	public void Load(XmlNode actionNode, int version)
 	{
 		name    = actionNode.Attributes["Name"].Value;
-		duration= float.Parse(actionNode.Attributes["Duration"].Value);
+		duration= ParseFloat(actionNode.Attributes["Duration"].Value);
 		
 		// Assumes every child node is an element with attributes; a comment or text node has null
 		// Attributes and would throw.
@@ -336,11 +345,19 @@ public class ActionInfo
 		}
 	}
 	
+	private static float ParseFloat(string s)
+	{
+		float value;
+		if (float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+			return value;
+		return float.Parse(s);
+	}
+	
 	public void Save(XmlDocument xmlDoc, XmlElement element)
 	{
 		// Each effect is written as an ActionParam child element in list order, which is the same
 		// order Load reads them back.
-		element.SetAttribute("Duration", duration.ToString());
+		element.SetAttribute("Duration", duration.ToString(CultureInfo.InvariantCulture));
 		element.SetAttribute("Name", name);
 		
 		foreach(Action_Param acGroup in acParams){
