@@ -58,6 +58,10 @@ public class AnimatorRandomTrigger : MonoBehaviour
                 _animator.SetTrigger( curInfo.TriggerName );
                 yield return new WaitForSeconds( curInfo.AniTime );
             }
+            else
+            {
+                yield return null;
+            }
 
             currentIndex = ( currentIndex + 1 ) % _triggerInfoList.Length;
         }
