@@ -1,5 +1,6 @@
 using LitJson;
 using System;
+using System.Globalization;
 using UnityEngine;
 
 public class ArrangeStageData : BaseData
@@ -117,7 +118,7 @@ public class ArrangeStageData : BaseData
         {
             // Format is "x;y". Only the first two parts are read, so "12.5;-30" gives (12.5, -30).
             string[] stringData = data.Split(';');
-            spotTitlePosArray[stageNumber] = new Vector2(float.Parse(stringData[0]), float.Parse(stringData[1]));
+            spotTitlePosArray[stageNumber] = new Vector2(float.Parse(stringData[0], CultureInfo.InvariantCulture), float.Parse(stringData[1], CultureInfo.InvariantCulture));
         }
         else
         {
@@ -158,7 +159,7 @@ public class ArrangeStageData : BaseData
         else if (data.IndexOf(';') != -1)
         {
             string[] stringData = data.Split(';');
-            wayPosArray[wayNumber] = new Vector2(float.Parse(stringData[0]), float.Parse(stringData[1]));
+            wayPosArray[wayNumber] = new Vector2(float.Parse(stringData[0], CultureInfo.InvariantCulture), float.Parse(stringData[1], CultureInfo.InvariantCulture));
         }
         else
         {
