@@ -50,9 +50,13 @@ public class AtlasManager : Singleton<AtlasManager> {
             atlas.spriteMaterial = null;
         }
             
-        // Because UpdateAtlas always returns true, this null return is never taken.
+        // When UpdateAtlas fails to pack the textures, null is returned.
         if (false == UpdateAtlas(atlas, textureList))
         {
+            if (isNew)
+            {
+                GameObject.Destroy(atlas.gameObject);
+            }
             return null;
         }
 
@@ -72,7 +76,11 @@ public class AtlasManager : Singleton<AtlasManager> {
         // A packing target is created at 1024x1024. The packer resizes it up to maxSize.
         Texture2D packTex = new Texture2D(1024, 1024, TextureFormat.ARGB32, false, true);
         packTex.name = string.Format("{0}_Texture", atlas.name);
-        PackTextures(packTex, spriteList);
+        if (!PackTextures(packTex, spriteList))
+        {
+            GameObject.DestroyImmediate(packTex);
+            return false;
+        }
 
         Shader shader = Shader.Find("Unlit/Transparent Colored");
         Material mat = new Material(shader);
