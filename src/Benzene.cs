@@ -1717,7 +1717,7 @@ public class Benzene : MonoBehaviour
 	// Facebook 인증시 처리
 	private void FacebookAuthCallback (ILoginResult result) 
 	{
-		BenzeneLog("FacebookAuthCallback :: " + result.RawResult);
+		BenzeneLog("FacebookAuthCallback");
 		
 		if (result.Cancelled) 
 		{
@@ -1798,7 +1798,7 @@ public class Benzene : MonoBehaviour
 	// 형태가 비슷한 Req의 경우 아래 함수 사용해서 줄인다.
 	private void RequestBenzene(string url, IBenzeneCallback callback, string data=null)
 	{
-		BenzeneLog("requestBenzene url :: " + url + ", data :: " + data);
+		BenzeneLog("requestBenzene url :: " + url);
 		
 		if(GameToken!=null)
 		{
@@ -1891,8 +1891,6 @@ public class Benzene : MonoBehaviour
 		jw.Write(BenzeneUtils.GetMacAddress());
 
 		jw.WriteObjectEnd();
-		
-		BenzeneLog("data :: " + builder);
 		
 		// request start
 		string encryptedData 	= BenzeneUtils.AESEncrypt128("AES_KEY_16_CHARS", builder.ToString());
