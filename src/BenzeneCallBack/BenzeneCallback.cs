@@ -341,7 +341,7 @@ namespace BenzeneCallBack
 
                         if (dicMail.Count > 0)
                         {
-                            lastTimestamp = dicMail.Keys.First();
+                            lastTimestamp = dicMail.Keys.Last();
                         }
                     }
 
