@@ -43,9 +43,12 @@ public class BenzeneSocket : MonoBehaviour
         
     void Update()
     {
-        while (BenzeneSocket.ExecuteOnMainThread.Count > 0)
+        lock (BenzeneSocket.ExecuteOnMainThread)
         {
-            BenzeneSocket.ExecuteOnMainThread.Dequeue().Invoke();
+            while (BenzeneSocket.ExecuteOnMainThread.Count > 0)
+            {
+                BenzeneSocket.ExecuteOnMainThread.Dequeue().Invoke();
+            }
         }
     }
 
@@ -84,6 +87,10 @@ public class BenzeneSocket : MonoBehaviour
             if (!success){
 				_clientSocket.Close();
                 Benzene.BenzeneLog(string.Format("Client unable to connect. Failed"));
+                if (callback != null)
+                {
+                    callback.OnCallback(new BenzeneResult(false, (int)SocketError.TimedOut, "Client unable to connect. Failed"), null);
+                }
             }else{
                 Benzene.BenzeneLog(string.Format("!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!Client connect. !!!!!!!!!!!!!!!!!!!!!!!!!" + _clientSocket.Connected));
 				StringBuilder tokenJsonContents = new StringBuilder();
@@ -149,7 +156,28 @@ public class BenzeneSocket : MonoBehaviour
     public void EndConnect(IAsyncResult iar)
     {
         SocketObject socketObj = (SocketObject)iar.AsyncState; 
-        socketObj.workingSocket.EndConnect( iar ); 
+        try
+        {
+            socketObj.workingSocket.EndConnect( iar ); 
+        }
+        catch (SocketException e)
+        {
+            Benzene.IBenzeneCallback callback = socketCallback;
+            if (callback != null)
+            {
+                lock (ExecuteOnMainThread)
+                {
+                    ExecuteOnMainThread.Enqueue(() => {
+                        callback.OnCallback(new BenzeneResult(false, e.ErrorCode, e.Message), null);
+                    });
+                }
+            }
+            return;
+        }
+        catch (ObjectDisposedException)
+        {
+            return;
+        }
         socketObj.workingSocket.NoDelay = true;
         BeginReceiveData( socketObj );
     }
@@ -186,13 +214,13 @@ public class BenzeneSocket : MonoBehaviour
 
 					if (remainDataLen <= 4)
                     {
-	                    if (headerPos + byteRead <= 4)
+	                    if (headerPos + remainDataLen <= 4)
 	                    {
-	                        readingLen = byteRead;
+	                        readingLen = remainDataLen;
 	                    }
 	                    else
 	                    {
-	                        readingLen = byteRead - headerPos;
+	                        readingLen = 4 - headerPos;
 	                    }
                     }
 	                else
@@ -257,9 +285,12 @@ public class BenzeneSocket : MonoBehaviour
 	                    byte[] packetByte = new byte[dataLen];
 	                    Buffer.BlockCopy(messageBuffer, 0, packetByte, 0, dataLen);
 	                    string dataString = Encoding.UTF8.GetString(packetByte);
-						ExecuteOnMainThread.Enqueue(() => {
-							StartCoroutine(CallbackData(dataString));
-						});
+						lock (ExecuteOnMainThread)
+						{
+							ExecuteOnMainThread.Enqueue(() => {
+								StartCoroutine(CallbackData(dataString));
+							});
+						}
 	                    ClearBuffer();
 	                }
 	                bufferOffset += copyLength;
