@@ -123,10 +123,10 @@ public class BossInfo
             return -1;
 
         // Slots start at 1 and indexes start at 0. The requested slot is capped at the smaller of
-        // 3 and the current equipped count. Example: with 2 equipped heroes, index 5 becomes slot
-        // 2.
+        // 3 and the current equipped count, plus one when the hero is not yet equipped. Example:
+        // with 2 equipped heroes, moving one of them to index 5 gives slot 2.
         int requestSlot = 1 + insertIndex;
-        requestSlot = Util.ClampMax(requestSlot, Math.Min(3, equippedHeroArray.Length));
+        requestSlot = Util.ClampMax(requestSlot, Math.Min(3, equippedHeroArray.Length + (hero.slot == 0 ? 1 : 0)));
 
         // An unequipped hero is inserted. Heroes at or after the requested slot shift one slot
         // down, and the array grows by one.
