@@ -158,7 +158,7 @@ public class BossManager : Singleton<BossManager>
         bossInfo.bossTicket = Math.Min(_maxBossTicket, bossInfo.bossTicket + increaseBossTicket);
         if (_changeBossTicketListener != null)
         {
-            _changeBossTicketListener.Invoke(GetBossTicket(), GetMaxBossTicket());
+            _changeBossTicketListener.Invoke(bossInfo.bossTicket, GetMaxBossTicket());
         }
         return bossInfo.bossTicket;
     }
