@@ -45,7 +45,7 @@ public class Buff
 			if(buffOnFx != null && buffOnFx.GetID() != -1)
 			{
 				var uiSoldierLauncher	= UIManager.Instance.GetUI<UI_SoldierLauncher>("SoldierLauncher");
-				if(uiSoldierLauncher.BuffIconManager != null)
+				if(uiSoldierLauncher != null && uiSoldierLauncher.BuffIconManager != null)
 					uiSoldierLauncher.BuffIconManager.OnFxPlay(this, _dynamicUnit);
 			}
 
@@ -71,7 +71,7 @@ public class Buff
 				else
 				{
 					var uiSoldierLauncher	= UIManager.Instance.GetUI<UI_SoldierLauncher>("SoldierLauncher");
-					if(uiSoldierLauncher.BuffIconManager != null)
+					if(uiSoldierLauncher != null && uiSoldierLauncher.BuffIconManager != null)
 						_buffFx = uiSoldierLauncher.BuffIconManager.AddBuff(this);
 				}
 			}
@@ -252,6 +252,7 @@ public class Buff
 	{
 		stackCount++;
 		elapsedTime = 0;
+		lastInterval = 0;
 
 		if(originBuffData.mix == BuffMixType.AddForce)
 		{
