@@ -74,6 +74,11 @@ public class BuffData : BaseData
 		    sound = this.sound,
 		    explanation = this.explanation,
 		    icon = this.icon,
+
+		    onAction = this.onAction,
+		    offAction = this.offAction,
+
+		    deadStateType = this.deadStateType,
     		
 		    buffConationerType = this.buffConationerType
         };
