@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 
 
@@ -55,8 +56,8 @@ public abstract class BuffDataHandler : DataHandlerBase
 						case "Icon":			buffData.icon = inputData[h];															break;
 						case "BuffType":		buffData.buffType = (BuffType) Enum.Parse(typeof(BuffType), inputData[h]);				break;
 						case "Target":			buffData.target = (BuffTargetType) Enum.Parse(typeof(BuffTargetType), inputData[h]);	break;
-						case "Time":			buffData.time = float.Parse(inputData[h]);												break;
-						case "Interval":		buffData.interval = float.Parse(inputData[h]);											break;
+						case "Time":			buffData.time = float.Parse(inputData[h], CultureInfo.InvariantCulture);												break;
+						case "Interval":		buffData.interval = float.Parse(inputData[h], CultureInfo.InvariantCulture);											break;
 						case "Mix":				buffData.mix = (BuffMixType) Enum.Parse(typeof(BuffMixType), inputData[h]);				break;
 						case "MixGroup":		buffData.mixGroup = int.Parse(inputData[h]);											break;
 						case "OnFX":			buffData.onFxInfo = new FxInfo(inputData[h]);											break;
