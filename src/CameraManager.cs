@@ -27,6 +27,7 @@ public class CameraManager : Singleton<CameraManager> {
 	private bool 		_zooming = false;
 	private bool 		_isColorCorrection = false;
 	private bool 		_stopColorCorrection = false;
+	private bool 		_zoomColorCorrection = false;
 
     private LTweenMotionController _lTweenMotionController = new LTweenMotionController();
 
@@ -47,6 +48,13 @@ public class CameraManager : Singleton<CameraManager> {
 			StopAllCoroutines();
 			_zoomInOutCoroutine = null;
 			_colorCorrectionCoroutine = null;
+			for (int i = 0; i < _zoomInOutLTDescrList.Count; i++) {
+				if (_zoomInOutLTDescrList[i] != null) {
+					_zoomInOutLTDescrList[i].cancel();
+				}
+			}
+			_zoomInOutLTDescrList.Clear();
+			_zoomColorCorrection = false;
 		}
 
 		_gameCamera.fieldOfView = 60;
@@ -164,13 +172,14 @@ public class CameraManager : Singleton<CameraManager> {
         // 색보정
         if (colorCorrection) {
             _isColorCorrection = true;
+            _zoomColorCorrection = true;
             SetColorCorrectionCurve(colorCorrectionCurveIdx);
             _colorCorrectionCurves.enabled = true;
 			LTDescr ltColorCorrectionDescr = LeanTween.value(_gameCamera.gameObject, 0, 1, zoomInDuration).setOnUpdate(
 				(float val) => {
                     // An out-of-range curve index skips the fade, leaving mix at 0 from
                     // SetColorCorrectionCurve.
-                    if (colorCorrectionCurveIdx < colorCorrectionCurve.Length) {
+                    if (_zoomColorCorrection && colorCorrectionCurveIdx < colorCorrectionCurve.Length) {
                         _colorCorrectionCurves.mix = colorCorrectionCurve[colorCorrectionCurveIdx].fadeInGraph.Evaluate(val);
                     }
 				});
@@ -228,7 +237,7 @@ public class CameraManager : Singleton<CameraManager> {
         if (colorCorrection) {
             LTDescr ltColorCorrectionDescr = LeanTween.value(_gameCamera.gameObject, 1, 0, zoomOutDuration).setOnUpdate(
                 (float val) => {
-                    if (colorCorrectionCurveIdx < colorCorrectionCurve.Length) {
+                    if (_zoomColorCorrection && colorCorrectionCurveIdx < colorCorrectionCurve.Length) {
                         _colorCorrectionCurves.mix = colorCorrectionCurve[colorCorrectionCurveIdx].fadeOutGraph.Evaluate(val);
                     }
                 });
@@ -275,9 +284,10 @@ public class CameraManager : Singleton<CameraManager> {
         _zooming = false;
 		_zoomInOutCoroutine = null;
 
-        if (colorCorrection) {
+        if (colorCorrection && _zoomColorCorrection) {
             _colorCorrectionCurves.enabled = false;
             _isColorCorrection = false;
+            _zoomColorCorrection = false;
         }
         _zoomInOutLTDescrList.Clear();
 
@@ -302,12 +312,18 @@ public class CameraManager : Singleton<CameraManager> {
             _zoomElapsedTime = 0f;
         }
 
-        // Forcing stops the running zoom and cancels its tweens. Any time scale key it still holds
-        // is not released here.
+        // Forcing stops the running zoom and cancels its tweens, resetting its time scale and
+        // colour correction.
         if (forcePlay) {
             _zooming = false;
             if (_zoomInOutCoroutine != null) {
                 StopCoroutine(_zoomInOutCoroutine);
+                Singleton<TimeManager>.Instance.ResetTimeScale();
+                if (_zoomColorCorrection) {
+                    _colorCorrectionCurves.enabled = false;
+                    _isColorCorrection = false;
+                    _zoomColorCorrection = false;
+                }
 
                 for (int i = 0; i < _zoomInOutLTDescrList.Count; i++) {
                     if (_zoomInOutLTDescrList[i] != null) {
@@ -407,9 +423,12 @@ public class CameraManager : Singleton<CameraManager> {
 		// Stops a running correction and starts over; the mix keeps whatever value it had until
 		// the new fade-in sets it.
 		if (_isColorCorrection) {
-			StopCoroutine(_colorCorrectionCoroutine);
+			if (_colorCorrectionCoroutine != null) {
+				StopCoroutine(_colorCorrectionCoroutine);
+			}
 			_colorCorrectionCoroutine = null;
         }
+        _zoomColorCorrection = false;
         _isColorCorrection = false;
         _stopColorCorrection = false;
 
