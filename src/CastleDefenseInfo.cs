@@ -736,9 +736,9 @@ public class CastleDefenseInfo
         }
 
         var insertSlot = 1 + insertIndex;
-            // The slot is limited by 10 and the current equipped count, so the hero cannot land
-            // beyond the existing run of slots.
-            insertSlot = ProjectA.Util.ClampMax( insertSlot, Math.Min( 10, equippedHeroArray.Length ) );
+            // The slot is limited by 10 and the current equipped count (plus one for a new hero),
+            // so the hero cannot land beyond the end of the existing run of slots.
+            insertSlot = ProjectA.Util.ClampMax( insertSlot, Math.Min( 10, equippedHeroArray.Length + ( hInfo.slot == 0 ? 1 : 0 ) ) );
         // A new hero: existing heroes at or after insertSlot move up by one, and the new hero is
         // appended, then sorted into place. E.g. three heroes with insertSlot 2 give slots 1, 3,
         // 4, and the new hero takes 2.
