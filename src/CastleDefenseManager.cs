@@ -1077,7 +1077,7 @@ public class CastleDefenseManager : Singleton<CastleDefenseManager>
         int count = 0;
         foreach (var unit in Singleton<NetDataManager>.Instance.CastleDefense.unitArray)
         {
-            if (unit.unitType == (int)eCastleDefenseUnitType.eCastleDefenseUnitType_Hero && unit.slot != 0)
+            if (unit != null && unit.unitType == (int)eCastleDefenseUnitType.eCastleDefenseUnitType_Hero && unit.slot != 0)
             {
                 count ++;
             }
