@@ -174,7 +174,7 @@ public class ChapterData
         {
             // It's an ordinary string
             nameTextId = 0;
-            name = string.Empty;
+            name = node.Attributes["Name"].Value;
         }
     }
 }
