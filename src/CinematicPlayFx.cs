@@ -47,9 +47,9 @@ public class CinematicPlayFx : MonoBehaviourExtend {
 		{
 			return;
 		}
-        // This overwrites the component's own trans field, so each later call searches from the
-        // node found by the previous one.
-        trans = SearchFxNode(trans, paramData.refNode);
+        // The found node is kept in a local, so each call searches from the component's own
+        // transform.
+        Transform trans = SearchFxNode(this.trans, paramData.refNode);
         
 		if( paramData.isAttach )
 		{
