@@ -158,9 +158,6 @@ public class CinematicPlayer : MonoBehaviourExtend
                     }
                 }
 
-                // Alpha advances a second time here, so each frame moves it twice the speed times
-                // the delta.
-                alpha += alphaSpeed * TimeManager.GetUnscaledDeltaTime();
                 if (end)
                 {
                     Destroy(gameObject);
