@@ -14,8 +14,8 @@ public class ClientConstantHandler : DataHandlerBase
 	/// </summary>
 	public ClientConstantHandler(EDataType dataType, string filePath) : base(dataType, filePath, false)
 	{
-		// Example: "10;20" gives {10, 20}. An empty entry, as in "10;;20", makes int.Parse throw.
-		string[] itemArray = constantData.Scenario.StageEnterItem.Split(';');
+		// Example: "10;20" gives {10, 20}. Empty entries, as in "10;;20", are skipped.
+		string[] itemArray = constantData.Scenario.StageEnterItem.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 		constantData.Scenario.stageEnterItemArray = new int[itemArray.Length];
 		for(int i = 0; i < itemArray.Length; ++i)
 			constantData.Scenario.stageEnterItemArray[i] = int.Parse(itemArray[i]);
