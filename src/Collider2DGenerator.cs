@@ -16,6 +16,7 @@ public class Collider2DGenerator : MonoBehaviourExtend
     private Vector3[] vertices;             // Collider정점 (하단 8개의 정점은 항상 지정하고, 나머지 8개의 정점은 이미지에 맞춰서 설정)
     private Vector3[] cross;
     List<Vector3> crossList = new List<Vector3>();
+    private bool colliderReleased = false;   // ColliderTrans가 Null이 되어 Collider를 비활성화했는지 여부
 
     void Start()
     {
@@ -47,6 +48,21 @@ public class Collider2DGenerator : MonoBehaviourExtend
 
     void LateUpdate()
     {
+        if (ColliderTrans == null)
+        {
+            if (polygonCollider2D != null && polygonCollider2D.enabled)
+            {
+                polygonCollider2D.enabled = false;
+                colliderReleased = true;
+            }
+            return;
+        }
+        if (colliderReleased)
+        {
+            polygonCollider2D.enabled = true;
+            colliderReleased = false;
+        }
+
         crossList.Clear();
 
         // Points go from the collider transform to world, then into this object's local space.
