@@ -46,6 +46,7 @@ public class DefBuffConditionAdjoinHero : IBuffConditionValueData
     {
         // 모든히어로 찾으면 TRUE
         int satisfiedCount = 0;
+        this.satisfiedArray = new bool[this.heroIdArray.Length];
         
         // 만족 계산
         int minSlot = Mathf.Max(0, mySlot -1 - this.count);
@@ -63,9 +64,10 @@ public class DefBuffConditionAdjoinHero : IBuffConditionValueData
             for(int j = 0 ; j < this.heroIdArray.Length ; ++j )
             {
                 // 찾음
-                if(this.heroIdArray[j] == unitData.id)
+                if(this.heroIdArray[j] == unitData.id && !this.satisfiedArray[j])
                 {
                     isFinding = true;
+                    this.satisfiedArray[j] = true;
                     break;
                 }
             }
