@@ -25,6 +25,6 @@ public class FXUnScaleTime : MonoBehaviour
 	void Update ()
 	{
 		for( int i = 0; i < _fxArray.Length; ++i )
-			_fxArray[i].Simulate(Time.unscaledDeltaTime, true, false);
+			_fxArray[i].Simulate(Time.unscaledDeltaTime, false, false);
 	}
 }
