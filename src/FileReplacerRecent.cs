@@ -105,6 +105,8 @@ public class FileReplacerRecent {
             if (_checkLocalizeDir && curFileData.fullPath.Contains(withLocalizeStr)) {
                 foreach (FileSet fileSet in fileSetList) {
                     if (fileSet.fileName.Equals(curFileData.fileName)) {
+                        if (!fileSet.srcFileFullPath.Contains(withLocalizeStr))
+                            continue;
                         if (_checkLocalizeDir && fileSet.srcFileFullPath.Contains(withLocalizeStr)) {
                             // Takes the three characters right after the last Localize folder as
                             // the locale key, e.g. "\Localize\kor\a.png" gives "kor". A name
