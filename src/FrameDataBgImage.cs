@@ -137,6 +137,8 @@ public class FrameDataBgImage : FrameData
         {
             _dialog.textureBg.mainTexture = null;
             _dialog.textureBg.gameObject.SetActive(false);
+            if (null != prevTexture)
+                GameObject.Destroy(prevTexture.gameObject);
             return;
         }
 
