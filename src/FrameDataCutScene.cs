@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -150,14 +151,14 @@ public class FrameDataCutScene : FrameData
         cutSceneImageUrl = node.Attributes["CutSceneImage"].Value;
         // Delays, positions, slide values and the slide flag are required; any missing one throws.
         // The rest keep their defaults when absent.
-        beforeDelay = float.Parse(node.Attributes["CutSceneBeforeDelay"].Value);
-        afterDelay = float.Parse(node.Attributes["CutSceneAfterDelay"].Value);
-        pos.x = float.Parse(node.Attributes["CutScenePosX"].Value);
-        pos.y = float.Parse(node.Attributes["CutScenePosY"].Value);
-        appearPos.x = float.Parse(node.Attributes["CutSceneAppearPosX"].Value);
-        appearPos.y = float.Parse(node.Attributes["CutSceneAppearPosY"].Value);
-        slideSpeed = float.Parse(node.Attributes["CutSceneSlideSpeed"].Value);
-        slideAccel = float.Parse(node.Attributes["CutSceneSlideAccel"].Value);
+        beforeDelay = float.Parse(node.Attributes["CutSceneBeforeDelay"].Value, CultureInfo.InvariantCulture);
+        afterDelay = float.Parse(node.Attributes["CutSceneAfterDelay"].Value, CultureInfo.InvariantCulture);
+        pos.x = float.Parse(node.Attributes["CutScenePosX"].Value, CultureInfo.InvariantCulture);
+        pos.y = float.Parse(node.Attributes["CutScenePosY"].Value, CultureInfo.InvariantCulture);
+        appearPos.x = float.Parse(node.Attributes["CutSceneAppearPosX"].Value, CultureInfo.InvariantCulture);
+        appearPos.y = float.Parse(node.Attributes["CutSceneAppearPosY"].Value, CultureInfo.InvariantCulture);
+        slideSpeed = float.Parse(node.Attributes["CutSceneSlideSpeed"].Value, CultureInfo.InvariantCulture);
+        slideAccel = float.Parse(node.Attributes["CutSceneSlideAccel"].Value, CultureInfo.InvariantCulture);
         // This flag is stored as 1 or 0, not as true or false; any value other than 1 means false.
         appearWithSlide = int.Parse(node.Attributes["CutSceneAppearWithSlide"].Value) == 1 ? true : false;
 
@@ -168,17 +169,17 @@ public class FrameDataCutScene : FrameData
 
         if (null != node.Attributes["CutSceneFadeInTime"])
         {
-            fadeInTime = float.Parse(node.Attributes["CutSceneFadeInTime"].Value);
+            fadeInTime = float.Parse(node.Attributes["CutSceneFadeInTime"].Value, CultureInfo.InvariantCulture);
         }
 
         if (null != node.Attributes["CutSceneFadeOutTime"])
         {
-            fadeOutTime = float.Parse(node.Attributes["CutSceneFadeOutTime"].Value);
+            fadeOutTime = float.Parse(node.Attributes["CutSceneFadeOutTime"].Value, CultureInfo.InvariantCulture);
         }
 
         if (null != node.Attributes["CutSceneStayTime"])
         {
-            stayTime = float.Parse(node.Attributes["CutSceneStayTime"].Value);
+            stayTime = float.Parse(node.Attributes["CutSceneStayTime"].Value, CultureInfo.InvariantCulture);
         }
 
         if (null != node.Attributes["CutSceneUseStayTime"])
@@ -193,7 +194,7 @@ public class FrameDataCutScene : FrameData
 
         if (null != node.Attributes["CutSceneDissolveTime"])
         {
-            dissolveTime = float.Parse(node.Attributes["CutSceneDissolveTime"].Value);
+            dissolveTime = float.Parse(node.Attributes["CutSceneDissolveTime"].Value, CultureInfo.InvariantCulture);
         }
 
         if (0 < cutSceneImageUrl.Length)
