@@ -19,6 +19,7 @@ public class FrameDataFinalScreenCover : FrameData
     {
         FrameDataFinalScreenCover clone = new FrameDataFinalScreenCover();
         clone.turnOn = turnOn;
+        clone.alphaTime = alphaTime;
 
         return CloneBase(clone);
     }
@@ -29,12 +30,13 @@ public class FrameDataFinalScreenCover : FrameData
 
         var t = srcData as FrameDataFinalScreenCover;
         turnOn = t.turnOn;
+        alphaTime = t.alphaTime;
     }
 
     public override bool IsSame(FrameData data)
     {
         var t = data as FrameDataFinalScreenCover;
-        if (t.turnOn != turnOn)
+        if (t.turnOn != turnOn || t.alphaTime != alphaTime)
             return false;
 
         return base.IsSame(t);
@@ -61,9 +63,8 @@ public class FrameDataFinalScreenCover : FrameData
 			// of 1/alphaTime, so 2 s gives 0.5 per second.
 			if (alphaTime != 0.0f)
 			{
-				// When the fade-in finishes, the callback destroys the cover, the same as after a
-				// fade-out.
-				Singleton<UIAlphaProcessor>.Instance.AddUI(cover.spriteCover, 0f, 1f, 1f/alphaTime, this.DestroyScreenCover);
+				// When the fade-in finishes, the cover stays on screen until a later fade-out step.
+				Singleton<UIAlphaProcessor>.Instance.AddUI(cover.spriteCover, 0f, 1f, 1f/alphaTime, this.KeepScreenCover);
 			}
 		}
 		else
@@ -82,6 +83,13 @@ public class FrameDataFinalScreenCover : FrameData
 		if (null != Singleton<UIManager>.Instance.Dialog) 
 			Singleton<UIManager>.Instance.Dialog.FinalCoverNotice(turnOn);
     }
+
+	/// <summary>
+	/// Callback for the alpha processor after a fade-in. The cover is kept.
+	/// </summary>
+	void KeepScreenCover(UIRect ui, float finalAlpha)
+	{
+	}
 
 	/// <summary>
 	/// Callback for the alpha processor. The arguments are ignored.
