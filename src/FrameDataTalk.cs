@@ -339,6 +339,11 @@ public class FrameDataTalk : FrameData
 		// token starts at once.
 		if(null == _dialog.textureCharacter.character.mainTexture)
 		{
+			if(this._tokenDataList.Count <= 0 )
+			{
+				this._isTalkComplete = true;
+				return;
+			}
 			this._currentTokenData = _tokenDataList[_tokenDataIndex++];
 			this._currentTokenData.Begin();
 			return;
@@ -727,10 +732,12 @@ public class FrameDataTalk : FrameData
 			this._useStayTimeAutoTapTimeList = new List<float>();
 			// Only the first Count-1 pages get an auto-tap time, because the last page simply
 			// lasts until stayTime runs out. For example, with stayTime 6 and pages of 10, 20 and
-			// 30 characters, the list is [1, 2].
+			// 30 characters, the list is [1, 3], the time at which each page ends.
+			float stepTime = 0f;
 			for (int stepIdx = 0; stepIdx < totalStrLen.Count - 1; ++stepIdx)
 			{
-				this._useStayTimeAutoTapTimeList.Add(this.stayTime * ((float)totalStrLen[stepIdx] / (float)strlen));
+				stepTime += this.stayTime * ((float)totalStrLen[stepIdx] / (float)strlen);
+				this._useStayTimeAutoTapTimeList.Add(stepTime);
 			}
 		}
 
@@ -812,6 +819,7 @@ public class FrameDataTalk : FrameData
 	private TokenDataTranslateCharacter AddTokenTranslateCharacter()
 	{
 		TokenDataTranslateCharacter info = new TokenDataTranslateCharacter();
+		info.frameDataTalk				= this;
 		info.destCharacterPos			= this._destPosCharacter;
 		info.destPrevCharacterPos		= this._destPosPrevCharacter;
 		// Inserted at the front, so the slide-in runs before any text appears, whenever it is
@@ -891,6 +899,7 @@ public class FrameDataTalk : FrameData
 		}
 		else
 		{
+			this._destPosCharacter = new Vector3(x, -640.0f, 0.0f);
 			_dialog.textureCharacter.character.transform.localPosition = new Vector3(x, -640.0f, 0.0f);
 		}
 	}
@@ -1102,8 +1111,8 @@ public class FrameDataTalk : FrameData
 		{
 			this._elapsedStayTime += TimeManager.GetUnscaledDeltaTime();
 
-			// Each entry is compared on its own with the total elapsed stay time, not with a
-			// running sum. Each time the elapsed time passes the next entry, the frame advances
+			// Each entry is the running sum of page times and is compared with the total elapsed
+			// stay time. Each time the elapsed time passes the next entry, the frame advances
 			// one token, standing in for a tap.
 			if (this._wordCountIndex < this._useStayTimeAutoTapTimeList.Count && this._useStayTimeAutoTapTimeList[this._wordCountIndex] < this._elapsedStayTime)
 			{
@@ -1305,6 +1314,8 @@ public class FrameDataTalk : FrameData
 
 		public void CopyFrom(AlphaData srcData)
 		{
+			this.useAppear			= srcData.useAppear;
+			this.useDisappear		= srcData.useDisappear;
 			this.alphaAppearTime	= srcData.alphaAppearTime;
 			this.alphaDisappearTime	= srcData.alphaDisappearTime;
 		}
@@ -1487,6 +1498,13 @@ public class FrameDataTalk : FrameData
 			                                           Singleton<UIManager>.Instance.Dialog.textureCharacter.character.alpha, 1f, speed, null);
 			return true;
 		}
+
+		public override bool Tap()
+		{
+			base.Tap();
+			this.Update();
+			return false;
+		}
 	}
 
 	//<! 케릭터가 사라진다.
@@ -1651,6 +1669,13 @@ public class FrameDataTalk : FrameData
 
 			return true;
 		}
+
+		public override bool Tap()
+		{
+			base.Tap();
+			this.frameDataTalk.AutoNext();
+			return false;
+		}
 		
 	}
 
@@ -1675,6 +1700,8 @@ public class FrameDataTalk : FrameData
 			base.Begin();
 			
 			this._dialog = Singleton<UIManager>.Instance.Dialog;
+			this.destCharacterPos		= this.frameDataTalk._destPosCharacter;
+			this.destPrevCharacterPos	= this.frameDataTalk._destPosPrevCharacter;
 			this._characterPos		= _dialog.textureCharacter.character.transform.localPosition;
 			this._prevCharacterPos	= _dialog.texturePrevCharacter.character.transform.localPosition;
 			
@@ -1690,6 +1717,14 @@ public class FrameDataTalk : FrameData
 			if(_dialog.texturePrevCharacter.character.flip != UIBasicSprite.Flip.Horizontally)
 			{
 			}
+		}
+
+		public override bool Tap()
+		{
+			base.Tap();
+			_dialog.textureCharacter.character.transform.localPosition			= this.destCharacterPos;
+			_dialog.texturePrevCharacter.character.transform.localPosition		= this.destPrevCharacterPos;
+			return false;
 		}
 		
 		public override bool Update()
