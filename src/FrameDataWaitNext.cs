@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 
 /// <summary>
 /// Waits for beforeDelay. It then optionally shows a touch mark and waits for a tap, and finally
@@ -65,14 +66,14 @@ public class FrameDataWaitNext : FrameData
         // Newer data uses the WaitNext* names and older data uses NextMark*. One of the two names
         // must be present, or parsing throws.
         if (null != node.Attributes["WaitNextBeforeDelay"])
-            beforeDelay = float.Parse(node.Attributes["WaitNextBeforeDelay"].Value);
+            beforeDelay = float.Parse(node.Attributes["WaitNextBeforeDelay"].Value, CultureInfo.InvariantCulture);
         else
-            beforeDelay = float.Parse(node.Attributes["NextMarkBeforeDelay"].Value);
+            beforeDelay = float.Parse(node.Attributes["NextMarkBeforeDelay"].Value, CultureInfo.InvariantCulture);
 
         if (null != node.Attributes["WaitNextAfterDelay"])
-            afterDelay = float.Parse(node.Attributes["WaitNextAfterDelay"].Value);
+            afterDelay = float.Parse(node.Attributes["WaitNextAfterDelay"].Value, CultureInfo.InvariantCulture);
         else
-            afterDelay = float.Parse(node.Attributes["NextMarkAfterDelay"].Value);
+            afterDelay = float.Parse(node.Attributes["NextMarkAfterDelay"].Value, CultureInfo.InvariantCulture);
 
         // If the attribute is missing, useNextMark keeps its current value, which defaults to
         // false.
