@@ -29,7 +29,7 @@ public class FriendInfo
     {
         // Returns null rather than an empty list when the friend list has not been received yet,
         // so callers must handle both.
-        if (facebookFriendListRes == null)
+        if (facebookFriendListRes == null || facebookFriendListRes.facebookFriendInfoList == null)
             return null;
 
         int stageCount = Singleton<GameDataManager>.Instance.ClientConstant.constantData.Scenario.StageCount;
@@ -37,6 +37,8 @@ public class FriendInfo
         List<cFacebookFriendInfo> friends = new List<cFacebookFriendInfo>();
         foreach (var item in facebookFriendListRes.facebookFriendInfoList)
         {
+            if (item == null)
+                continue;
             // A friend counts as being at the stage after their last reached one, capped at the
             // final stage. Example: with 50 stages, a friend whose last order number is 50 is
             // listed on stage 50, not 51.
@@ -51,12 +53,14 @@ public class FriendInfo
     /// </summary>
     public List<FriendClearInfo> GetStageClearedFriends(int stageId)
     {
-        if (facebookFriendListRes == null)
+        if (facebookFriendListRes == null || facebookFriendListRes.facebookFriendInfoList == null)
             return null;
 
         List<FriendClearInfo> stageClearedFriends = new List<FriendClearInfo>();
         foreach (var friend in facebookFriendListRes.facebookFriendInfoList)
         {
+            if (friend == null)
+                continue;
             // Only the first matching unlocked-stage entry with a positive score is taken, so each
             // friend appears at most once.
             foreach (var arriveStageId in friend.unlockedStageInfoList)
@@ -147,10 +151,12 @@ public class FriendInfo
         _scenarioRankList.Clear();
         // Friend entries from both sources are merged into one list. A player present in both
         // would be listed twice.
-        if (facebookFriendListRes != null)
+        if (facebookFriendListRes != null && facebookFriendListRes.facebookFriendInfoList != null)
         {
             for (int i = 0; i < facebookFriendListRes.facebookFriendInfoList.Length; i++)
             {
+                if (facebookFriendListRes.facebookFriendInfoList[i] == null)
+                    continue;
                 ScenarioRankData data = new ScenarioRankData();
                 data.facebookFriend = facebookFriendListRes.facebookFriendInfoList[i];
                 data.highestScore = data.facebookFriend.totalHighestScore;
