@@ -182,7 +182,7 @@ public class GambleManager : Singleton<GambleManager>
 	/// </summary>
 	public GambleRewardGrade GetRewardGradeByPercent(int percent, out cGambleRewardGroupInfo groupInfo)
 	{
-		cGambleRewardGroupInfo[] sortedGroupList = Singleton<NetDataManager>.Instance.Gamble.groupList;
+		cGambleRewardGroupInfo[] sortedGroupList = Singleton<NetDataManager>.Instance.Gamble.groupList ?? new cGambleRewardGroupInfo[0];
 		cGambleRewardGroupInfo gradeGroupInfo = null;
 
 		var tmpSortedGroupList =
@@ -227,7 +227,7 @@ public class GambleManager : Singleton<GambleManager>
 	/// </summary>
 	public GambleRewardGrade GetRewardGradeByScore(long score, out cGambleRewardGroupInfo groupInfo)
 	{
-		cGambleRewardGroupInfo[] sortedGroupList = Singleton<NetDataManager>.Instance.Gamble.groupList;
+		cGambleRewardGroupInfo[] sortedGroupList = Singleton<NetDataManager>.Instance.Gamble.groupList ?? new cGambleRewardGroupInfo[0];
 		cGambleRewardGroupInfo gradeGroupInfo = null;
 
 		var tmpSortedGroupList =
