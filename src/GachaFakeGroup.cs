@@ -124,11 +124,16 @@ public static class GachaDataExtention
 
     /// <summary>
     /// Groups the gacha rows by item id into normalDict or premiumDict. Every non-Normal type goes
-    /// to premiumDict. The static lists are added to without clearing, so a second call would
-    /// double the weights and add the rows again.
+    /// to premiumDict. The static lists are cleared first, so a call with a replaced handler
+    /// drops the rows of the old one.
     /// </summary>
     public static void Init(this GenericDataHandler<GachaData> instance)
     {
+        sumProbability = 0;
+        gachaProbabilityList.Clear();
+        normalDict.Clear();
+        premiumDict.Clear();
+
         //임시로ㅡ 하드코딩
         gachaProbabilityList.Add(2);
         gachaProbabilityList.Add(5);

@@ -440,6 +440,8 @@ public class GameDataManager : Singleton<GameDataManager>
 		// Must run after DefUnitDataHandler is replaced above, and before CastleDefenseManager is
 		// refreshed.
 		DefUnitDataHandlerExtention.Init(DefUnitDataHandler);
+		itemDataHandler.Init();
+		GachaDataExtention.Init(GachaDataHandler);
 		Singleton<CastleDefenseManager>.Instance.InitNotExitsUnit();
 	}
 	
