@@ -500,7 +500,7 @@ public class GameModeLobby : GameModeBase
 			if ( nextLobbyMode != moveTargetMode )
 			{
 				_reserveSceneMove = true;
-				_reservePre = preLobbyMode;
+				_reservePre = moveTargetMode;
 				_reserveNex = nextLobbyMode;
 			}
 			return;
