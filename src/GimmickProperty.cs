@@ -216,7 +216,7 @@ public class DamageZoneProperty : GimmickProperty
 	/// Clears tracked units and the shared timer whatever the flag's value; the argument is
 	/// ignored.
 	/// </summary>
-	public virtual void EnableGimmick(bool enableGimmick)
+	public override void EnableGimmick(bool enableGimmick)
 	{
 		_dicDynamicUnit.Clear();
 		_lastDamageTime = 0.0f;
