@@ -67,7 +67,7 @@ public class LanguageDataHandler : DataHandlerBase
                             data.adjustSize = int.Parse(inputData[headerCount]);
                             break;
                         case "dialoguespeedrate":
-                            data.dialogueSpeedRate = float.Parse(inputData[headerCount]);
+                            data.dialogueSpeedRate = float.Parse(inputData[headerCount], System.Globalization.CultureInfo.InvariantCulture);
                             break;
                         case "state":
                             data.state = (LanguageState)Enum.Parse(typeof(LanguageState), inputData[headerCount]);
