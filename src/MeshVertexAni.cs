@@ -75,13 +75,16 @@ public class MeshVertexAni : MonoBehaviour {
                 vertex.y += Mathf.Cos(aniTime + AniWave * 3) * AniScale * color.b;
             }
 
-            vertex.y += Mathf.Cos(aniTime + AniWave * 1) * AniScale * color.r;
-            vertex.y += Mathf.Cos(aniTime + AniWave * 2) * AniScale * color.g;
-            vertex.y += Mathf.Cos(aniTime + AniWave * 3) * AniScale * color.b;
+            if (vertexAniType == VertexAniType.NORMAL)
+            {
+                vertex.y += Mathf.Cos(aniTime + AniWave * 1) * AniScale * color.r;
+                vertex.y += Mathf.Cos(aniTime + AniWave * 2) * AniScale * color.g;
+                vertex.y += Mathf.Cos(aniTime + AniWave * 3) * AniScale * color.b;
 
-            vertex.z += Mathf.Cos(aniTime + AniWave * 1) * AniScale * color.r;
-            vertex.z += Mathf.Cos(aniTime + AniWave * 2) * AniScale * color.g;
-            vertex.z += Mathf.Cos(aniTime + AniWave * 3) * AniScale * color.b;
+                vertex.z += Mathf.Cos(aniTime + AniWave * 1) * AniScale * color.r;
+                vertex.z += Mathf.Cos(aniTime + AniWave * 2) * AniScale * color.g;
+                vertex.z += Mathf.Cos(aniTime + AniWave * 3) * AniScale * color.b;
+            }
 
             vertices [i] = vertex;
         }
