@@ -131,7 +131,7 @@ public class NetManager : Singleton<NetManager>
     public void ResetConnect()
     {
         _sendWaitPacketList.Clear();
-        _recvPacketQueue.Clear();
+        lock (_recvPacketQueue) _recvPacketQueue.Clear();
 
         _sendedPacketData = null;
 
@@ -308,7 +308,8 @@ public class NetManager : Singleton<NetManager>
     {
         while (_recvPacketQueue.Count > 0)
         {
-            RecvPacketData recvPacketData = _recvPacketQueue.Dequeue();
+            RecvPacketData recvPacketData;
+            lock (_recvPacketQueue) recvPacketData = _recvPacketQueue.Dequeue();
             if (0 < recvPacketData.packetJsonData.IndexOf("echoedPacketSequenceNumber"))
             {
                 cClientResBasePacketBody packetBody = JsonFx.Json.JsonReader.Deserialize<cClientResBasePacketBody>(recvPacketData.packetJsonData);
@@ -690,13 +691,13 @@ public class NetManager : Singleton<NetManager>
 	    string decryptedStr = Encoding.UTF8.GetString(buffer);
         if (_bUseConsole == true)
         {
-			_recvPacketQueue.Enqueue(new RecvPacketData((ePacketOpcode)opcode, decryptedStr));
+			lock (_recvPacketQueue) _recvPacketQueue.Enqueue(new RecvPacketData((ePacketOpcode)opcode, decryptedStr));
         }
         else
         {
             if (_dicRecvPacketHandlers.ContainsKey((ePacketOpcode)opcode) == true)
             {
-                _recvPacketQueue.Enqueue(new RecvPacketData((ePacketOpcode)opcode, decryptedStr));
+                lock (_recvPacketQueue) _recvPacketQueue.Enqueue(new RecvPacketData((ePacketOpcode)opcode, decryptedStr));
             }
         }
     }
