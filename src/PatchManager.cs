@@ -106,7 +106,10 @@ public class PatchManager : Singleton<PatchManager> {
                     worker.thread = th;
                     // This list is appended from worker threads while the coroutine iterates it on
                     // the main thread.
-                    Singleton<PatchManager>.Instance.workerThreads.Add(worker);
+                    lock (Singleton<PatchManager>.Instance.workerThreads)
+                    {
+                        Singleton<PatchManager>.Instance.workerThreads.Add(worker);
+                    }
                 }
             }
         }
@@ -851,7 +854,10 @@ public class PatchManager : Singleton<PatchManager> {
                                 Thread th = new Thread(new ThreadStart(worker.DoWork));
                                 th.Start();
                                 worker.thread = th;
-                                workerThreads.Add(worker);
+                                lock (workerThreads)
+                                {
+                                    workerThreads.Add(worker);
+                                }
 
                             }
 
@@ -876,15 +882,18 @@ public class PatchManager : Singleton<PatchManager> {
                             bool process = false;
                             // Polls each frame until every worker thread has ended; finished
                             // threads are cleared so the loop ends once none remain.
-                            for (int i = 0; i < workerThreads.Count; i++)
+                            lock (workerThreads)
                             {
-                                if (workerThreads[i].thread != null)
+                                for (int i = 0; i < workerThreads.Count; i++)
                                 {
-                                    process = true;
-                                    if (workerThreads[i].thread.IsAlive == false)
+                                    if (workerThreads[i].thread != null)
                                     {
-                                        workerThreads[i].thread.Abort();
-                                        workerThreads[i].thread = null;
+                                        process = true;
+                                        if (workerThreads[i].thread.IsAlive == false)
+                                        {
+                                            workerThreads[i].thread.Abort();
+                                            workerThreads[i].thread = null;
+                                        }
                                     }
                                 }
                             }
