@@ -29,7 +29,7 @@ public class PatchVersion
         }
     }
 
-    public string ToString()
+    public override string ToString()
     {
         return string.Format("{0}.{1}.{2}", Release, Major, Minor);
     }
