@@ -70,9 +70,8 @@ public class Physics2DProperty : ObjectProperty
     /// </summary>
     public void RevertBounciness()
     {
-        // Loops over the dictionary count but indexes the array, so it covers the first N parts,
-        // where N is the number of distinct names.
-        for (int i = 0; i < _dicPhysics2DParts.Count; ++i)
+        // Loops over the part array, so it covers every part, including ones with duplicate names.
+        for (int i = 0; i < physics2DParts.Length; ++i)
         {
             Collider2DExtend[] collider2DExtends = physics2DParts[i].collider2DExtends;
             for (int j = 0; j < collider2DExtends.Length; ++j)
@@ -94,7 +93,7 @@ public class Physics2DProperty : ObjectProperty
 
     public void ChangeBounciness(float bounciness)
     {
-        for (int i = 0; i < _dicPhysics2DParts.Count; ++i)
+        for (int i = 0; i < physics2DParts.Length; ++i)
         {
             ChangeBounciness(i, bounciness);
         }
