@@ -670,10 +670,9 @@ public class PlayDataManager : Singleton<PlayDataManager> {
 		
         ThemeUnlockData unlockData = null;
 		int themeOrder		= 0;
-		int lastOrder			= 0;
-		// Keeps the unlocked theme with the highest position after sorting by themeOrder; the
-		// theme at position 0 never beats the initial lastOrder of 0, so it returns null when only
-		// that one is unlocked.
+		int lastOrder			= -1;
+		// Keeps the unlocked theme with the highest position after sorting by themeOrder; it
+		// returns null only when no theme is unlocked.
 		foreach (ThemeUnlockData unlockTheme in this.themeUnlockDataArray) {
 			if (unlockTheme.unlocked == false) continue;
 			
