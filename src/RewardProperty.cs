@@ -99,9 +99,9 @@ public class RewardProperty : ObjectProperty
         else if(_unitBase.GetUnitType() == EUnitType.Player)
         {
             // When the player's unit is removed, the escaped count rises only under clear
-            // condition 4 while scenarioClearCount is below the current escaped count.
+            // condition 4 while the current escaped count is below scenarioClearCount.
             if(Singleton<StageManager>.Instance.currentStageData.clearCondition == 4
-                && Singleton<StageManager>.Instance.currentStageData.scenarioClearCount < Singleton<StageManager>.Instance.GetEscapedCount())
+                && Singleton<StageManager>.Instance.GetEscapedCount() < Singleton<StageManager>.Instance.currentStageData.scenarioClearCount)
             {
                 Singleton<StageManager>.Instance.AddEscapedCount();
             }
