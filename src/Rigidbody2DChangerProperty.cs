@@ -60,12 +60,13 @@ public class Rigidbody2DChangerProperty : GimmickProperty
 			backup.gravityScale = rig.gravityScale;
 			backup.fixedAngle = rig.fixedAngle;
 			backup.isKinematic = rig.isKinematic;
-			backup.bounciness = col.sharedMaterial.bounciness;
-			backup.friction = col.sharedMaterial.friction;
+			Rigidbody2DChange shared = FindSharedMaterialBackup(unit, col.sharedMaterial);
+			backup.bounciness = shared != null ? shared.bounciness : col.sharedMaterial.bounciness;
+			backup.friction = shared != null ? shared.friction : col.sharedMaterial.friction;
 			
-			// Add throws if the unit is already tracked, for example on a second enter without a
-			// leave.
-			if(backup != null)
+			// An existing backup is kept if the unit is already tracked, for example on a second
+			// enter without a leave.
+			if(!_rigidbody2DChangerUnits.ContainsKey(unit))
 				_rigidbody2DChangerUnits.Add(unit, backup);
 		}
 
@@ -117,7 +118,7 @@ public class Rigidbody2DChangerProperty : GimmickProperty
 				Collider2D col = unit.GetComponentInChildren<Collider2D>();
 				if(col != null)
 				{
-					if(col.sharedMaterial != null)
+					if(col.sharedMaterial != null && FindSharedMaterialBackup(unit, col.sharedMaterial) == null)
 					{
 						col.sharedMaterial.bounciness = backup.bounciness;
 						col.sharedMaterial.friction = backup.friction;
@@ -130,5 +131,18 @@ public class Rigidbody2DChangerProperty : GimmickProperty
 				_rigidbody2DChangerUnits.Remove(unit);
 			}
 		}
+	}
+
+	private Rigidbody2DChange FindSharedMaterialBackup(DynamicUnit unit, PhysicsMaterial2D material)
+	{
+		foreach(KeyValuePair<DynamicUnit, Rigidbody2DChange> pair in _rigidbody2DChangerUnits)
+		{
+			if(pair.Key == null || pair.Key == unit)
+				continue;
+			Collider2D other = pair.Key.GetComponentInChildren<Collider2D>();
+			if(other != null && other.sharedMaterial == material)
+				return pair.Value;
+		}
+		return null;
 	}
 }
