@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Serialization;
 using System.IO;
+using System.Globalization;
 using UnityEngine;
 using ProjectA;
 using System;
@@ -100,18 +101,18 @@ public class ScenarioDataManager : Singleton<ScenarioDataManager>
         }
 
         /// <summary>
-        /// The floats are written with the current culture's ToString, and Load parses them with
-        /// float.Parse. Both sides therefore rely on the same number format.
+        /// The floats are written with the invariant culture's ToString, and Load parses them with
+        /// float.Parse in the invariant culture. Both sides therefore rely on the same number format.
         /// </summary>
         public virtual void Save(XmlElement element)
         {
-            element.SetAttribute("BlurCharRatio", blurCharacter.ratio.ToString());
-            element.SetAttribute("BlurCharBeginTime", blurCharacter.beginTime.ToString());
-            element.SetAttribute("BlurCharEndTime", blurCharacter.endTime.ToString());
+            element.SetAttribute("BlurCharRatio", blurCharacter.ratio.ToString(CultureInfo.InvariantCulture));
+            element.SetAttribute("BlurCharBeginTime", blurCharacter.beginTime.ToString(CultureInfo.InvariantCulture));
+            element.SetAttribute("BlurCharEndTime", blurCharacter.endTime.ToString(CultureInfo.InvariantCulture));
 
-            element.SetAttribute("BlurBgRatio", blurBg.ratio.ToString());
-            element.SetAttribute("BlurBgBeginTime", blurBg.beginTime.ToString());
-            element.SetAttribute("BlurBgEndTime", blurBg.endTime.ToString());
+            element.SetAttribute("BlurBgRatio", blurBg.ratio.ToString(CultureInfo.InvariantCulture));
+            element.SetAttribute("BlurBgBeginTime", blurBg.beginTime.ToString(CultureInfo.InvariantCulture));
+            element.SetAttribute("BlurBgEndTime", blurBg.endTime.ToString(CultureInfo.InvariantCulture));
         }
 
         public virtual void Load(XmlNode node, int version)
@@ -120,13 +121,13 @@ public class ScenarioDataManager : Singleton<ScenarioDataManager>
             if(null == node.Attributes["BlurCharRatio"])
                 return;
 
-            blurCharacter.ratio = float.Parse(node.Attributes["BlurCharRatio"].Value);
-            blurCharacter.beginTime = float.Parse(node.Attributes["BlurCharBeginTime"].Value);
-            blurCharacter.endTime = float.Parse(node.Attributes["BlurCharEndTime"].Value);
+            blurCharacter.ratio = float.Parse(node.Attributes["BlurCharRatio"].Value, CultureInfo.InvariantCulture);
+            blurCharacter.beginTime = float.Parse(node.Attributes["BlurCharBeginTime"].Value, CultureInfo.InvariantCulture);
+            blurCharacter.endTime = float.Parse(node.Attributes["BlurCharEndTime"].Value, CultureInfo.InvariantCulture);
 
-            blurBg.ratio = float.Parse(node.Attributes["BlurBgRatio"].Value);
-            blurBg.beginTime = float.Parse(node.Attributes["BlurBgBeginTime"].Value);
-            blurBg.endTime = float.Parse(node.Attributes["BlurBgEndTime"].Value);
+            blurBg.ratio = float.Parse(node.Attributes["BlurBgRatio"].Value, CultureInfo.InvariantCulture);
+            blurBg.beginTime = float.Parse(node.Attributes["BlurBgBeginTime"].Value, CultureInfo.InvariantCulture);
+            blurBg.endTime = float.Parse(node.Attributes["BlurBgEndTime"].Value, CultureInfo.InvariantCulture);
 
             // A blur is off only when all three values are exactly 0.
             _isOffBg = (blurBg.ratio == 0.0f && blurBg.beginTime == 0.0f && 0.0f == blurBg.endTime);
