@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Xml;
+using System.Globalization;
 using System.Collections.Generic;
 
 [Serializable]
@@ -205,11 +206,11 @@ public class SceneData
 		bgImageUrl = node.Attributes["BgImage"].Value;
 		if (node.Attributes["BgImageXPos"] != null)
 		{
-			bgImageXPosition = float.Parse(node.Attributes["BgImageXPos"].Value);
+			bgImageXPosition = float.Parse(node.Attributes["BgImageXPos"].Value, CultureInfo.InvariantCulture);
 		}
 		
 		bgmUrl = node.Attributes["Bgm"].Value;
-		bgmDelay = float.Parse(node.Attributes["BgmDelay"].Value);
+		bgmDelay = float.Parse(node.Attributes["BgmDelay"].Value, CultureInfo.InvariantCulture);
 
 		if (node.Attributes["CinematicSceneName"] != null)
 		{
