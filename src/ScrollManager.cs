@@ -96,7 +96,8 @@ public class ScrollManager : Singleton<ScrollManager>
             Singleton<PlayDataManager>.Instance.UserData.OnChangePushStateListenter -= OnChangedPushState;
         }
 
-        SaveScrollData();
+        if (_init)
+            SaveScrollData();
     }
 
     public bool TryDecreasePoint()
@@ -239,7 +240,7 @@ public class ScrollManager : Singleton<ScrollManager>
     public void Init(short lastPointCount, long lastFillStartTime)
     {
         // Integer division drops partial seconds before the value becomes a float.
-        float period = (System.DateTime.Now.Ticks - lastFillStartTime) / 10000000;
+        float period = lastFillStartTime > 0 ? (System.DateTime.Now.Ticks - lastFillStartTime) / 10000000 : 0;
 
         // Example: 1500 s at 600 s per point adds 2 points with 300 s already elapsed; the result
         // is not capped at max.
