@@ -92,7 +92,7 @@ public class ShaderAnimation : MonoBehaviourExtend
 				{
 					// Check material name
 					if(false == string.IsNullOrEmpty(shaderAnimationParams[shaderAnimIndex].srcMaterialName) 
-						&& 0 != string.Compare(shaderAnimationParams[shaderAnimIndex].srcMaterialName, materialList[materialIndex].name))
+						&& 0 != string.Compare(shaderAnimationParams[shaderAnimIndex].srcMaterialName, materialList[materialIndex].name.Replace(" (Instance)", "")))
 					{
 						continue;
 					}
@@ -100,7 +100,7 @@ public class ShaderAnimation : MonoBehaviourExtend
 					ShaderUsingMaterial shaderUsingMaterial = new ShaderUsingMaterial();
 					
 					// Save original material
-					shaderUsingMaterial.previousMaterial = materialList[materialIndex];
+					shaderUsingMaterial.previousMaterial = new Material(materialList[materialIndex]);
 					shaderUsingMaterial.materialOrder = materialIndex;
 
 					// Change Shader
