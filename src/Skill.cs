@@ -22,6 +22,7 @@ public class Skill
     private Vector3 _targetPos;                 // 타겟위치
 
     private int _hitNum;                        // 타격번호
+    private bool[] _hitDamages;                 // 타격 여부
 
     private FxBehaviour _targetingFx;           // 타겟팅 이펙트
     private bool _isTargetingFx;                // 타겟팅 이펙트 등록되엇는지 여부
@@ -44,6 +45,7 @@ public class Skill
         // can trigger once per PlaySkill.
         _projectileFires = new bool[skillData.projectileDatas.Length];
         _spawnUnits = new bool[skillData.spawnDatas.Length];
+        _hitDamages = new bool[skillData.skillDamage != null ? skillData.skillDamage.Length : 0];
 
         _projectileNum = 0;
         _spawnNum = 0;
@@ -154,9 +156,9 @@ public class Skill
         // 투사체 동작
         if (skillData.isProjectile && skillData.projectileDatas != null)
         {
-            // Starting at _projectileNum skips only a prefix; the fired flags guard entries whose
-            // delays come out of order.
-            for (int i = _projectileNum; i < _projectileFires.Length; i++)
+            // Every entry is checked; the fired flags guard entries whose delays come out of
+            // order.
+            for (int i = 0; i < _projectileFires.Length; i++)
             {
                 if (_projectileFires[i])
                     continue;
@@ -212,14 +214,17 @@ public class Skill
         // 스킬 데미지 동작
         if (skillData.skillDamage != null)
         {
-            // Each damage entry hits once; _hitNum advances for every hit made, so entries are
-            // expected in order of delay, or a later one waiting blocks nothing but shifts the
-            // start index.
-            for (int i = _hitNum; i < skillData.skillDamage.Length; i++)
+            // Each damage entry hits once; the hit flags guard entries whose delays come out of
+            // order.
+            for (int i = 0; i < skillData.skillDamage.Length; i++)
             {
+                if (_hitDamages[i])
+                    continue;
+
                 if (skillData.skillDamage[i].delay > _elapsedTime)
                     continue;
 
+                _hitDamages[i] = true;
                 SkillHit(
                     skillData.skillDamage[i].skillDamageType,
                     skillData.skillDamage[i].damageRate,
@@ -235,7 +240,7 @@ public class Skill
         // 스킬 스폰 동작
         if (skillData.spawnDatas != null)
         {
-            for (int iData = _spawnNum; iData < skillData.spawnDatas.Length; iData++)
+            for (int iData = 0; iData < skillData.spawnDatas.Length; iData++)
             {
                 SpawnData spawnData = skillData.spawnDatas[iData];
                 if (_spawnUnits[iData])
