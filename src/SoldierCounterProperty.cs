@@ -72,15 +72,9 @@ public class SoldierCounterProperty : GimmickProperty
 		{
 			return;
 		}
-
-		// DeadOnCheckFail calls ForceDead here and again in the next check, so the unit gets two
-		// calls.
-		if(unitCheckResult == UnitCheckResult.DeadOnCheckFail)
-		{
-			unit.ForceDead(deadStateType);
-		}
 		
-		if(unitCheckResult == UnitCheckResult.DeadOnCheckFail || unitCheckResult == UnitCheckResult.DeadOnCheckSuccess)
+		// Only a DeadOnCheckSuccess setting kills a unit that passed the check.
+		if(unitCheckResult == UnitCheckResult.DeadOnCheckSuccess)
 		{
 			unit.ForceDead(deadStateType);
 		}
