@@ -388,15 +388,15 @@ public class SoldierLauncher : MonoBehaviourExtend {
 		
 		startSoldierPos = pos;
 		
-		// These checks test the pfPlayer_N and pfPlayer_S fields, not the parameters passed in.
-		if(null != pfPlayer_N)
+		// These checks test the parameters passed in.
+		if(null != player_N)
 		{
 			normalSoldier = player_N;
 			normalSoldier.gameObject.SetActive(false);					
 	        Singleton<StageManager>.Instance.PrepareAvaliableGameObjects(normalSoldier, 20);
 		}
 		
-		if(null != pfPlayer_S)
+		if(null != player_S)
 		{
 			strongSoldier = player_S;
 			strongSoldier.gameObject.SetActive(false);		
