@@ -29,7 +29,7 @@ public class SoundData : BaseData
 					this._FileName = inputData[i];
 					break;
 				case "vol":
-					if (float.TryParse(inputData[i], out floatTempVal) == true)
+					if (float.TryParse(inputData[i], System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out floatTempVal) == true)
 					{
 						this._Volume = floatTempVal;
 					}
