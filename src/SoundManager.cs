@@ -250,6 +250,7 @@ public class SoundManager : Singleton<SoundManager>
 		_nonStopSe.volume = 1.0f;
 
 		UpdateBGMVolume();
+		UpdateSEVolume();
 		InitUISound();
 
 		// Unique SEs are reaped every 0.2 s rather than every frame.
@@ -399,6 +400,7 @@ public class SoundManager : Singleton<SoundManager>
 
 			if (se.audioSource.volume <= 0)
 			{
+				se.audioSource.Stop();
 				_stoppableSeFadeOutList.RemoveAt(i);
 				break;
 			}
@@ -449,6 +451,12 @@ public class SoundManager : Singleton<SoundManager>
         for (int i = 0; i < _uniqueSeList.Count; ++i)
 		{
 			SE se = _uniqueSeList[i];
+			if (null == se || null == se.audioSource)
+			{
+				_uniqueSeList.RemoveAt(i);
+				i = -1;
+				continue;
+			}
 			if (!se.audioSource.isPlaying)
 			{
 				GameObject.Destroy(se.audioSource.gameObject);
@@ -460,8 +468,8 @@ public class SoundManager : Singleton<SoundManager>
 
 	private int _stoppableKey = 1;
     /// <summary>
-    /// Does not remove the entry; UpdateStoppableSe destroys it once playback stops, which never
-    /// happens for a looping clip left at zero volume.
+    /// Does not remove the entry; UpdateStoppableSe destroys it once playback stops, which the
+    /// fade does on reaching zero volume.
     /// </summary>
     public void StopSeFadeOut(int key)
     {
@@ -542,7 +550,7 @@ public class SoundManager : Singleton<SoundManager>
 		for (int i = 0; i < _uniqueSeList.Count; ++i)
 		{
 			SE se = _uniqueSeList[i];
-			if (se.audioSource.clip.Equals(this.settingVariable.soundArray[id].clip))
+			if (null != se.audioSource && se.audioSource.clip.Equals(this.settingVariable.soundArray[id].clip))
 			{
 				se.audioSource.Stop();
 				existingSE = se;
@@ -609,8 +617,7 @@ public class SoundManager : Singleton<SoundManager>
 			playSESoundIds.Clear();
 		}
 
-		_nonStopSe.volume = vol;
-		_nonStopSe.audioSource.PlayOneShot(this.settingVariable.soundArray[id].clip, _nonStopSe.volume);
+		_nonStopSe.audioSource.PlayOneShot(this.settingVariable.soundArray[id].clip, vol);
 		playSESoundIds.Add(id);
 	}
 
@@ -630,6 +637,8 @@ public class SoundManager : Singleton<SoundManager>
 	/// </summary>
 	public int PlaySeStoppable(int id, float vol = 1.0f, bool loop = false)
 	{
+		if (id < 0 || id >= this.settingVariable.soundArray.Length)
+			return -1;
 		GameObject seObject = new GameObject("StoppableSe");
 		AudioSource audioSource = seObject.AddComponent<AudioSource>();
 		SE se = new SE();
@@ -720,10 +729,12 @@ public class SoundManager : Singleton<SoundManager>
 	}
 	
 	/// <summary>
-	/// Throws on an index of -1, before any BGM has started.
+	/// Returns false on an index of -1, before any BGM has started.
 	/// </summary>
 	public bool IsPlaying()
 	{
+		if (_bgmPlayingIndex < 0)
+			return false;
 		return _bgmArray[_bgmPlayingIndex].audioSource.isPlaying;
 	}
 
@@ -812,7 +823,7 @@ public class SoundManager : Singleton<SoundManager>
 	/// </summary>
 	private void UpdateBGMVolume(BGM bgm)
 	{
-		bgm.audioSource.volume = (settingVariable.defaultBGMVolume * bgm.volume) * bgm.fadeVolume;
+		bgm.audioSource.volume = _isMute ? 0f : (settingVariable.defaultBGMVolume * bgm.volume) * bgm.fadeVolume;
 	}
 	
 	/// <summary>
@@ -869,13 +880,10 @@ public class SoundManager : Singleton<SoundManager>
 	}
 	
 	/// <summary>
-	/// While muted nothing is updated, so sources keep their last volume.
+	/// While muted every source is set to zero volume.
 	/// </summary>
 	private void UpdateBGMVolume()
 	{
-		if(_isMute)
-			return;
-		
 		for(int i=0; i<this._bgmArray.Length; i++)
 		{
 			this.UpdateBGMVolume(_bgmArray[i]);
@@ -884,14 +892,11 @@ public class SoundManager : Singleton<SoundManager>
 
 	private void UpdateSEVolume(SE se)
 	{
-		se.audioSource.volume = settingVariable.defaultSEVolume * se.volume;
+		se.audioSource.volume = _isMute ? 0f : settingVariable.defaultSEVolume * se.volume;
 	}
 	
 	private void UpdateSEVolume()
 	{
-		if(_isMute)
-			return;
-		
 		UpdateSEVolume(_nonStopSe);
 		foreach(SE se in _stoppableSeList)
 		{
