@@ -189,7 +189,7 @@ public class StageBossSystem : MonoBehaviourExtend
 		// again.
 		if(_currentHeroIdx >= _heroList.Count)
 		{
-			_currentHeroIdx = _heroList.Count - 1;
+			_currentHeroIdx = Math.Max(0, _heroList.Count - 1);
 			return;
 		}
 
