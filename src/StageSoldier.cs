@@ -71,7 +71,8 @@ public class StageSoldier : TutorialSoldier
     public void Copy(StageSoldier src)
     {
         base.Copy(src);
-        // Only the object reference is shared; gaugefxAlphaDestroy is not copied.
+        // The gauge effect object and its destroy component are shared with the source.
         this.gaugefxObject = src.gaugefxObject;
+        this.gaugefxAlphaDestroy = src.gaugefxAlphaDestroy;
     }
 }
