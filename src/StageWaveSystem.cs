@@ -812,7 +812,7 @@ public class StageWaveSystem : MonoBehaviourExtend
 
 		// _currentWaveIdx was already incremented, so _currentWaveIdx + 1 is the 1-based number of
 		// the wave about to start.
-		EWaveFeedBack waveFeedBack = GetWaveFeedBackResult(GetCurrentWaveTime(), preWaveInfo.GetDefWaveData(), _currentWavePattern.feedBackTimeMultiple);
+		EWaveFeedBack waveFeedBack = (null != _currentWavePattern) ? GetWaveFeedBackResult(GetCurrentWaveTime(), preWaveInfo.GetDefWaveData(), _currentWavePattern.feedBackTimeMultiple) : EWaveFeedBack.None;
 		PlayWaveFeedBackFx( waveFeedBack, _currentWaveIdx + 1 );
 
 		yield return new WaitForSeconds( nextWaveProcessTime );
