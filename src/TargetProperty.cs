@@ -113,12 +113,12 @@ public class TargetProperty : ObjectProperty
     }
 
     /// <summary>
-    /// Any index at or past the list end, including -1 from DecideTargetIdx, returns the base
-    /// target. A negative index within the list bounds is not guarded.
+    /// Any index outside the list, including -1 from DecideTargetIdx, returns the base
+    /// target.
     /// </summary>
     public Target GetTarget(int targetIdx)
     {
-        if (_targetList.Count > targetIdx)
+        if (targetIdx >= 0 && _targetList.Count > targetIdx)
         {
             return _targetList[targetIdx];
         }
