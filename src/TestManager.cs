@@ -92,6 +92,8 @@ public class TestManager : Singleton<TestManager>
 		
 		_buttonRect.x = rowCnt * ButtonWidth;
 		_buttonRect.y = _togglePosY + ToggleHeight + (colCnt * ButtonHeight);
+		_buttonRect.width = ButtonWidth;
+		_buttonRect.height = ButtonHeight;
 		_buttonCount++;
 		
 		return	GUI.Button(_buttonRect, name);
