@@ -402,7 +402,7 @@ public class TestNetworkUI : MonoBehaviour
 		// Only windows whose flag is set are drawn.
 		if( bShow)
 		{
-			GUI.enabled = false;
+			GUI.enabled = true;
 			rectWindow = GUI.Window( nWindowNo, rectWindow, wnc, name);
 			isShowDialog = true;
 		}
