@@ -47,8 +47,8 @@ public static class TouchUtil
     //-----------------------------------------------------
     public static Vector3 ScreenToViewportPoint()
     {
-        Vector3 touchPos = Singleton<UIManager>.Instance.uiCamera.cachedCamera.ScreenToWorldPoint(TouchPosition);
-        // The world point is scaled to a 720 by 1280 space centred on zero. For example, x 0.5
+        Vector3 touchPos = Singleton<UIManager>.Instance.uiCamera.cachedCamera.ScreenToViewportPoint(TouchPosition);
+        // The viewport point is scaled to a 720 by 1280 space centred on zero. For example, x 0.5
         // maps to 0 and x 1 maps to 360.
         touchPos.x = (touchPos.x * 720f) - 360f;
         touchPos.y = (touchPos.y * 1280f) - 640f;
