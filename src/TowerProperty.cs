@@ -48,9 +48,9 @@ public class TowerProperty : GimmickProperty
     public override void Init(UnitBase unitBase)
     {
         base.Init(unitBase);
-        skillPrefabData = UnityEngine.Object.Instantiate<SkillPrefabData>(skillPrefabData);
         if (skillPrefabData != null)
         {
+            skillPrefabData = UnityEngine.Object.Instantiate<SkillPrefabData>(skillPrefabData);
             skillPrefabData.transform.parent = _unitBase.transform;
         }
     }
@@ -66,14 +66,8 @@ public class TowerProperty : GimmickProperty
         }
 
         //即死判定
-        if (unitCheckResult == UnitCheckResult.DeadOnCheckFail)
-        {
-            unit.ForceDead(deadStateType, 1f);
-        }
-
-        // A DeadOnCheckFail setting reaches ForceDead twice, once in the block above and once
-        // here; DeadOnCheckSuccess reaches it only here.
-        if (unitCheckResult == UnitCheckResult.DeadOnCheckFail || unitCheckResult == UnitCheckResult.DeadOnCheckSuccess)
+        // Only a DeadOnCheckSuccess setting kills a unit that passed the check.
+        if (unitCheckResult == UnitCheckResult.DeadOnCheckSuccess)
         {
             unit.ForceDead(deadStateType, 1f);
         }
@@ -262,15 +256,18 @@ public class TowerProperty : GimmickProperty
                 }
             }
 
-            // These steps depend on skillPrefabData being present even though Init allows it to be
-            // null.
-            if (!skillPrefabData.skill.IsPlay() && _currentTowerFunc.rotateEnd)
+            // Without skillPrefabData, the entry ends as soon as the rotation finishes.
+            if (skillPrefabData == null)
+            {
+                if (_currentTowerFunc.rotateEnd) _currentTowerFunc = null;
+            }
+            else if (!skillPrefabData.skill.IsPlay() && _currentTowerFunc.rotateEnd)
             {
                 //回転終了、キャラの演出再生
                 skillPrefabData.skill.PlaySkill((DynamicUnit)(object)_unitBase, _currentTowerFunc.targetPos);
             }
 
-            if (skillPrefabData.skill.IsPlay())
+            if (skillPrefabData != null && skillPrefabData.skill.IsPlay())
             {
                 //演出再生中
                 skillPrefabData.skill.UpdateSkill(deltaTime);
