@@ -74,7 +74,7 @@ public class TCP_HP : TriggerConditionParamBase
 public class TCP_Kill : TriggerConditionParamBase
 {
 	/// <summary>
-	/// checkTarget is not copied by the copy constructor, so a clone has no target.
+	/// checkTarget is copied by the copy constructor, so a clone keeps the same target.
 	/// </summary>
 	public ObjBase		 		checkTarget;
 	
@@ -84,6 +84,7 @@ public class TCP_Kill : TriggerConditionParamBase
 	
 	public TCP_Kill(TCP_Kill param) : base(param)
 	{
+		checkTarget	= param.checkTarget;
 	}
 	
 	public override ETriggerConditionType GetType()
