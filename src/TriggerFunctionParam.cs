@@ -90,10 +90,11 @@ public class TFP_Move : TriggerFunctionParamBase
 	}
 	
 	/// <summary>
-	/// targetPos is not copied, so a clone moves to the zero vector.
+	/// targetPos is copied from the source.
 	/// </summary>
 	public TFP_Move(TFP_Move param) : base(param)
 	{
+		targetPos = param.targetPos;
 	}
 	
 	public override ETriggerFunctionType GetType()
