@@ -40,4 +40,12 @@ public class TutorialConditionEndDialog : TutorialCondition
     {
         this._dialogEnded = true;
     }
+
+    private void OnDestroy()
+    {
+        if (Singleton<UIManager>.IsExistInstance() && Singleton<UIManager>.Instance.Dialog != null)
+        {
+            Singleton<UIManager>.Instance.Dialog.dialogEndListener -= this.EndDialog;
+        }
+    }
 }
