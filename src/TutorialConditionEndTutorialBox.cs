@@ -8,6 +8,8 @@ public class TutorialConditionEndTutorialBox : TutorialCondition
 {
     private bool _ended;
 
+    private UI_TutorialBox _box;
+
     public override void Init()
     {
         base.Init();
@@ -15,7 +17,16 @@ public class TutorialConditionEndTutorialBox : TutorialCondition
         {
             return;
         }
-        Singleton<UIManager>.Instance.GetUI<UI_TutorialBox>("TutorialBox").endListener += this.EndTutorialBox;
+        this._box = Singleton<UIManager>.Instance.GetUI<UI_TutorialBox>("TutorialBox");
+        this._box.endListener += this.EndTutorialBox;
+    }
+
+    private void OnDestroy()
+    {
+        if (this._box != null)
+        {
+            this._box.endListener -= this.EndTutorialBox;
+        }
     }
 
     public override bool UpdateCondition()
