@@ -37,9 +37,9 @@ public class TutorialFunctionTutorialBox : TutorialFunction
 		ui.centerVertMargine = tutorialTextUpperMargine;
 
 		ui.tutorialBoxDataArray = tutorialBoxDataArray;
-		// The title must be a numeric text id. A null or non-numeric title makes int.Parse throw
-		// after time has already been stopped.
-		ui.labelTitle.text = Singleton< GameDataManager >.Instance.textDataHandler.GetText( int.Parse( title ) );
+		// The title is a numeric text id. A null or non-numeric title leaves the title empty.
+		int titleId;
+		ui.labelTitle.text = int.TryParse( title, out titleId ) ? Singleton< GameDataManager >.Instance.textDataHandler.GetText( titleId ) : string.Empty;
 
 		// The listener is subscribed before Init, so the end of the box is always reported to
 		// TutorialManager.
