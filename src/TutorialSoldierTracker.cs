@@ -143,6 +143,11 @@ public class TutorialSoldier
 				
 		// Attach effect.
 		fxObject = src.fxObject;
+		fxAlphaDestroy = src.fxAlphaDestroy;
+		if( null != fxAlphaDestroy )
+		{
+			fxAlphaDestroy.FinishEvent += OnNotify_DestroyEffect;
+		}
 	}
 }
 		
