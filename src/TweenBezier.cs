@@ -51,6 +51,7 @@ public class TweenBezier : MonoBehaviourExtend {
 	public void Play()
 	{
 		playing = true;
+		elapsedTime = 0;
 		// The points are copied at Play, so editing pList mid-tween does not change the running
 		// path.
 		pArrayClone = pList.ToArray();
