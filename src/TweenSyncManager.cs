@@ -131,7 +131,7 @@ public class TweenSync : MonoBehaviour
     }
     void OnDestroy()
     {
-        if (TweenSyncManager.IsExistInstance())
+        if (syncData != null && TweenSyncManager.IsExistInstance())
         {
             TweenSyncManager.Instance.UnRegister(groupID);
         }
