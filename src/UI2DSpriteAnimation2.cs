@@ -54,6 +54,7 @@ public class UI2DSpriteAnimation2 : MonoBehaviour
 		// Uses the same clock as Update so the first delta counts from now.
 		mLastUpdateTime = this.ignoreTimeScale ? RealTime.time : Time.time;
 		mElapsedTime = 0f;
+		mIndex = 0;
 		if (animationCurve != null && animationCurve.keys.Length > 0) {
 			// Only these wrap modes end after the last key; other modes loop, which is marked by
 			// zero.
