@@ -27,6 +27,7 @@ public class UIAlphaProcessor : Singleton<UIAlphaProcessor>
 	
 	public void Remove(GameObject gameObject)
 	{
+		_addList.RemoveAll(data => gameObject == data.gameObject);
 		foreach (AlphaBase data in _alphaDataList)
 		{
 			if (gameObject == data.gameObject)
