@@ -21,12 +21,6 @@ public class UIAnimationData
 public class UIAnimation : MonoBehaviour
 {
 
-    /// <summary>
-    /// Pairs each running clip with its data; completions dequeue in FIFO order, so clips are
-    /// assumed to finish in start order.
-    /// </summary>
-    private Queue<UIAnimationData> _animationDataQueue = new Queue<UIAnimationData>();
-
     public UIAnimationData[] animationDataArray;
 
     void Awake()
@@ -45,8 +39,7 @@ public class UIAnimation : MonoBehaviour
                 animation = data.targetObject.AddComponent<Animation>();
 
             AnimationClip clip = Util.ResourceLoad<AnimationClip>(ResourceType.Anything, "1.Prefabs/5.UI/Animation/UI" + data.animationType.ToString());
-            // A missing clip skips the entry without queuing it, so queue and completions stay
-            // matched.
+            // A missing clip skips the entry.
             if (clip == null) continue;
             
             animation.AddClip(clip, clip.name);
@@ -54,11 +47,7 @@ public class UIAnimation : MonoBehaviour
 
             // Plays on unscaled time, so appear animations run even when the game time scale is
             // paused.
-            StartCoroutine(animation.PlayUnscaleTime(clip.name, AppearComplete));
-
-            // Enqueued after the play starts; this holds only while the completion callback comes
-            // on a later frame.
-            _animationDataQueue.Enqueue( data );
+            StartCoroutine(animation.PlayUnscaleTime(clip.name, () => AppearComplete(data)));
         }
     }
 
@@ -96,8 +85,7 @@ public class UIAnimation : MonoBehaviour
         animation.AddClip(clip, clipName);
         animation.clip = clip;
 
-        StartCoroutine(animation.PlayUnscaleTime(clipName, DisappearComplete));
-        _animationDataQueue.Enqueue(data);
+        StartCoroutine(animation.PlayUnscaleTime(clipName, () => DisappearComplete(data)));
 	}
 
     void DisappearByClone(UIAnimationData data, int index)
@@ -143,24 +131,19 @@ public class UIAnimation : MonoBehaviour
         animation.AddClip(clip, clipName);
         animation.clip = clip;
 
-        StartCoroutine(animation.PlayUnscaleTime(clipName, DisappearComplete));
+        StartCoroutine(animation.PlayUnscaleTime(clipName, () => DisappearComplete(data)));
         // The real target hides immediately; only the clone stays on screen during the animation.
         data.targetObject.SetActive(false);
-        _animationDataQueue.Enqueue(data);
     }
 
-    void AppearComplete()
+    void AppearComplete(UIAnimationData data)
     {
-        UIAnimationData data = _animationDataQueue.Dequeue();
-
         if (data.completeEventDelegate != null)
             data.completeEventDelegate.Execute();
     }
 
-    void DisappearComplete()
+    void DisappearComplete(UIAnimationData data)
     {
-        UIAnimationData data = _animationDataQueue.Dequeue();
-
         if (data.completeEventDelegate != null)
             data.completeEventDelegate.Execute();
 
