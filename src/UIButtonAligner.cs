@@ -19,7 +19,7 @@ public class UIButtonAligner : MonoBehaviour {
 
 			_buttonWidthArray[index] = width;
 
-			Vector3 target = buttonArray[index].transform.position;
+			Vector3 target = buttonArray[index].transform.localPosition;
 			// Both bounds start at 0, so the row span always includes x = 0.
 			if( (target.x - width) < _endPosition.x)
 				_endPosition.x = target.x - width;
@@ -67,7 +67,7 @@ public class UIButtonAligner : MonoBehaviour {
 
 			// Positions are centres: move half a width to the centre, and the other half after
 			// placing.
-			line += _buttonWidthArray[index] + (visibleOrder*expense);
+			line += _buttonWidthArray[index] + (0 < visibleOrder ? expense*activateButtonCount/(activateButtonCount - 1) : 0);
 
 			Vector3 target = buttonArray[index].transform.localPosition;
 			target.x = line;
