@@ -39,8 +39,8 @@ public class UIDragItem : MonoBehaviour
 
         public override void SetImageName(string imageName)
         {
-            // Path is the folder string joined directly to the image name.
-            texture.mainTexture = Resources.Load("5.Textures/3.UI" + imageName)as Texture;
+            // Path is the folder string joined to the image name with a separator.
+            texture.mainTexture = Resources.Load("5.Textures/3.UI/" + imageName)as Texture;
         }
     }
 
