@@ -191,6 +191,7 @@ public class UIDragView : MonoBehaviour
 			int left  = totalCount - right;
 
 			int index = _currentCenter;
+			if(index < 0)	index = 0;
 			// Reduces out-of-range centres into the ring, so 7 of 5 items becomes 2.
 			if(index >= totalCount)
 			{
@@ -233,6 +234,7 @@ public class UIDragView : MonoBehaviour
 			int top  = totalCount - bottom;
 
 			int index = _currentCenter;
+			if(index < 0)	index = 0;
 			if(index >= totalCount)
 			{
 				index = index % totalCount;
@@ -896,8 +898,10 @@ public class UIDragView : MonoBehaviour
 
 		if(_isParkingMode)
 		{
-			_dragPower  += TimeManager.GetDeltaTime() * _parkingReduce;
-			if(_dragPower <= snapPower)
+			// The parking deceleration is negative, so it is turned against the motion either way.
+			float direction = Mathf.Sign(_dragPower);
+			_dragPower  += TimeManager.GetDeltaTime() * _parkingReduce * direction;
+			if(_dragPower * direction <= snapPower)
 			{
 				_dragPower 	 = 0;
 				_isZeroPower = true;
