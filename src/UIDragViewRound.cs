@@ -187,9 +187,18 @@ public class UIDragViewRound : UIDragView
 			if(null != debugTouchLabel)
 				debugTouchLabel.text = "ParkingMode";
 			
-			_dragPower += TimeManager.GetDeltaTime() * _parkingReduce;
-			if (_dragPower <= snapPower)
-				_dragPower = 0.0f;
+			if (_dragPower > 0.0f)
+			{
+				_dragPower += TimeManager.GetDeltaTime() * _parkingReduce;
+				if (_dragPower <= snapPower)
+					_dragPower = 0.0f;
+			}
+			else
+			{
+				_dragPower -= TimeManager.GetDeltaTime() * _parkingReduce;
+				if (_dragPower >= -snapPower)
+					_dragPower = 0.0f;
+			}
 			
 			return;            
 		}
