@@ -54,6 +54,9 @@ public class UIFriendSlot : MonoBehaviour {
 
 		texturePortrait.mainTexture = CastleDefenseUtil.LoadHeroPortrait(facebookFriendInfo.userPortraitGuid);
 
+		if (_cacheData != null) {
+			_cacheData.onLoadingComplete -= OnPortraitLoaded;
+		}
 		_cacheData = Singleton<NetDataManager>.Instance.AddPortrait(facebookFriendInfo.userIdx, facebookFriendInfo.profilePicture,false);
 		if (_cacheData == null) {
 			return;
@@ -102,8 +105,10 @@ public class UIFriendSlot : MonoBehaviour {
 			return;
 
 		if (cacheData != null) {
+			cacheData.onLoadingComplete -= OnPortraitLoaded;
+			if (cacheData != _cacheData)
+				return;
 			texturePortrait.mainTexture = cacheData.texture;
-			_cacheData.onLoadingComplete -= OnPortraitLoaded;
 		}
 
 		if (null != texturePortrait.mainTexture)
