@@ -163,6 +163,10 @@ public class UIGachaAnimation : MonoBehaviour
         gameObject.SetActive(false);
         gachaAnimState = GachaAnimState.None;
 
+        CancelInvoke("PlayLoopSound");
+        CancelInvoke("StopLoop");
+        StopLoop();
+
         // 끝내기 이벤트
         CancelInvoke("DispatchFinishEvent");
     }
