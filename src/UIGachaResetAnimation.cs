@@ -105,6 +105,7 @@ public class UIGachaResetAnimation : MonoBehaviour
 
         currentAnim = anim_FinishList.First();
         gachaAnimState = GachaAnimState.Finish;
+        CancelInvoke("PlayLoopSound");
 
         if (loopSoundKey != -1)
         {
