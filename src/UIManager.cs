@@ -96,6 +96,9 @@ public class UIManager : Singleton<UIManager>
 	List<string> _messageList = new List<string>();
 
 	Transform _shakeBgTransform;
+	Coroutine _shakeCoroutine;
+	Vector3 _shakeDialogPos;
+	Vector3 _shakeStageInfoPos;
 
 	int _damageDepth;
 	int _pointDepth = 1;
@@ -831,9 +834,9 @@ public class UIManager : Singleton<UIManager>
 				
 				for (int i = 0; i < sortList.Count; ++i)
 				{
-					if (!sortList[i].gameObject.activeSelf)
-						continue;
 					UIBase ui = sortList[i];
+					if (null != ui && !ui.gameObject.activeSelf)
+						continue;
 
 					if (null == ui) // 어느 시점인지 모르지만 ui가 null로 들어오면 consolewindow에서 exception이 발생하며 안드로이드의 뒤로가기 버튼이 동작하지 않음. 그래서 return으로 처리
 						return;
@@ -965,8 +968,16 @@ public class UIManager : Singleton<UIManager>
 		
 		_shakeElapsedTime = 0f;
 
-		uiCamera.StopCoroutine(_PlayShake(playDuration, intensity));
-		uiCamera.StartCoroutine(_PlayShake(playDuration, intensity));
+		// The rest positions are taken only when no shake runs, since a running one has moved them.
+		if (null == _shakeCoroutine)
+		{
+			_cameraPos = uiCamera.transform.position;
+			_shakeDialogPos = Dialog.transform.position;
+			_shakeStageInfoPos = Dialog.labelStageName.transform.position;
+		}
+		else
+			uiCamera.StopCoroutine(_shakeCoroutine);
+		_shakeCoroutine = uiCamera.StartCoroutine(_PlayShake(playDuration, intensity));
 	}
 
 	public void StopShake()
@@ -986,8 +997,8 @@ public class UIManager : Singleton<UIManager>
 			yield break;
 
 		var decay = shakeIntensity / shakeDuration;
-		var dialogPos = Dialog.transform.position;
-		var stageInfoPos = Dialog.labelStageName.transform.position;
+		var dialogPos = _shakeDialogPos;
+		var stageInfoPos = _shakeStageInfoPos;
 
 		while (_shakeElapsedTime < shakeDuration)
 		{
@@ -1015,6 +1026,7 @@ public class UIManager : Singleton<UIManager>
 		uiCamera.transform.position = _cameraPos;
 		Dialog.transform.position = dialogPos;
 		Dialog.labelStageName.transform.position = stageInfoPos;
+		_shakeCoroutine = null;
 	}
 
 	public void EnablePowerGauge(bool isEnable)
@@ -1955,7 +1967,7 @@ public class UIManager : Singleton<UIManager>
 
 	public void PlayScenarioDialog(ScenarioSetup scenarioSetup, string reserveBgmName, Action onComplete = null, bool isShowInGameUIAtEnd = true)
 	{
-		PlayScenarioDialog(scenarioSetup.chapterID, scenarioSetup.sceneID, reserveBgmName, onComplete, true);
+		PlayScenarioDialog(scenarioSetup.chapterID, scenarioSetup.sceneID, reserveBgmName, onComplete, isShowInGameUIAtEnd);
 	}
 
 	public void PlayScenarioDialog(int chapterID, int sceneID, string reserveBgmName, Action onComplete = null, bool isShowInGameUIAtEnd = true)
@@ -2207,7 +2219,7 @@ public class UIManager : Singleton<UIManager>
 			return;
 		}
 
-		if (!uiPopup)
+		if (uiPopup)
 		{
 			if (this._popupDepth == -1)
 				this._popupDepth = uiPopup.uiPanel.depth;
