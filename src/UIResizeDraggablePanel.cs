@@ -41,9 +41,9 @@ public class UIResizeDraggablePanel : MonoBehaviour {
     {
         if ( UIDraggablePanel.Arrangement.Vertical == draggablePanel.arrangement )
         {
-            // Row count uses integer division with a minimum of 1, e.g. 7 items at 3 per line
-            // gives 2.
-            int col = Mathf.Max( 1, draggablePanel.ItemCount / maxCol );
+            // Row count rounds up with a minimum of 1, e.g. 7 items at 3 per line
+            // gives 3.
+            int col = Mathf.Max( 1, Mathf.CeilToInt( (float)draggablePanel.ItemCount / maxCol ) );
 
             float itemSize = (draggablePanel.CellHeight + draggablePanel.CellPaddingHeight) * col;
             // Unused clip height, e.g. clip 600, rows 2 x 110, softness 10 gives 600 - 230 = 370.
