@@ -48,6 +48,7 @@ public class UIRewardItemSlot : MonoBehaviour
 
 		labelName.gameObject.SetActive(true);
 		textureIcon.gameObject.SetActive(true);
+		if (null != textureRaceFrame) textureRaceFrame.gameObject.SetActive(false);
 
 
 		// Rewards that are neither items nor units keep the name and icon from the previous
@@ -100,8 +101,7 @@ public class UIRewardItemSlot : MonoBehaviour
 		UnitData unitData = Singleton<GameDataManager>.Instance.unitDataHandler.GetData(defUnitData.unitId);
 		if (unitData != null)
 		{
-			// The race frame is turned on here but never turned off, so a reused slot keeps the
-			// frame even when it later shows an item.
+			// The race frame is turned on here; SetData turns it off before each reward is shown.
 			textureRaceFrame.gameObject.SetActive(true);
 			textureRaceFrame.mainTexture = CastleDefenseUtil.LoadRaceFrame(unitData);
 		}
