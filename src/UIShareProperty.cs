@@ -1,10 +1,12 @@
 using UnityEngine;
 
+[System.Serializable]
 public class UIAppearScaleData
 {
 	public AnimationCurve scaleCurve;
 }
 
+[System.Serializable]
 public class UIDisappearScaleData
 {
 	public AnimationCurve scaleCurve;
