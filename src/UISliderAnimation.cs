@@ -128,7 +128,7 @@ public class UISliderAnimation : UISlider
         var value = Mathf.LerpUnclamped(_from, _to, p);
         // Float.Epsilon is nearly exact equality; the curve ending at t = 1 is what normally ends
         // the animation.
-        if (MathUtil.NearlyEqual(value, _to, float.Epsilon))
+        if (t >= 1f || MathUtil.NearlyEqual(value, _to, float.Epsilon))
         {
             value = _to;
             _playing = false;
