@@ -31,15 +31,15 @@ public class UISpriteSliced : UISprite
 
 
 		float fillamount = fillAmount;
-		// Left or right border width of zero divides by zero here; Clamp01 then receives infinity
-		// or NaN.
+		// A left or right border width of zero would divide by zero here, so such a column gets
+		// a ratio of zero.
 		float left     = drawingBorder.x / this.mWidth;
         float right    = drawingBorder.z / this.mWidth;
         float center   = 1.0f - (left + right);
 
-        float[] ratios = new float[] { Mathf.Clamp01(fillamount / left),
+        float[] ratios = new float[] { left > 0 ? Mathf.Clamp01(fillamount / left) : 0f,
                                         Mathf.Clamp01((fillamount - left) / center), 
-                                        Mathf.Clamp01((fillamount - left - center) / right)};
+                                        right > 0 ? Mathf.Clamp01((fillamount - left - center) / right) : 0f};
 
 		mTempPos[0].x = drawingDimensions.x;
 		mTempPos[1].x = drawingDimensions.x + drawingBorder.x * ratios[0];
