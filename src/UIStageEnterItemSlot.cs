@@ -77,6 +77,9 @@ public class UIStageEnterItemSlot : MonoBehaviour
             spriteDisable.gameObject.SetActive(true);
         }
 
+        spriteLock.gameObject.SetActive(false);
+        labelItemCount.gameObject.SetActive(true);
+        labelItemName.gameObject.SetActive(true);
         labelUnlockChapter.gameObject.SetActive(false);
     }
 
