@@ -20,7 +20,10 @@ public class UITextureBlur
 		if (null != this.texture.drawCall && null != this.texture.drawCall.dynamicMaterial)
 		{
 			this.texture.drawCall.dynamicMaterial.SetFloat("_Amount", blur);
-			this.texture.material.SetFloat("_Amount", blur);
+			if (null != this.texture.material)
+			{
+				this.texture.material.SetFloat("_Amount", blur);
+			}
 		}
 	}
 	/// <summary>
