@@ -807,7 +807,7 @@ public abstract class UITweener : MonoBehaviour, ITweenTimeController
             // 2. gap  -------------------- delay 
             // ex. new ---------------------------
             
-            float mStartTime = time + startDelay - backTime;
+            mStartTime = time + startDelay - backTime;
 
             mInitTime = mStartTime - startDelay;
             mTotalTime = mInitTime + tweensMaxLength;   
