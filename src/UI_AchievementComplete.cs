@@ -88,6 +88,7 @@ public class UI_AchievementComplete : UIBase
 
 		StopAllCoroutines();
 		Singleton<UIAlphaProcessor>.Instance.Remove(panel.gameObject);
+		panel.alpha = 0.0f;
 		_processing = false;
 		StartCoroutine(showMessage());
 		return true;
