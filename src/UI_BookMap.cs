@@ -532,8 +532,13 @@ public class UI_BookMap : MonoBehaviour
         {
             GameObject.Destroy(mapIcon);
         }
-        // Spots stored in _mapSpotList are not destroyed or cleared here, so findMapSpot can still
-        // return them.
+        // Spots stored in _mapSpotList are destroyed and cleared here as well.
+        foreach(UI_MapSpot mapSpot in _mapSpotList)
+        {
+            if (mapSpot != null)
+                GameObject.Destroy(mapSpot.gameObject);
+        }
+        _mapSpotList.Clear();
         _mapIconArray.Clear();
     }
 
