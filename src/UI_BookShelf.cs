@@ -262,8 +262,12 @@ public class UI_BookShelf : MonoBehaviour {
 	void Start() {
 		// The last reachable index comes from the theme id minus 1, which assumes ids run from 1
 		// in theme order.
-		ThemeData clearedThemeData = GetThemeDataByOwnedStageId (Singleton<PlayDataManager>.Instance.LatestUnlockedStage.stageGuid);  
-		_lastUnlockedThemeIndex = clearedThemeData.id - 1;
+		if (Singleton<PlayDataManager>.Instance.LatestUnlockedStage != null) {
+			ThemeData clearedThemeData = GetThemeDataByOwnedStageId (Singleton<PlayDataManager>.Instance.LatestUnlockedStage.stageGuid);  
+			_lastUnlockedThemeIndex = clearedThemeData.id - 1;
+		} else {
+			_lastUnlockedThemeIndex = 0;
+		}
 
 		_themeIndex = GetThemeIndexByID (Singleton<PlayDataManager>.Instance.CurrentThemeID);
 		_themeIndex = Mathf.Clamp (_themeIndex, 0, _lastUnlockedThemeIndex); //일단 막아두자.			
