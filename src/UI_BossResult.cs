@@ -182,7 +182,7 @@ public class UI_BossResult : UIBase
 		{
 			lbMyPosition.gameObject.SetActive(false);
 		}
-		else if(uiBossRewards.Length > rewardGrade - 1 && rewardGrade >= 0)
+		else if(uiBossRewards.Length > rewardGrade && rewardGrade >= 0)
 		{
 			lbMyPosition.gameObject.SetActive(true);
 			System.DateTime time = System.DateTime.Now;
