@@ -282,7 +282,18 @@ public class UI_BuffIconManager : UnityEngine.MonoBehaviour {
 
 	void onBuffDisableFxEnd(Buff buff)
 	{
-		RemoveBuff (buff);
+		if(buff == null)
+			return;
+
+		// The icon has already run its disable effect, so it goes back to the pool without another Release.
+		int index = _activeSkillIcon.FindIndex(x => x.Buff == buff);
+		if( index < 0)
+			return;
+
+		UI_BuffIcon skillIcon = _activeSkillIcon [index];
+		_activeSkillIcon.RemoveAt (index);
+		AddPool (skillIcon);
+		updateStageBuffCover ();
 	}
 
 	/// <summary>
