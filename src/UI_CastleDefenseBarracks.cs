@@ -253,14 +253,14 @@ public class UI_CastleDefenseBarracks : UIBase
 				}
 			}
 		}
-		else if (Singleton<NetDataManager>.Instance.CastleDefense.equippedArcherArray.Length > 0)
+		else if (Singleton<NetDataManager>.Instance.CastleDefense.equippedArcherArray != null && Singleton<NetDataManager>.Instance.CastleDefense.equippedArcherArray.Length > 0)
 		{
 			SendUnitSlots();
 			return true;
 		}
-		// A gate that was null in the snapshot is never compared, so equipping a gate from none is
-		// not detected here.
-		if (_compareEquippedGate != null && _compareEquippedGate.unitNo != Singleton<NetDataManager>.Instance.CastleDefense.equippedGate.unitNo)
+		// Equipping a gate from none, or removing one, also counts as a change.
+		cCastleDefenseUnit equippedGate = Singleton<NetDataManager>.Instance.CastleDefense.equippedGate;
+		if ((_compareEquippedGate == null) != (equippedGate == null) || (_compareEquippedGate != null && _compareEquippedGate.unitNo != equippedGate.unitNo))
 		{
 			SendUnitSlots();
 			return true;
@@ -272,7 +272,7 @@ public class UI_CastleDefenseBarracks : UIBase
 	{
 		cCG_CASTLE_DEFENSE_UPDATE_UNIT_REQ cCG_CASTLE_DEFENSE_UPDATE_UNIT_REQ = new cCG_CASTLE_DEFENSE_UPDATE_UNIT_REQ();
 		int num = Singleton<NetDataManager>.Instance.CastleDefense.equippedHeroArray.Length;
-		int num2 = Singleton<NetDataManager>.Instance.CastleDefense.equippedArcherArray.Length;
+		int num2 = ((Singleton<NetDataManager>.Instance.CastleDefense.equippedArcherArray != null) ? Singleton<NetDataManager>.Instance.CastleDefense.equippedArcherArray.Length : 0);
 		int num3 = ((Singleton<NetDataManager>.Instance.CastleDefense.equippedGate != null) ? 1 : 0);
 		// One flat list laid out as heroes, then archers, then the gate if any; for example 3
 		// heroes, 5 archers and a gate give 9 entries, with the gate at index 8.
