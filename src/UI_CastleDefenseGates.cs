@@ -24,8 +24,8 @@ public class UI_CastleDefenseGates : UIBase
 
     private void Start()
     {
-        // With no gate equipped, _equipGate stays null, and the empty-slot drop handler then
-        // dereferences it.
+        // With no gate equipped, _equipGate stays null until the empty-slot drop handler creates
+        // it.
         if(Singleton<NetDataManager>.Instance.CastleDefense.equippedGate != null)
         {
             _equipGate = this.CreateUnit(transEquipRoot, Vector3.zero);
@@ -142,9 +142,24 @@ public class UI_CastleDefenseGates : UIBase
 
     public void OnNotify_EmptyDragCard(UI_UnitCard from)
     {
+        UI_UnitCard previousGate = _equipGate;
+        if (null == _equipGate)
+        {
+            _equipGate = this.CreateUnit(transEquipRoot, Vector3.zero);
+            if (null == _equipGate)
+            {
+                return;
+            }
+            _equipGate.collderEnable = true;
+            _equipGate.OnSelectEventListener = barracks.OnNotify_SelectCard;
+        }
+
         Singleton<NetDataManager>.Instance.CastleDefense.SwitchGateSlot(from.unitInfo.unitNo);
         unitPageView.RemoveUnit(from.index);
-        unitPageView.AddUnit(_equipGate);
+        if (null != previousGate)
+        {
+            unitPageView.AddUnit(_equipGate);
+        }
         _equipGate.cardFlag = from.cardFlag;
         _equipGate.SetData(from.unitInfo as cCastleDefenseUnit);
         _equipGate.Load();
