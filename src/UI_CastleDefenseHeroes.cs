@@ -391,7 +391,7 @@ public class UI_CastleDefenseHeroes : UIBase
                 unitInfoView.Init(unitCard.unitInfo, true);
             }
 
-            if (showFx)
+            if (showFx && null != buffActive)
             {
                 ApplyBuffFX(buffActive, unitCard.defUnitLevelScript, i, prevActive1, prevActive2, prevActive3, prevActive4);
             }
@@ -415,7 +415,7 @@ public class UI_CastleDefenseHeroes : UIBase
 
         if (buffActiveData.buffType1 != BuffType.None && buffActiveData.buff1Condition && !prevActive1)
         {
-            BuffData buffSkill = Singleton<GameDataManager>.Instance.DefUnitBuffDataHandler.GetData(unitData.buffData2.buffId);            
+            BuffData buffSkill = Singleton<GameDataManager>.Instance.DefUnitBuffDataHandler.GetData(unitData.buffData1.buffId);            
             if (buffSkill != null && buffSkill.onFxInfo != null && !string.IsNullOrEmpty(buffSkill.onFxInfo.name))
             {
                 BuffCreateData buffCreateData = new BuffCreateData();
@@ -428,7 +428,7 @@ public class UI_CastleDefenseHeroes : UIBase
         if (buffActiveData.buffType2 != BuffType.None && buffActiveData.buff2Condition && !prevActive2)
         {
             BuffData buffSkill = Singleton<GameDataManager>.Instance.DefUnitBuffDataHandler.GetData(unitData.buffData2.buffId);
-            if (!string.IsNullOrEmpty(buffSkill.onFxInfo.name))
+            if (buffSkill != null && buffSkill.onFxInfo != null && !string.IsNullOrEmpty(buffSkill.onFxInfo.name))
             {
                 BuffCreateData buffCreateData = new BuffCreateData();
                 buffCreateData.buffFileName = buffSkill.onFxInfo.name;
@@ -440,7 +440,7 @@ public class UI_CastleDefenseHeroes : UIBase
         if (buffActiveData.buffType3 != BuffType.None && buffActiveData.buff3Condition && !prevActive3)
         {
             BuffData buffSkill = Singleton<GameDataManager>.Instance.DefUnitBuffDataHandler.GetData(unitData.buffData3.buffId);
-            if (!string.IsNullOrEmpty(buffSkill.onFxInfo.name))
+            if (buffSkill != null && buffSkill.onFxInfo != null && !string.IsNullOrEmpty(buffSkill.onFxInfo.name))
             {
                 BuffCreateData buffCreateData = new BuffCreateData();
                 buffCreateData.buffFileName = buffSkill.onFxInfo.name;
@@ -452,7 +452,7 @@ public class UI_CastleDefenseHeroes : UIBase
         if (buffActiveData.buffType4 != BuffType.None && buffActiveData.buff4Condition && !prevActive4)
         {
             BuffData buffSkill = Singleton<GameDataManager>.Instance.DefUnitBuffDataHandler.GetData(unitData.buffData4.buffId);
-            if (!string.IsNullOrEmpty(buffSkill.onFxInfo.name))
+            if (buffSkill != null && buffSkill.onFxInfo != null && !string.IsNullOrEmpty(buffSkill.onFxInfo.name))
             {
                 BuffCreateData buffCreateData = new BuffCreateData();
                 buffCreateData.buffFileName = buffSkill.onFxInfo.name;
