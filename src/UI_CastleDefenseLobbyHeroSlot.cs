@@ -39,6 +39,10 @@ public class UI_CastleDefenseLobbyHeroSlot : MonoBehaviour
         {
             _UnitData = Singleton<GameDataManager>.Instance.DefUnitDataHandler.GetData(UnitLevelData.defUnitId);
         }
+        else
+        {
+            _UnitData = null;
+        }
 
         if (_UnitData == null)
         {
