@@ -206,8 +206,8 @@ public class UI_DailyTask : UIBase, IAchieveItemRenderer
 
 	public void OnNotify_MainReward()
 	{
-		// Assumes a main task exists; the request goes out only while its reward is claimable.
-		if(!dailyMainTask.IsReward)
+		// The request goes out only while a main task exists and its reward is claimable.
+		if(dailyMainTask == null || !dailyMainTask.IsReward)
 			return;
 		Singleton<AchievementManager>.Instance.Send_ReciveReward(dailyMainTask);
 	}
