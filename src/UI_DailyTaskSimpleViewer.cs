@@ -21,6 +21,8 @@ public class UI_DailyTaskSimpleViewer : UIBase
 
 	void Awake()
 	{
+		base.Awake();
+
 		Singleton<AchievementManager>.Instance.OnChangedAchievementListenter -= OnNotify_ChangedAchievementList;
 		Singleton<AchievementManager>.Instance.OnChangedAchievementListenter += OnNotify_ChangedAchievementList;
 
@@ -91,6 +93,7 @@ public class UI_DailyTaskSimpleViewer : UIBase
 	void InitList()
 	{
 		infoList.Clear();
+		dailyMainTask = null;
 		for(int i=0; i<Singleton<AchievementManager>.Instance.dailyList.Count; i++)
 		{
 			AchievementInfo info = Singleton<AchievementManager>.Instance.dailyList[i];
@@ -99,8 +102,8 @@ public class UI_DailyTaskSimpleViewer : UIBase
 			
 			info = info.FindLastInfo();
 			
-			// dailyMainTask is kept across rebuilds, so after the first build every task,
-			// including a fresh order-1 entry, goes to infoList.
+			// dailyMainTask is rebuilt each time: the first order-1 entry becomes the main task,
+			// and every other task goes to infoList.
 			if(dailyMainTask == null && info.scriptData.orderID == 1)
 			{
 				dailyMainTask = info;
