@@ -94,7 +94,7 @@ public class UI_EventListBoard : UIBase
 		{
 			UI_EventListBoardSlot tempUI = _slotList[index];
 			_slotList[index] = null;
-			Destroy(tempUI);
+			Destroy(tempUI.gameObject);
 		}	
 		
 		_slotList.Clear();
