@@ -53,6 +53,7 @@ public class UI_GateCard : UIBase
 		{
 			// Throws if no child renderer matches heroObjectName.
 			_heroRenderer.sharedMaterial = loadMat;
+			_materialArray[Array.IndexOf(_rendererArray, _heroRenderer)] = loadMat;
 		}	
 	}
 
