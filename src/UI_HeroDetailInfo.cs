@@ -360,7 +360,8 @@ public class UI_HeroDetailInfo : UIBase
         Color color = UIConfig_CastleDefense.GetUnitGradeNameColor(_defUnitData.unitGrade);
         _LabelCharName.color = color;
         _LabelRaceName.color = color;
-        _LabelGradeName.color = color;
+        if(_LabelGradeName != null)
+            _LabelGradeName.color = color;
     }
 
     
@@ -391,6 +392,7 @@ public class UI_HeroDetailInfo : UIBase
 
 
         _LabelLevel.text = _defUnitLevelData.level.ToString();
+        _CostRoot.SetActive(true);
         _LabelCost.text = _defUnitData.cost.ToString();
         
         int createSkillCount = 0;
