@@ -266,7 +266,7 @@ public class UI_HeroDetailInfoSkillSlot : MonoBehaviour
 		else
 		{
             DefUnitBuffData next_buff_data = Singleton<GameDataManager>.Instance.DefUnitBuffDataHandler.GetData(nextBuffID);
-            skillName			=	next_buff_data.name;
+            skillName			=	(next_buff_data != null) ? next_buff_data.name : string.Empty;
 		}
 		if(nextLevel > 0)
 		{
