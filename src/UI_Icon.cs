@@ -195,7 +195,7 @@ public class UI_Icon  : UIBase
 				{
 					texSelect.mainTexture = scenarioActiveEmptyTex;
 				}
-				else if( itemData.method == ItemMethodType.ACTIVE )
+				else if( itemData.method == ItemMethodType.PASSIVE )
 				{
 					texSelect.mainTexture = scenarioPassiveEmptyTex;
 				}
