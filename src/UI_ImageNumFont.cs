@@ -151,10 +151,12 @@ public class UI_ImageNumFont : UIBase
 			if( strNumbers[i].Equals(',') == true && null != basisCommaSprite )  //콤마
 			{
                 numberSprite = CreateSprite(reuseSpriteQueue, basisCommaSprite);
+                numberSprite.spriteName = basisCommaSprite.spriteName;
 			}
 			else if( strNumbers[i].Equals('.') == true && null != basisDecimalPointSprite )    //소수점
 			{				
                 numberSprite = CreateSprite(reuseSpriteQueue, basisDecimalPointSprite);
+                numberSprite.spriteName = basisDecimalPointSprite.spriteName;
 			}
 			else
 			{
