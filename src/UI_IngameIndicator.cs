@@ -145,7 +145,7 @@ public class UI_IngameIndicator : UIBase
 			return;
 		}
 
-		if( null == _worldCamera )
+		if( null == _worldCamera || null == _uiCamera )
 		{
 			// Cameras are looked up once and cached; if either is missing, the lookup is retried
 			// on the next call.
@@ -201,6 +201,7 @@ public class UI_IngameIndicator : UIBase
 	void OnUnitDestroy( GameObject destryingObject )
 	{
 		_unitDestroyed = true;
+		CancelInvoke( "Show" );
 		CancelInvoke( "Appear" );
 		CancelInvoke( "Disappear" );
 
