@@ -179,7 +179,7 @@ public class UI_ItemActive : UIBase
     {
         for (int i = 0; i < itemActiveCount; ++i)
         {
-            if (itemActiveInfos[i].buffData.id == itemId)
+            if (itemActiveInfos[i] != null && itemActiveInfos[i].buffData.id == itemId)
             {
                 itemActiveInfos[i].count = count;
                 itemActiveInfos[i].uiIcon.SetHaveCount(true, itemActiveInfos[i].count );
@@ -192,7 +192,7 @@ public class UI_ItemActive : UIBase
     {
         for (int i = 0; i < itemActiveCount; ++i)
         {
-            if (itemActiveInfos[i].buffData.id == itemId)
+            if (itemActiveInfos[i] != null && itemActiveInfos[i].buffData.id == itemId)
             {
                 itemActiveInfos[i].count += addCount;
                 itemActiveInfos[i].uiIcon.SetHaveCount(true, itemActiveInfos[i].count);
