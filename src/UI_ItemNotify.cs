@@ -19,6 +19,7 @@ public class UI_ItemNotify : UIBase
 	float _checkTime;
 	bool _showComplete;
     UI_Icon _uiIcon;
+    string _explanationKey;
 
     public void Show(ItemData itemData)
     {
@@ -48,9 +49,12 @@ public class UI_ItemNotify : UIBase
 
         labelItemTitle.text = itemData.name;
 
-        // The label's current text is used as a text key. A second Show with no reset of the label
-        // would look up the resolved text instead.
-        labelItemExplanation.text = Singleton<GameDataManager>.Instance.textDataHandler.GetText(labelItemExplanation.text);
+        // The label's original text is kept as the text key, so every Show looks up the same key.
+        if (_explanationKey == null)
+        {
+            _explanationKey = labelItemExplanation.text;
+        }
+        labelItemExplanation.text = Singleton<GameDataManager>.Instance.textDataHandler.GetText(_explanationKey);
 
         tweensPlayer.PlayTween_ChildrenByAction(UITweener.ActionType.Show, false);
         _checkTime = 0.0f;
