@@ -13,6 +13,8 @@ public class UI_MyInfo : UIBase
 	public UIUserPortraitSlot userPortraitSlot;
 
 	private UIUserPortraitSlot _selectedSlot;
+	// Request for the row the user picked; kept while that row is scrolled out of view.
+	private cCG_CHANGE_USER_PORTRAIT_REQ _selectedRequest;
 
 	private GenericDataHandler<UserPortraitData> _dataTable;
 	private readonly List<UIUserPortraitSlot> _userPortraitSlotList = new List<UIUserPortraitSlot>();
@@ -47,13 +49,16 @@ public class UI_MyInfo : UIBase
 		itemSlot.gameObject.SetActive(true);
 		itemSlot.SetData(itemData);
 
-		// The row with the user's current portrait is marked; scrolling it back into view marks it
-		// again.
-		if (Singleton<PlayDataManager>.Instance.UserData.userPortraitId == itemData.id)
-		{
+		// Until the user picks a row, the row with the user's current portrait is marked; scrolling
+		// the marked row back into view marks it again.
+		bool isSelected = null == _selectedRequest
+			? Singleton<PlayDataManager>.Instance.UserData.userPortraitId == itemData.id
+			: _selectedRequest.userPortraitGuid == itemSlot.GetPortraitId();
+		itemSlot.objSelectable.SetActive(isSelected);
+		if (isSelected)
 			_selectedSlot = itemSlot;
-			_selectedSlot.objSelectable.SetActive(true);
-		}
+		else if (_selectedSlot == itemSlot)
+			_selectedSlot = null;
 	}
 
 	public void OnSelect(UIUserPortraitSlot slot)
@@ -66,16 +71,23 @@ public class UI_MyInfo : UIBase
 
 		slot.objSelectable.SetActive(true);
 		_selectedSlot = slot;
+		_selectedRequest = new cCG_CHANGE_USER_PORTRAIT_REQ();
+		_selectedRequest.userPortraitGuid = slot.GetPortraitId();
 	}
 
 	public void OnConfirmImage()
 	{
-		cCG_CHANGE_USER_PORTRAIT_REQ cCG_CHANGE_USER_PORTRAIT_REQ = new cCG_CHANGE_USER_PORTRAIT_REQ();
-		// Needs a selected slot; one is set only if the current portrait row was shown or the user
-		// picked a row.
-		cCG_CHANGE_USER_PORTRAIT_REQ.userPortraitGuid = _selectedSlot.GetPortraitId();
+		cCG_CHANGE_USER_PORTRAIT_REQ cCG_CHANGE_USER_PORTRAIT_REQ = _selectedRequest;
+		// Without a picked row, the current portrait row is used if it was shown; otherwise nothing
+		// is sent.
+		if (null == cCG_CHANGE_USER_PORTRAIT_REQ && null != _selectedSlot)
+		{
+			cCG_CHANGE_USER_PORTRAIT_REQ = new cCG_CHANGE_USER_PORTRAIT_REQ();
+			cCG_CHANGE_USER_PORTRAIT_REQ.userPortraitGuid = _selectedSlot.GetPortraitId();
+		}
 
-		Singleton<NetManager>.Instance.SendPacket(ePacketOpcode.CG_CHANGE_USER_PORTRAIT_REQ, ePacketOpcode.GC_CHANGE_USER_PORTRAIT_RES, cCG_CHANGE_USER_PORTRAIT_REQ);
+		if (null != cCG_CHANGE_USER_PORTRAIT_REQ)
+			Singleton<NetManager>.Instance.SendPacket(ePacketOpcode.CG_CHANGE_USER_PORTRAIT_REQ, ePacketOpcode.GC_CHANGE_USER_PORTRAIT_RES, cCG_CHANGE_USER_PORTRAIT_REQ);
 		// The panel closes right after sending, without waiting for the reply.
 		Singleton<UIManager>.Instance.DestroyUI(name);
 	}
