@@ -45,10 +45,6 @@ public class UI_PauseButton : UIBase
                 Singleton<PlayDataManager>.Instance.FreezeTimeScale = true;
                 _freezeTimeBySelf = true;
             }
-            else
-            {
-                _freezeTimeBySelf = false;
-            }
             buttonPause.gameObject.SetActive(true);
             buttonExit.gameObject.SetActive(false);
         }
