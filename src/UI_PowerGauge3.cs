@@ -1095,8 +1095,8 @@ public class UI_PowerGauge3 : UIBase
 		this.fxPinIdle.gameObject.SetActive(true);
 		this.fxPinOpen.gameObject.SetActive(false);
 		this.fxPinClose.gameObject.SetActive(false);
-		// _panel is set only by the reveal path. When useAppear is off, this call gets no panel.
-		Singleton<UIAlphaProcessor>.Instance.AddUI(this._panel, 0f, 1f, alphaSpeed, completeEventListener);
+		// Panel is set in Init, so this works whether or not useAppear is on.
+		Singleton<UIAlphaProcessor>.Instance.AddUI(this.Panel, 0f, 1f, alphaSpeed, completeEventListener);
 	}
 
 	public void Hide(UIAlphaProcessor.AlphaComplete completeEventListener, float alphaSpeed = 0.5f)
@@ -1105,7 +1105,7 @@ public class UI_PowerGauge3 : UIBase
 		this.fxPinOpen.gameObject.SetActive(false);
 		this.fxPinClose.gameObject.SetActive(false);
 		// A negative speed makes the fade run from 1 down to 0.
-		Singleton<UIAlphaProcessor>.Instance.AddUI(this._panel, 1f, 0f, -alphaSpeed, completeEventListener);
+		Singleton<UIAlphaProcessor>.Instance.AddUI(this.Panel, 1f, 0f, -alphaSpeed, completeEventListener);
 	}
 
 	public void ShowAlwaysAlpha(UI_PowerGauge3.TouchAlpha alphaType)
