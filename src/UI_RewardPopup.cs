@@ -135,8 +135,14 @@ public class UI_RewardPopup : UIBase
             UIRewardSlot rewardSlot = tr.GetComponent<UIRewardSlot>();
             if (null != rewardSlot)
             {
-            	GameObject.Destroy(rewardSlot.gameObject);
+                // A pooled slot is not destroyed, so its pending fade is stopped here.
+                rewardSlot.CancelInvoke("AlphaAni");
+                Singleton<UIAlphaProcessor>.Instance.Remove(rewardSlot.gameObject);
                 OnNotify_DestroySlot(rewardSlot);
+                if (!_deactiveQueue.Contains(rewardSlot))
+                {
+                	GameObject.Destroy(rewardSlot.gameObject);
+                }
             }
 
         }
