@@ -375,6 +375,8 @@ public class UI_ScenFriendProgressRanking : UIBase
         	{
 				Destroy(_objectRoot);
 				_objectRoot = null;
+				_portratitCacheDataList.Clear();
+				_portratitTextureList.Clear();
         	}
             StartCoroutine(MakeFriendProgressInfo());
         }
