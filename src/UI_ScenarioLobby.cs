@@ -68,6 +68,7 @@ public class UI_ScenarioLobby : UIBase
     int   _finalCurrentStar;
     int   _startCurrentStar;
     int _reserveStarCount = 0;
+    int _starEffectGeneration = 0;
 
     ThemeData _currentThemeData;
 
@@ -457,6 +458,15 @@ public class UI_ScenarioLobby : UIBase
         this._reserveStarCount = 0;
         CancelInvoke("GainedStarEffect");
         CancelInvoke("IncreaseStarCount");
+        ++_starEffectGeneration;
+        if (null != StarEffectContainer)
+        {
+            foreach (TweenBezier flyingStar in StarEffectContainer.GetComponentsInChildren<TweenBezier>())
+            {
+                flyingStar.OnFinishedEvent -= Notify_StarBezierFinishe;
+                Destroy(flyingStar.gameObject);
+            }
+        }
     }
 
     //-----------------------------------------------------------------------------
@@ -549,7 +559,10 @@ public class UI_ScenarioLobby : UIBase
     {
         // Waits one frame before spawning, so the star is placed from the target's position on the
         // next frame.
+        int generation = _starEffectGeneration;
         yield return null;
+
+        if (generation != _starEffectGeneration) yield break;
 
         if (null == PrefabGainedStarEffect) yield break;
 
@@ -585,6 +598,7 @@ public class UI_ScenarioLobby : UIBase
         bezier.pList.Add(rendomPos);
         bezier.pList.Add(starTargetDummy.localPosition);
         bezier.duration = starEffectTime;
+        bezier.OnFinishedEvent += (finished) => { if (null != notifyEffectEnd) notifyEffectEnd(target); };
         bezier.Play();
     }
     /// <summary>
@@ -699,16 +713,9 @@ public class UI_ScenarioLobby : UIBase
             }
         }
 
-        //--------------------------
-        // 이미 획득 한 사항이라면.. total star 증가 하지 않는다.
-        if (0 < _reserveStarCount)
-        {
-            Singleton<PlayDataManager>.Instance.UserData.scenarioStarCount++;
-        }
-        
         // With no message coroutine and no pending stars, the finish notice goes out after
-        // gainedStarFinishDelay.
-        if (null == _defRewardInstantMessageCoroutine && 0 >= _reserveStarCount)
+        // gainedStarFinishDelay, unless it was already sent above when the totals matched.
+        if (null == _defRewardInstantMessageCoroutine && 0 >= _reserveStarCount && StartCount != Singleton<PlayDataManager>.Instance.UserData.scenarioStarCount)
         {
             Invoke("NoticeFinishGainedStar", gainedStarFinishDelay);
         }
