@@ -249,8 +249,10 @@ public class UI_ScenarioPause : UIBase
 	
 	//==================================================================================
 	// Unity callback
-	private void OnDestory()
+	protected override void OnDestroy()
 	{
+		base.OnDestroy();
+
 		if(0 != _timeScaleKey)
 		{
 			TimeManager.Instance.ReleaseTimeScale(_timeScaleKey);
