@@ -87,7 +87,7 @@ public class UI_ScenarioPlayer : UIBase
           if (themeData.stageArray[index2] != 0)
           {
             StageData data = Singleton<GameDataManager>.Instance.StageTable.GetData(themeData.stageArray[index2]);
-            if (!this._stageDataDict.ContainsKey(data.orderId))
+            if (data != null && !this._stageDataDict.ContainsKey(data.orderId))
               this._stageDataDict.Add(data.orderId, data);
           }
         }
