@@ -1,9 +1,12 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 //#.#Mark 성지방어전 상점 UI 관리 클래스
 public class UI_ShopDefSword : UI_SubShopBase
 {
 	public GameObject _ShopCastleDefenseSoldierSlot;
+
+	List<GameObject> _createdSlotObjs = new List<GameObject>();
 
 	public UI_ShopDefSword() : base(EShopType.DefSword)
 	{
@@ -36,6 +39,12 @@ public class UI_ShopDefSword : UI_SubShopBase
 	{
 		//Store DataHendler
 		StoreDataHandler storeHandler = Singleton<GameDataManager>.Instance.storeDataHandler;
+
+		foreach (GameObject oldSlot in _createdSlotObjs) {
+			if (oldSlot != null)
+				GameObject.Destroy(oldSlot);
+		}
+		_createdSlotObjs.Clear();
 		
 		int dataCount = storeHandler.GetCount();
 		int slotNumber = 0;
@@ -59,6 +68,7 @@ public class UI_ShopDefSword : UI_SubShopBase
 	void CreateShopSlot( int slotNum , StoreData data )
 	{
 		GameObject slotObj = GameObject.Instantiate(_ShopCastleDefenseSoldierSlot) as GameObject;
+		_createdSlotObjs.Add(slotObj);
 		// Parented beside the template so the clone inherits its layout.
 		slotObj.transform.parent = _ShopCastleDefenseSoldierSlot.transform.parent;
 		slotObj.SetActive( true );
