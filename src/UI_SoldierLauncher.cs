@@ -590,10 +590,10 @@ public class UI_SoldierLauncher : UIBase {
 			return;
 		}
 
-		// The hero data lookup dereferences currentUnitInfo before the null checks below are
-		// reached.
+		// The hero data lookup is skipped when there is no current hero; the branches below
+		// check currentUnitInfo as well.
 		DefUnitInfo currentUnitInfo = Singleton<StageManager>.Instance.GetCurrentDefHeroInfo();
-		DefUnitData defUnitData = Singleton<GameDataManager>.Instance.DefUnitDataHandler.GetData(currentUnitInfo.defUnitLevelData.defUnitId);
+		DefUnitData defUnitData = currentUnitInfo != null ? Singleton<GameDataManager>.Instance.DefUnitDataHandler.GetData(currentUnitInfo.defUnitLevelData.defUnitId) : null;
 		
 		if (Singleton<StageManager>.Instance.stageMode == StageMode.CastleDefense && currentUnitInfo != null) {
 
