@@ -167,7 +167,8 @@ public class UI_StageEnter : UIBase
 			removeNoFixedUIWhenABB = false;
 		}
 
-		// Added on every Init with a non-null stage, so calling Init twice subscribes twice.
+		// Added on every Init with a non-null stage; any earlier subscription is removed first.
+		Singleton<ScrollManager>.Instance.updateScrollListener -= OnScrollChanged;
 		Singleton<ScrollManager>.Instance.updateScrollListener += OnScrollChanged;
 
 		int curScroll = 1;
@@ -314,6 +315,9 @@ public class UI_StageEnter : UIBase
 		
 		if(Singleton<UIManager>.IsExistInstance())
 			Singleton<UIManager>.Instance.DestroyUI("StageRanking");
+
+		if(Singleton<ScrollManager>.IsExistInstance())
+			Singleton<ScrollManager>.Instance.updateScrollListener -= OnScrollChanged;
 	}
 	
 	public void OnClose()
@@ -519,14 +523,14 @@ public class UI_StageEnter : UIBase
 				continue;
 			}
 
-			StageData latestUnlockedStage = Singleton<GameDataManager>.Instance.StageTable.GetData(Singleton<PlayDataManager>.Instance.LatestUnlockedStage.stageGuid);
-
 			if (Singleton<PlayDataManager>.Instance.LatestUnlockedStage == null
 				|| Singleton<PlayDataManager>.Instance.LatestUnlockedStage.stageGuid == 0)
 			{
-				ShowTooltip(string.Format(Singleton<GameDataManager>.Instance.textDataHandler.GetText(319), latestUnlockedStage.orderId));
+				ShowTooltip(string.Format(Singleton<GameDataManager>.Instance.textDataHandler.GetText(319), Singleton<GameDataManager>.Instance.GameConstant.constantData.Scenario.ItemTutorialStageOrderNumber[i]));
 				break;
 			}
+
+			StageData latestUnlockedStage = Singleton<GameDataManager>.Instance.StageTable.GetData(Singleton<PlayDataManager>.Instance.LatestUnlockedStage.stageGuid);
 			
 			if (latestUnlockedStage.orderId >= Singleton<GameDataManager>.Instance.GameConstant.constantData.Scenario.ItemTutorialStageOrderNumber[i])
 			{
