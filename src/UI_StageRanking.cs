@@ -143,7 +143,7 @@ public class UI_StageRanking : UIBase
         cUnlockedStageInfo unlockedInfo = Singleton<PlayDataManager>.Instance.GetUnlockedStageInfo(stageId);
         if( null != unlockedInfo )
         {
-            _myInfo.highestScore = Mathf.Max(_myInfo.highestScore,newScore);
+            _myInfo.highestScore = newScore;
         }
 
 
@@ -162,7 +162,7 @@ public class UI_StageRanking : UIBase
 		_rankingUP = newMyRank < Singleton<PlayDataManager>.Instance.CurrentStageRanking;
 		_firstClear = false;
 
-		_myInfo.highestScore = Mathf.Max(_myInfo.highestScore,newScore);
+		_myInfo.highestScore = newScore;
 
 		// No rank gain and an earlier clear means the row is shown in place at once; every other
 		// case, first clears included, is treated as an insert.
