@@ -254,7 +254,7 @@ public class UI_UnitCard : MonoBehaviour
 	/// </summary>
 	public void	SetData( cCastleDefenseUnit packetInfo )
 	{
-		if ( unitInfo == packetInfo && defUnitLevelScript != null && defUnitLevelScript.level == unitInfo.level )
+		if ( null != packetInfo && unitInfo == packetInfo && defUnitLevelScript != null && defUnitLevelScript.level == unitInfo.level )
 		{
 			return;
 		}
