@@ -375,10 +375,10 @@ public class UI_Victory : UIBase
     {
         var itemListView = Singleton<UIManager>.Instance.GetOrCreateUI<UI_RewardItemListView>("RewardItemListView", true,
             true, null, true);
-        if (null != itemListView)
+        if (null != itemListView && Singleton<NetDataManager>.Instance.Scenario.scenarioFinishStageRes != null)
         {
             itemListView.transform.SetLocalY(itemListOffsetY);
-            // Unlike RewardItems, this path reads the finish-stage response without checking it
+            // Like RewardItems, this path reads the finish-stage response only after checking it
             // for null first.
             var itemArray = Singleton<NetDataManager>.Instance.Scenario.scenarioFinishStageRes.itemRewardListForDisplay;
             for (var i = 0; i < itemArray.Length; ++i)
