@@ -21,9 +21,16 @@ public class cGC_GAME_FRIEND_ACCEPT_RES_HANDLER : RecvPacketHandler
 		if (Singleton<NetDataManager>.Instance.Friend.gameFriendListRes != null)
 		{
 			cGameFriendInfo[] requesterInfoList = Singleton<NetDataManager>.Instance.Friend.gameFriendListRes.requesterInfoList;
-			// Sized for exactly one removed requester, which assumes the target appears once in
-			// the requester list.
-			cGameFriendInfo[] newRequesterInfoList = new cGameFriendInfo[requesterInfoList.Length - 1];
+			// Sized for the requesters that remain once the target is taken out.
+			int remainingCount = 0;
+			for (int k = 0; k < requesterInfoList.Length; k++)
+			{
+				if (requesterInfoList[k].userIdx != cGC_GAME_FRIEND_ACCEPT_RES.targetUserIdx)
+				{
+					remainingCount++;
+				}
+			}
+			cGameFriendInfo[] newRequesterInfoList = new cGameFriendInfo[remainingCount];
 			int requesterCount = 0;
 			cGameFriendInfo[] requesters = requesterInfoList;
 			for (int i = 0; i < requesters.Length; i++)
@@ -41,7 +48,7 @@ public class cGC_GAME_FRIEND_ACCEPT_RES_HANDLER : RecvPacketHandler
 			}
 			Singleton<NetDataManager>.Instance.Friend.gameFriendListRes.requesterInfoList = newRequesterInfoList;
 			cGameFriendInfo[] gameFriendInfoList = Singleton<NetDataManager>.Instance.Friend.gameFriendListRes.gameFriendInfoList;
-			cGameFriendInfo[] newGameFriendInfoList = new cGameFriendInfo[gameFriendInfoList.Length + 1];
+			cGameFriendInfo[] newGameFriendInfoList = new cGameFriendInfo[gameFriendInfoList.Length + (acceptedFriend != null ? 1 : 0)];
 			int friendCount = 0;
 			cGameFriendInfo[] friends = gameFriendInfoList;
 			for (int j = 0; j < friends.Length; j++)
@@ -51,8 +58,9 @@ public class cGC_GAME_FRIEND_ACCEPT_RES_HANDLER : RecvPacketHandler
 				friendCount++;
 			}
 			// The accepted requester moves to the end of the friend list; if none matched, the
-			// last slot holds null.
-			newGameFriendInfoList[gameFriendInfoList.Length] = acceptedFriend;
+			// list keeps its length.
+			if (acceptedFriend != null)
+				newGameFriendInfoList[gameFriendInfoList.Length] = acceptedFriend;
 			Singleton<NetDataManager>.Instance.Friend.gameFriendListRes.gameFriendInfoList = newGameFriendInfoList;
 		}
 		if (null != Singleton<UIManager>.Instance.GetUI("Friend"))
