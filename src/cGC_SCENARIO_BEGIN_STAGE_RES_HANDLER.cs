@@ -64,7 +64,7 @@ public class cGC_SCENARIO_BEGIN_STAGE_RES_HANDLER : RecvPacketHandler
 				// The total is the sum of every unlocked stage's best score; for example, bests of
 				// 1200, 0 and 800 give 2000.
 				int num = 0;
-				for (int i = 0; i < Singleton<PlayDataManager>.Instance.UserData.unlockedStageInfoArray.Length; i++)
+				for (int i = 0; Singleton<PlayDataManager>.Instance.UserData.unlockedStageInfoArray != null && i < Singleton<PlayDataManager>.Instance.UserData.unlockedStageInfoArray.Length; i++)
 				{
 					num += Singleton<PlayDataManager>.Instance.UserData.unlockedStageInfoArray[i].highestScore;
 				}
