@@ -163,7 +163,7 @@ public class cGC_SCENARIO_FINISH_STAGE_RES_HANDLER : RecvPacketHandler
 				unlockedStageInfo3.losingStreak = cGCSCENARIOFINISHSTAGERES.losingStreak;
 			}
 			UI_Defeat uI_Defeat = Singleton<UIManager>.Instance.CreateUI<UI_Defeat>("Defeat", true, true, null, true);
-			uI_Defeat.PlayNextListener += new Action(this.FinishedVictoryPlayNext);
+			uI_Defeat.PlayNextListener += new Action(this.PlayNext);
 			uI_Defeat.Show(cGCSCENARIOFINISHSTAGERES.losingStreak, this._gainedScroll);
 		}
 		// Runs on both clear and fail; the daily task check itself requires a newly cleared stage.
