@@ -69,7 +69,7 @@ public class cGC_USER_GAME_DATA_GENERAL_RES_HANDLER : RecvPacketHandler
             {
 
                 Singleton<NetDataManager>.Instance.waitingUserGameDataBasic = false;
-                Singleton<UIManager>.Instance.GetUI<UI_ScenarioLobby>("SelectStage").Refresh();
+                Singleton<UIManager>.Instance.GetUI<UI_ScenarioLobby>("ScenarioLobby").Refresh();
             }
 		}
 		
