@@ -32,6 +32,7 @@ public class cGC_VALRARIX_LOGIN_RES_HANDLER : RecvPacketHandler
             // still opens below.
             if (res.resultCode == (int)eResultCode.RESULT_VALRARIX_MAPPING_DATA_NOT_FOUND)
             {
+                Singleton<PlayDataManager>.Instance.sucessVALRARIXMapping = false;
                 Benzene.Instance.Logout(new BenzeneCallBack.BenzeneLogoutCallBack());
             }
 
