@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 
 
@@ -99,8 +100,8 @@ public class BuffData : BaseData
 				case "icon":			icon = inputData[i];																		break;
 				case "bufftype":		buffType = (BuffType) Enum.Parse(typeof(BuffType), inputData[i]);							break;
 				case "target":			target = (BuffTargetType) Enum.Parse(typeof(BuffTargetType), inputData[i]);					break;
-				case "time":			time = float.Parse(inputData[i]);															break;
-				case "interval":		interval = float.Parse(inputData[i]);	
+				case "time":			time = float.Parse(inputData[i], CultureInfo.InvariantCulture);															break;
+				case "interval":		interval = float.Parse(inputData[i], CultureInfo.InvariantCulture);	
 				break;
 				case "mix":				mix = (BuffMixType) Enum.Parse(typeof(BuffMixType), inputData[i]);							break;
 				case "mixgroup":		mixGroup = int.Parse(inputData[i]);															break;
