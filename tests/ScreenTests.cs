@@ -32,6 +32,17 @@ public class ScreenTests
         Ok(Sent(host, ePacketOpcode.CG_MAIL_READ_REQ));
     }
 
+    // D3: more mails than the gateway's page of 30 are all listed, each next page asked for after the last mail listed.
+    [Fact]
+    public void D3_MailboxListsEveryPage()
+    {
+        using var host = Lobby("Pages", out var state);
+        lock (state) for (int i = 0; i < 35; i++) state.AddMail(1, 2, 1, "GM", "paged");
+        Ok(host.RunUntil(() => UIStandIn.Tap("OnMailBox")));
+        var mails = Singleton<NetDataManager>.Instance.dicMailLists[UI_MailBox.TabMailBoxType.MailBoxReward].Values;
+        Ok(host.RunUntil(() => mails.Count(m => m.msg == "paged") == 35));
+    }
+
     static string Message(int id) => Singleton<GameDataManager>.Instance.messageDataHandler.GetMessage(id);
 
     // D8: sound, graphics and push chosen in Options are there after a restart; an empty coupon
