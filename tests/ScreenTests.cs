@@ -110,8 +110,11 @@ public class ScreenTests
         using var host = Lobby("Linker", out var state);
         Ok(host.RunUntil(() => UIStandIn.Tap("OnSetting")));
         Ok(host.RunUntil(() => UIStandIn.Tap("OnNotify_CHangeTabInfo") && UIStandIn.Tap("OnNotify_DeviceLink")));
+        var log = new StringWriter(); BenzenePluginStandIn.Log = log;
         Ok(host.RunUntil(() => UIStandIn.Tap("OnNotify_OrgDevice")) && UIStandIn.Tap("OnNotify_DeviceApple"));
         Ok(host.RunUntil(() => Label("labelGenCode")?.text.Length == 8 && Label("labelCodeExpireTime").text.Length > 0));
+        BenzenePluginStandIn.Log = null;
+        Assert.DoesNotContain(Benzene.Instance.AuthToken, log.ToString());   // the code's request is logged without its credentials
         string code = Label("labelGenCode").text;
         Ok(UIStandIn.Tap("objBackButton") && UIStandIn.Tap("objBackButton") && UIStandIn.Tap("OnNotify_NewDevice"));
         Ok(UIStandIn.Tap("OnNotify_CheckCode"));   // no code typed
