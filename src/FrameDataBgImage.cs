@@ -1,4 +1,5 @@
 using System.Xml;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -92,7 +93,7 @@ public class FrameDataBgImage : FrameData
 
         if (null != node.Attributes["BgImageXPos"])
         {
-            bgImageXPosition = float.Parse(node.Attributes["BgImageXPos"].Value);
+            bgImageXPosition = float.Parse(node.Attributes["BgImageXPos"].Value, CultureInfo.InvariantCulture);
         }
 
         if (null != node.Attributes["Dissolve"])
@@ -102,7 +103,7 @@ public class FrameDataBgImage : FrameData
 
         if (null != node.Attributes["DissolveTime"])
         {
-            dissolveTime = float.Parse(node.Attributes["DissolveTime"].Value);
+            dissolveTime = float.Parse(node.Attributes["DissolveTime"].Value, CultureInfo.InvariantCulture);
         }
     }
 
