@@ -1,5 +1,6 @@
 using System;
 using System.Xml;
+using System.Globalization;
 
 /// <summary>
 /// A dialog step that fades a full-screen cover in or out over alphaTime seconds.
@@ -49,7 +50,7 @@ public class FrameDataFinalScreenCover : FrameData
         if (null != node.Attributes["TurnOn"])
             turnOn = bool.Parse(node.Attributes["TurnOn"].Value);
 		if (null != node.Attributes["Time"])
-			alphaTime = float.Parse(node.Attributes["Time"].Value);
+			alphaTime = float.Parse(node.Attributes["Time"].Value, CultureInfo.InvariantCulture);
     }
 
     public override void FrameBegin()
