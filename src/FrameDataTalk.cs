@@ -3,6 +3,7 @@ using System.Xml;
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Globalization;
 
 [System.Serializable]
 public class FrameDataTalk : FrameData
@@ -148,11 +149,11 @@ public class FrameDataTalk : FrameData
 		if(null != node.Attributes[ "Dissolve" ])
 			dissolve = bool.Parse( node.Attributes[ "Dissolve" ].Value );
 		if(null != node.Attributes[ "DissolveTime" ])
-			dissolveTime = float.Parse( node.Attributes[ "DissolveTime" ].Value );
+			dissolveTime = float.Parse( node.Attributes[ "DissolveTime" ].Value, CultureInfo.InvariantCulture );
 		if(null != node.Attributes[ "DissolveExpression" ])
 			dissolveExpression = bool.Parse( node.Attributes[ "DissolveExpression" ].Value );
 		if(null != node.Attributes[ "DissolveExpressionTime" ])
-			dissolveExpressionTime = float.Parse( node.Attributes[ "DissolveExpressionTime" ].Value );
+			dissolveExpressionTime = float.Parse( node.Attributes[ "DissolveExpressionTime" ].Value, CultureInfo.InvariantCulture );
 		
 		if(null != node.Attributes["UseTranslate"])
 			useCharacterTranslate = bool.Parse(node.Attributes["UseTranslate"].Value);
@@ -161,7 +162,7 @@ public class FrameDataTalk : FrameData
 		// without a null check. Timed mode is on exactly when StayTime is nonzero.
 		if(4 <= version)
 		{
-			stayTime = float.Parse( node.Attributes[ "StayTime" ].Value );
+			stayTime = float.Parse( node.Attributes[ "StayTime" ].Value, CultureInfo.InvariantCulture );
 			visibleWindow = bool.Parse( node.Attributes[ "VisibleWindow" ].Value );
 			// Timed mode is derived only here. Older data keeps the default of false.
 			useStayTime = !stayTime.Equals(0f);
@@ -1337,8 +1338,8 @@ public class FrameDataTalk : FrameData
 			if (false == this.useDisappear)
 				alphaDisappearTime = 0f;
 			
-			element.SetAttribute("AlphaAppearTime", alphaAppearTime.ToString());
-			element.SetAttribute("AlphaDisappearTime", alphaDisappearTime.ToString());
+			element.SetAttribute("AlphaAppearTime", alphaAppearTime.ToString(CultureInfo.InvariantCulture));
+			element.SetAttribute("AlphaDisappearTime", alphaDisappearTime.ToString(CultureInfo.InvariantCulture));
 		}
 		
 		public void Load(XmlNode node)
@@ -1346,8 +1347,8 @@ public class FrameDataTalk : FrameData
 			// Without AlphaAppearTime, both times keep their defaults and both fades stay off.
 			if(null == node.Attributes["AlphaAppearTime"]) 
 				return;
-			this.alphaAppearTime	= float.Parse(node.Attributes["AlphaAppearTime"].Value);
-			this.alphaDisappearTime	= float.Parse(node.Attributes["AlphaDisappearTime"].Value);
+			this.alphaAppearTime	= float.Parse(node.Attributes["AlphaAppearTime"].Value, CultureInfo.InvariantCulture);
+			this.alphaDisappearTime	= float.Parse(node.Attributes["AlphaDisappearTime"].Value, CultureInfo.InvariantCulture);
 			if(false == this.alphaAppearTime.Equals(0f)) this.useAppear		= true;
 			if(false == this.alphaDisappearTime.Equals(0f)) this.useDisappear	= true;
 		}
