@@ -150,7 +150,7 @@ public class TutorialManager : Singleton<TutorialManager>
             {
                 // Keeps going from the current state (restart false) instead of starting again
                 // from zero.
-                particleSystem.Simulate(TimeManager.GetUnscaledDeltaTime(), true, false);
+                particleSystem.Simulate(TimeManager.GetUnscaledDeltaTime(), false, false);
             }
 
             Animation[] animationList = effect.GetComponentsInChildren<Animation>();
