@@ -16,8 +16,7 @@ public class ZChangerProperty : GimmickProperty
     public Dictionary<DynamicUnit, float> _zChangerUnits = new Dictionary<DynamicUnit, float>();
 
     /// <summary>
-    /// Add throws if the same unit enters again before leaving, because its Z would already be
-    /// stored.
+    /// A unit that enters again before leaving keeps the Z stored at its first entry.
     /// </summary>
     public override void EnterGimmick(DynamicUnit unit)
     {
@@ -29,7 +28,7 @@ public class ZChangerProperty : GimmickProperty
         Vector3 pos = unit.transform.position;
 
         //前回の位置を覚えておき、一定座標まで戻るようにする。
-        if (!noRestore)
+        if (!noRestore && !_zChangerUnits.ContainsKey(unit))
         {
             _zChangerUnits.Add(unit, pos.z);
         }
