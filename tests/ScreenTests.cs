@@ -201,6 +201,10 @@ public class ScreenTests
         Ok(host.RunUntil(() => Screen().Contains("label Label: Options")));
         Assert.Equal(LocalizeManager.LanguageEnglishId, Singleton<LocalizeManager>.Instance.CurrentLanguage);
         Assert.True(File.Exists(Path.Combine(host.SaveDir, "Langauge.cfg")));
+        // The gacha's shown rolls use the reloaded item rows, with the grade weights counted once.
+        Assert.Equal(100f, GachaDataExtention.sumProbability);
+        Assert.All(GachaDataExtention.normalDict.Values.Concat(GachaDataExtention.premiumDict.Values),
+            d => Assert.Same(Singleton<GameDataManager>.Instance.itemDataHandler.GetData(d.itemID), d.itemData));
     }
 
     // D4: Friends: connecting Facebook fetches the friend list (CG_FACEBOOK_FRIEND_LIST_REQ) whose rows
