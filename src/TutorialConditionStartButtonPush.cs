@@ -39,4 +39,12 @@ public class TutorialConditionStartButtonPush : TutorialCondition
         Singleton<UIManager>.Instance.GetUI<UI_SoldierLauncher>("SoldierLauncher").PushStartButtonListener += this.ButtonPushed;
         this._regiterEvent = true;
     }
+
+    private void OnDestroy()
+    {
+        if (this._regiterEvent && Singleton<UIManager>.IsExistInstance() && Singleton<UIManager>.Instance.GetUI("SoldierLauncher") != null)
+        {
+            Singleton<UIManager>.Instance.GetUI<UI_SoldierLauncher>("SoldierLauncher").PushStartButtonListener -= this.ButtonPushed;
+        }
+    }
 }
