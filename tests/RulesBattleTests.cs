@@ -431,5 +431,11 @@ public class RulesBattleTests : RulesTest
         Assert.Equal(new[] { 0, 0, 10, 10, 10, 10, 25, 25, 25, 25, 25, 25 }, seen);
         Assert.Equal(far.GetMaxHP() - 60, far.GetHP());
         Assert.Empty(player._skillList);
+        // Entries listed out of delay order still hit once each, when their delays have passed.
+        data.skill.skillData.skillDamage = new[] { Heal(0.6f, 15), Heal(0.2f, 10) };
+        hp = near.GetHP(); seen.Clear();
+        player.PlaySkill(data, user, user.transform.position);
+        for (int i = 0; i < 12; i++) { player.UpdateSkill(0.1f); seen.Add(near.GetHP() - hp); }
+        Assert.Equal(new[] { 0, 0, 10, 10, 10, 10, 25, 25, 25, 25, 25, 25 }, seen);
     }
 }
