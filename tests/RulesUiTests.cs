@@ -151,6 +151,11 @@ public class RulesUiTests : RulesTest
         Assert.Equal(0.2f, se.volume, 4);
         sm.SetSEVolume(-1f);
         Assert.Equal(0f, se.volume, 4);
+        // A quieter one-shot leaves the shared effects source at the setting.
+        var shared = sm.GetComponentsInChildren<AudioSource>().Single(a => a.clip == null && !a.loop);
+        sm.PlaySE(sm.GetSoundId("UI_Touch"), 0.5f);
+        sm.SetSEVolume(0.4f);
+        Assert.Equal(0.4f, shared.volume, 4);
     }
 
     // The start's taps: a path passes over an inactive object of the same name, NAME#N is the N-th active
