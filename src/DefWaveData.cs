@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Wave row. Any unknown header within the first Headers.Length columns makes the row fail.
@@ -30,17 +31,17 @@ public class DefWaveData : BaseData
 			{
 				case "waveid": id = int.Parse(inputData[k]); break;
 				case "clearscore": clearScore = int.Parse(inputData[k]); break;
-				case "scorebuff": scoreBuff = float.Parse(inputData[k]); break;
-				case "atkbuff": atkBuff = float.Parse(inputData[k]); break;
-				case "hpbuff": hpBuff = float.Parse(inputData[k]); break;
+				case "scorebuff": scoreBuff = float.Parse(inputData[k], CultureInfo.InvariantCulture); break;
+				case "atkbuff": atkBuff = float.Parse(inputData[k], CultureInfo.InvariantCulture); break;
+				case "hpbuff": hpBuff = float.Parse(inputData[k], CultureInfo.InvariantCulture); break;
 				// The fixed header names its fourth money column gold, not stone. With that
 				// header, the row hits default and fails.
 				case "stone": stone = int.Parse(inputData[k]); break;
 				case "item": item = int.Parse(inputData[k]); break;
-				case "perfect": perfect = float.Parse(inputData[k]); break;
-				case "exellent": exellent = float.Parse(inputData[k]); break;
-				case "great": great = float.Parse(inputData[k]); break;
-				case "good": good = float.Parse(inputData[k]); break;
+				case "perfect": perfect = float.Parse(inputData[k], CultureInfo.InvariantCulture); break;
+				case "exellent": exellent = float.Parse(inputData[k], CultureInfo.InvariantCulture); break;
+				case "great": great = float.Parse(inputData[k], CultureInfo.InvariantCulture); break;
+				case "good": good = float.Parse(inputData[k], CultureInfo.InvariantCulture); break;
 				default: return false;
 			}
 		}
