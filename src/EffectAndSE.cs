@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Xml;
+using System.Globalization;
 
 
 [System.Serializable]
@@ -82,25 +83,25 @@ public class FxParamData : ParamData
     {
         // Duration, RefNode, IsAttach, position, rotation and IsFixedRot are required: a missing
         // attribute throws. Size and the later flags are optional and keep their current values.
-        duration = float.Parse(paramNode.Attributes["Duration"].Value);
+        duration = float.Parse(paramNode.Attributes["Duration"].Value, CultureInfo.InvariantCulture);
 
         refNode = paramNode.Attributes["RefNode"].Value;
         isAttach = bool.Parse(paramNode.Attributes["IsAttach"].Value);
 
-        // float.Parse here and ToString in Save both use the current culture, so a file written
-        // under one decimal separator may not parse under another.
-        pos.x = float.Parse(paramNode.Attributes["PosX"].Value);
-        pos.y = float.Parse(paramNode.Attributes["PosY"].Value);
-        pos.z = float.Parse(paramNode.Attributes["PosZ"].Value);
+        // float.Parse here and ToString in Save both use the invariant culture, so a file reads
+        // back the same under any decimal separator.
+        pos.x = float.Parse(paramNode.Attributes["PosX"].Value, CultureInfo.InvariantCulture);
+        pos.y = float.Parse(paramNode.Attributes["PosY"].Value, CultureInfo.InvariantCulture);
+        pos.z = float.Parse(paramNode.Attributes["PosZ"].Value, CultureInfo.InvariantCulture);
 
-        rot.x = float.Parse(paramNode.Attributes["RotX"].Value);
-        rot.y = float.Parse(paramNode.Attributes["RotY"].Value);
-        rot.z = float.Parse(paramNode.Attributes["RotZ"].Value);
+        rot.x = float.Parse(paramNode.Attributes["RotX"].Value, CultureInfo.InvariantCulture);
+        rot.y = float.Parse(paramNode.Attributes["RotY"].Value, CultureInfo.InvariantCulture);
+        rot.z = float.Parse(paramNode.Attributes["RotZ"].Value, CultureInfo.InvariantCulture);
 
         // A missing size axis keeps its prior value, 1 on a new instance.
-        if (paramNode.Attributes["SizeX"] != null) size.x = float.Parse(paramNode.Attributes["SizeX"].Value);
-        if (paramNode.Attributes["SizeY"] != null) size.y = float.Parse(paramNode.Attributes["SizeY"].Value);
-        if (paramNode.Attributes["SizeZ"] != null) size.z = float.Parse(paramNode.Attributes["SizeZ"].Value);
+        if (paramNode.Attributes["SizeX"] != null) size.x = float.Parse(paramNode.Attributes["SizeX"].Value, CultureInfo.InvariantCulture);
+        if (paramNode.Attributes["SizeY"] != null) size.y = float.Parse(paramNode.Attributes["SizeY"].Value, CultureInfo.InvariantCulture);
+        if (paramNode.Attributes["SizeZ"] != null) size.z = float.Parse(paramNode.Attributes["SizeZ"].Value, CultureInfo.InvariantCulture);
 
         isFixedRot = bool.Parse(paramNode.Attributes["IsFixedRot"].Value);
         if (paramNode.Attributes["IsFollowScale"] != null) isFollowScale = bool.Parse(paramNode.Attributes["IsFollowScale"].Value);
@@ -120,22 +121,22 @@ public class FxParamData : ParamData
 
         // Save always writes every attribute, including the optional ones, so a saved node can
         // always be loaded back.
-        element.SetAttribute("Duration", duration.ToString());
+        element.SetAttribute("Duration", duration.ToString(CultureInfo.InvariantCulture));
 
         element.SetAttribute("RefNode", refNode);
         element.SetAttribute("IsAttach", isAttach.ToString());
 
-        element.SetAttribute("PosX", pos.x.ToString());
-        element.SetAttribute("PosY", pos.y.ToString());
-        element.SetAttribute("PosZ", pos.z.ToString());
+        element.SetAttribute("PosX", pos.x.ToString(CultureInfo.InvariantCulture));
+        element.SetAttribute("PosY", pos.y.ToString(CultureInfo.InvariantCulture));
+        element.SetAttribute("PosZ", pos.z.ToString(CultureInfo.InvariantCulture));
 
-        element.SetAttribute("RotX", rot.x.ToString());
-        element.SetAttribute("RotY", rot.y.ToString());
-        element.SetAttribute("RotZ", rot.z.ToString());
+        element.SetAttribute("RotX", rot.x.ToString(CultureInfo.InvariantCulture));
+        element.SetAttribute("RotY", rot.y.ToString(CultureInfo.InvariantCulture));
+        element.SetAttribute("RotZ", rot.z.ToString(CultureInfo.InvariantCulture));
 
-        element.SetAttribute("SizeX", size.x.ToString());
-        element.SetAttribute("SizeY", size.y.ToString());
-        element.SetAttribute("SizeZ", size.z.ToString());
+        element.SetAttribute("SizeX", size.x.ToString(CultureInfo.InvariantCulture));
+        element.SetAttribute("SizeY", size.y.ToString(CultureInfo.InvariantCulture));
+        element.SetAttribute("SizeZ", size.z.ToString(CultureInfo.InvariantCulture));
 
         element.SetAttribute("IsFixedRot", isFixedRot.ToString());
         element.SetAttribute("IsFollowScale", isFollowScale.ToString());
@@ -174,12 +175,12 @@ public class ShakeParamData : ParamData
     public override void Load(XmlNode paramNode, int version)
     {
         // Every shake attribute is required; a missing one throws.
-        duration = float.Parse(paramNode.Attributes["Duration"].Value);
+        duration = float.Parse(paramNode.Attributes["Duration"].Value, CultureInfo.InvariantCulture);
         shakeCurveIdx = int.Parse(paramNode.Attributes["ShakeCurveIdx"].Value);
 
-        moveIntensity.x = float.Parse(paramNode.Attributes["MoveIntensityX"].Value);
-        moveIntensity.y = float.Parse(paramNode.Attributes["MoveIntensityY"].Value);
-        moveIntensity.z = float.Parse(paramNode.Attributes["MoveIntensityZ"].Value);
+        moveIntensity.x = float.Parse(paramNode.Attributes["MoveIntensityX"].Value, CultureInfo.InvariantCulture);
+        moveIntensity.y = float.Parse(paramNode.Attributes["MoveIntensityY"].Value, CultureInfo.InvariantCulture);
+        moveIntensity.z = float.Parse(paramNode.Attributes["MoveIntensityZ"].Value, CultureInfo.InvariantCulture);
 
     }
 
@@ -191,13 +192,13 @@ public class ShakeParamData : ParamData
     /// <param name="element"></param>
     public override void Save(XmlDocument xmlDoc, XmlElement element)
     {
-        element.SetAttribute("Duration", duration.ToString());
+        element.SetAttribute("Duration", duration.ToString(CultureInfo.InvariantCulture));
         element.SetAttribute("ShakeCurveIdx", shakeCurveIdx.ToString());
 
 
-        element.SetAttribute("MoveIntensityX", moveIntensity.x.ToString());
-        element.SetAttribute("MoveIntensityY", moveIntensity.y.ToString());
-        element.SetAttribute("MoveIntensityZ", moveIntensity.z.ToString());
+        element.SetAttribute("MoveIntensityX", moveIntensity.x.ToString(CultureInfo.InvariantCulture));
+        element.SetAttribute("MoveIntensityY", moveIntensity.y.ToString(CultureInfo.InvariantCulture));
+        element.SetAttribute("MoveIntensityZ", moveIntensity.z.ToString(CultureInfo.InvariantCulture));
     }
 
 }
@@ -276,7 +277,7 @@ public class SoundParamData : ParamData
     public override void Load(XmlNode paramNode, int version)
     {
         // Only Volume is required; missing IsBgm or Loop keeps its current value.
-        volume = float.Parse(paramNode.Attributes["Volume"].Value);
+        volume = float.Parse(paramNode.Attributes["Volume"].Value, CultureInfo.InvariantCulture);
         if (paramNode.Attributes["IsBgm"] != null) isBgm = bool.Parse(paramNode.Attributes["IsBgm"].Value);
         if (paramNode.Attributes["Loop"] != null) loop = bool.Parse(paramNode.Attributes["Loop"].Value);
     }
@@ -289,7 +290,7 @@ public class SoundParamData : ParamData
     /// <param name="element"></param>
     public override void Save(XmlDocument xmlDoc, XmlElement element)
     {
-        element.SetAttribute("Volume", volume.ToString());
+        element.SetAttribute("Volume", volume.ToString(CultureInfo.InvariantCulture));
         element.SetAttribute("IsBgm", isBgm.ToString());
         element.SetAttribute("Loop", loop.ToString());
     }
