@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Effect row. Unknown columns are ignored.
@@ -41,7 +42,7 @@ public class EffectData : BaseData
 						string[] rgb = inputData[k].Split(',');
 
 						tintColorType	= EffectTintColorType.CustomColor;
-						tintColor		= new Color(float.Parse(rgb[0])/255, float.Parse(rgb[1])/255, float.Parse(rgb[2])/255, 1.0f);
+						tintColor		= new Color(float.Parse(rgb[0], CultureInfo.InvariantCulture)/255, float.Parse(rgb[1], CultureInfo.InvariantCulture)/255, float.Parse(rgb[2], CultureInfo.InvariantCulture)/255, 1.0f);
 					}
 
 				break;
