@@ -1,5 +1,6 @@
 using System.Xml;
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Background-music frame; music starts at once or after bgmDelay and stops on Terminate only if
@@ -68,7 +69,7 @@ public class FrameDataBgm : FrameData
 
         bgmUrl = node.Attributes["Bgm"].Value;
         // BgmDelay is required and has no default; a missing attribute throws.
-        bgmDelay = float.Parse(node.Attributes["BgmDelay"].Value);
+        bgmDelay = float.Parse(node.Attributes["BgmDelay"].Value, CultureInfo.InvariantCulture);
 
         if (null != node.Attributes["BgmLoop"])
         {
