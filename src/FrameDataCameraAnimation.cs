@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 
 /// <summary>
 /// A dialog step that turns the game camera's sketch effect on or off through its Animator.
@@ -81,10 +82,10 @@ public class FrameDataCameraAnimation : FrameData
         public void Save(XmlElement element)
         {
             // The tint is written as "r;g;b" with no alpha. Load reads back exactly three parts.
-            element.SetAttribute("TintColor", string.Format("{0};{1};{2}", tintColor.r, tintColor.g, tintColor.b));
-            element.SetAttribute("AddColor", addColor.ToString());
-            element.SetAttribute("Power", powColor.ToString());
-            element.SetAttribute("AlphaSpeed", speed.ToString());
+            element.SetAttribute("TintColor", string.Format(CultureInfo.InvariantCulture, "{0};{1};{2}", tintColor.r, tintColor.g, tintColor.b));
+            element.SetAttribute("AddColor", addColor.ToString(CultureInfo.InvariantCulture));
+            element.SetAttribute("Power", powColor.ToString(CultureInfo.InvariantCulture));
+            element.SetAttribute("AlphaSpeed", speed.ToString(CultureInfo.InvariantCulture));
         }
 
         public void Load(XmlNode node, int version)
@@ -92,13 +93,13 @@ public class FrameDataCameraAnimation : FrameData
             var strTintColor = node.Attributes["TintColor"].Value;
             var v = strTintColor.Split(';');
 
-            tintColor.r = float.Parse(v[0]);
-            tintColor.g = float.Parse(v[1]);
-            tintColor.b = float.Parse(v[2]);
+            tintColor.r = float.Parse(v[0], CultureInfo.InvariantCulture);
+            tintColor.g = float.Parse(v[1], CultureInfo.InvariantCulture);
+            tintColor.b = float.Parse(v[2], CultureInfo.InvariantCulture);
 
-            addColor = float.Parse(node.Attributes["AddColor"].Value);
-            powColor = float.Parse(node.Attributes["Power"].Value);
-            speed = float.Parse(node.Attributes["AlphaSpeed"].Value);
+            addColor = float.Parse(node.Attributes["AddColor"].Value, CultureInfo.InvariantCulture);
+            powColor = float.Parse(node.Attributes["Power"].Value, CultureInfo.InvariantCulture);
+            speed = float.Parse(node.Attributes["AlphaSpeed"].Value, CultureInfo.InvariantCulture);
         }
     }
 
