@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 
 /// <summary>
 /// A dialog step that asks the UI manager to shake, and stops the shake when the step ends.
@@ -61,9 +62,9 @@ public class FrameDataCameraShake : FrameData
     {
         base.Load(node, version);
 
-        intensity = float.Parse(node.Attributes["ShakeIntensity"].Value);
+        intensity = float.Parse(node.Attributes["ShakeIntensity"].Value, CultureInfo.InvariantCulture);
         keepShake = (1 == int.Parse(node.Attributes["ShakeInfinity"].Value)) ? true : false;
-        duration = float.Parse(node.Attributes["ShakeDuration"].Value);
+        duration = float.Parse(node.Attributes["ShakeDuration"].Value, CultureInfo.InvariantCulture);
     }
 
     public override void FrameBegin()
