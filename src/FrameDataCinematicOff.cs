@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 
 /// <summary>
 /// A dialog step that ends the cinematic over the given time and restores any cover it removed.
@@ -46,7 +47,7 @@ public class FrameDataCinematicOff : FrameData
 		base.Load(node, version);
 
 		if (null != node.Attributes["Time"])
-			time = float.Parse(node.Attributes["Time"].Value);
+			time = float.Parse(node.Attributes["Time"].Value, CultureInfo.InvariantCulture);
 	}
 
 	public override void FrameBegin()
