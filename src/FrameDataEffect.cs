@@ -1,6 +1,7 @@
 using System;
 using System.Xml;
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// A dialog step that spawns a prefab under the UI manager for lifeTime seconds, then destroys it.
@@ -76,10 +77,10 @@ public class FrameDataEffect : FrameData
         base.Load(node, version);
 
         effectObjectUrl = node.Attributes["EffectObject"].Value;
-        effectPos.x = float.Parse(node.Attributes["PosX"].Value);
-        effectPos.y = float.Parse(node.Attributes["PosY"].Value);
+        effectPos.x = float.Parse(node.Attributes["PosX"].Value, CultureInfo.InvariantCulture);
+        effectPos.y = float.Parse(node.Attributes["PosY"].Value, CultureInfo.InvariantCulture);
         isLoop = (1 == int.Parse(node.Attributes["Loop"].Value)) ? true : false;
-        lifeTime = float.Parse(node.Attributes["LifeTime"].Value);
+        lifeTime = float.Parse(node.Attributes["LifeTime"].Value, CultureInfo.InvariantCulture);
 
         // Editor paths are stored in full. Drop the folder header and the following slash so the
         // rest is relative to the load root.
