@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 
 /// <summary>
 /// A dialog step that fades the UI camera in or out and holds the dialog until the fade time runs
@@ -54,7 +55,7 @@ public class FrameDataFade : FrameData
         base.Load(node, version);
 
         fadeType = (FrameDataFadeType)int.Parse(node.Attributes["FadeType"].Value);
-        fadeTime = float.Parse(node.Attributes["FadeTime"].Value);
+        fadeTime = float.Parse(node.Attributes["FadeTime"].Value, CultureInfo.InvariantCulture);
     }
 
     /// <summary>
