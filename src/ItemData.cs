@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using System.Globalization;
 
 public class ItemData : BuffData
 {
@@ -79,7 +80,7 @@ public class ItemData : BuffData
                     max = int.Parse(inputData[i]);
                     break;
                 case "effectivetime":
-                    effectivetime = float.Parse(inputData[i]);
+                    effectivetime = float.Parse(inputData[i], CultureInfo.InvariantCulture);
                     break;
 				case "explanationid":
 					explanation = Singleton<GameDataManager>.Instance.textDataHandler.GetText(int.Parse(inputData[i]));
