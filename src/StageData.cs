@@ -1,3 +1,5 @@
+using System.Globalization;
+
 /// <summary>
 /// One step of a stage intro or outro; the value holds either a scenario id or a cinema scene name
 /// depending on the type.
@@ -253,8 +255,8 @@ public class StageData : BaseData
 						string tempstr = inputData[i];
 						string[] tempArray = tempstr.Split(';');
 
-						startRandomBoxTime = float.Parse(tempArray[0]);
-						endRandomBoxTime = float.Parse(tempArray[1]);
+						startRandomBoxTime = float.Parse(tempArray[0], CultureInfo.InvariantCulture);
+						endRandomBoxTime = float.Parse(tempArray[1], CultureInfo.InvariantCulture);
 					}
 					break;
 
@@ -289,11 +291,11 @@ public class StageData : BaseData
 					break;
 
 				case "scenarioenemymaxhp":
-					scenarioEnemyMaxHpRatio = float.Parse(inputData[i]);
+					scenarioEnemyMaxHpRatio = float.Parse(inputData[i], CultureInfo.InvariantCulture);
 					break;
 
 				case "scenarioenemyatk":
-					scenarioEnemyAtkRatio = float.Parse(inputData[i]);
+					scenarioEnemyAtkRatio = float.Parse(inputData[i], CultureInfo.InvariantCulture);
 					break;
 
 				case "cashitem_add_soldier":
