@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using System.Globalization;
 
 public class UnitData : BaseData
 {
@@ -89,12 +90,12 @@ public class UnitData : BaseData
 				this.changeAttack = bool.Parse(inputData[i]);
 				break;
 			case "alivetime":
-				// float.Parse uses the current culture, so the decimal separator in the sheet must
-				// match it.
-				this.baseStatus.aliveTime = float.Parse(inputData[i]);
+				// float.Parse uses the invariant culture, so the decimal separator in the sheet must
+				// be a point.
+				this.baseStatus.aliveTime = float.Parse(inputData[i], CultureInfo.InvariantCulture);
 				break;
 			case "refreshattacktime":
-				this.baseStatus.refreshAttackTime = float.Parse(inputData[i]);
+				this.baseStatus.refreshAttackTime = float.Parse(inputData[i], CultureInfo.InvariantCulture);
 				break;
 			case "hitfx":
 				this.hitFx = new FxInfo(inputData[i]);
