@@ -65,8 +65,8 @@ public class UI_Option : UIBase
         optionConfig.UpdateCashe();
 
         // The manager may already be gone during application shutdown, so the visibility event is
-        // only raised while it exists.
-        if(Singleton<UIManager>.IsExistInstance() == true)
+        // only raised while it exists and something listens, as UI_SceneLoading does.
+        if(Singleton<UIManager>.IsExistInstance() == true && null != Singleton<UIManager>.Instance.visibleUIEvent)
         {
             Singleton<UIManager>.Instance.visibleUIEvent(UIType.Option, false);
         }
