@@ -30,13 +30,13 @@ public class UI_SwitchAccount : UIBase
 		this._valrarixLoginRes = Singleton<NetDataManager>.Instance.Login.valrarixLoginRes;
 		if (this._valrarixLoginRes != null)
 		{
-			int text = 3042;
-			int text2 = 3043;
+			int message1TextId = 3042;
+			int message2TextId = 3043;
 			// The platform-specific text is put into both message templates.
 			int key = (!ProjectA.Util.IsPlatform_Andriod()) ? 56 : 55;
-			string text3 = Singleton<GameDataManager>.Instance.textDataHandler.GetText(key);
-			this.labelMessage1.text = string.Format(Singleton<GameDataManager>.Instance.textDataHandler.GetText(text), text3);
-			this.labelMessage2.text = string.Format(Singleton<GameDataManager>.Instance.textDataHandler.GetText(text2), text3);
+			string platformText = Singleton<GameDataManager>.Instance.textDataHandler.GetText(key);
+			this.labelMessage1.text = string.Format(Singleton<GameDataManager>.Instance.textDataHandler.GetText(message1TextId), platformText);
+			this.labelMessage2.text = string.Format(Singleton<GameDataManager>.Instance.textDataHandler.GetText(message2TextId), platformText);
 			this.labelUserName.text = this._valrarixLoginRes.playerName;
 			this.labelRuby.text = string.Format("{0:n0}", this._valrarixLoginRes.ruby);
 			this.labelCombatLevel.text = this._valrarixLoginRes.legionLevel.ToString();

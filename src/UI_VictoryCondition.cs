@@ -220,13 +220,13 @@ public class UI_VictoryCondition : UIBase
 
             // GetChild(0) assumes CreateImageNumber has made at least one child digit; the anchor
             // then keeps the multiply sign beside the number.
-            Transform num = numImageFontConditionCount.transform.GetChild(0);
-            if (num != null)
+            Transform firstDigit = numImageFontConditionCount.transform.GetChild(0);
+            if (firstDigit != null)
             {
                 UIAnchor anchor = spriteMultiple.GetComponent<UIAnchor>();
                 if (anchor != null)
                 {
-                    anchor.container = num.gameObject;
+                    anchor.container = firstDigit.gameObject;
                 }
             }
 
