@@ -25,10 +25,10 @@ public class TutorialFunctionCameraZoom : TutorialFunction
         ZoomCorrectType correctType = ZoomCorrectType.NONE;
         Vector3 defaultPos = new Vector3(0f, 0f, -11.0853f);
         Vector3 targetPos = componentInParent.trans.position + this.zoomInOffset;
-        float num = 60f;
-        float num2 = 3f;
+        float zoomOutFov = 60f;
+        float extraZoomOutDuration = 3f;
         // Takes the configured zoom-out duration plus 3 seconds.
-        float zoomOutDuration = lastActionSetting.zoomOutDuration + num2;
-        Singleton<CameraManager>.Instance.PlayZoom(zoomInType, targetPos, 1f, 36f, defaultPos, zoomOutDuration, num, lastActionSetting.slowDuration, lastActionSetting.zoomInTimeScale, true, false, correctType, true);
+        float zoomOutDuration = lastActionSetting.zoomOutDuration + extraZoomOutDuration;
+        Singleton<CameraManager>.Instance.PlayZoom(zoomInType, targetPos, 1f, 36f, defaultPos, zoomOutDuration, zoomOutFov, lastActionSetting.slowDuration, lastActionSetting.zoomInTimeScale, true, false, correctType, true);
     }
 }

@@ -271,29 +271,29 @@ public class UI_CastleDefenseBarracks : UIBase
 	private void SendUnitSlots()
 	{
 		cCG_CASTLE_DEFENSE_UPDATE_UNIT_REQ cCG_CASTLE_DEFENSE_UPDATE_UNIT_REQ = new cCG_CASTLE_DEFENSE_UPDATE_UNIT_REQ();
-		int num = Singleton<NetDataManager>.Instance.CastleDefense.equippedHeroArray.Length;
-		int num2 = ((Singleton<NetDataManager>.Instance.CastleDefense.equippedArcherArray != null) ? Singleton<NetDataManager>.Instance.CastleDefense.equippedArcherArray.Length : 0);
-		int num3 = ((Singleton<NetDataManager>.Instance.CastleDefense.equippedGate != null) ? 1 : 0);
+		int heroCount = Singleton<NetDataManager>.Instance.CastleDefense.equippedHeroArray.Length;
+		int archerCount = ((Singleton<NetDataManager>.Instance.CastleDefense.equippedArcherArray != null) ? Singleton<NetDataManager>.Instance.CastleDefense.equippedArcherArray.Length : 0);
+		int gateCount = ((Singleton<NetDataManager>.Instance.CastleDefense.equippedGate != null) ? 1 : 0);
 		// One flat list laid out as heroes, then archers, then the gate if any; for example 3
 		// heroes, 5 archers and a gate give 9 entries, with the gate at index 8.
-		cCG_CASTLE_DEFENSE_UPDATE_UNIT_REQ.unitSlotList = new cCastleDefenseUnitSlot[num + num2 + num3];
-		for (int i = 0; i < num; i++)
+		cCG_CASTLE_DEFENSE_UPDATE_UNIT_REQ.unitSlotList = new cCastleDefenseUnitSlot[heroCount + archerCount + gateCount];
+		for (int i = 0; i < heroCount; i++)
 		{
 			cCG_CASTLE_DEFENSE_UPDATE_UNIT_REQ.unitSlotList[i] = new cCastleDefenseUnitSlot();
 			cCG_CASTLE_DEFENSE_UPDATE_UNIT_REQ.unitSlotList[i].slot = Singleton<NetDataManager>.Instance.CastleDefense.equippedHeroArray[i].slot;
 			cCG_CASTLE_DEFENSE_UPDATE_UNIT_REQ.unitSlotList[i].unitNo = Singleton<NetDataManager>.Instance.CastleDefense.equippedHeroArray[i].unitNo;
 		}
-		for (int j = 0; j < num2; j++)
+		for (int j = 0; j < archerCount; j++)
 		{
-			cCG_CASTLE_DEFENSE_UPDATE_UNIT_REQ.unitSlotList[j + num] = new cCastleDefenseUnitSlot();
-			cCG_CASTLE_DEFENSE_UPDATE_UNIT_REQ.unitSlotList[j + num].slot = Singleton<NetDataManager>.Instance.CastleDefense.equippedArcherArray[j].slot;
-			cCG_CASTLE_DEFENSE_UPDATE_UNIT_REQ.unitSlotList[j + num].unitNo = Singleton<NetDataManager>.Instance.CastleDefense.equippedArcherArray[j].unitNo;
+			cCG_CASTLE_DEFENSE_UPDATE_UNIT_REQ.unitSlotList[j + heroCount] = new cCastleDefenseUnitSlot();
+			cCG_CASTLE_DEFENSE_UPDATE_UNIT_REQ.unitSlotList[j + heroCount].slot = Singleton<NetDataManager>.Instance.CastleDefense.equippedArcherArray[j].slot;
+			cCG_CASTLE_DEFENSE_UPDATE_UNIT_REQ.unitSlotList[j + heroCount].unitNo = Singleton<NetDataManager>.Instance.CastleDefense.equippedArcherArray[j].unitNo;
 		}
-		if (num3 == 1)
+		if (gateCount == 1)
 		{
-			cCG_CASTLE_DEFENSE_UPDATE_UNIT_REQ.unitSlotList[num + num2] = new cCastleDefenseUnitSlot();
-			cCG_CASTLE_DEFENSE_UPDATE_UNIT_REQ.unitSlotList[num + num2].slot = Singleton<NetDataManager>.Instance.CastleDefense.equippedGate.slot;
-			cCG_CASTLE_DEFENSE_UPDATE_UNIT_REQ.unitSlotList[num + num2].unitNo = Singleton<NetDataManager>.Instance.CastleDefense.equippedGate.unitNo;
+			cCG_CASTLE_DEFENSE_UPDATE_UNIT_REQ.unitSlotList[heroCount + archerCount] = new cCastleDefenseUnitSlot();
+			cCG_CASTLE_DEFENSE_UPDATE_UNIT_REQ.unitSlotList[heroCount + archerCount].slot = Singleton<NetDataManager>.Instance.CastleDefense.equippedGate.slot;
+			cCG_CASTLE_DEFENSE_UPDATE_UNIT_REQ.unitSlotList[heroCount + archerCount].unitNo = Singleton<NetDataManager>.Instance.CastleDefense.equippedGate.unitNo;
 		}
 		Singleton<NetManager>.Instance.SendPacket(ePacketOpcode.CG_CASTLE_DEFENSE_UPDATE_UNIT_REQ, ePacketOpcode.GC_CASTLE_DEFENSE_UPDATE_UNIT_RES, cCG_CASTLE_DEFENSE_UPDATE_UNIT_REQ);
 	}
