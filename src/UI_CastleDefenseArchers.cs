@@ -50,7 +50,7 @@ public class UI_CastleDefenseArchers : UIBase
 			{
 				// Archer slots are numbered from 31 on the data side and from 1 on the card side:
 				// slot 31 maps to card index 0 as passed to FindItem_Index, which is looked up
-				// against the 1-based card index. A slot with no matching card is skipped.
+				// as a 0-based position in activeCardList, so it is card 1. A slot with no matching card is skipped.
 				int index = data.slot - 31;
 				UI_UnitCard uI_UnitCard = activeCardList.FindItem_Index(index);
 				if (!(null == uI_UnitCard))
