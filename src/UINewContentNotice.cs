@@ -1,431 +1,135 @@
 using UnityEngine;
 
 /// <summary>
-/// Base for a "new" badge. Subclasses decide visibility in IsActive and may hook events in Init and
-/// unhook them in Relese.
+/// Put on a menu button; contentType picks which badge rule drives it, chosen once in Awake.
 /// </summary>
-public abstract class UINewContentState
+public class UINewContentNotice : MonoBehaviour
 {
-    public GameObject objectImage;
-
-    public virtual void Init(GameObject obj)
+    public enum ContentType
     {
-        this.objectImage = obj;
+        None,
+        DailyTask,
+        CastleDefense,
+        GotoLobby,
+        CastleDefenseHeroTab,
+        CastleDefenseArcherTab,
+        CastleDefenseGateTab,
+        Boss,
+        Event,
+        Gacha,
+        ScoreChallenge,        
+        DefenseChallenge_CreateUnit,
+
     }
 
-    public virtual void Enable()
-    {
-        // DoNothing
-    }
+    public ContentType contentType = ContentType.None;
+    public UINewContentState contentState;
 
-    public virtual void Disable()
+    void Awake()
     {
-        // DoNothing
+        // The state must exist before OnEnable runs, so it is built in Awake; an unknown or None
+        // type gets the empty state.
+        contentState = CreateInstace();
+        contentState.Init(gameObject);
+        contentState.UpdateNewContentState();
     }
-
-    public virtual void Relese()
+    UINewContentState CreateInstace()
     {
-        // DoNothing
-    }
-
-    /// <summary>
-    /// Calls SetActive only when the state actually changes.
-    /// </summary>
-    public void UpdateNewContentState()
-    {
-        bool isActive = IsActive();
-        // objectImage is set only in Init, so Init has to run before any update.
-        if (this.objectImage.activeSelf != isActive)
+        switch (contentType)
         {
-            this.objectImage.SetActive(isActive);
+        case ContentType.CastleDefense:
+            return new UINewContent_CastleDefense();
+        case ContentType.GotoLobby:
+            return new UINewContent_GotoLobby();
+        case ContentType.CastleDefenseHeroTab:
+            return new UINewContent_CastleDefenseHeroTab();
+        case ContentType.CastleDefenseArcherTab:
+            return new UINewContent_CastleDefenseArcherTab();
+        case ContentType.CastleDefenseGateTab:
+            return new UINewContent_CastleDefenseGateTab();
+        case ContentType.Boss:
+            return new UINewContent_Boss();
+        case ContentType.Event:
+            return new UINewContent_EventNotice();
+        case ContentType.Gacha:
+            return new UINewContent_Gacha();
+        case ContentType.DailyTask:
+            return new UINewContent_DailyTask();
+        case ContentType.ScoreChallenge:
+            return new UINewContent_ScoreChallenge();
+        case ContentType.DefenseChallenge_CreateUnit:
+            return new UINewContent_DefChallengeCreateUnit();
+        default:
+            return new UINewContent_Empty();
         }
     }
 
-    public abstract bool IsActive();
-}
-
-/// <summary>
-/// Badge that never shows.
-/// </summary>
-public class UINewContent_Empty : UINewContentState
-{
-    public override bool IsActive()
+    void OnEnable()
     {
-        return false;
-    }
-}
-
-public class UINewContent_CastleDefense : UINewContentState
-{
-	public override void Init(GameObject obj)
-	{
-		base.Init(obj);
-        AddEvent();
+        contentState.Enable();
     }
 
-	public override void Enable()
+    void OnDisable()
     {
-        UpdateNewContentState();
+        contentState.Disable();
     }
 
-    public override void Relese()
+    void OnDestroy()
     {
-        RemoveEvent();
+        // Null check covers the case where Awake failed before the state was assigned.
+        if (contentState != null)
+            contentState.Relese();
     }
 
-    private void AddEvent()
+    public static bool IsActiveCastleDefenseHeroTab()
+    {        
+        return Singleton<CastleDefenseManager>.Instance.defUnitStorage.newHeroUnit;
+    }
+
+    public static bool IsActiveCastleDefenseDefenseTab()
     {
-        // Without a CastleDefenseManager no listener is attached, and the badge then refreshes
-        // only through Enable.
-        if (!Singleton<CastleDefenseManager>.IsExistInstance()) 
-        {
-            return;
-        }
-
-        // Unsubscribing before subscribing stops a repeated Init from adding the listener twice.
-        Singleton<CastleDefenseManager>.Instance.SubNewUnitListener(OnNotify_NewUnit);
-        Singleton<CastleDefenseManager>.Instance.AddNewUnitListener(OnNotify_NewUnit);
+        return Singleton<CastleDefenseManager>.Instance.defUnitStorage.newArcherUnit
+            || Singleton<CastleDefenseManager>.Instance.defUnitStorage.newGateUnit;
     }
 
-    private void RemoveEvent()
+	/// <summary>
+	/// Badge shows while the mode is unlocked and the "SaveOpenContent_" flag is still 0 or less,
+	/// which reads as "not yet opened by the player"; any positive stored value hides it.
+	/// </summary>
+	public static bool IsActiveCastleDefense()
     {
-        if (!Singleton<CastleDefenseManager>.IsExistInstance())
-        {
-            return;
-        }
-        Singleton<CastleDefenseManager>.Instance.SubNewUnitListener(OnNotify_NewUnit);
+        int val = PlayerPrefs.GetInt("SaveOpenContent_DefenseChallenge", 0);        
+
+        return Singleton<PlayDataManager>.Instance.isOpenDefCastleMode() && val <= 0;
     }
 
-    public override bool IsActive()
+    public static bool IsActiveBoss()
     {
-        bool isNewQuest = UINewContentNotice.IsActiveCastleDefense();
-        // IsActive reads CastleDefenseManager without an existence check, unlike AddEvent.
-        bool newHeroUnit = Singleton<CastleDefenseManager>.Instance.defUnitStorage.newHeroUnit;
-        bool newArcherUnit = Singleton<CastleDefenseManager>.Instance.defUnitStorage.newArcherUnit;
-        bool newGateUnit = Singleton<CastleDefenseManager>.Instance.defUnitStorage.newGateUnit;
+        int val = PlayerPrefs.GetInt("SaveOpenContent_Boss", 0);
 
-        return (newHeroUnit || newArcherUnit || newGateUnit || isNewQuest);
+        return Singleton<PlayDataManager>.Instance.isOpenBossMode() && val <= 0;
     }
 
-    private void OnNotify_NewUnit()
+	public static bool IsActiveScoreChallenge()
+	{
+		int val = PlayerPrefs.GetInt ("SaveOpenContent_ScoreChallenge", 0);
+
+		// Score challenge is gated on isOpenGamble, matching the PushSlot_Gamble naming used
+		// elsewhere for that mode.
+		return Singleton<PlayDataManager>.Instance.isOpenGamble () && val <= 0;
+	}
+
+	public static bool IsActiveDailyTask()
+	{
+		int val = PlayerPrefs.GetInt ("SaveOpenContent_DailyTask", 0);
+
+		return Singleton<PlayDataManager>.Instance.IsOpenDailyTask () && val <= 0;
+	}
+
+    public static bool IsActiveGacha()
     {
-        UpdateNewContentState();
+        int val = PlayerPrefs.GetInt("SaveOpenContent_Gacha", 0);
+
+        return Singleton<PlayDataManager>.Instance.IsOpenGacha() && val <= 0;
     }
-}
-
-public class UINewContent_Boss : UINewContentState
-{
-	public override void Enable()
-    {
-        UpdateNewContentState();
-    }
-
-    public override bool IsActive()
-    {
-        return UINewContentNotice.IsActiveBoss();
-    }
-}
-
-public class UINewContent_DailyTask : UINewContentState
-{
-	public override void Enable()
-	{
-		UpdateNewContentState();
-	}
-
-	public override bool IsActive()
-	{ 
-		return UINewContentNotice.IsActiveDailyTask();
-	}
-}
-
-public class UINewContent_Gacha : UINewContentState
-{
-	public override void Enable()
-	{
-		UpdateNewContentState();
-	}
-
-	public override bool IsActive()
-	{
-		return UINewContentNotice.IsActiveGacha();
-	}
-}
-
-public class UINewContent_ScoreChallenge : UINewContentState
-{
-	public override void Enable()
-	{
-		UpdateNewContentState();
-	}
-
-	public override bool IsActive()
-	{
-		return UINewContentNotice.IsActiveScoreChallenge();
-	}
-}
-
-/// <summary>
-/// Castle defence badge on the lobby button; shown only while the lobby is in ScenarioLobby mode.
-/// </summary>
-public class UINewContent_GotoLobby : UINewContentState
-{
-    /// <summary>
-    /// Starts at the enum's default and changes only when a lobby enter event arrives.
-    /// </summary>
-    private GameModeLobby.LobbyMode _lobbyMode;
-	public override void Init(GameObject obj)
-	{
-		base.Init(obj);
-        AddEvent();
-    }
-
-	public override void Relese()
-    {
-        RemoveEvent();
-    }
-
-    public override bool IsActive()
-    {
-        if (this._lobbyMode != GameModeLobby.LobbyMode.ScenarioLobby)
-        {
-            // 로비 모드가 스테이지 로비가 아니라면 수성 던전의 NEW Contenct notice는 비활성화 된다.
-            return false;
-        }
-
-        return UINewContentNotice.IsActiveCastleDefense();
-    }
-
-    public void AddEvent()
-	{
-        // Outside a lobby game mode nothing is subscribed and the badge stays hidden.
-        GameModeLobby lobbyMode = GetLobbyMode();
-        if (null == lobbyMode)
-        {
-            return;
-        }
-
-        lobbyMode.OnEnterLobbyEventListener -= OnNotify_GameModeChange;
-        lobbyMode.OnEnterLobbyEventListener += OnNotify_GameModeChange;
-	}
-
-	public void RemoveEvent()
-    {
-        GameModeLobby lobbyMode = GetLobbyMode();
-        if (null == lobbyMode)
-        {
-            return;
-        }
-
-        lobbyMode.OnEnterLobbyEventListener -= OnNotify_GameModeChange;
-	}
-
-    private GameModeLobby GetLobbyMode()
-    {
-        if (false == Singleton<GameFramework>.IsExistInstance())
-        {
-            return null;
-        }
-
-        GameModeType gameModeType = Singleton<GameFramework>.Instance.GetGameModeType();
-        if (false == Singleton<GameFramework>.Instance.IsLobbyMode(gameModeType))
-        {   // 로비모드가 아니면 리턴.
-            return null;
-        }
-
-        return Singleton<GameFramework>.Instance.GetGameMode() as GameModeLobby;
-    }
-
-    /// <summary>
-    /// Stores the entered mode first so that IsActive sees it during the refresh.
-    /// </summary>
-    private void OnNotify_GameModeChange(GameModeLobby.LobbyMode lobbyMode)
-    {
-        this._lobbyMode = lobbyMode;
-        UpdateNewContentState();
-    }
-}
-
-/// <summary>
-/// Hero, archer and gate tab badges each follow one of the storage's new unit flags and refresh on
-/// the same new unit event.
-/// </summary>
-public class UINewContent_CastleDefenseHeroTab : UINewContentState
-{
-	public override void Init(GameObject obj)
-	{
-		base.Init(obj);
-		AddEvent();
-	}
-
-	public override void Relese()
-	{
-		RemoveEvent();
-	}
-
-	private void AddEvent()
-	{
-		if (!Singleton<CastleDefenseManager>.IsExistInstance()) {
-			return;
-		}
-
-		Singleton<CastleDefenseManager>.Instance.SubNewUnitListener(OnNotify_NewUnit);
-		Singleton<CastleDefenseManager>.Instance.AddNewUnitListener(OnNotify_NewUnit);
-	}
-
-	private void RemoveEvent()
-	{
-		if (!Singleton<CastleDefenseManager>.IsExistInstance())
-		{
-			return;
-		}
-		Singleton<CastleDefenseManager>.Instance.SubNewUnitListener(OnNotify_NewUnit);
-	}
-
-	public override bool IsActive()
-	{
-		return Singleton<CastleDefenseManager>.Instance.defUnitStorage.newHeroUnit;
-	}
-
-	private void OnNotify_NewUnit()
-	{
-		UpdateNewContentState();
-	}
-}
-
-public class UINewContent_CastleDefenseArcherTab : UINewContentState
-{
-	public override void Init(GameObject obj)
-	{
-		base.Init(obj);
-		AddEvent();
-	}
-
-	public override void Relese()
-	{
-		RemoveEvent();
-	}
-
-	private void AddEvent()
-	{
-		if (!Singleton<CastleDefenseManager>.IsExistInstance()) {
-			return;
-		}
-
-		Singleton<CastleDefenseManager>.Instance.SubNewUnitListener(OnNotify_NewUnit);
-		Singleton<CastleDefenseManager>.Instance.AddNewUnitListener(OnNotify_NewUnit);
-	}
-
-	private void RemoveEvent()
-	{
-		if (!Singleton<CastleDefenseManager>.IsExistInstance())
-		{
-			return;
-		}
-		Singleton<CastleDefenseManager>.Instance.SubNewUnitListener(OnNotify_NewUnit);
-	}
-
-	public override bool IsActive()
-	{
-		return Singleton<CastleDefenseManager>.Instance.defUnitStorage.newArcherUnit;
-	}
-
-	private void OnNotify_NewUnit()
-	{
-		UpdateNewContentState();
-	}
-}
-
-public class UINewContent_CastleDefenseGateTab : UINewContentState
-{
-	public override void Init(GameObject obj)
-	{
-		base.Init(obj);
-		AddEvent();
-	}
-
-	public override void Relese()
-	{
-		RemoveEvent();
-	}
-
-	private void AddEvent()
-	{
-		if (!Singleton<CastleDefenseManager>.IsExistInstance()) {
-			return;
-		}
-
-		Singleton<CastleDefenseManager>.Instance.SubNewUnitListener(OnNotify_NewUnit);
-		Singleton<CastleDefenseManager>.Instance.AddNewUnitListener(OnNotify_NewUnit);
-	}
-
-	private void RemoveEvent()
-	{
-		if (!Singleton<CastleDefenseManager>.IsExistInstance())
-		{
-			return;
-		}
-		Singleton<CastleDefenseManager>.Instance.SubNewUnitListener(OnNotify_NewUnit);
-	}
-
-	public override bool IsActive()
-	{
-		return Singleton<CastleDefenseManager>.Instance.defUnitStorage.newGateUnit;
-	}
-
-	private void OnNotify_NewUnit()
-	{
-		UpdateNewContentState();
-	}
-}
-
-/// <summary>
-/// Shown while any of the three unit types has a new unit; unlike the castle defence badge it
-/// leaves out quest state.
-/// </summary>
-public class UINewContent_DefChallengeCreateUnit : UINewContentState
-{
-	public override void Init(GameObject obj)
-	{
-		base.Init(obj);
-		AddEvent();
-	}
-
-	public override void Relese()
-	{
-		RemoveEvent();
-	}
-
-	private void AddEvent()
-	{
-		if (!Singleton<CastleDefenseManager>.IsExistInstance()) {
-			return;
-		}
-
-		Singleton<CastleDefenseManager>.Instance.SubNewUnitListener(OnNotify_NewUnit);
-		Singleton<CastleDefenseManager>.Instance.AddNewUnitListener(OnNotify_NewUnit);
-	}
-
-	private void RemoveEvent()
-	{
-		if (!Singleton<CastleDefenseManager>.IsExistInstance())
-		{
-			return;
-		}
-		Singleton<CastleDefenseManager>.Instance.SubNewUnitListener(OnNotify_NewUnit);
-	}
-
-	public override bool IsActive()
-	{
-		bool newHeroUnit = Singleton<CastleDefenseManager>.Instance.defUnitStorage.newHeroUnit;
-		bool newArcherUnit = Singleton<CastleDefenseManager>.Instance.defUnitStorage.newArcherUnit;
-		bool newGateUnit = Singleton<CastleDefenseManager>.Instance.defUnitStorage.newGateUnit;
-
-		return (newHeroUnit || newArcherUnit || newGateUnit);
-	}
-
-	private void OnNotify_NewUnit()
-	{
-		UpdateNewContentState();
-	}
 }
