@@ -15,8 +15,8 @@ public class cGC_PUBLIC_NOTICE_STAGE_CLEARING_RESULT_MARK_COMPLETED_NFY_HANDLER 
 
 	public override void RecvPacket(string packetData)
 	{
-		cGC_PUBLIC_NOTICE_STAGE_CLEARING_RESULT_MARK_COMPLETED_NFY cGCPUBLICNOTICESTAGECLEARINGRESULTMARKCOMPLETEDNFY = JsonFx.Json.JsonReader.Deserialize<cGC_PUBLIC_NOTICE_STAGE_CLEARING_RESULT_MARK_COMPLETED_NFY>(packetData);
-		StageData stageData = Singleton<GameDataManager>.Instance.StageTable.GetStageData(cGCPUBLICNOTICESTAGECLEARINGRESULTMARKCOMPLETEDNFY.stageGuid);
+		cGC_PUBLIC_NOTICE_STAGE_CLEARING_RESULT_MARK_COMPLETED_NFY res = JsonFx.Json.JsonReader.Deserialize<cGC_PUBLIC_NOTICE_STAGE_CLEARING_RESULT_MARK_COMPLETED_NFY>(packetData);
+		StageData stageData = Singleton<GameDataManager>.Instance.StageTable.GetStageData(res.stageGuid);
 		// The notice is dropped when no LineNotice UI exists or the stage guid is not in the local
 		// stage table; nothing is queued for later.
 		if (null != Singleton<UIManager>.Instance.GetUI("LineNotice"))
@@ -25,7 +25,7 @@ public class cGC_PUBLIC_NOTICE_STAGE_CLEARING_RESULT_MARK_COMPLETED_NFY_HANDLER 
 			{
 				Singleton<UIManager>.Instance.GetUI<UI_LineNotice>("LineNotice").AddPublicNotice(GameModeType.ScenarioLobby, EPublicNoticeType.StageClearResultMarkCompleted, new object[]
 				{
-					cGCPUBLICNOTICESTAGECLEARINGRESULTMARKCOMPLETEDNFY.playerName,
+					res.playerName,
 					stageData.name
 				});
 			}

@@ -23,10 +23,10 @@ public class cGC_SCENARIO_BEGIN_STAGE_RES_HANDLER : RecvPacketHandler
 
 	public override void RecvPacket(string packetData)
 	{
-		cGC_SCENARIO_BEGIN_STAGE_RES cGCSCENARIOBEGINSTAGERES = JsonFx.Json.JsonReader.Deserialize<cGC_SCENARIO_BEGIN_STAGE_RES>(packetData);
+		cGC_SCENARIO_BEGIN_STAGE_RES res = JsonFx.Json.JsonReader.Deserialize<cGC_SCENARIO_BEGIN_STAGE_RES>(packetData);
 		// A true result from CheckResultCode ends handling and drops the pending request, so a
 		// later LoadStageScene call does nothing.
-		if (PacketErrorMsg.CheckResultCode(cGCSCENARIOBEGINSTAGERES.resultCode))
+		if (PacketErrorMsg.CheckResultCode(res.resultCode))
 		{
 			Singleton<NetDataManager>.Instance.Scenario.scenarioBeginStageReq = null;
 		}
@@ -36,7 +36,7 @@ public class cGC_SCENARIO_BEGIN_STAGE_RES_HANDLER : RecvPacketHandler
 		}
 		else
 		{
-			Singleton<NetDataManager>.Instance.Scenario.scenarioBeginStageRes = cGCSCENARIOBEGINSTAGERES;
+			Singleton<NetDataManager>.Instance.Scenario.scenarioBeginStageRes = res;
 			Singleton<PlayDataManager>.Instance.NewThemeUnlocked = false;
 			StageData stageData = Singleton<GameDataManager>.Instance.StageTable.GetStageData(Singleton<NetDataManager>.Instance.Scenario.scenarioBeginStageReq.stageGuid);
 			if (stageData == null)
@@ -74,10 +74,10 @@ public class cGC_SCENARIO_BEGIN_STAGE_RES_HANDLER : RecvPacketHandler
 				Singleton<NetDataManager>.Instance.Scenario.scenarioFinishStageRes = null;
 				Singleton<PlayDataManager>.Instance.ScenarioBeginStageId = stageData.id;
 				Singleton<PlayDataManager>.Instance.IsMissionModeBattle = false;
-				Singleton<PlayDataManager>.Instance.ScenarioBeginItemGuidFromRandomBox = cGCSCENARIOBEGINSTAGERES.itemGuidFromRandomBox;
-				Singleton<PlayDataManager>.Instance.ScenarioBeginBuffGuidFromRandomBox = cGCSCENARIOBEGINSTAGERES.buffGuidFromRandomBox;
-				Singleton<StageManager>.Instance.minChallengeCountForBonusSoldier = cGCSCENARIOBEGINSTAGERES.minChallengeCountForBonusSoldier;
-				Singleton<ScrollManager>.Instance.ResetConstractPoint(cGCSCENARIOBEGINSTAGERES.scroll, (long)cGCSCENARIOBEGINSTAGERES.remainingTimeForNextScrollInSecs);
+				Singleton<PlayDataManager>.Instance.ScenarioBeginItemGuidFromRandomBox = res.itemGuidFromRandomBox;
+				Singleton<PlayDataManager>.Instance.ScenarioBeginBuffGuidFromRandomBox = res.buffGuidFromRandomBox;
+				Singleton<StageManager>.Instance.minChallengeCountForBonusSoldier = res.minChallengeCountForBonusSoldier;
+				Singleton<ScrollManager>.Instance.ResetConstractPoint(res.scroll, (long)res.remainingTimeForNextScrollInSecs);
 				cUnlockedStageInfo[] unlockedStageInfoArray = Singleton<PlayDataManager>.Instance.UserData.unlockedStageInfoArray;
 				if (unlockedStageInfoArray != null)
 				{
@@ -85,7 +85,7 @@ public class cGC_SCENARIO_BEGIN_STAGE_RES_HANDLER : RecvPacketHandler
 					{
 						if (unlockedStageInfoArray[j].stageGuid == stageData.id)
 						{
-							unlockedStageInfoArray[j].challengeCount = cGCSCENARIOBEGINSTAGERES.challengeCount;
+							unlockedStageInfoArray[j].challengeCount = res.challengeCount;
 							break;
 						}
 					}

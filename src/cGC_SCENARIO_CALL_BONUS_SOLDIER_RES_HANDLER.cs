@@ -16,17 +16,17 @@ public class cGC_SCENARIO_CALL_BONUS_SOLDIER_RES_HANDLER : RecvPacketHandler
 
 	public override void RecvPacket(string packetData)
 	{
-		cGC_SCENARIO_CALL_BONUS_SOLDIER_RES cGCSCENARIOCALLBONUSSOLDIERRES = JsonFx.Json.JsonReader.Deserialize<cGC_SCENARIO_CALL_BONUS_SOLDIER_RES>(packetData);
+		cGC_SCENARIO_CALL_BONUS_SOLDIER_RES res = JsonFx.Json.JsonReader.Deserialize<cGC_SCENARIO_CALL_BONUS_SOLDIER_RES>(packetData);
 		// The tutorial step is taken from the reply even when the result is an error.
-		Singleton<PlayDataManager>.Instance.UserData.tutorialCompleteStageOrderId = cGCSCENARIOCALLBONUSSOLDIERRES.itemTutorialStep;
-		if (!PacketErrorMsg.CheckResultCode(cGCSCENARIOCALLBONUSSOLDIERRES.resultCode))
+		Singleton<PlayDataManager>.Instance.UserData.tutorialCompleteStageOrderId = res.itemTutorialStep;
+		if (!PacketErrorMsg.CheckResultCode(res.resultCode))
 		{
 			Singleton<StageManager>.Instance.SetReinforcementType(ReinforcementType.ReadyReinforcementUI);
 			Singleton<StageManager>.Instance.PlayResume();
 			Singleton<CameraManager>.Instance.StopColorCorrection();
-			Singleton<StageManager>.Instance.AddSoldierCount(cGCSCENARIOCALLBONUSSOLDIERRES.gainedBonusSoldierCount);
+			Singleton<StageManager>.Instance.AddSoldierCount(res.gainedBonusSoldierCount);
 			// Ruby is set to the server's final amount rather than reduced locally.
-			Singleton<PlayDataManager>.Instance.UserData.ruby = cGCSCENARIOCALLBONUSSOLDIERRES.finalRuby;
+			Singleton<PlayDataManager>.Instance.UserData.ruby = res.finalRuby;
 			Singleton<SoundManager>.Instance.PlaySE(Singleton<SoundManager>.Instance.settingVariable.BonusSoldierSuccessSound, 1f);
 			if (Singleton<UIManager>.Instance.GetUI("SoldierLauncher") != null)
 			{

@@ -28,22 +28,22 @@ public class cGC_SCENARIO_FINISH_STAGE_RES_HANDLER : RecvPacketHandler
 
 	public override void RecvPacket(string packetData)
 	{
-		cGC_SCENARIO_FINISH_STAGE_RES cGCSCENARIOFINISHSTAGERES = JsonFx.Json.JsonReader.Deserialize<cGC_SCENARIO_FINISH_STAGE_RES>(packetData);
+		cGC_SCENARIO_FINISH_STAGE_RES res = JsonFx.Json.JsonReader.Deserialize<cGC_SCENARIO_FINISH_STAGE_RES>(packetData);
 		// Stored before the result check so PlayAgain can read it even after a failed result.
-		Singleton<NetDataManager>.Instance.Scenario.scenarioFinishStageRes = cGCSCENARIOFINISHSTAGERES;
-		if (PacketErrorMsg.CheckResultCode(cGCSCENARIOFINISHSTAGERES.resultCode))
+		Singleton<NetDataManager>.Instance.Scenario.scenarioFinishStageRes = res;
+		if (PacketErrorMsg.CheckResultCode(res.resultCode))
 		{
 			return;
 		}
-		Singleton<PlayDataManager>.Instance.UserData.tutorialCompleteStageOrderId = cGCSCENARIOFINISHSTAGERES.itemTutorialStep;
-		Singleton<NetDataManager>.Instance.CastleDefense.gainedUnitArray = cGCSCENARIOFINISHSTAGERES.gainedUnitList;
-		cGC_GACHA_PURCHASE_RES_HANDLER.AppendUnit(cGCSCENARIOFINISHSTAGERES.gainedUnitList);
+		Singleton<PlayDataManager>.Instance.UserData.tutorialCompleteStageOrderId = res.itemTutorialStep;
+		Singleton<NetDataManager>.Instance.CastleDefense.gainedUnitArray = res.gainedUnitList;
+		cGC_GACHA_PURCHASE_RES_HANDLER.AppendUnit(res.gainedUnitList);
 		// Scroll gain is taken before ResetConstractPoint overwrites the current scroll; for
 		// example, 7 before and 10 final give 3.
-		this._gainedScroll = cGCSCENARIOFINISHSTAGERES.finalScroll - Singleton<ScrollManager>.Instance.scroll;
-		Singleton<ScrollManager>.Instance.ResetConstractPoint(cGCSCENARIOFINISHSTAGERES.finalScroll, (long)cGCSCENARIOFINISHSTAGERES.remainingTimeForNextScrollInSecs);
+		this._gainedScroll = res.finalScroll - Singleton<ScrollManager>.Instance.scroll;
+		Singleton<ScrollManager>.Instance.ResetConstractPoint(res.finalScroll, (long)res.remainingTimeForNextScrollInSecs);
 		// A guid of 0 means no stage was unlocked by this run.
-		if (cGCSCENARIOFINISHSTAGERES.newlyUnlockedStageGuid != 0)
+		if (res.newlyUnlockedStageGuid != 0)
 		{
 			cUnlockedStageInfo cUnlockedStageInfo = new cUnlockedStageInfo();
 			cUnlockedStageInfo.bestClearingTypeEver = 0;
@@ -51,10 +51,10 @@ public class cGC_SCENARIO_FINISH_STAGE_RES_HANDLER : RecvPacketHandler
 			cUnlockedStageInfo.freeItemPoint = 0;
 			cUnlockedStageInfo.challengeCount = 0;
 			cUnlockedStageInfo.losingStreak = 0;
-			cUnlockedStageInfo.maxPower = cGCSCENARIOFINISHSTAGERES.newlyUnlockedStageMaxPower;
-			cUnlockedStageInfo.minPower = cGCSCENARIOFINISHSTAGERES.newlyUnlockedStageMinPower;
-			cUnlockedStageInfo.startPower = cGCSCENARIOFINISHSTAGERES.newlyUnlockedStageStartPower;
-			cUnlockedStageInfo.stageGuid = cGCSCENARIOFINISHSTAGERES.newlyUnlockedStageGuid;
+			cUnlockedStageInfo.maxPower = res.newlyUnlockedStageMaxPower;
+			cUnlockedStageInfo.minPower = res.newlyUnlockedStageMinPower;
+			cUnlockedStageInfo.startPower = res.newlyUnlockedStageStartPower;
+			cUnlockedStageInfo.stageGuid = res.newlyUnlockedStageGuid;
 			Singleton<PlayDataManager>.Instance.AddUnlockedStageInfo(cUnlockedStageInfo);
 		}
 		Singleton<PlayDataManager>.Instance.UpdateThemeUnlock();
@@ -63,31 +63,31 @@ public class cGC_SCENARIO_FINISH_STAGE_RES_HANDLER : RecvPacketHandler
 		cUnlockedStageInfo unlockedStageInfo = Singleton<PlayDataManager>.Instance.GetUnlockedStageInfo(Singleton<StageManager>.Instance.currentStageId);
 		if (unlockedStageInfo != null)
 		{
-			unlockedStageInfo.freeItemPoint = cGCSCENARIOFINISHSTAGERES.finalFreeItemPoint;
+			unlockedStageInfo.freeItemPoint = res.finalFreeItemPoint;
 		}
 		// The run's score is added whether the stage was cleared or failed.
-		Singleton<PlayDataManager>.Instance.UserData.scenarioTotalScore += cGCSCENARIOFINISHSTAGERES.score;
+		Singleton<PlayDataManager>.Instance.UserData.scenarioTotalScore += res.score;
 		// A clearing type of 0 means the stage was failed.
-		if (cGCSCENARIOFINISHSTAGERES.clearingType != 0)
+		if (res.clearingType != 0)
 		{
-			this._clearingType = cGCSCENARIOFINISHSTAGERES.clearingType;
-			this._score = cGCSCENARIOFINISHSTAGERES.score;
-			Singleton<PlayDataManager>.Instance.UserData.SetScenarioInventory(cGCSCENARIOFINISHSTAGERES.finalScenarioInventoryInfo);
+			this._clearingType = res.clearingType;
+			this._score = res.score;
+			Singleton<PlayDataManager>.Instance.UserData.SetScenarioInventory(res.finalScenarioInventoryInfo);
 			cUnlockedStageInfo unlockedStageInfo2 = Singleton<PlayDataManager>.Instance.GetUnlockedStageInfo(Singleton<StageManager>.Instance.currentStageId);
 			if (unlockedStageInfo2 != null)
 			{
-				unlockedStageInfo2.losingStreak = cGCSCENARIOFINISHSTAGERES.losingStreak;
+				unlockedStageInfo2.losingStreak = res.losingStreak;
 			}
 			if (unlockedStageInfo != null)
 			{
-				unlockedStageInfo.challengeCount = cGCSCENARIOFINISHSTAGERES.challengeCount;
-				unlockedStageInfo.losingStreak = cGCSCENARIOFINISHSTAGERES.losingStreak;
-				unlockedStageInfo.minPower = cGCSCENARIOFINISHSTAGERES.newMinPower;
-				unlockedStageInfo.maxPower = cGCSCENARIOFINISHSTAGERES.newMaxPower;
-				unlockedStageInfo.startPower = cGCSCENARIOFINISHSTAGERES.newStartPower;
+				unlockedStageInfo.challengeCount = res.challengeCount;
+				unlockedStageInfo.losingStreak = res.losingStreak;
+				unlockedStageInfo.minPower = res.newMinPower;
+				unlockedStageInfo.maxPower = res.newMaxPower;
+				unlockedStageInfo.startPower = res.newStartPower;
 				// The stored best keeps the higher value; a run of 900 against a best of 1000
 				// leaves 1000.
-				unlockedStageInfo.highestScore = Mathf.Max(unlockedStageInfo.highestScore, cGCSCENARIOFINISHSTAGERES.score);
+				unlockedStageInfo.highestScore = Mathf.Max(unlockedStageInfo.highestScore, res.score);
 			}
 			Singleton<NetDataManager>.Instance.CastleDefense.UpdateItemTotalCount();
 			if (Singleton<StageManager>.Instance.currentStageData != null)
@@ -109,7 +109,7 @@ public class cGC_SCENARIO_FINISH_STAGE_RES_HANDLER : RecvPacketHandler
 				// Only a better clearing type than the stored best is recorded, and only the first
 				// such improvement per stage in one lobby session.
 				int num = (unlockedStageInfo != null) ? unlockedStageInfo.bestClearingTypeEver : 0;
-				int num2 = Mathf.Max(num, cGCSCENARIOFINISHSTAGERES.clearingType);
+				int num2 = Mathf.Max(num, res.clearingType);
 				if (num2 > num)
 				{
 					MultipleClearStageData multipleClearStageData = null;
@@ -156,15 +156,15 @@ public class cGC_SCENARIO_FINISH_STAGE_RES_HANDLER : RecvPacketHandler
 		else
 		{
 			Singleton<SoundManager>.Instance.PlayBGMImmediatelly("StageFail", false);
-			Singleton<PlayDataManager>.Instance.UserData.SetScenarioInventory(cGCSCENARIOFINISHSTAGERES.finalScenarioInventoryInfo);
+			Singleton<PlayDataManager>.Instance.UserData.SetScenarioInventory(res.finalScenarioInventoryInfo);
 			cUnlockedStageInfo unlockedStageInfo3 = Singleton<PlayDataManager>.Instance.GetUnlockedStageInfo(Singleton<StageManager>.Instance.currentStageId);
 			if (unlockedStageInfo3 != null)
 			{
-				unlockedStageInfo3.losingStreak = cGCSCENARIOFINISHSTAGERES.losingStreak;
+				unlockedStageInfo3.losingStreak = res.losingStreak;
 			}
 			UI_Defeat uI_Defeat = Singleton<UIManager>.Instance.CreateUI<UI_Defeat>("Defeat", true, true, null, true);
 			uI_Defeat.PlayNextListener += new Action(this.PlayNext);
-			uI_Defeat.Show(cGCSCENARIOFINISHSTAGERES.losingStreak, this._gainedScroll);
+			uI_Defeat.Show(res.losingStreak, this._gainedScroll);
 		}
 		// Runs on both clear and fail; the daily task check itself requires a newly cleared stage.
 		this.OpenDailyTaskContent(Singleton<StageManager>.Instance.currentStageId);
@@ -190,11 +190,11 @@ public class cGC_SCENARIO_FINISH_STAGE_RES_HANDLER : RecvPacketHandler
 		array = null;
 		// A new rank of 0 means the friend ranking did not change, so the friend list is not
 		// updated.
-		if (cGCSCENARIOFINISHSTAGERES.newRank == 0)
+		if (res.newRank == 0)
 		{
 			return;
 		}
-		Singleton<NetDataManager>.Instance.UpdateFacebookFriendList(cGCSCENARIOFINISHSTAGERES.finalSortedFacebookFriendInfoList);
+		Singleton<NetDataManager>.Instance.UpdateFacebookFriendList(res.finalSortedFacebookFriendInfoList);
 	}
 
 	private void FinishStage(float delay)

@@ -16,11 +16,11 @@ public class cGC_SCENARIO_PURCHASE_ITEM_IN_GAME_RES_HANDLER : RecvPacketHandler
 
 	public override void RecvPacket(string packetData)
 	{
-		cGC_SCENARIO_PURCHASE_ITEM_IN_GAME_RES cGCSCENARIOPURCHASEITEMINGAMERES = JsonFx.Json.JsonReader.Deserialize<cGC_SCENARIO_PURCHASE_ITEM_IN_GAME_RES>(packetData);
+		cGC_SCENARIO_PURCHASE_ITEM_IN_GAME_RES res = JsonFx.Json.JsonReader.Deserialize<cGC_SCENARIO_PURCHASE_ITEM_IN_GAME_RES>(packetData);
 		// The tutorial step is stored before the result code is checked, so it changes on errors
 		// too.
-		Singleton<PlayDataManager>.Instance.UserData.tutorialCompleteStageOrderId = cGCSCENARIOPURCHASEITEMINGAMERES.itemTutorialStep;
-		if (!PacketErrorMsg.CheckResultCode(cGCSCENARIOPURCHASEITEMINGAMERES.resultCode))
+		Singleton<PlayDataManager>.Instance.UserData.tutorialCompleteStageOrderId = res.itemTutorialStep;
+		if (!PacketErrorMsg.CheckResultCode(res.resultCode))
 		{
 		}
 	}

@@ -14,8 +14,8 @@ public class cGC_SCENARIO_USE_ITEM_RES_HANDLER : RecvPacketHandler
 
 	public override void RecvPacket(string packetData)
 	{
-		cGC_SCENARIO_USE_ITEM_RES cGCSCENARIOUSEITEMRES = JsonFx.Json.JsonReader.Deserialize<cGC_SCENARIO_USE_ITEM_RES>(packetData);
+		cGC_SCENARIO_USE_ITEM_RES res = JsonFx.Json.JsonReader.Deserialize<cGC_SCENARIO_USE_ITEM_RES>(packetData);
 		// Only the tutorial step is taken from this reply.
-		Singleton<PlayDataManager>.Instance.UserData.tutorialCompleteStageOrderId = cGCSCENARIOUSEITEMRES.itemTutorialStep;
+		Singleton<PlayDataManager>.Instance.UserData.tutorialCompleteStageOrderId = res.itemTutorialStep;
 	}
 }
