@@ -108,9 +108,9 @@ public class cGC_SCENARIO_FINISH_STAGE_RES_HANDLER : RecvPacketHandler
 			{
 				// Only a better clearing type than the stored best is recorded, and only the first
 				// such improvement per stage in one lobby session.
-				int num = (unlockedStageInfo != null) ? unlockedStageInfo.bestClearingTypeEver : 0;
-				int num2 = Mathf.Max(num, res.clearingType);
-				if (num2 > num)
+				int prevBestClearingType = (unlockedStageInfo != null) ? unlockedStageInfo.bestClearingTypeEver : 0;
+				int newBestClearingType = Mathf.Max(prevBestClearingType, res.clearingType);
+				if (newBestClearingType > prevBestClearingType)
 				{
 					MultipleClearStageData multipleClearStageData = null;
 					for (int i = 0; i < Singleton<PlayDataManager>.Instance.ScenarioPlayStageDataList.Count; i++)
@@ -125,8 +125,8 @@ public class cGC_SCENARIO_FINISH_STAGE_RES_HANDLER : RecvPacketHandler
 					{
 						multipleClearStageData = new MultipleClearStageData();
 						multipleClearStageData.stageId = Singleton<StageManager>.Instance.currentStageId;
-						multipleClearStageData.clearRecord = num;
-						multipleClearStageData.clearRecordNew = num2;
+						multipleClearStageData.clearRecord = prevBestClearingType;
+						multipleClearStageData.clearRecordNew = newBestClearingType;
 						Singleton<PlayDataManager>.Instance.ScenarioPlayStageDataList.Add(multipleClearStageData);
 					}
 				}
