@@ -199,8 +199,7 @@ public class cGC_SCENARIO_FINISH_STAGE_RES_HANDLER : RecvPacketHandler
 
 	private void FinishStage(float delay)
 	{
-		bool flag = Singleton<StageManager>.Instance.currentStageData != null;
-		if (!flag)
+		if (Singleton<StageManager>.Instance.currentStageData == null)
 		{
 			this.ShowVictory(delay);
 		}
