@@ -483,11 +483,9 @@ public class NetManager : Singleton<NetManager>
     public IEnumerator ConnectChecker()
     {
         float connectCheckingTime = 0f;
-        float heartbeatCheckingTime = 0f;
 
         float checkerTimeout = 3f;
         float connectingTimeout = 10f;
-        float heartbeatTimeout = 30f;
 
         float forceDisconnectTimeout = 1200f;
 
@@ -721,12 +719,10 @@ public class NetManager : Singleton<NetManager>
             recvBuffer = packetData.buffer;
         }
 
-        bool bPacketProcessed = false;
         int curOffset = 0;
         while (curOffset != recvLen)
         {
             var processedLength = PacketProcess(recvBuffer, recvLen, curOffset);
-            bPacketProcessed = true;
             if (processedLength == 0)
             {
                 int remainedLength = recvLen - curOffset;
