@@ -389,7 +389,6 @@ public class UI_ScenarioLobby : UIBase
     private IEnumerator UpdateStarGaugeUp()
     {
         float time = 0;
-        float timeRatio = 0;
 
         float targetFillAmount = (float)_currentStar / (float)_maxStar;
         float addFillAmount = targetFillAmount - _starGaugeFillAmount;
