@@ -194,7 +194,6 @@ public class UI_ScenFriendProgressRanking : UIBase
 				CreateThemeNumFont(themeUnlockDataArray[i].themeID, newMapBookCloseObject.transform);
 			}
 
-			bool preClearStageSlot = false;
 			ThemeData themeData = themeDataHandler.GetThemeData(themeUnlockDataArray[i].themeID);			
             if (themeData != null)
 			{
@@ -233,7 +232,6 @@ public class UI_ScenFriendProgressRanking : UIBase
 						newStageClearObject.SetActive(true);
 
 						clearStageSlot = true;
-						preClearStageSlot = true;
 					}
 
 					if (!clearStageSlot)
@@ -255,8 +253,6 @@ public class UI_ScenFriendProgressRanking : UIBase
 						// spacing.
 						newPos.x += MakeUIInterval(sprStageClearSlot);
 						newStageCloseObject.SetActive(true);
-
-						preClearStageSlot = false;
 					}
 
 
