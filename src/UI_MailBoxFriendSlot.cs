@@ -110,8 +110,8 @@ public class UI_MailBoxFriendSlot : UI_Slot
 		if (_mailInfo != null)
 		{
 			RemainTime remainTime = new RemainTime(Singleton<NetDataManager>.Instance.GetBenzeneRemainTimeSec(_mailInfo.expire_date));
-			string remainStr = string.Format(Singleton<GameDataManager>.Instance.textDataHandler.GetText(31066), remainTime.days, remainTime.hours, remainTime.mins);
-			labelRemainTime.text = string.Format(Singleton<GameDataManager>.Instance.textDataHandler.GetText(2357), remainStr);
+			string remainStr = string.Format(Singleton<GameDataManager>.Instance.textDataHandler.GetText(UI_MailBox.DayTimeTextId), remainTime.days, remainTime.hours, remainTime.mins);
+			labelRemainTime.text = string.Format(Singleton<GameDataManager>.Instance.textDataHandler.GetText(UI_MailBox.RemainTimeTextId), remainStr);
 			
 		}
 		
