@@ -255,7 +255,7 @@ public class UI_Shop : UI_SubShopBase
         // Days shown only when at least one full day remains; for example 1 day 3 h 5 min uses
         // text 2352, while 23 h 59 min uses text 15127 with hours and minutes only.
         if( remainTime.Days > 0 )
-            return Singleton<GameDataManager>.Instance.textDataHandler.GetText( 2352, remainTime.Days, remainTime.Hours, remainTime.Minutes );
+            return Singleton<GameDataManager>.Instance.textDataHandler.GetText( PlayDataManager.DayHourMinTextId, remainTime.Days, remainTime.Hours, remainTime.Minutes );
         else
             return Singleton<GameDataManager>.Instance.textDataHandler.GetText( 15127, remainTime.Hours, remainTime.Minutes );
     }
