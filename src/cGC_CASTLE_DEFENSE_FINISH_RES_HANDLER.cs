@@ -106,7 +106,7 @@ public class cGC_CASTLE_DEFENSE_FINISH_RES_HANDLER : RecvPacketHandler
 		if ( Singleton<StageManager>.Instance.IsWaveGateDead() ||
 			( 0 >= Singleton<StageManager>.Instance.GetRemnantHeroCount() &&
 			  0 >= Singleton<StageManager>.Instance.GetSoldierCount() ) )
-			Benzene.Instance.AdjustEvent("dqmgf5");
+			Benzene.Instance.AdjustEvent(BzAdjustEventToken.castleDefenceClear);
 		
 		// With no league yet, the full castle-defense data is requested again to refresh the
 		// lobby.
