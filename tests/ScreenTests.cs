@@ -21,7 +21,7 @@ public class ScreenTests
 
     // D3: a platform mail with 100 rubies is listed; claiming it sends CG_MAIL_READ_REQ and the balance shows 1,100.
     [Fact]
-    public void D3_MailboxClaim()
+    public void MailboxClaim()
     {
         using var host = Lobby("Mailer", out var state);
         lock (state) { state.Player.ruby = 1000; state.AddMail(1, 2, 100, "GM", "welcome"); }
@@ -34,7 +34,7 @@ public class ScreenTests
 
     // D3: more mails than the gateway's page of 30 are all listed, each next page asked for after the last mail listed.
     [Fact]
-    public void D3_MailboxListsEveryPage()
+    public void MailboxListsEveryPage()
     {
         using var host = Lobby("Pages", out var state);
         lock (state) for (int i = 0; i < 35; i++) state.AddMail(1, 2, 1, "GM", "paged");
@@ -48,7 +48,7 @@ public class ScreenTests
     // D8: sound, graphics and push chosen in Options are there after a restart; an empty coupon
     // gets its message and a good one goes through the platform; terms open their page; credits ask.
     [Fact]
-    public void D8_OptionsKeptAcrossRestartAndCoupon()
+    public void OptionsKeptAcrossRestartAndCoupon()
     {
         using var host = Lobby("Options", out var state);
         Ok(host.RunUntil(() => UIStandIn.Tap("OnSetting")));
@@ -88,7 +88,7 @@ public class ScreenTests
     // D11: My info lists the portraits; picking one and confirming sends CG_CHANGE_USER_PORTRAIT_REQ
     // and the menu shows the new portrait.
     [Fact]
-    public void D11_ProfilePortraitChange()
+    public void ProfilePortraitChange()
     {
         using var host = Lobby("Portrait", out var state);
         Ok(host.RunUntil(() => UIStandIn.Tap("OnMyInformation")));
@@ -105,7 +105,7 @@ public class ScreenTests
     // D9: Options > device link: this device gets a code with its time left; entered as the new
     // device it is checked (CG_DEVICELINK_CHECKCODE_REQ), shows the player and ends (CG_DEVICELINK_END_REQ).
     [Fact]
-    public void D9_DeviceLinkCode()
+    public void DeviceLinkCode()
     {
         using var host = Lobby("Linker", out var state);
         Ok(host.RunUntil(() => UIStandIn.Tap("OnSetting")));
@@ -130,7 +130,7 @@ public class ScreenTests
     // D9 across devices: a code made on the first device is checked on a new one (`device new`, its own IDP account), which
     // signed up (Player3 is a taken name): it shows the first account, and after the link's restart the new device plays it.
     [Fact]
-    public void D9_DeviceLinkMovesNewDeviceToCodesAccount()
+    public void DeviceLinkMovesNewDeviceToCodesAccount()
     {
         using var host = Lobby("Alpha", out var state);
         Ok(host.RunUntil(() => UIStandIn.Tap("OnSetting")));
@@ -159,7 +159,7 @@ public class ScreenTests
     // device's account uses the coupon the first used, lists its own mail only, and has not received the first's mission,
     // whose claim is refused until it clears stage 1.
     [Fact]
-    public void D9_NewDeviceEndsFirstAppAndHasItsOwnMailCouponsAndEvents()
+    public void NewDeviceEndsFirstAppAndHasItsOwnMailCouponsAndEvents()
     {
         using var host = Lobby("First", out var state);
         lock (state) { state.AddMail(1, 2, 100, "GM", "first's"); state.Player.usedCoupons.Add("STANDIN"); state.Player.receivedEvents.Add(11); }
@@ -188,7 +188,7 @@ public class ScreenTests
     // B5: Options > language > English: confirmed, it is saved, the title comes back and the lobby
     // menu is in English.
     [Fact]
-    public void B5_LanguageChange()
+    public void LanguageChange()
     {
         using var host = Lobby("Speaker", out var state);
         Ok(host.RunUntil(() => UIStandIn.Tap("OnSetting")));
@@ -213,7 +213,7 @@ public class ScreenTests
     // friends' scores ends in the rank-up window, whose share to them pays its ruby reward once; a second account has its own waits
     // and links from the scroll shop's request, whose window then opens without a second tap; its Facebook logout there opens none.
     [Fact]
-    public void D4_FriendsGiftInviteScrollRequestNewsRankUp()
+    public void FriendsGiftInviteScrollRequestNewsRankUp()
     {
         var given = new StandInServers.ServerState();
         given.Player.stages[0].bestClearingTypeEver = 3;   // past the first-stage tutorial
@@ -315,7 +315,7 @@ public class ScreenTests
     // places their portraits, the scenario ranking lists scores and a stage's entry shows its friend ranking; once that
     // stage is cleared, the map shows its number.
     [Fact]
-    public void D5_Rankings()
+    public void Rankings()
     {
         var first = Lobby("Ranker", out var state);
         ConnectFacebook(first);
@@ -359,7 +359,7 @@ public class ScreenTests
     // and opens the board, where a mission reward is claimed through the platform; the two
     // public-notice pushes run in the scenario lobby's line-notice ticker.
     [Fact]
-    public void D7_EventsAttendanceNoticesAndLineNotice()
+    public void EventsAttendanceNoticesAndLineNotice()
     {
         var given = new StandInServers.ServerState();
         given.Player.stages[0].bestClearingTypeEver = 3;
@@ -405,7 +405,7 @@ public class ScreenTests
     // which is offered for switching; confirming with the typed word links it (CG_VALRARIX_MAPPING_REQ)
     // and the game restarts at the title, playing that account.
     [Fact]
-    public void D10_IdpLogoutLoginSwitchAndLink()
+    public void IdpLogoutLoginSwitchAndLink()
     {
         using var host = Lobby("Linked", out var state);
         var text = Singleton<GameDataManager>.Instance.textDataHandler;

@@ -53,7 +53,7 @@ public class ToolsAuthoringTests
     // their saved data; "Make UnitPrefabData" writes the prefabs' data, which the game reads back; the
     // action viewer lists the unit prefabs and plays an action of two of them.
     [Fact]
-    public void F1_UnitPrefabAuthoring()
+    public void UnitPrefabAuthoring()
     {
         string root = TempRoot("f1");
         LinkGameResources(root);
@@ -106,7 +106,7 @@ public class ToolsAuthoringTests
 
     // F2: the file and asset utilities on inputs made here, and the scene-side helpers in their scene.
     [Fact]
-    public void F2_FileAndAssetUtilities()
+    public void FileAndAssetUtilities()
     {
         string root = TempRoot("f2");
 

@@ -47,7 +47,7 @@ public class ToolsDebugTests
     // collects "[..." log lines, `key BackQuote` shows it, and the API test window's buttons call the
     // platform plug-in and the gateway (a field typed by its order sets the mail types) and list the answers.
     [Fact]
-    public void E1_BenzeneDebugConsole()
+    public void BenzeneDebugConsoleShowsLogsAndApiTest()
     {
         using var host = Start(dev: true);
         Assert.True(host.RunUntil(() => UnityEngine.Object.FindObjectOfType<BenzeneDebugConsole>() != null));
@@ -74,7 +74,7 @@ public class ToolsDebugTests
     // shelf left; its Setting button opens the shelf settings); in a stage the develop panel's
     // TestClearGame clears it and the result screen opens.
     [Fact]
-    public void E2_DeveloperShortcuts()
+    public void DeveloperShortcuts()
     {
         using var host = Start(dev: true, account: "Dev1");
         Assert.NotNull(UnityEngine.Object.FindObjectOfType<UI_GlobalMenu>().GetComponent<UI_GlobalMenu_Dev>());
@@ -117,7 +117,7 @@ public class ToolsDebugTests
 
     // A player is no admin: the same taps and key change nothing.
     [Fact]
-    public void E2_PlayerHasNoDeveloperTools()
+    public void PlayerHasNoDeveloperTools()
     {
         using var host = Start(dev: false, account: "Player1");
         Assert.Null(UnityEngine.Object.FindObjectOfType<UI_GlobalMenu>().GetComponent<UI_GlobalMenu_Dev>());
@@ -135,7 +135,7 @@ public class ToolsDebugTests
     // included, is logged; the friend list's requester is accepted; the cheat's typed ruby, stage and unit (of its type) and a
     // tapped toggle reach the server.
     [Fact]
-    public void E3_NetworkTestConsole()
+    public void NetworkTestConsole()
     {
         using var host = Start(dev: true, account: "Dev3");
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnTouch")));
