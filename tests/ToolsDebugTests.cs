@@ -52,8 +52,8 @@ public class ToolsDebugTests
         using var host = Start(dev: true);
         Assert.True(host.RunUntil(() => UnityEngine.Object.FindObjectOfType<BenzeneDebugConsole>() != null));
         var console = UnityEngine.Object.FindObjectOfType<BenzeneDebugConsole>();
-        Debug.Log("[E1] a line for the log window");
-        Assert.Contains("[E1] a line for the log window", Messages(typeof(BenzeneDebugConsole), console, "logs"));
+        Debug.Log("[Test] a line for the log window");
+        Assert.Contains("[Test] a line for the log window", Messages(typeof(BenzeneDebugConsole), console, "logs"));
 
         Do(host, "key BackQuote", "tap SetWhite");
         Assert.True(host.RunUntil(() => host.Gateway.Received.Any(r => r.path == "/bento/api/setwhite.php" && r.data.Contains("uid=standin-device-0001"))));
