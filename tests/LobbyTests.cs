@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// C1, D1, D2, D6, D12: the lobby hub, shop, gacha, quests and regenerating currencies, each from the
+// The lobby hub, shop, gacha, quests and regenerating currencies, each from the
 // start (sign-up or login) by taps, against the stand-in servers.
 public class LobbyTests
 {
@@ -313,7 +313,7 @@ public class LobbyTests
         finally { host.Dispose(); }
     }
 
-    // D12: in the scenario lobby the global menu's scroll timer shows below 5 scrolls and hides with them when the fifth comes.
+    // In the scenario lobby the global menu's scroll timer shows below 5 scrolls and hides with them when the fifth comes.
     [Fact]
     public void MenuHidesTheScrollTimerAtFullScrolls()
     {
@@ -333,7 +333,7 @@ public class LobbyTests
         finally { host.Dispose(); }
     }
 
-    // C1: castle defense's closed message sits in its locked look; once the clears (ModeTests' main lobby, stages 1-5)
+    // Castle defense's closed message sits in its locked look; once the clears (ModeTests' main lobby, stages 1-5)
     // open the mode and the lobby's content-open effect has played, the button is active and the message is gone.
     [Fact]
     public void CastleDefenseOpensWithoutItsClosedMessage()

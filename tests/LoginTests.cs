@@ -1,9 +1,9 @@
 using UnityEngine;
 using Xunit;
 
-// B1: title, sign-up of a new player and the first data load end in the lobby; a second start on the same
+// Title, sign-up of a new player and the first data load end in the lobby; a second start on the same
 // save folder logs the same player in without sign-up, with its ruby and stages.
-// E2: the first start is a developer's (its account an admin); the second, a player's, is not.
+// The first start is a developer's (its account an admin); the second, a player's, is not.
 public class LoginTests
 {
     public static string RunHostProcess(string saveDir, params string[] lines)

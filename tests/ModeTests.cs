@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// C4-C7: the castle-defense, boss and score-challenge sub-lobbies, opened from the lobby by taps, and
+// The castle-defense, boss and score-challenge sub-lobbies, opened from the lobby by taps, and
 // the rules of their stages through the game's own classes.
 public class ModeTests
 {
@@ -81,7 +81,7 @@ public class ModeTests
     static string Message(int id) => Singleton<GameDataManager>.Instance.messageDataHandler.GetMessage(id);
     static string ShownMessage() { var m = Object.FindObjectsOfType<UI_MessageBox>().FirstOrDefault(x => x.gameObject.activeInHierarchy); return m == null ? null : m.uiMessageLabel.text; }
 
-    // C4: the barracks equip the knight (dragged onto the first hero slot; the deck cost within its maximum is not red) and the first back key closes them; the knight's info shows no level-up
+    // The barracks equip the knight (dragged onto the first hero slot; the deck cost within its maximum is not red) and the first back key closes them; the knight's info shows no level-up
     // buttons short of its level's exp until mailed cards of the held knight add that exp (DefUnitLevelData); the level-up then checks stones
     // (too few: message 124), then rubies, asks, and sends LEVEL_MAX_UP, which spends the exp; the growth view's own buttons level it up
     // again (stones: too few, then mailed ones); each level-up adds the exp it spent to the legion, whose level-up popup shows and
@@ -234,7 +234,7 @@ public class ModeTests
         Assert.True(host.RunUntil(() => !cdInfo.needCal && (cdInfo.score, cdInfo.wave, cdInfo.rank) == (0L, 0, 0L)));
     }
 
-    // C5: the lobby's taps on a hero slot and a weekly reward show their tooltips, and a short drag on the lobby hides the tooltip and
+    // The lobby's taps on a hero slot and a weekly reward show their tooltips, and a short drag on the lobby hides the tooltip and
     // the panels (a second shows the panels); begin spends a sword (CG_CASTLE_DEFENSE_BEGIN_REQ) and loads the castle-defense stage; giving up
     // (pause exit, yes) ends it through StageManager's fail, which sends CG_CASTLE_DEFENSE_FINISH_REQ and
     // opens the result, which places the player in the league (its weekly reward's tooltip closes by the background); back in the lobby without swords, enter offers to buy them (message 100);
@@ -328,7 +328,7 @@ public class ModeTests
         Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_CastleDefenseRankUp>()?.labelRank.text == Singleton<GameDataManager>.Instance.textDataHandler.GetText(10044, member.rank)));
     }
 
-    // C4/C5: the archer tab's three slots take the three held archers, closing sends them, and the next visit shows them there; with a second gate
+    // The archer tab's three slots take the three held archers, closing sends them, and the next visit shows them there; with a second gate
     // held, enter warns that the default gate is equipped (message 132), whose move opens the gate tab, where the second gate is switched in and sent
     // in slot 20; after a record (best wave 1) the stage's score meter opens on its best-wave gauge.
     [Fact]
@@ -366,7 +366,7 @@ public class ModeTests
         Assert.True(host.RunUntil(() => Object.FindObjectOfType<UI_WaveScoremeter>()?.rendererGaugeEffect.gameObject.activeSelf == true));
     }
 
-    // C6: the boss lobby asks for CG_USER_GAME_DATA_BOSS_REQ and shows the tickets; the deck (UI_BossHeroes)
+    // The boss lobby asks for CG_USER_GAME_DATA_BOSS_REQ and shows the tickets; the deck (UI_BossHeroes)
     // takes the knight and sends CG_BOSS_UPDATE_DECK_REQ on close; the ranking asks CG_BOSS_GET_RANKING_LIST_REQ;
     // attack spends a ticket and loads the boss stage, whose clear sends CG_BOSS_FINISH_ATTACK_REQ and opens
     // UI_BossResult with the reward of the tier the clear time reaches, whose retry attacks again; the device's home button and back open the
@@ -484,7 +484,7 @@ public class ModeTests
     static byte[] RivalRequest(ePacketOpcode op, string json, string key) => StandInServers.Codec.Frame((int)op, System.Text.Encoding.UTF8.GetBytes("rival"),
         StandInServers.Codec.Aes(key, System.Text.Encoding.UTF8.GetBytes(json), true));
 
-    // C6: the scenario boss (its condition stage 12 cleared) loads its own stage, Stage_Boss_002, whose timer runs.
+    // The scenario boss (its condition stage 12 cleared) loads its own stage, Stage_Boss_002, whose timer runs.
     [Fact]
     public void ScenarioBossStageRunsItsTimer()
     {
@@ -500,7 +500,7 @@ public class ModeTests
         Assert.True(host.RunUntil(() => timer.text != before));
     }
 
-    // C7: the score-challenge lobby asks CG_USER_GAME_DATA_GAMBLE_REQ and shows the best score, the reward grade (top percent) and
+    // The score-challenge lobby asks CG_USER_GAME_DATA_GAMBLE_REQ and shows the best score, the reward grade (top percent) and
     // the round's pot; start sends CG_GAMBLE_BEGIN_REQ and loads the stage; exit (yes) sends CG_GAMBLE_FINISH_REQ and opens the
     // result; back in the lobby it asks for the data again. A second device's account sees the first one's fee in the pot, scores
     // less and sees both fees and its rank, 2 of 2 (top 100 %); the round ends by the clock and the client's timer asks. It then plays
@@ -575,7 +575,7 @@ public class ModeTests
 
 }
 
-// C7 rules through the game's own classes, in a started program (engine and data tables loaded).
+// Score-challenge rules through the game's own classes, in a started program (engine and data tables loaded).
 public class ModeRuleTests
 {
     static GameHost Started()
@@ -585,7 +585,7 @@ public class ModeRuleTests
         return host;
     }
 
-    // C7: the round's timers (close = calculation deadline minus GameConstant's calculation window) and
+    // The round's timers (close = calculation deadline minus GameConstant's calculation window) and
     // the reward grade by percentile, also through the server's reward groups.
     [Fact]
     public void GambleManagerTimersAndRewardGradeByPercentile()

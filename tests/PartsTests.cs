@@ -54,7 +54,7 @@ public class ViewTests
     }
 }
 
-// G1/issue 8: the start loads every shipped table through GameDataManager's own handlers with no
+// The start loads every shipped table through GameDataManager's own handlers with no
 // load error; one value read from each format (tab-separated, JSON, XML).
 public class ShippedDataTests
 {

@@ -3,10 +3,10 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// B1-B4 from the start: terms, patch header, game-server notices and reconnect, platform SDK calls.
+// From the start: terms, patch header, game-server notices and reconnect, platform SDK calls.
 public class PlatformTests
 {
-    // B1: on a device in Korea (the plug-in's country code) the first start shows the terms view with both
+    // On a device in Korea (the plug-in's country code) the first start shows the terms view with both
     // pages fetched from the gateway; ticking both boxes and agreeing goes on to login and sign-up, and the
     // saved agreement makes the second start skip the view.
     [Fact]
@@ -46,7 +46,7 @@ public class PlatformTests
         }
     }
 
-    // B2: from the start the patch header comes from the gateway's config "patch" address and IsPatchComplete
+    // From the start the patch header comes from the gateway's config "patch" address and IsPatchComplete
     // turns true with its resource version; while the header fails the code's retry box shows and login waits.
     [Fact]
     public void PatchHeaderFetchedAndRetriedOnFailure()
@@ -72,7 +72,7 @@ public class PlatformTests
     static bool Shows(string message) => Object.FindObjectsOfType<UI_MessageBox>().Any(b => b.gameObject.activeInHierarchy && b.uiMessageLabel.text == message);
     static string Message(int id) => Singleton<GameDataManager>.Instance.messageDataHandler.GetMessage(id);
 
-    // B3: with the game server down a request waits under PacketWaiting and the reconnect box asks to retry;
+    // With the game server down a request waits under PacketWaiting and the reconnect box asks to retry;
     // with the server back, retrying reconnects and the request is answered (sign-up reaches the lobby).
     // A result-code error from the server shows PacketErrorMsg's message; the server's restart notice shows
     // the code's message and its button goes back to the title.
@@ -109,7 +109,7 @@ public class PlatformTests
         Assert.True(host.RunUntil(() => Application.loadedLevelName == "Title" && Object.FindObjectOfType<UI_Title>() != null));
     }
 
-    // B4: the platform SDK from the start, for a player past the first stage: config (zone in the version),
+    // The platform SDK from the start, for a player past the first stage: config (zone in the version),
     // device login, the mail count (a count makes the client fetch the list), client logs kept by the gateway,
     // login/attendance events and notices (the platform's own, their popup), push events (local notifications) and Options' push switch.
     [Fact]

@@ -10,13 +10,13 @@ public class RulesStep : AI_Base { public static List<string> Log = new List<str
     public override void PlayAI() { base.PlayAI(); n = 0; Log.Add("play " + name); }
     public override void UpdateAI(float dt) { if (++n >= updates) SetCompleteAI(); } }
 
-// G3 buffs, G4 castle-defense waves, G5 triggers, G6 AI, G7 units and pooling.
+// Buffs, castle-defense waves, triggers, AI, units and pooling.
 public class RulesBattleTests : RulesTest
 {
     static BuffData Buff(BuffType t, BuffMixType mix, int group, int v, BuffContainerType c = BuffContainerType.Item, BuffTargetType target = BuffTargetType.None, float time = -1)
         => new BuffData { buffType = t, mix = mix, mixGroup = group, buffVal1 = v, buffConationerType = c, target = target, time = time };
 
-    // G3: stacking groups sum every buff, other mix types fold into the group's first buff;
+    // Stacking groups sum every buff, other mix types fold into the group's first buff;
     // containers and linked (stage) lists add into the unit's totals; a wrong target is refused.
     [Fact]
     public void BuffListMergesGroupsContainersAndLinkedLists()
@@ -51,7 +51,7 @@ public class RulesBattleTests : RulesTest
         Assert.Equal((3, 2500), (r[(int)BuffType.HP_RATE].applyCount, r[(int)BuffType.HP_RATE].buffVal[0]));
     }
 
-    // G3: a timed buff ends after its time (AddTime stacking extends it), an endless one stays.
+    // A timed buff ends after its time (AddTime stacking extends it), an endless one stays.
     [Fact]
     public void TimedBuffsExpireAndAddTimeExtends()
     {
@@ -68,7 +68,7 @@ public class RulesBattleTests : RulesTest
         Assert.Equal((0, 1), (r[(int)BuffType.POWER_RATE].applyCount, r[(int)BuffType.DEFENCE].applyCount));
     }
 
-    // G3: castle-defense buff conditions over a line-up [a, c, b, c] (slots 1-4); {0}{1}{2} = a b c.
+    // Castle-defense buff conditions over a line-up [a, c, b, c] (slots 1-4); {0}{1}{2} = a b c.
     [Theory]
     [InlineData("Adjoin", "1;AND;{0};{1}", 2, true)]
     [InlineData("Adjoin", "1;AND;{0};{2}", 2, false)]   // own slot never counts, c at slot 4 is out of range
@@ -98,7 +98,7 @@ public class RulesBattleTests : RulesTest
         Assert.Equal(expected, c.Check(mySlot, lineup));
     }
 
-    // G4: the wave time is rated against DefWaveData thresholds scaled by the pattern's multiple (strict <).
+    // The wave time is rated against DefWaveData thresholds scaled by the pattern's multiple (strict <).
     [Theory]
     [InlineData(14.9f, 1.5f, EWaveFeedBack.Perfect)]
     [InlineData(15f, 1.5f, EWaveFeedBack.Exellent)]
@@ -113,7 +113,7 @@ public class RulesBattleTests : RulesTest
         Assert.Equal(expected, sys.GetWaveFeedBackResult(time, data, multiple));
     }
 
-    // G4: WaveInfo picks one child pattern by weight, leaves only it active; all-zero weights pick none.
+    // WaveInfo picks one child pattern by weight, leaves only it active; all-zero weights pick none.
     [Fact]
     public void WavePatternIsPickedByWeight()
     {
@@ -137,7 +137,7 @@ public class RulesBattleTests : RulesTest
         Assert.Null(none.SelectWavePattern());
     }
 
-    // G5: condition parameters compare the given value against the threshold with their operator;
+    // Condition parameters compare the given value against the threshold with their operator;
     // a parameter of another kind never matches.
     [Theory]
     [InlineData("HP", 50f, EOperatorType.Greater, 60f, true)]
@@ -174,7 +174,7 @@ public class RulesBattleTests : RulesTest
         return t;
     }
 
-    // G5: And needs every condition, Or any one, none means fire; checks wait out checkDelay; once stops after the first.
+    // And needs every condition, Or any one, none means fire; checks wait out checkDelay; once stops after the first.
     [Theory]
     [InlineData(EConditionOperator.And, new[] { true, true }, true)]
     [InlineData(EConditionOperator.And, new[] { true, false }, false)]
@@ -206,7 +206,7 @@ public class RulesBattleTests : RulesTest
         Assert.True(once.IsFinishTrigger());
     }
 
-    // G5: a random trigger runs one function picked by randomSelectRate.
+    // A random trigger runs one function picked by randomSelectRate.
     [Fact]
     public void RandomTriggerPicksOneFunctionByRate()
     {
@@ -219,7 +219,7 @@ public class RulesBattleTests : RulesTest
         Assert.InRange(used[1], 260, 340);
     }
 
-    // G5: once a trigger under Stage/TriggerRoot finishes, its child triggers become active and move up
+    // Once a trigger under Stage/TriggerRoot finishes, its child triggers become active and move up
     // to the root, and the finished trigger is deleted.
     [Fact]
     public void FinishedTriggerActivatesItsChildren()
@@ -257,7 +257,7 @@ public class RulesBattleTests : RulesTest
         return b;
     }
 
-    // G6: an AIBehaviour runs its child steps in order, each started one frame and updated until complete.
+    // An AIBehaviour runs its child steps in order, each started one frame and updated until complete.
     [Fact]
     public void AIBehaviourRunsItsStepsInOrder()
     {
@@ -272,7 +272,7 @@ public class RulesBattleTests : RulesTest
         Assert.Equal(new[] { "play b0", "play b1" }, RulesStep.Log);
     }
 
-    // G6: ComplexAI picks the highest-valued group whose condition holds; a group with executeDelay
+    // ComplexAI picks the highest-valued group whose condition holds; a group with executeDelay
     // leaves the choice for that long; an EliminateOrder group uses each behaviour up by its count.
     [Fact]
     public void ComplexAIChoosesGroupsByValueAndCondition()
@@ -311,7 +311,7 @@ public class RulesBattleTests : RulesTest
     }
     static DamageInfo Hit(int d) => new DamageInfo(d, DamageType.Normal, EDeadStateType.Normal, null, Vector3.zero);
 
-    // G7: defence takes its percent off a hit, heals clamp at max HP, the master part takes no damage
+    // Defence takes its percent off a hit, heals clamp at max HP, the master part takes no damage
     // until its broken-parts condition holds, hits on a broken part pass to the master part, and
     // death is judged on the HP at the start of the unit's update.
     [Fact]
@@ -355,7 +355,7 @@ public class RulesBattleTests : RulesTest
         Assert.True(e.IsDead());
     }
 
-    // G7: the pool hands out idle copies oldest first, grows only when asked, takes copies back
+    // The pool hands out idle copies oldest first, grows only when asked, takes copies back
     // once, and forgets everything on RemoveAll.
     [Fact]
     public void PoolHandsOutAndTakesBackCopies()
@@ -406,7 +406,7 @@ public class RulesBattleTests : RulesTest
         return e;
     }
 
-    // G7: a skill applies each damage entry once when its delay has passed, to the units inside its
+    // A skill applies each damage entry once when its delay has passed, to the units inside its
     // damage range only, and the skill player drops and destroys the copy when the duration ends.
     [Fact]
     public void SkillHitsInRangeOnSchedule()

@@ -3,8 +3,8 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-// G1: the table parsers (DataHandlerBase/CSVParser/GenericDataHandler and the XML and JSON handlers);
-// G10: local saves (language file, seen scenarios, notice flow, FileLogManager).
+// The table parsers (DataHandlerBase/CSVParser/GenericDataHandler and the XML and JSON handlers);
+// Local saves (language file, seen scenarios, notice flow, FileLogManager).
 public class RulesDataTests : RulesTest
 {
     const string Dir = "7.GameDatas/";

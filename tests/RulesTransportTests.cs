@@ -10,7 +10,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-// B3: the game-server transport (NetManager) against the stand-in server's frame codec
+// The game-server transport (NetManager) against the stand-in server's frame codec
 // (stubs/Servers/Codec.cs), with a scripted server in the test; PacketErrorMsg result codes.
 public class RulesTransportTests : RulesTest, RecvDefaultPacketHandler
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// G8: tweens, time and legacy animation (LTweenMotionPlayer, UITweener, TimeManager, Animation).
+// Tweens, time and legacy animation (LTweenMotionPlayer, UITweener, TimeManager, Animation).
 public class RulesTweenTests : RulesTest
 {
     // Nested time-scale requests: each SetTimeScale returns a key; releasing restores the scale

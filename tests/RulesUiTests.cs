@@ -18,7 +18,7 @@ public class RulesGui : MonoBehaviour
     void OnGUI() { GUILayout.Label("Flag"); flag = GUI.Toggle(default, flag, " "); if (GUI.Button(default, "Missed")) pressed++; }
 }
 
-// G2: UIManager (views, message boxes, the shop stack); G9: SoundManager (tables and volumes).
+// UIManager (views, message boxes, the shop stack); SoundManager (tables and volumes).
 public class RulesUiTests : RulesTest
 {
     // Views are made from uiPathArray names: unique by default, unknown names refused, destroy frees the name.

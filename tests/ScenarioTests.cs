@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// C2 scenario lobby and stage entry, C3 stage battle, C8 tutorials, C9 cinematics, C10 scenario dialogs.
+// Scenario lobby and stage entry, stage battle, tutorials, cinematics, scenario dialogs.
 public class ScenarioTests
 {
     static GameHost SignUp(string name, System.Action<StandInServers.PlayerState> setup = null) => LoginTests.SignUpToLobby(name, out _, setup: setup);
@@ -41,7 +41,7 @@ public class ScenarioTests
         UnityEngine.StandIn.EngineLoop.SceneLoaded -= onLoaded;
     }
 
-    // C8: the lobby's first-visit tutorial runs its box step and its completion step; once stage 1 has been
+    // The lobby's first-visit tutorial runs its box step and its completion step; once stage 1 has been
     // begun, a second start of the program does not play it again.
     [Fact]
     public void LobbyFirstVisitTutorialRunsAndItsCompletionIsKept()
@@ -60,7 +60,7 @@ public class ScenarioTests
         Assert.DoesNotContain("[view] TutorialBox", output);
     }
 
-    // C2: scenario lobby views (book shelf swipes, star chest, ranking), a stage pin opens UI_StageEnter with its items and friend
+    // Scenario lobby views (book shelf swipes, star chest, ranking), a stage pin opens UI_StageEnter with its items and friend
     // ranking; with no scroll it offers the heart store; after buying, the stage begins and its scene loads.
     [Fact]
     public void ScenarioLobbyStageEnterRefusesWithoutScrollThenBeginsStage()
@@ -120,7 +120,7 @@ public class ScenarioTests
         Assert.Equal(4, ScrollManager.Instance.scroll);
     }
 
-    // C10: ScenarioData parses into frames of each kind; stage 1's prologue plays them in UI_Dialog when the stage
+    // ScenarioData parses into frames of each kind; stage 1's prologue plays them in UI_Dialog when the stage
     // loads (background, BGM, talk, effect, fades, wait-next, terminate) and its seen flag is saved.
     [Fact]
     public void StagePrologueDialogPlaysItsFramesAndSavesSeenFlag()
@@ -151,7 +151,7 @@ public class ScenarioTests
         Assert.Superset(new System.Collections.Generic.HashSet<string> { "마을 주민", "대장" }, talkers);
         Assert.True(ScenarioDataManager.Instance.HasSeenScenario(1, ScenarioSeenType.Prologue));
         Assert.True(File.Exists(Path.Combine(host.SaveDir, "ScenarioSeenData.txt")));
-        // C3: play starts; the pause's give-up asks (message 634) and fails the stage: UI_Defeat, whose lobby
+        // Play starts; the pause's give-up asks (message 634) and fails the stage: UI_Defeat, whose lobby
         // button loads the lobby on the scenario lobby.
         StartPlay(host);
         GiveUp(host);
@@ -188,7 +188,7 @@ public class ScenarioTests
         lock (host.Server.State) return System.Text.Json.JsonDocument.Parse(host.Server.Received.Last(r => r.Item1 == 10510).Item2).RootElement.GetProperty("clearingType").GetInt32();
     }
 
-    // C3: the stand-in Stage_001 scene holds the Stage and launcher objects. The power gauge sets the launch
+    // The stand-in Stage_001 scene holds the Stage and launcher objects. The power gauge sets the launch
     // power (a drag up or down moves it), OnStop/OnFire toggle launching, an item slot spends the item on the stage's
     // item bar. Out of soldiers, reinforcement is offered and bought; offered again and declined, the stage fails:
     // CG_SCENARIO_FINISH_STAGE_REQ carries clearing type 0 and the bar's item counts (the server keeps them)
@@ -278,7 +278,7 @@ public class ScenarioTests
         Assert.True(host.RunUntil(() => InScenarioLobby()));
     }
 
-    // D6, D7: a stage cleared with the top mark advances the daily quest of stage clears (its third today) to done; the server
+    // A stage cleared with the top mark advances the daily quest of stage clears (its third today) to done; the server
     // pushes the change (GC_ACHIEVEMENT_LIST_UPDATED_NFY) and the stage's public clearing-mark notice (which the player's own
     // client, in the stage, drops: only a line notice open in the scenario lobby shows it). The quest's reward (500 gold)
     // is claimed once; a second claim is refused.
@@ -305,7 +305,7 @@ public class ScenarioTests
         Assert.Equal(gold + 500, state.Player.ItemCount(1));
     }
 
-    // C2: a first clear with the legend score, back in the scenario lobby, flies the stage's three stars from its map
+    // A first clear with the legend score, back in the scenario lobby, flies the stage's three stars from its map
     // spot to the book, and each landing raises the book's star count; book 1's last stage fills it, and the shelf turns to book 2.
     [Fact]
     public void FirstLegendClearFliesStarsToBookCount()
@@ -330,7 +330,7 @@ public class ScenarioTests
         Assert.True(host.RunUntil(() => View<UI_ScenarioLobby>().labelBookNumber.text == "2"));
     }
 
-    // C2: the clear already counts the new stars into the stored star total, so their landing in the lobby leaves it
+    // The clear already counts the new stars into the stored star total, so their landing in the lobby leaves it
     // at the sum of the best grades.
     [Fact]
     public void LandingStarsKeepTheStoredStarTotal()
@@ -348,7 +348,7 @@ public class ScenarioTests
         Assert.Equal(18, PlayDataManager.Instance.UserData.scenarioStarCount);
     }
 
-    // C9: credits from the options screen load the credit scene, whose CinematicProcessor opens UI_Cinematic; when
+    // Credits from the options screen load the credit scene, whose CinematicProcessor opens UI_Cinematic; when
     // its cutscene ends the lobby loads again. In stage 2 the stand-in scene's CinematicObj chain runs: its start
     // puts the game camera at the path's start, a dialog plays, and the dialog's end ends the cinematic.
     [Fact]

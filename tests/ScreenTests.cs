@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// D3-D11, B5: the lobby's menu screens, opened by taps from a freshly signed-up player in the lobby.
+// The lobby's menu screens, opened by taps from a freshly signed-up player in the lobby.
 public class ScreenTests
 {
     // A step that did not happen fails with what the screen showed.
@@ -19,7 +19,7 @@ public class ScreenTests
         return LoginTests.SignUpToLobby(name, out state, given);
     }
 
-    // D3: a platform mail with 100 rubies is listed; claiming it sends CG_MAIL_READ_REQ and the balance shows 1,100.
+    // A platform mail with 100 rubies is listed; claiming it sends CG_MAIL_READ_REQ and the balance shows 1,100.
     [Fact]
     public void MailboxClaim()
     {
@@ -32,7 +32,7 @@ public class ScreenTests
         Ok(Sent(host, ePacketOpcode.CG_MAIL_READ_REQ));
     }
 
-    // D3: more mails than the gateway's page of 30 are all listed, each next page asked for after the last mail listed.
+    // More mails than the gateway's page of 30 are all listed, each next page asked for after the last mail listed.
     [Fact]
     public void MailboxListsEveryPage()
     {
@@ -45,7 +45,7 @@ public class ScreenTests
 
     static string Message(int id) => Singleton<GameDataManager>.Instance.messageDataHandler.GetMessage(id);
 
-    // D8: sound, graphics and push chosen in Options are there after a restart; an empty coupon
+    // Sound, graphics and push chosen in Options are there after a restart; an empty coupon
     // gets its message and a good one goes through the platform; terms open their page; credits ask.
     [Fact]
     public void OptionsKeptAcrossRestartAndCoupon()
@@ -85,7 +85,7 @@ public class ScreenTests
         Assert.Contains("slider togglePushOn: 0", output);
     }
 
-    // D11: My info lists the portraits; picking one and confirming sends CG_CHANGE_USER_PORTRAIT_REQ
+    // My info lists the portraits; picking one and confirming sends CG_CHANGE_USER_PORTRAIT_REQ
     // and the menu shows the new portrait.
     [Fact]
     public void ProfilePortraitChange()
@@ -102,7 +102,7 @@ public class ScreenTests
         Assert.Equal(4, state.Player.userPortraitGuid);
     }
 
-    // D9: Options > device link: this device gets a code with its time left; entered as the new
+    // Options > device link: this device gets a code with its time left; entered as the new
     // device it is checked (CG_DEVICELINK_CHECKCODE_REQ), shows the player and ends (CG_DEVICELINK_END_REQ).
     [Fact]
     public void DeviceLinkCode()
@@ -127,7 +127,7 @@ public class ScreenTests
         lock (state) Assert.Empty(state.DeviceLinkCodes);   // the issued code is used up
     }
 
-    // D9 across devices: a code made on the first device is checked on a new one (`device new`, its own IDP account), which
+    // Across devices: a code made on the first device is checked on a new one (`device new`, its own IDP account), which
     // signed up (Player3 is a taken name): it shows the first account, and after the link's restart the new device plays it.
     [Fact]
     public void DeviceLinkMovesNewDeviceToCodesAccount()
@@ -155,7 +155,7 @@ public class ScreenTests
         Ok(host.RunUntil(() => LoginTests.InLobby() && Singleton<PlayDataManager>.Instance.UserData.playerName == "Alpha"));
     }
 
-    // D9/D10 device switch: with the purchase view open the first app ends as a quit does (nothing logged); the second
+    // Device switch: with the purchase view open the first app ends as a quit does (nothing logged); the second
     // device's account uses the coupon the first used, lists its own mail only, and has not received the first's mission,
     // whose claim is refused until it clears stage 1.
     [Fact]
@@ -185,7 +185,7 @@ public class ScreenTests
         lock (state) Assert.Empty(state.Player.receivedEvents);
     }
 
-    // B5: Options > language > English: confirmed, it is saved, the title comes back and the lobby
+    // Options > language > English: confirmed, it is saved, the title comes back and the lobby
     // menu is in English.
     [Fact]
     public void LanguageChange()
@@ -207,7 +207,7 @@ public class ScreenTests
             d => Assert.Same(Singleton<GameDataManager>.Instance.itemDataHandler.GetData(d.itemID), d.itemData));
     }
 
-    // D4: Friends: connecting Facebook fetches the friend list (CG_FACEBOOK_FRIEND_LIST_REQ) whose rows
+    // Friends: connecting Facebook fetches the friend list (CG_FACEBOOK_FRIEND_LIST_REQ) whose rows
     // show, a friend's news pops up (a held press on a news or friend row shows its text in a tooltip until the release), a gift goes out (CG_FACEBOOK_FRIEND_SEND_GIFT_REQ), an invite is
     // sent, the scroll shop asks a friend for scrolls (UI_RequestScroll); a stage cleared above the
     // friends' scores ends in the rank-up window, whose share to them pays its ruby reward once; a second account has its own waits
@@ -310,7 +310,7 @@ public class ScreenTests
         Ok(UIStandIn.Tap("OnClose"));
     }
 
-    // D5: with the Facebook friends in (linked before a restart on the same save), the achievement ranking lists the
+    // With the Facebook friends in (linked before a restart on the same save), the achievement ranking lists the
     // friends and the player by rank with their stars, and its refresh brings in a new friend; the friend progress map
     // places their portraits, the scenario ranking lists scores and a stage's entry shows its friend ranking; once that
     // stage is cleared, the map shows its number.
@@ -354,7 +354,7 @@ public class ScreenTests
         Ok(host.RunUntil(() => Object.FindObjectsOfType<UILabel>().Any(l => l.transform.parent.name.StartsWith("sprStageClearSlot") && l.text == "1")));
     }
 
-    // D7: a player past the first stage meets the platform's notice (the image popup, "hide today"
+    // A player past the first stage meets the platform's notice (the image popup, "hide today"
     // kept) and then the attendance calendar with its days; the event button shows its "new" badge
     // and opens the board, where a mission reward is claimed through the platform; the two
     // public-notice pushes run in the scenario lobby's line-notice ticker.
@@ -400,7 +400,7 @@ public class ScreenTests
         Ok(host.RunUntil(() => Label("labelNotifyMessage")?.text == stage || Label("labelNotifyMessage")?.text == theme));
     }
 
-    // D10: Options > account: the signed-up player is linked to the IDP; logging out shows "link",
+    // Options > account: the signed-up player is linked to the IDP; logging out shows "link",
     // logging in again (CG_VALRARIX_LOGIN_REQ) finds the IDP id held by another game account,
     // which is offered for switching; confirming with the typed word links it (CG_VALRARIX_MAPPING_REQ)
     // and the game restarts at the title, playing that account.

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// C3 stage battle: the random box.
+// Stage battle: the random box.
 public class StageTests
 {
     // The scenario tests' own steps: sign-up to the lobby, the stage pin to UI_StageEnter, the begin to the stage scene.
@@ -14,7 +14,7 @@ public class StageTests
     // CG_PURCHASE_STORE_ITEM_REQ; the answer's inventory fills the slot and ruby drops by the price.
     // The begin answer names the box's item (Rage, 101); the stand-in Stage_001's RandomBox appears once the stage
     // time passes the stage's randomboxtime; a lethal hit kills it: UI_ItemNotify shows the item, the Rage slot's
-    // count rises, CG_SCENARIO_GAINED_ITEM_FROM_RANDOM_BOX_REQ is sent and its answer handled. C3: the stage's start shows
+    // count rises, CG_SCENARIO_GAINED_ITEM_FROM_RANDOM_BOX_REQ is sent and its answer handled. The stage's start shows
     // its score condition (text 551); a clear with the clear score earns one star, after which the victory's stamp shows.
     [Fact]
     public void RandomBoxGivesItsItem()
@@ -155,7 +155,7 @@ public class StageTests
         Assert.DoesNotContain(host.Server.Received, r => r.Item1 == 10504);
     }
 
-    // D12 one clock: a scroll spent by the begin comes back after the regeneration interval of engine frames, on the
+    // One clock: a scroll spent by the begin comes back after the regeneration interval of engine frames, on the
     // client and at the server alike (the give-up's finish answers the server's count, which the client takes).
     [Fact]
     public void ScrollWaitedBackCountsTheSameOnClientAndServer()
@@ -174,10 +174,10 @@ public class StageTests
         Assert.Equal(5, ScrollManager.Instance.scroll);
     }
 
-    // C3, D5: stage 3's first clear opens its hero (StageData newheroopen 201): the finish answer's gainedUnitList brings the
+    // Stage 3's first clear opens its hero (StageData newheroopen 201): the finish answer's gainedUnitList brings the
     // knight into the castle-defense units. Its total score passes Facebook friend StandInFriend1 (1200) but not
     // StandInFriend2 (0, below the old total): newRank 1 and the friends sorted by total, which the friend ranking and
-    // the rank-up view take. C3, C2: the victory's play-next then enters stage 4, which clears and unlocks stage 5; back
+    // the rank-up view take. The victory's play-next then enters stage 4, which clears and unlocks stage 5; back
     // in the stage select its landing stars drop stage 4's castle-defense item, showing the item's icon.
     [Fact]
     public void FirstClearOfStage3ListsItsHeroAndPassedFriendsRank()
@@ -202,21 +202,21 @@ public class StageTests
         Assert.Equal(new[] { PlayDataManager.Instance.userIdx, 1001L, 1002L }, NetDataManager.Instance.Friend.GetScenarioRankList().Select(r => r.userIdx).Take(3));
         Assert.True(host.RunUntil(() => View<UI_ScenarioRankUp>()?.labelRanking.text == "1"));   // the rank-up view names the friend passed
         Assert.Equal("StandInFriend1", View<UIScenarioRankUpSlot>().labelUserName.text);
-        // C3: the victory's play-next enters stage 4 (its stand-in scene Stage_004), which plays and clears.
+        // The victory's play-next enters stage 4 (its stand-in scene Stage_004), which plays and clears.
         Assert.True(UIStandIn.Tap("buttonOk"));
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnOk")));   // "Castle defense is open!"
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnPlayNext")));
         Assert.True(host.RunUntil(() => View<UI_StageEnter>() != null));
         // The victory's own panel fades out under the enter view: the screen no longer shows its buttons, nor do they take a tap.
         Assert.True(host.RunUntil(() => View<UI_Victory>().GetComponent<UIPanel>().alpha == 0) && !ScreenTests.Screen().Contains("tap OnPlayNext") && !UIStandIn.Tap("OnGotoLobby"));
-        // C3: at its enter view a tap on the second item's slot, which stage 3's clear opened (none held: no clear reward gives
+        // At its enter view a tap on the second item's slot, which stage 3's clear opened (none held: no clear reward gives
         // the bomb, 111), opens the support-item shop, the view fading out until the shop closes; a held press shows the item's
         // explanation in the tooltip (inactive till then) and the release fades it out.
         var enter = View<UI_StageEnter>(); var tip = enter.tooltip.GetComponent<UIPanel>();
         var slots = enter.freeItemGroup.itemSlot.transform.parent.GetComponentsInChildren<UIStageEnterItemSlot>(); var slot = slots[1].gameObject;
         Assert.Equal(GameDataManager.Instance.textDataHandler.GetText(10096, 4), slots[2].labelUnlockChapter.text);   // the locked third slot: "4 스테이지에서 열림"
         Assert.True(!tip.gameObject.activeSelf && (bool)Call("Tap", slot) && host.RunUntil(() => View<UI_ShopScenarioItem>() != null && enter.GetComponent<UIPanel>().alpha == 0));
-        // C3: the shop sells the bomb (111), open (no stage line), with Close and no Back; its row is bought.
+        // The shop sells the bomb (111), open (no stage line), with Close and no Back; its row is bought.
         var bomb = View<UI_ShopScenarioItem>().GetComponentsInChildren<UI_ShopScenarioItemList>().Single(l => l._LabelTitle.text == GameDataManager.Instance.itemDataHandler.GetData(UI_ItemActive.Scenario_ItemBomb).name);
         Assert.True(!bomb._LabelChapter.gameObject.activeInHierarchy && !UIStandIn.Tap("OnClickBack") && (bool)Call("Tap", bomb.GetComponentInChildren<UIButton>().gameObject));
         Assert.True(host.RunUntil(() => View<UI_CommonItemPurchase>()?.GetStoreData().typeVal1 == UI_ItemActive.Scenario_ItemBomb) && UIStandIn.Tap("OnClickBuy"));
@@ -234,7 +234,7 @@ public class StageTests
         Assert.Equal((UI_ItemActive.Scenario_ItemBomb, 1), (held.buffData.id, held.count));
         Clear(host);
         Assert.Equal(5, NetDataManager.Instance.Scenario.scenarioFinishStageRes.newlyUnlockedStageGuid);
-        // C2: back in the stage select, with castle defense open each star landing on the book drops stage 4's item
+        // Back in the stage select, with castle defense open each star landing on the book drops stage 4's item
         // (StageData stardefitem 4), whose sprite shows the item's icon.
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnOk")));   // "Score challenge is open!"
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnGotoLobby")));
@@ -245,7 +245,7 @@ public class StageTests
         Assert.All(drops, d => Assert.Equal(GameDataManager.Instance.itemDataHandler.GetData(4).icon, d.GetComponentInChildren<UISprite>().spriteName));
     }
 
-    // C3: from a developer's start (its account an admin, so the stage's develop panel stays), the panel's TestClearGame
+    // From a developer's start (its account an admin, so the stage's develop panel stays), the panel's TestClearGame
     // clears stage 2 for the first time, which opens Daily Tasks and the gacha (GameConstant's ActivationStageOrderNumber 2):
     // UI_PopupContentsOpen shows each in turn with its open text while the victory's buttons stay hidden, and tapping its
     // OK closes it; the victory then shows its buttons and goes on to the lobby.

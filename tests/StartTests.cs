@@ -3,7 +3,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// A1-A3: the program started in-process reaches the Title mode through GameFramework's own
+// The program started in-process reaches the Title mode through GameFramework's own
 // Awake/Start/OnLevelWasLoaded and the PreTitle scene.
 public class StartTests
 {

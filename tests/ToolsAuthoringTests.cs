@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-// F1-F2: the authoring tools, run on inputs made in a temp folder that stands as their Resources root.
+// The authoring tools, run on inputs made in a temp folder that stands as their Resources root.
 public class ToolsAuthoringTests
 {
     // A Resources folder in a temp folder, which stands as the Assets folder (Application.dataPath).
@@ -49,7 +49,7 @@ public class ToolsAuthoringTests
 
     static void Tap(string button) { EngineLoop.PendingGuiTap = button; EngineLoop.RunFrame(); Assert.Null(EngineLoop.PendingGuiTap); }
 
-    // F1 in its scenes: "Make Prefabs" makes unit prefabs from the scene's models with the colliders of
+    // Unit prefab authoring in its scenes: "Make Prefabs" makes unit prefabs from the scene's models with the colliders of
     // their saved data; "Make UnitPrefabData" writes the prefabs' data, which the game reads back; the
     // action viewer lists the unit prefabs and plays an action of two of them.
     [Fact]
@@ -104,7 +104,7 @@ public class ToolsAuthoringTests
         Assert.True(Selected().IsPlayAction());
     }
 
-    // F2: the file and asset utilities on inputs made here, and the scene-side helpers in their scene.
+    // The file and asset utilities on inputs made here, and the scene-side helpers in their scene.
     [Fact]
     public void FileAndAssetUtilities()
     {

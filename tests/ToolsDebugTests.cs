@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-// E1-E3: the debug consoles and developer shortcuts, reached from a developer's start (--dev) by typed
+// The debug consoles and developer shortcuts, reached from a developer's start (--dev) by typed
 // lines: taps, key presses and text typed into IMGUI fields.
 public class ToolsDebugTests
 {
@@ -43,7 +43,7 @@ public class ToolsDebugTests
 
     static void ShopFiveTimes(GameHost host) { for (int i = 0; i < 5; i++) { Assert.True(UIStandIn.Tap("OnShop")); host.Frame(); } }
 
-    // E1: the developer's platform answers a development env, so the start makes the SDK console; it
+    // The developer's platform answers a development env, so the start makes the SDK console; it
     // collects "[..." log lines, `key BackQuote` shows it, and the API test window's buttons call the
     // platform plug-in and the gateway (a field typed by its order sets the mail types) and list the answers.
     [Fact]
@@ -69,7 +69,7 @@ public class ToolsDebugTests
         Assert.Equal(1f, Time.timeScale);
     }
 
-    // E2: the developer's account is the server's admin (bBannedUser): its global menu carries the
+    // The developer's account is the server's admin (bBannedUser): its global menu carries the
     // shortcuts; five quick Quest taps in the scenario lobby add the book-shelf trace (keypad 4 pushes the
     // shelf left; its Setting button opens the shelf settings); in a stage the develop panel's
     // TestClearGame clears it and the result screen opens.
@@ -129,7 +129,7 @@ public class ToolsDebugTests
         Assert.Empty(EngineLoop.GuiShown);
     }
 
-    // E3: five quick Shop taps load the Console scene; the test console's IMGUI buttons sign in to the
+    // Five quick Shop taps load the Console scene; the test console's IMGUI buttons sign in to the
     // platform, point the game connection at this machine (a fixed address of the server select, mapped by
     // the start's setting) and send each request; values are typed into its fields; every reply, errors
     // included, is logged; the friend list's requester is accepted; the cheat's typed ruby, stage and unit (of its type) and a
