@@ -139,9 +139,9 @@ public class ModeTests
         // The reply is applied: the new level cap and the ruby left.
         Assert.True(host.RunUntil(() => Singleton<PlayDataManager>.Instance.UserData.ruby == 990));
         var knight = Singleton<NetDataManager>.Instance.CastleDefense.unitArray.First(u => u != null && u.unitNo == 1);
-        Assert.Equal((2, 2, 200), ((int)knight.level, (int)knight.levelMax, knight.exp));
+        Assert.Equal((2, 2, 200), (knight.level, knight.levelMax, knight.exp));
         // The legion gains the 100 exp it spent, what its level 1 needs (DefCombatLevelData): its popup shows level 2, in the same grade (CombatGradeData).
-        lock (state) Assert.Equal((2, 0, 1), ((int)state.Player.legionLevel, state.Player.legionExp, state.Player.legionGrade));
+        lock (state) Assert.Equal((2, 0, 1), (state.Player.legionLevel, state.Player.legionExp, state.Player.legionGrade));
         var up = Object.FindObjectOfType<UI_LegionLevelUp>();
         Assert.True(up != null && up.labelLevel.text == "2" && !up.objGradeUpFx.activeSelf && !up.labelGradeUp.transform.parent.gameObject.activeSelf);
         // The growth view plays the card's GetExp clip, whose event starts the gain: it shows the new level, then its buttons.
@@ -164,7 +164,7 @@ public class ModeTests
         Assert.True(UIStandIn.Tap("OnNotify_LevelUpStone") && UIStandIn.Tap("OnClickYes"));
         Assert.True(host.RunUntil(() => Singleton<NetDataManager>.Instance.CastleDefense.unitArray.First(u => u != null && u.unitNo == 1).level == 3));
         // Level 5 (the table's last, exp left 0) reaches the second grade's combatlv: the second popup plays the grade change, then closes.
-        lock (state) Assert.Equal((5, 0, 2), ((int)state.Player.legionLevel, state.Player.legionExp, state.Player.legionGrade));
+        lock (state) Assert.Equal((5, 0, 2), (state.Player.legionLevel, state.Player.legionExp, state.Player.legionGrade));
         Assert.True(host.RunUntil(() => (up = Object.FindObjectOfType<UI_LegionLevelUp>()) != null && up.labelLevel.text == "5"));
         Assert.True(host.RunUntil(() => up.objGradeUpFx.activeSelf && up.textureFinalIcon.gameObject.activeSelf && up.labelGradeUp.transform.parent.gameObject.activeSelf));
         Assert.True(host.RunUntil(() => up == null));
