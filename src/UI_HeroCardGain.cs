@@ -73,7 +73,7 @@ public class UI_HeroCardGain : UIBase
 
 
         //카드 위치 조정
-        var placement = (float)((float)(1280f - (float)_soloCardHeight) / (float)1280f);
+        var placement = (1280f - _soloCardHeight) / 1280f;
         var cardcamera = Singleton<UIManager>.Instance.heroCardCamera;
         // The z value is the distance in front of heroCardCamera, so the card lands at that depth
         // on the screen point.
@@ -119,7 +119,7 @@ public class UI_HeroCardGain : UIBase
         var currentCard = Singleton<UIManager>.Instance.CreateUI<UI_HeroFirstObtain>(_heroFirst, false, true);
         currentCard.Initialize(dataArr);
         _cardName = _heroFirst;
-        var placement = (float)((float)(1280f - (float)_groupCardHeight) / (float)1280f);
+        var placement = (1280f - _groupCardHeight) / 1280f;
         var cardcamera = Singleton<UIManager>.Instance.heroCardCamera;
         var pos = cardcamera.ScreenToWorldPoint(new Vector3(Screen.width * 0.5f, Screen.height * placement, _groupCardDistFromCamera));
         currentCard.transform.position = pos;
