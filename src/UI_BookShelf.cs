@@ -1554,7 +1554,7 @@ public class UI_BookShelf : MonoBehaviour {
 				rightTweenShaderColorArray [i].to = colorMes;
 				SetBookCompleteRatio(rightMeshRendererArray [i].material, 0);
 
-				rightTweenShaderFloatArray[i].to = (int)0;
+				rightTweenShaderFloatArray[i].to = 0;
 			}
 			else{
 				themeData = _themeDataArray[nextThemeIndex];
@@ -1565,7 +1565,7 @@ public class UI_BookShelf : MonoBehaviour {
 					rightTweenShaderColorArray [i].to = colorMes;
 					SetBookCompleteRatio(rightMeshRendererArray [i].material, 0);
 
-					rightTweenShaderFloatArray[i].to = (int)0;
+					rightTweenShaderFloatArray[i].to = 0;
 
 				}
 				else {
@@ -1588,7 +1588,7 @@ public class UI_BookShelf : MonoBehaviour {
 					leftTweenShaderColorArray [i].to = colorMes;
 					SetBookCompleteRatio(leftMeshRendererArray[i].material, 0);
 
-					leftTweenShaderFloatArray[i].to = (int)0;
+					leftTweenShaderFloatArray[i].to = 0;
 				}
 				else
 				{
@@ -1600,7 +1600,7 @@ public class UI_BookShelf : MonoBehaviour {
 						leftTweenShaderColorArray [i].to = colorMes;
 						SetBookCompleteRatio(leftMeshRendererArray[i].material, 0);
 
-						leftTweenShaderFloatArray[i].to = (int)0;
+						leftTweenShaderFloatArray[i].to = 0;
 					}
 					else{
 						leftMeshRendererArray [i].material.SetColor ("_TintColor", themeColorArray [themeData.bookColor]);
