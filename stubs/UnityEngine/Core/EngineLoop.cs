@@ -224,7 +224,7 @@ namespace UnityEngine.StandIn
             // Resources/StandIn/Scenes/<name>, when that file exists; otherwise it loads empty.
             if (Resources.Load("StandIn/Scenes/" + name) is GameObject scene)
             {
-                var holder = (GameObject)UnityEngine.Object.Instantiate(scene);
+                var holder = UnityEngine.Object.Instantiate(scene);
                 var roots = new List<Transform>(); foreach (Transform t in holder.transform) roots.Add(t);
                 foreach (var t in roots) t.SetParent(null);
                 DestroyNow(holder);
