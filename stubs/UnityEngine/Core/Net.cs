@@ -30,7 +30,7 @@ namespace UnityEngine
         public string url { get; }
         public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
 
-        public WWW(string url) : this(url, (byte[])null, null) { }
+        public WWW(string url) : this(url, null, null) { }
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
