@@ -51,13 +51,13 @@ public class UI_ScenarioPlayer : UIBase
     Singleton<PlayDataManager>.Instance.OnCurrentThemeChanged += new Action(this.OnThemeChanged);
     this.InitStageDataDict();
     GameModeLobby gameMode = Singleton<GameFramework>.Instance.GetGameMode() as GameModeLobby;
-    if ((UnityEngine.Object) null != (UnityEngine.Object) gameMode)
+    if (null != gameMode)
       gameMode.SetGlobalMenuVisible(false);
     UIBase ui = Singleton<UIManager>.Instance.GetUI("LineNotice");
-    if ((UnityEngine.Object) null != (UnityEngine.Object) ui)
+    if (null != ui)
     {
       UIPanel component = ui.GetComponent<UIPanel>();
-      Singleton<UIAlphaProcessor>.Instance.AddUI((UIRect) component, 1f, 0.0f, 2f, (UIAlphaProcessor.AlphaComplete) null);
+      Singleton<UIAlphaProcessor>.Instance.AddUI(component, 1f, 0.0f, 2f, null);
     }
     if (!UI_BookShelf.IsExistInstance())
       return;
@@ -102,7 +102,7 @@ public class UI_ScenarioPlayer : UIBase
     ThemeDataHandler themeTable = Singleton<GameDataManager>.Instance.ThemeTable;
     while (true)
     {
-      yield return (object) new UnityEngine.WaitForSeconds(0.2f);
+      yield return new UnityEngine.WaitForSeconds(0.2f);
       // While an auto-drag is running, the scroll position is driven by the theme rather than by
       // the player. Reading it here would feed back into another theme change.
       if (this._dragCoroutine != null)
@@ -116,7 +116,7 @@ public class UI_ScenarioPlayer : UIBase
       int stageOrderId = (int) (currentRatio * this.draggablePanelScenario.GetItemCount()) + 1;
       // Unless the fraction is a whole number (such as 0 at the top), one more is added. So 0.25
       // ends at order 7, while the top stays at order 1.
-      if (!MathUtil.NearlyEqual(currentRatio, (float) (int) currentRatio, float.Epsilon))
+      if (!MathUtil.NearlyEqual(currentRatio, (int) currentRatio, float.Epsilon))
         ++stageOrderId;
       ThemeData themeData = themeTable.GetThemeDataByStageOrderId(stageOrderId);
       if (themeData == null)
@@ -139,7 +139,7 @@ public class UI_ScenarioPlayer : UIBase
   {
     // The list is rebuilt only when its size differs from the stage count. Otherwise the existing
     // items are just refreshed.
-    if ((long) this.draggablePanelScenario.GetItemCount() != (long) this._stageDataDict.Count)
+    if (this.draggablePanelScenario.GetItemCount() != this._stageDataDict.Count)
     {
       this.draggablePanelScenario.Init(this._stageDataDict.Count, new Action<UIListItem, int>(this.OnChangeIndex));
       this.draggablePanelScenario.SetDragAmount(0.0f, 0.0f, false);
@@ -164,12 +164,12 @@ public class UI_ScenarioPlayer : UIBase
     // Zero means "not yet measured". The visible-cell count is computed once from the panel height
     // and cached for DragCoroutine as well. For example, a height of 400 with 100-unit cells gives
     // 4.
-    if ((double) this._viewCountRatio == 0.0)
-      this._viewCountRatio = (float) ((double) this.draggablePanelScenario.panel.height / ((double) this.draggablePanelScenario.CellHeight + (double) this.draggablePanelScenario.CellPaddingHeight));
+    if (this._viewCountRatio == 0.0)
+      this._viewCountRatio = (float) ((double) this.draggablePanelScenario.panel.height / (this.draggablePanelScenario.CellHeight + (double) this.draggablePanelScenario.CellPaddingHeight));
     // Drag amount that puts the theme's first stage at the top. The denominator is the number of
     // items that can scroll out of view. For example, with 20 stages, a view of 4 cells and a
     // first stage of order 9, this gives 8 / 16 = 0.5.
-    float dragAmount = (float) (num - 1) / ((float) this._stageDataDict.Count - this._viewCountRatio);
+    float dragAmount = (num - 1) / (this._stageDataDict.Count - this._viewCountRatio);
     this.draggablePanelScenario.SetDragAmount(0.0f, dragAmount, false);
     this._slotInitialized = true;
     this._currentThemeId = Singleton<PlayDataManager>.Instance.CurrentThemeID;
@@ -195,17 +195,17 @@ public class UI_ScenarioPlayer : UIBase
     this._reservedSceneData = sceneData;
     // Everything after the fade-in happens in ScreenCoverAppearComplete, once the screen is fully
     // covered.
-    Singleton<UIAlphaProcessor>.Instance.AddUI((UIRect) this._coverPlayer.spriteCover, 0.0f, 1f, 3f, new UIAlphaProcessor.AlphaComplete(this.ScreenCoverAppearComplete));
+    Singleton<UIAlphaProcessor>.Instance.AddUI(this._coverPlayer.spriteCover, 0.0f, 1f, 3f, new UIAlphaProcessor.AlphaComplete(this.ScreenCoverAppearComplete));
     this.tweensPlayer.PlayTween_ChildrenByAction(UITweener.ActionType.Show, true);
   }
 
   private void CreateCoverPlayer()
   {
-    if ((UnityEngine.Object) null != (UnityEngine.Object) this._coverPlayer)
+    if (null != this._coverPlayer)
     {
       Singleton<UIAlphaProcessor>.Instance.Remove(this._coverPlayer.spriteCover.gameObject);
-      UnityEngine.Object.Destroy((UnityEngine.Object) this._coverPlayer.gameObject);
-      this._coverPlayer = (UI_ScreenCover) null;
+      UnityEngine.Object.Destroy(this._coverPlayer.gameObject);
+      this._coverPlayer = null;
     }
     this._coverPlayer = Singleton<UIManager>.Instance.CreateUI<UI_ScreenCover>("ScreenCover", true, false, this.transform, true);
     // The cover sits on the motion-blur layer, so it blurs together with the list.
@@ -216,12 +216,12 @@ public class UI_ScenarioPlayer : UIBase
     // A screen-sized collider blocks taps on the list while the cover is up. HideCoverRest removes
     // it once the fade is partly done.
     UnityEngine.BoxCollider boxCollider = this._coverPlayer.gameObject.AddComponent<UnityEngine.BoxCollider>();
-    boxCollider.size = new UnityEngine.Vector3((float) UnityEngine.Screen.width, (float) UnityEngine.Screen.height, 1f);
+    boxCollider.size = new UnityEngine.Vector3(UnityEngine.Screen.width, UnityEngine.Screen.height, 1f);
   }
 
   private void ScreenCoverAppearComplete(UIRect ui, float alpha)
   {
-    if ((UnityEngine.Object) null != (UnityEngine.Object) this._coverPlayer)
+    if (null != this._coverPlayer)
     {
       // The player cover starts fading out after a short delay counted in Update, using unscaled
       // time.
@@ -231,7 +231,7 @@ public class UI_ScenarioPlayer : UIBase
     // Reset before loading. _cinematicSceneName is set only after a scene has actually loaded, so
     // OnEndScenario unloads only what was loaded.
     this._cinematicSceneName = string.Empty;
-    this.srcLightmaps = (UnityEngine.LightmapData[]) null;
+    this.srcLightmaps = null;
     string cinematicSceneName = this._reservedSceneData.cinematicSceneName;
     string assetBundlePath = ProjectA.Util.GetAssetBundlePath("scene", cinematicSceneName);
     // Remembers the music position, stepped back 0.1 s and never below zero. OnEndScenario resumes
@@ -246,7 +246,7 @@ public class UI_ScenarioPlayer : UIBase
     }
     else
     {
-      if ((UnityEngine.Object) null != (UnityEngine.Object) Singleton<UIManager>.Instance.Dialog)
+      if (null != Singleton<UIManager>.Instance.Dialog)
         Singleton<UIManager>.Instance.DestroyDialog();
       Singleton<UIManager>.Instance.CreateDialog();
       // Removing before adding keeps a single subscription even if this path runs again.
@@ -260,13 +260,13 @@ public class UI_ScenarioPlayer : UIBase
 
   private IEnumerator CheckCinematicFinished(SceneData sceneData)
   {
-    UnityEngine.Object[] cinematicPlayers = (UnityEngine.Object[]) null;
+    UnityEngine.Object[] cinematicPlayers = null;
     // Waits frame by frame until the cinematic scene has created at least one CinematicPlayer.
     // FindObjectsOfTypeAll also returns inactive objects.
     while (cinematicPlayers == null || cinematicPlayers.Length == 0)
     {
       cinematicPlayers = UnityEngine.Resources.FindObjectsOfTypeAll(typeof (CinematicPlayer));
-      yield return (object) null;
+      yield return null;
     }
     for (int index = 0; index < cinematicPlayers.Length; ++index)
     {
@@ -275,8 +275,8 @@ public class UI_ScenarioPlayer : UIBase
       {
         // Stops waiting when the player finishes or has been destroyed. The dialog cover is then
         // made fully opaque.
-        while ((UnityEngine.Object) null != (UnityEngine.Object) cinematicPlayer && !cinematicPlayer.IsFinish(cinematicPlayer.name))
-          yield return (object) null;
+        while (null != cinematicPlayer && !cinematicPlayer.IsFinish(cinematicPlayer.name))
+          yield return null;
         break;
       }
     }
@@ -285,11 +285,11 @@ public class UI_ScenarioPlayer : UIBase
 
   private void CreateDialogCover()
   {
-    if ((UnityEngine.Object) null != (UnityEngine.Object) this._coverDialog)
+    if (null != this._coverDialog)
     {
       Singleton<UIAlphaProcessor>.Instance.Remove(this._coverDialog.spriteCover.gameObject);
-      UnityEngine.Object.Destroy((UnityEngine.Object) this._coverDialog.gameObject);
-      this._coverDialog = (UI_ScreenCover) null;
+      UnityEngine.Object.Destroy(this._coverDialog.gameObject);
+      this._coverDialog = null;
     }
     this._coverDialog = Singleton<UIManager>.Instance.CreateUI<UI_ScreenCover>("ScreenCover", true, false, Singleton<UIManager>.Instance.transform, true);
     this._coverDialog.spriteCover.alpha = 1f;
@@ -300,7 +300,7 @@ public class UI_ScenarioPlayer : UIBase
     if (!this._hideCoverByUpdate || this._destroying)
       return;
     this._hideCoverDelay -= TimeManager.GetUnscaledDeltaTime();
-    if ((double) this._hideCoverDelay > 0.0)
+    if (this._hideCoverDelay > 0.0)
       return;
     this._hideCoverDelay = 0.0f;
     this._hideCoverByUpdate = false;
@@ -309,16 +309,16 @@ public class UI_ScenarioPlayer : UIBase
 
   private void HideCover2()
   {
-    if ((UnityEngine.Object) null == (UnityEngine.Object) this._coverPlayer)
+    if (null == this._coverPlayer)
       this.CreateCoverPlayer();
     Singleton<UIAlphaProcessor>.Instance.Remove(this._coverPlayer.spriteCover.gameObject);
-    Singleton<UIAlphaProcessor>.Instance.AddUI((UIRect) this._coverPlayer.spriteCover, 1f, 0.0f, 3f, new UIAlphaProcessor.AlphaComplete(this.DestroyCoverPlayer));
+    Singleton<UIAlphaProcessor>.Instance.AddUI(this._coverPlayer.spriteCover, 1f, 0.0f, 3f, new UIAlphaProcessor.AlphaComplete(this.DestroyCoverPlayer));
   }
 
   private void DestroyCoverPlayer(UIRect ui, float alpha)
   {
-    UnityEngine.Object.Destroy((UnityEngine.Object) this._coverPlayer.gameObject);
-    this._coverPlayer = (UI_ScreenCover) null;
+    UnityEngine.Object.Destroy(this._coverPlayer.gameObject);
+    this._coverPlayer = null;
   }
 
   private void OnDialogEnd()
@@ -333,15 +333,15 @@ public class UI_ScenarioPlayer : UIBase
     if (Singleton<GameFramework>.Instance.GetResourceType() == ResourceType.Local)
     {
       UnityEngine.AsyncOperation asyncOperation = Singleton<SceneManager>.Instance.LoadSceneAsync(sceneData.cinematicSceneName, true);
-      yield return (object) asyncOperation;
+      yield return asyncOperation;
     }
     else
     {
       AssetBundleLoadOperation loadOperation = AssetBundleManager.LoadLevelAsync(ProjectA.Util.GetAssetBundlePath("scene", sceneData.cinematicSceneName), sceneData.cinematicSceneName, true);
-      yield return (object) loadOperation;
+      yield return loadOperation;
     }
     this._cinematicSceneName = sceneData.cinematicSceneName;
-    if ((UnityEngine.Object) null != (UnityEngine.Object) Singleton<UIManager>.Instance.Dialog)
+    if (null != Singleton<UIManager>.Instance.Dialog)
       Singleton<UIManager>.Instance.DestroyDialog();
     Singleton<UIManager>.Instance.CreateDialog();
     Singleton<UIManager>.Instance.Dialog.dialogBeforeEndListener -= new Action(this.OnDialogEnd);
@@ -354,7 +354,7 @@ public class UI_ScenarioPlayer : UIBase
   {
     if (!this.enableLightMapLoad)
     {
-      this.srcLightmaps = (UnityEngine.LightmapData[]) null;
+      this.srcLightmaps = null;
     }
     else
     {
@@ -363,8 +363,8 @@ public class UI_ScenarioPlayer : UIBase
       // compacted.
       for (int index = 0; index < 12; ++index)
       {
-        UnityEngine.Texture2D texture2D = ProjectA.Util.ResourceLoad<UnityEngine.Texture2D>(Singleton<GameFramework>.Instance.GetResourceType(), string.Format("{0}/{1}/Lightmap-{2}_comp_light", (object) "8.LightMap", (object) sceneData.cinematicSceneName, (object) index));
-        if (!((UnityEngine.Object) null == (UnityEngine.Object) texture2D))
+        UnityEngine.Texture2D texture2D = ProjectA.Util.ResourceLoad<UnityEngine.Texture2D>(Singleton<GameFramework>.Instance.GetResourceType(), string.Format("{0}/{1}/Lightmap-{2}_comp_light", "8.LightMap", sceneData.cinematicSceneName, index));
+        if (!(null == texture2D))
         {
           UnityEngine.LightmapData lightmapData = new UnityEngine.LightmapData();
           lightmapData.lightmapFar = texture2D;
@@ -377,37 +377,37 @@ public class UI_ScenarioPlayer : UIBase
 
   private void DestroyCoverDialog(UIRect ui, float alpha)
   {
-    if (!((UnityEngine.Object) null != (UnityEngine.Object) ui))
+    if (!(null != ui))
       return;
-    UnityEngine.Object.Destroy((UnityEngine.Object) ui.gameObject);
+    UnityEngine.Object.Destroy(ui.gameObject);
   }
 
   private void OnEndScenario()
   {
-    if ((UnityEngine.Object) null != (UnityEngine.Object) this._coverDialog)
+    if (null != this._coverDialog)
     {
       // A short fade before the dialog cover is destroyed. The field is cleared at once, so a new
       // cover can be created independently.
-      Singleton<UIAlphaProcessor>.Instance.AddUI((UIRect) this._coverDialog.spriteCover, 1f, 0.9f, 0.1f, new UIAlphaProcessor.AlphaComplete(this.DestroyCoverDialog));
-      this._coverDialog = (UI_ScreenCover) null;
+      Singleton<UIAlphaProcessor>.Instance.AddUI(this._coverDialog.spriteCover, 1f, 0.9f, 0.1f, new UIAlphaProcessor.AlphaComplete(this.DestroyCoverDialog));
+      this._coverDialog = null;
     }
     this._beginScenario = false;
     this.colliderCloseButton.enabled = true;
-    if ((UnityEngine.Object) null != (UnityEngine.Object) this._coverPlayer)
+    if (null != this._coverPlayer)
     {
       Singleton<UIAlphaProcessor>.Instance.Remove(this._coverPlayer.spriteCover.gameObject);
-      UnityEngine.Object.Destroy((UnityEngine.Object) this._coverPlayer.gameObject);
-      this._coverPlayer = (UI_ScreenCover) null;
+      UnityEngine.Object.Destroy(this._coverPlayer.gameObject);
+      this._coverPlayer = null;
     }
     // Replaces any named ScreenCover with a fresh full-screen one. That cover fades in before the
     // list reappears.
     Singleton<UIManager>.Instance.DestroyUI("ScreenCover");
     Singleton<UIManager>.Instance.uiSelectStage3dCamera.cachedCamera.enabled = true;
-    UI_ScreenCover uiScreenCover = Singleton<UIManager>.Instance.CreateUI<UI_ScreenCover>("ScreenCover", true, true, (UnityEngine.Transform) null, true);
-    Singleton<UIAlphaProcessor>.Instance.AddUI((UIRect) uiScreenCover.spriteCover, 0.0f, 1f, 6f, new UIAlphaProcessor.AlphaComplete(this.StartScenarioPlayerCover));
+    UI_ScreenCover uiScreenCover = Singleton<UIManager>.Instance.CreateUI<UI_ScreenCover>("ScreenCover", true, true, null, true);
+    Singleton<UIAlphaProcessor>.Instance.AddUI(uiScreenCover.spriteCover, 0.0f, 1f, 6f, new UIAlphaProcessor.AlphaComplete(this.StartScenarioPlayerCover));
     if (!string.IsNullOrEmpty(this._cinematicSceneName))
       UnityEngine.SceneManagement.SceneManager.UnloadScene(this._cinematicSceneName);
-    if ((UnityEngine.Object) null != (UnityEngine.Object) this._lobbyRenderSettingApplyer)
+    if (null != this._lobbyRenderSettingApplyer)
       this._lobbyRenderSettingApplyer.Apply();
     string gameModeBgm = Singleton<SoundManager>.Instance.GetGameModeBGM(GameModeType.ScenarioLobby);
     if (string.IsNullOrEmpty(gameModeBgm))
@@ -431,33 +431,33 @@ public class UI_ScenarioPlayer : UIBase
 
   private void HideCover()
   {
-    if ((UnityEngine.Object) null == (UnityEngine.Object) this._coverPlayer)
+    if (null == this._coverPlayer)
       return;
     // Fades partway, then HideCoverRest finishes the fade from whatever alpha was reached.
-    Singleton<UIAlphaProcessor>.Instance.AddUI((UIRect) this._coverPlayer.spriteCover, 1f, 0.7f, 1f / this.playEndFadeTime, new UIAlphaProcessor.AlphaComplete(this.HideCoverRest));
+    Singleton<UIAlphaProcessor>.Instance.AddUI(this._coverPlayer.spriteCover, 1f, 0.7f, 1f / this.playEndFadeTime, new UIAlphaProcessor.AlphaComplete(this.HideCoverRest));
   }
 
   private void HideCoverRest(UIRect ui, float alpha)
   {
-    if ((UnityEngine.Object) null == (UnityEngine.Object) this._coverPlayer)
+    if (null == this._coverPlayer)
       return;
     UnityEngine.BoxCollider component = this._coverPlayer.GetComponent<UnityEngine.BoxCollider>();
-    if ((UnityEngine.Object) null != (UnityEngine.Object) component)
-      UnityEngine.Object.Destroy((UnityEngine.Object) component);
-    Singleton<UIAlphaProcessor>.Instance.AddUI((UIRect) this._coverPlayer.spriteCover, alpha, 0.0f, 1f / this.playEndFadeTime, new UIAlphaProcessor.AlphaComplete(this.DestroyScreenCover));
+    if (null != component)
+      UnityEngine.Object.Destroy(component);
+    Singleton<UIAlphaProcessor>.Instance.AddUI(this._coverPlayer.spriteCover, alpha, 0.0f, 1f / this.playEndFadeTime, new UIAlphaProcessor.AlphaComplete(this.DestroyScreenCover));
   }
 
   private void DestroyScreenCover(UIRect ui, float alpha)
   {
-    if ((UnityEngine.Object) null != (UnityEngine.Object) this._coverPlayer)
-      UnityEngine.Object.Destroy((UnityEngine.Object) this._coverPlayer.gameObject);
-    this._coverPlayer = (UI_ScreenCover) null;
+    if (null != this._coverPlayer)
+      UnityEngine.Object.Destroy(this._coverPlayer.gameObject);
+    this._coverPlayer = null;
   }
 
   private IEnumerator DragCoroutine()
   {
     MotionBlur blur = Singleton<UIManager>.Instance.uiCameraMotionBlur.GetComponent<MotionBlur>();
-    if ((UnityEngine.Object) null != (UnityEngine.Object) blur)
+    if (null != blur)
       blur.enabled = true;
     this.draggablePanelScenario.ResetData();
     float prevTime = TimeManager.GetTime();
@@ -476,13 +476,13 @@ public class UI_ScenarioPlayer : UIBase
       }
     }
     float cellHeight = this.draggablePanelScenario.CellHeight + this.draggablePanelScenario.CellPaddingHeight;
-    if ((double) this._viewCountRatio == 0.0)
+    if (this._viewCountRatio == 0.0)
       this._viewCountRatio = this.draggablePanelScenario.panel.height / cellHeight;
     float fullHeight = cellHeight * this.draggablePanelScenario.GetItemCount();
     float startRatio = -this.draggablePanelScenario.panel.clipOffset.y / fullHeight;
     // Same target formula as ApplyThemeData, so both land on the same position. The curve is
     // scaled by the distance from the current position.
-    float targetRatio = (float) (currentStageOrder - 1) / ((float) this._stageDataDict.Count - this._viewCountRatio);
+    float targetRatio = (currentStageOrder - 1) / (this._stageDataDict.Count - this._viewCountRatio);
     float relativeRatio = targetRatio - startRatio;
     float duration = 0.0f;
     float timeRatio;
@@ -490,7 +490,7 @@ public class UI_ScenarioPlayer : UIBase
     // decides where the list stops.
     do
     {
-      yield return (object) null;
+      yield return null;
       float currentTime = TimeManager.GetTime();
       duration += currentTime - prevTime;
       prevTime = currentTime;
@@ -503,18 +503,18 @@ public class UI_ScenarioPlayer : UIBase
       this.draggablePanelScenario.SetDragAmount(0.0f, startRatio + ratio, false);
     }
     while ((double) timeRatio < 1.0);
-    if ((UnityEngine.Object) null != (UnityEngine.Object) blur)
+    if (null != blur)
       blur.enabled = false;
     // Clearing the handle lets UpdateChangeTheme resume following the player's scrolling.
-    this._dragCoroutine = (UnityEngine.Coroutine) null;
+    this._dragCoroutine = null;
   }
 
   private void OnChangeIndex(UIListItem item, int index)
   {
-    if ((UnityEngine.Object) null == (UnityEngine.Object) item.Target)
+    if (null == item.Target)
       return;
     UIScenarioPlayerSlot component = item.Target.GetComponent<UIScenarioPlayerSlot>();
-    if ((UnityEngine.Object) null == (UnityEngine.Object) component)
+    if (null == component)
       return;
     int key = index + 1;
     // An index with no matching stage falls back to the first stage, so a slot is never left
@@ -550,33 +550,33 @@ public class UI_ScenarioPlayer : UIBase
     // Set before the teardown below, so Update and StartScenarioPlayerCover stop touching covers.
     this._destroying = true;
     UIBase ui1 = Singleton<UIManager>.Instance.GetUI("ScenarioLobby");
-    if ((UnityEngine.Object) null != (UnityEngine.Object) ui1)
+    if (null != ui1)
     {
       ui1.gameObject.SetActive(true);
       UIPanel uiPanel = ui1.GetComponent<UIPanel>();
       Singleton<UIAlphaProcessor>.Instance.Remove(ui1.gameObject);
-      Singleton<UIAlphaProcessor>.Instance.AddUI((UIRect) uiPanel, 0.0f, 1f, 0.5f, (UIAlphaProcessor.AlphaComplete) null);
+      Singleton<UIAlphaProcessor>.Instance.AddUI(uiPanel, 0.0f, 1f, 0.5f, null);
     }
     this.tweensPlayer.PlayTween_ChildrenByAction(UITweener.ActionType.Show, true);
     Singleton<UIManager>.Instance.MoveScenarioLobbyCamera(0.0f, new Action(this.OnCameraArrived));
     if (Singleton<GameFramework>.IsExistInstance())
     {
       GameModeLobby gameMode = Singleton<GameFramework>.Instance.GetGameMode() as GameModeLobby;
-      if ((UnityEngine.Object) null != (UnityEngine.Object) gameMode)
+      if (null != gameMode)
         gameMode.SetGlobalMenuVisible(true);
     }
     UIBase ui2 = Singleton<UIManager>.Instance.GetUI("LineNotice");
-    if ((UnityEngine.Object) null != (UnityEngine.Object) ui2)
+    if (null != ui2)
     {
       UIPanel component = ui2.GetComponent<UIPanel>();
       Singleton<UIAlphaProcessor>.Instance.Remove(ui2.gameObject);
-      Singleton<UIAlphaProcessor>.Instance.AddUI((UIRect) component, 0.0f, 1f, 2f, (UIAlphaProcessor.AlphaComplete) null);
+      Singleton<UIAlphaProcessor>.Instance.AddUI(component, 0.0f, 1f, 2f, null);
     }
-    if ((UnityEngine.Object) null != (UnityEngine.Object) this._coverPlayer)
+    if (null != this._coverPlayer)
     {
       Singleton<UIAlphaProcessor>.Instance.Remove(this._coverPlayer.spriteCover.gameObject);
-      UnityEngine.Object.Destroy((UnityEngine.Object) this._coverPlayer.gameObject);
-      this._coverPlayer = (UI_ScreenCover) null;
+      UnityEngine.Object.Destroy(this._coverPlayer.gameObject);
+      this._coverPlayer = null;
     }
     // Sweeps every ScreenCover under the UI manager, including inactive ones. Covers registered by
     // name are destroyed through the manager, and the rest are destroyed directly.
@@ -587,10 +587,10 @@ public class UI_ScenarioPlayer : UIBase
       {
         UI_ScreenCover uiScreenCover = componentsInChildren[index];
         Singleton<UIAlphaProcessor>.Instance.Remove(uiScreenCover.spriteCover.gameObject);
-        if ((UnityEngine.Object) null != (UnityEngine.Object) Singleton<UIManager>.Instance.GetUI(uiScreenCover.name))
+        if (null != Singleton<UIManager>.Instance.GetUI(uiScreenCover.name))
           Singleton<UIManager>.Instance.DestroyUI(uiScreenCover.name);
         else
-          UnityEngine.Object.Destroy((UnityEngine.Object) uiScreenCover.gameObject);
+          UnityEngine.Object.Destroy(uiScreenCover.gameObject);
       }
     }
     // Stops a queued HideCover from running against a cover that has just been destroyed.
@@ -610,16 +610,16 @@ public class UI_ScenarioPlayer : UIBase
   {
     if (Singleton<PlayDataManager>.IsExistInstance())
       Singleton<PlayDataManager>.Instance.OnCurrentThemeChanged -= new Action(this.OnThemeChanged);
-    if (Singleton<UIManager>.IsExistInstance() && (UnityEngine.Object) null != (UnityEngine.Object) Singleton<UIManager>.Instance.Dialog)
+    if (Singleton<UIManager>.IsExistInstance() && null != Singleton<UIManager>.Instance.Dialog)
       Singleton<UIManager>.Instance.Dialog.dialogBeforeEndListener -= new Action(this.OnDialogEnd);
-    if (!UI_BookShelf.IsExistInstance() || !((UnityEngine.Object) null != (UnityEngine.Object) this._lobbyRenderSettingApplyer))
+    if (!UI_BookShelf.IsExistInstance() || !(null != this._lobbyRenderSettingApplyer))
       return;
     this._lobbyRenderSettingApplyer.Apply();
   }
 
   public void SetDialogCoverAlpha(float coverAlpha)
   {
-    if ((UnityEngine.Object) null == (UnityEngine.Object) this._coverDialog)
+    if (null == this._coverDialog)
       return;
     this._coverDialog.spriteCover.alpha = coverAlpha;
   }
@@ -627,7 +627,7 @@ public class UI_ScenarioPlayer : UIBase
   public override bool AndroidBackButton()
   {
     // While a dialog is open, the back key ends the scenario instead of closing the screen.
-    if ((UnityEngine.Object) null != (UnityEngine.Object) Singleton<UIManager>.Instance.Dialog)
+    if (null != Singleton<UIManager>.Instance.Dialog)
     {
       Singleton<UIManager>.Instance.DestroyDialog();
       this.OnEndScenario();
