@@ -327,25 +327,8 @@ public class ScenarioTests
         var count = View<UI_ScenarioLobby>().labelBookStarCount;
         Assert.Equal("15 / 18", count.text);
         Assert.True(host.RunUntil(() => count.text == "18 / 18"));
+        Assert.Equal(18, PlayDataManager.Instance.UserData.scenarioStarCount);   // the clear already counted them
         Assert.True(host.RunUntil(() => View<UI_ScenarioLobby>().labelBookNumber.text == "2"));
-    }
-
-    // The clear already counts the new stars into the stored star total, so their landing in the lobby leaves it
-    // at the sum of the best grades.
-    [Fact]
-    public void LandingStarsKeepTheStoredStarTotal()
-    {
-        using var host = SignUp("Starry2", p => { p.stages[0].bestClearingTypeEver = 3; for (int g = 2; g <= 6; g++) p.stages.Add(new StandInServers.UnlockedStage { stageGuid = g, bestClearingTypeEver = g < 6 ? 3 : 0 }); });
-        OpenStageEnter(host, 6);
-        BeginStage(host, "Stage_006");
-        StartPlay(host);
-        StageManager.Instance.PlayForceClear(ScoreType.Legend, true);
-        Assert.True(host.RunUntil(() => View<UI_Victory>() != null));
-        Assert.True(host.RunUntil(() => UIStandIn.Tap("buttonOk")));
-        Assert.True(host.RunUntil(() => UIStandIn.Tap("OnGotoLobby")));
-        Assert.True(host.RunUntil(() => InScenarioLobby() && View<UI_ScenarioLobby>() != null));
-        Assert.True(host.RunUntil(() => View<UI_ScenarioLobby>().labelBookStarCount.text == "18 / 18"));
-        Assert.Equal(18, PlayDataManager.Instance.UserData.scenarioStarCount);
     }
 
     // Credits from the options screen load the credit scene, whose CinematicProcessor opens UI_Cinematic; when
