@@ -39,7 +39,7 @@ public class Action_Param
 		time = ParseFloat(actionParamNode.Attributes["Time"].Value);
 	}
 	
-	private static float ParseFloat(string s)
+	internal static float ParseFloat(string s)
 	{
 		float value;
 		if (float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
@@ -300,7 +300,7 @@ public class ActionInfo
 	public void Load(XmlNode actionNode, int version)
 	{
 		name    = actionNode.Attributes["Name"].Value;
-		duration= ParseFloat(actionNode.Attributes["Duration"].Value);
+		duration= Action_Param.ParseFloat(actionNode.Attributes["Duration"].Value);
 		
 		// Assumes every child node is an element with attributes; a comment or text node has null
 		// Attributes and would throw.
@@ -343,14 +343,6 @@ public class ActionInfo
 				acParams.Add(actionParam);
 			}
 		}
-	}
-	
-	private static float ParseFloat(string s)
-	{
-		float value;
-		if (float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
-			return value;
-		return float.Parse(s);
 	}
 	
 	public void Save(XmlDocument xmlDoc, XmlElement element)
