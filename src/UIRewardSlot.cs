@@ -114,7 +114,14 @@ public class UIRewardSlot : UIBase
     protected override void OnDestroy()
 	{
 		base.OnDestroy();
+		StopFade();
+	}
 
+	/// <summary>
+	/// Stops the pending and the running fade, for a slot that is destroyed or taken back to the pool.
+	/// </summary>
+	public void StopFade()
+	{
 		CancelInvoke("AlphaAni");
 
 		// Removes a running fade so the processor does not keep a destroyed panel; the existence

@@ -136,8 +136,7 @@ public class UI_RewardPopup : UIBase
             if (null != rewardSlot)
             {
                 // A pooled slot is not destroyed, so its pending fade is stopped here.
-                rewardSlot.CancelInvoke("AlphaAni");
-                Singleton<UIAlphaProcessor>.Instance.Remove(rewardSlot.gameObject);
+                rewardSlot.StopFade();
                 OnNotify_DestroySlot(rewardSlot);
                 if (!_deactiveQueue.Contains(rewardSlot))
                 {
