@@ -102,6 +102,9 @@ public class ThemeData : BaseData
 			case "id":
 				this.id = int.Parse(inputData[i]);
 				break;
+			case "name":
+				this.name = inputData[i];
+				break;
 			case "themeorder":
 				this.themeOrder = int.Parse(inputData[i]);
 				break;

@@ -18,7 +18,8 @@ public class RulesDataTests : RulesTest
             "1\t100\t1\t1\t1\t5\t0\t9\t7\t5\t3\r\n" +
             "2\t250\t1.5\t1\t1\t6\t0\t9\t7\t5\t3\n\n" +
             "1\t999\t1\t1\t1\t7\t0\t9\t7\t5\t3\n"),
-            (Dir + "BadWave.txt", "waveid\tclearscore\tscorebuff\tatkbuff\thpbuff\tgold\titem\tperfect\texellent\tgreat\tgood\n1\t1\t1\t1\t1\t1\t1\t1\t1\t1\t1\n"));
+            (Dir + "BadWave.txt", "waveid\tclearscore\tscorebuff\tatkbuff\thpbuff\tgold\titem\tperfect\texellent\tgreat\tgood\n1\t1\t1\t1\t1\t1\t1\t1\t1\t1\t1\n"),
+            (Dir + "ThemeData.txt", "id\tname\tthemeorder\n2\tForest\t1\n"));
         var h = new GenericDataHandler<DefWaveData>(EDataType.CSV, Dir + "DefWaveData");
         Assert.Equal(3, h.GetCount());
         Assert.Equal(100, h.GetData(1).clearScore);
@@ -28,6 +29,8 @@ public class RulesDataTests : RulesTest
         Assert.Null(h.GetData(3));
         // A column the row class does not know rejects the row.
         Assert.Equal(0, new GenericDataHandler<DefWaveData>(EDataType.CSV, Dir + "BadWave").GetCount());
+        // A theme row is found by its name, in any letter case.
+        Assert.Equal(2, new ThemeDataHandler(EDataType.CSV, Dir + "ThemeData").GetDataByName("forest")?.id);
     }
 
     [Fact]
