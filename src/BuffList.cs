@@ -174,8 +174,8 @@ public class UnitBuffList : BuffList {
 			
 			int updateblockRate				= blockRate + equipItemSkillCoolTimeRate;
 			
-			variation.maxHp.rate			= (updateHpRate + updatePowerRate) / 100.0f;
-			variation.power.rate			= (updateDefence + updatePowerRate) / 100.0f;
+			variation.maxHp.rate			= updateHpRate / 100.0f;
+			variation.power.rate			= updatePowerRate / 100.0f;
 			// 복리 퍼센트로 해야 하는데 누적% 상의 특별 조건으로 때문에 단순% 적용
 			variation.defence.value 		= (int)(updateDefence / 100.0f);
 			variation.criticalRate.value	= (int)(updateCriticalRate / 100.0f);

@@ -23,7 +23,8 @@ public class RulesBattleTests : RulesTest
     {
         Game();
         var stage = new BuffList(); stage.Init(BuffTargetType.ALL_ENEMY, null);
-        var unit = new UnitBuffList(); unit.Init(BuffTargetType.EACH_UNIT, null);
+        var e = Unit("buffed", Vector3.zero);
+        var unit = new UnitBuffList(); unit.Init(BuffTargetType.EACH_UNIT, e);
         unit.AddLinkedBuffList(stage);
         unit.AddBuff(Buff(BuffType.HP_RATE, BuffMixType.MultipleApplicationsOfSameGroup, 1, 1000), 0);
         unit.AddBuff(Buff(BuffType.HP_RATE, BuffMixType.MultipleApplicationsOfSameGroup, 1, 1000), 0);
@@ -41,11 +42,15 @@ public class RulesBattleTests : RulesTest
         Assert.Equal(2, unit.GetItemBuffs()[2][0].stackCount);
         Assert.True(unit.HaveBuffByMixGroup(BuffContainerType.Stage, 1));
         Assert.False(unit.IsDirty());
+        // The unit's max HP takes the HP rate only, its power the power rate only.
+        var bv = e.GetUnitStatusVariation(EUnitStatusVariationType.Buff);
+        Assert.Equal((28f, 2.5f), (bv.maxHp.rate, bv.power.rate));
         // A change in the linked list marks the unit's list dirty and reaches its totals.
         stage.AddBuff(Buff(BuffType.DEFENCE, BuffMixType.Replaced, 4, 20, BuffContainerType.Stage, BuffTargetType.ALL_ENEMY), 0, true);
         Assert.True(unit.IsDirty());
         unit.UpdateDirty();
         Assert.Equal(20, r[(int)BuffType.DEFENCE].buffVal[0]);
+        Assert.Equal(2.5f, e.GetUnitStatusVariation(EUnitStatusVariationType.Buff).power.rate);
         unit.RemoveLinkedBuffListOfTargetType(BuffTargetType.ALL_ENEMY);
         unit.SetDirty(true); unit.UpdateDirty();
         Assert.Equal((3, 2500), (r[(int)BuffType.HP_RATE].applyCount, r[(int)BuffType.HP_RATE].buffVal[0]));
