@@ -80,8 +80,8 @@ public class Physics2DProperty : ObjectProperty
                 {
                     continue;
                 }
-                // sharedMaterial can be the static default, in which case every collider using it
-                // changes too.
+                // A collider that ChangeBounciness moved off the static default restores its own
+                // copy; one still on the default gets the default's unchanged value back.
                 collider2DExtends[j].collider2D.sharedMaterial.bounciness = collider2DExtends[j].originBounciness;
                 collider2DExtends[j].collider2D.enabled = false;
                 // Toggling the collider off and on makes the physics engine pick up the changed
@@ -112,6 +112,15 @@ public class Physics2DProperty : ObjectProperty
                 if (collider2DExtends[j].collider2D == null)
                 {
                     continue;
+                }
+                // A collider on the static default first gets its own copy, so other colliders
+                // keep the default's bounciness.
+                if (collider2DExtends[j].collider2D.sharedMaterial == defaultPhysicsMaterial)
+                {
+                    PhysicsMaterial2D material = new PhysicsMaterial2D();
+                    material.friction = defaultPhysicsMaterial.friction;
+                    material.bounciness = defaultPhysicsMaterial.bounciness;
+                    collider2DExtends[j].collider2D.sharedMaterial = material;
                 }
                 collider2DExtends[j].collider2D.sharedMaterial.bounciness = bounciness;
                 collider2DExtends[j].collider2D.enabled = false;

@@ -23,7 +23,7 @@ public class RulesBattleTests : RulesTest
     {
         Game();
         var stage = new BuffList(); stage.Init(BuffTargetType.ALL_ENEMY, null);
-        var e = Unit("buffed", Vector3.zero);
+        Enemy e = Unit("buffed", Vector3.zero, true), other = Unit("other", Vector3.zero, true);
         var unit = new UnitBuffList(); unit.Init(BuffTargetType.EACH_UNIT, e);
         unit.AddLinkedBuffList(stage);
         unit.AddBuff(Buff(BuffType.HP_RATE, BuffMixType.MultipleApplicationsOfSameGroup, 1, 1000), 0);
@@ -54,6 +54,10 @@ public class RulesBattleTests : RulesTest
         unit.RemoveLinkedBuffListOfTargetType(BuffTargetType.ALL_ENEMY);
         unit.SetDirty(true); unit.UpdateDirty();
         Assert.Equal((3, 2500), (r[(int)BuffType.HP_RATE].applyCount, r[(int)BuffType.HP_RATE].buffVal[0]));
+        // A bump buff changes this unit's bounciness; another unit on the default material keeps 0.75.
+        unit.AddBuff(Buff(BuffType.BERSERKER, BuffMixType.AddForce, 5, 50), 0); unit.UpdateDirty();
+        float Bounce(Enemy u) => u.physics2DProperty.collider2DExes[0].collider2D.sharedMaterial.bounciness;
+        Assert.Equal((0.5f, 0.75f), (Bounce(e), Bounce(other)));
     }
 
     // A timed buff ends after its time (AddTime stacking extends it), an endless one stays.
