@@ -58,7 +58,7 @@ public class AI_Transform : AI_Base {
 	}
 
 	/// <summary>
-	/// UpdateAI never completes this step, so a sequence holding it stops here.
+	/// The facing is done in PlayAI, so the first update completes the step.
 	/// </summary>
 	public override void UpdateAI(float deltaTime)
 	{
@@ -66,5 +66,6 @@ public class AI_Transform : AI_Base {
 		{
 			return;
 		}
+		SetCompleteAI();
 	}
 }

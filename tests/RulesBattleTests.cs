@@ -279,6 +279,14 @@ public class RulesBattleTests : RulesTest
         Assert.Equal(new[] { "b0", "b0", "b0", "b0", "b1", "b1", "b1" }, seen);
         Assert.False(b.IsPlaying());
         Assert.Equal(new[] { "play b0", "play b1" }, RulesStep.Log);
+        // A facing step turns the unit to its target when started and completes on its first update.
+        var unit = Add<Enemy>("u"); var aim = Add<AITargetPrefabData>("aim");
+        aim.aiTargets = new[] { new AITarget { aiTargetType = AITargetType.GlobalPos, pos = new Vector3(5, 0, 0) } };
+        unit.aiProperty = unit.gameObject.AddComponent<ComplexAIProperty>(); ((ComplexAIProperty)unit.aiProperty)._aiTargets = new[] { aim };
+        var seq = Add<AIBehaviour>("seq"); Add<AI_Transform>("face", seq.transform); Add<RulesStep>("after", seq.transform);
+        seq.Init(unit); seq.PlayAIBehaviour();
+        for (int i = 0; i < 10 && seq.IsPlaying(); i++) seq.UpdateAI(0.1f);
+        Assert.Equal(("play after", Quaternion.LookRotation(Vector3.right, Vector3.up)), (RulesStep.Log.Last(), unit.transform.rotation));
     }
 
     // ComplexAI picks the highest-valued group whose condition holds; a group with executeDelay
