@@ -339,13 +339,17 @@ public class Skill
     // 스킬 대미지 정보 만들기
     private DamageInfo GenerateSkillDamageInfo(float damageRate, int damage, EDeadStateType deadStateType)
     {
+        if (_useUnitParts == null)
+            return new DamageInfo { damage = 0, deadStateType = deadStateType, damageType = DamageType.Normal };
+
         bool isChangeAttack = false;
         UnitData unitData = _useUnitParts.GetUnitData();
         if (unitData != null)
             isChangeAttack = unitData.changeAttack;
 
         DamageInfo damageInfo = _useUnitParts.RandomDamageGenerator(isChangeAttack, deadStateType, _useUnitParts.GetOrignStatus(), BuffOccurResult.empty);
-        // Requires _useUnitParts; it is null when the user had no status property.
+        // A user without a status property (no _useUnitParts) got 0 damage above, as a projectile
+        // without a source roll does.
         damageInfo.damage = (int)(damageInfo.damage * (1.0f + ((float)damageRate * 0.01f))) + damage;
         damageInfo.deadStateType = deadStateType;
         damageInfo.damageType = DamageType.Normal;

@@ -454,5 +454,11 @@ public class RulesBattleTests : RulesTest
         player.PlaySkill(data, user, user.transform.position);
         for (int i = 0; i < 12; i++) { player.UpdateSkill(0.1f); seen.Add(near.GetHP() - hp); }
         Assert.Equal(new[] { 0, 0, 10, 10, 10, 10, 25, 25, 25, 25, 25, 25 }, seen);
+        // A user without a status property has no damage roll: its entries land as 0.
+        var bare = Add<Enemy>("bare"); bare.transform.position = user.transform.position; bare.Init();
+        hp = near.GetHP();
+        player.PlaySkill(data, bare, bare.transform.position);
+        for (int i = 0; i < 12; i++) player.UpdateSkill(0.1f);
+        Assert.Equal(hp, near.GetHP());
     }
 }
