@@ -400,9 +400,9 @@ public class ProjectileBehaviour : MonoBehaviourExtend
 
 		if (skillDamageType == SkillDamageType.DamageAndAbsorb)
 		{
-			// Example: 3 kills give 0.06, which is multiplied by _srcCamp and truncated to an int.
+			// The source heals 2% of max HP per kill: 3 kills and max HP 1000 give 60 HP.
 			var value = ((float)deadNum / 100.0f) * 2.0f;
-			var takeDamage = (int)(value * _srcCamp);
+			var takeDamage = (int)(value * _srcUnit.GetMaxHP());
 
 			if (Singleton<StageManager>.Instance.IsContainObj(_srcUnit) && takeDamage > 0)
 			{
