@@ -23,7 +23,8 @@ public class RulesBattleTests : RulesTest
     {
         Game();
         var stage = new BuffList(); stage.Init(BuffTargetType.ALL_ENEMY, null);
-        var unit = new UnitBuffList(); unit.Init(BuffTargetType.EACH_UNIT, null);
+        Enemy e = Unit("buffed", Vector3.zero, true), other = Unit("other", Vector3.zero, true);
+        var unit = new UnitBuffList(); unit.Init(BuffTargetType.EACH_UNIT, e);
         unit.AddLinkedBuffList(stage);
         unit.AddBuff(Buff(BuffType.HP_RATE, BuffMixType.MultipleApplicationsOfSameGroup, 1, 1000), 0);
         unit.AddBuff(Buff(BuffType.HP_RATE, BuffMixType.MultipleApplicationsOfSameGroup, 1, 1000), 0);
@@ -41,14 +42,22 @@ public class RulesBattleTests : RulesTest
         Assert.Equal(2, unit.GetItemBuffs()[2][0].stackCount);
         Assert.True(unit.HaveBuffByMixGroup(BuffContainerType.Stage, 1));
         Assert.False(unit.IsDirty());
+        // The unit's max HP takes the HP rate only, its power the power rate only.
+        var bv = e.GetUnitStatusVariation(EUnitStatusVariationType.Buff);
+        Assert.Equal((28f, 2.5f), (bv.maxHp.rate, bv.power.rate));
         // A change in the linked list marks the unit's list dirty and reaches its totals.
         stage.AddBuff(Buff(BuffType.DEFENCE, BuffMixType.Replaced, 4, 20, BuffContainerType.Stage, BuffTargetType.ALL_ENEMY), 0, true);
         Assert.True(unit.IsDirty());
         unit.UpdateDirty();
         Assert.Equal(20, r[(int)BuffType.DEFENCE].buffVal[0]);
+        Assert.Equal(2.5f, e.GetUnitStatusVariation(EUnitStatusVariationType.Buff).power.rate);
         unit.RemoveLinkedBuffListOfTargetType(BuffTargetType.ALL_ENEMY);
         unit.SetDirty(true); unit.UpdateDirty();
         Assert.Equal((3, 2500), (r[(int)BuffType.HP_RATE].applyCount, r[(int)BuffType.HP_RATE].buffVal[0]));
+        // A bump buff changes this unit's bounciness; another unit on the default material keeps 0.75.
+        unit.AddBuff(Buff(BuffType.BERSERKER, BuffMixType.AddForce, 5, 50), 0); unit.UpdateDirty();
+        float Bounce(Enemy u) => u.physics2DProperty.collider2DExes[0].collider2D.sharedMaterial.bounciness;
+        Assert.Equal((0.5f, 0.75f), (Bounce(e), Bounce(other)));
     }
 
     // A timed buff ends after its time (AddTime stacking extends it), an endless one stays.
@@ -270,6 +279,14 @@ public class RulesBattleTests : RulesTest
         Assert.Equal(new[] { "b0", "b0", "b0", "b0", "b1", "b1", "b1" }, seen);
         Assert.False(b.IsPlaying());
         Assert.Equal(new[] { "play b0", "play b1" }, RulesStep.Log);
+        // A facing step turns the unit to its target when started and completes on its first update.
+        var unit = Add<Enemy>("u"); var aim = Add<AITargetPrefabData>("aim");
+        aim.aiTargets = new[] { new AITarget { aiTargetType = AITargetType.GlobalPos, pos = new Vector3(5, 0, 0) } };
+        unit.aiProperty = unit.gameObject.AddComponent<ComplexAIProperty>(); ((ComplexAIProperty)unit.aiProperty)._aiTargets = new[] { aim };
+        var seq = Add<AIBehaviour>("seq"); Add<AI_Transform>("face", seq.transform); Add<RulesStep>("after", seq.transform);
+        seq.Init(unit); seq.PlayAIBehaviour();
+        for (int i = 0; i < 10 && seq.IsPlaying(); i++) seq.UpdateAI(0.1f);
+        Assert.Equal(("play after", Quaternion.LookRotation(Vector3.right, Vector3.up)), (RulesStep.Log.Last(), unit.transform.rotation));
     }
 
     // ComplexAI picks the highest-valued group whose condition holds; a group with executeDelay
@@ -437,5 +454,23 @@ public class RulesBattleTests : RulesTest
         player.PlaySkill(data, user, user.transform.position);
         for (int i = 0; i < 12; i++) { player.UpdateSkill(0.1f); seen.Add(near.GetHP() - hp); }
         Assert.Equal(new[] { 0, 0, 10, 10, 10, 10, 25, 25, 25, 25, 25, 25 }, seen);
+        // A user without a status property has no damage roll: its entries land as 0.
+        var bare = Add<Enemy>("bare"); bare.transform.position = user.transform.position; bare.Init();
+        hp = near.GetHP();
+        player.PlaySkill(data, bare, bare.transform.position);
+        for (int i = 0; i < 12; i++) player.UpdateSkill(0.1f);
+        Assert.Equal(hp, near.GetHP());
+        // A DamageAndAbsorb projectile heals its source 2% of its max HP per dead enemy it hits.
+        Enemy src = Unit("src", new Vector3(30, 0, 0), setup: u => u.masterParts.unitIdx = 30), foe = Unit("foe", new Vector3(30, 0, 0), true, u => u.masterParts.unitIdx = 20);
+        foe.unitStatusProperty.GetParts(0).GetUnitData().camp = 2;   // the tables hold camps 0 (never an enemy) and 1 only
+        foe.TakeDamage(0, Hit(10000)); foe.UpdateObj(0.1f); src.TakeDamage(0, Hit(100));
+        StageManager.Instance.GetComponent<StageObjSystem>().Init(); StageManager.Instance.AddObj(src);
+        hp = src.GetHP();
+        var motion = new GameObject("motion"); motion.SetActive(false); motion.AddComponent<LTweenDynamicMove>(); motion.AddComponent<LTweenMotion>().dynamic = true;
+        var shot = Add<CircleCollider2D>("shot").gameObject.AddComponent<ProjectileBehaviour>(); shot.transform.position = foe.transform.position;
+        shot.StartProjectile(new ProjectileData { speed = 1, projectileFx = new FxInfo(""), explosionFx = new FxInfo(""), projectileSound = new SoundInfo(""), explosionSound = new SoundInfo(""), projectileFxParamData = new FxParamData(),
+            skillDamage = new[] { new SkillDamage { skillDamageType = SkillDamageType.DamageAndAbsorb } }, spawnDatas = new SpawnData[0] }, src, shot.transform.position, motion, null);
+        Frames(5);
+        Assert.Equal((true, hp + (int)(0.02f * src.GetMaxHP())), (foe.IsDead(), src.GetHP()));
     }
 }
