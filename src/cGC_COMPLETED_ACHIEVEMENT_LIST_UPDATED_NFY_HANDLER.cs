@@ -55,7 +55,7 @@ public class cGC_COMPLETED_ACHIEVEMENT_LIST_UPDATED_NFY_HANDLER : RecvPacketHand
 
         if (Singleton<AchievementManager>.Instance.IsDailyTask_AllDone() == true)
         {
-            Benzene.Instance.AdjustEvent("DAILY_MISSION_EVENT_TOKEN");
+            Benzene.Instance.AdjustEvent(BzAdjustEventToken.dailyTaskAllClear);
         }
     }
 
