@@ -27,7 +27,7 @@ public class cCG_ACHIEVEMENT_LIST_RES_HANDLER : RecvPacketHandler
 
         if (Singleton<AchievementManager>.Instance.IsDailyTask_AllDone() == true)
         {
-            Benzene.Instance.AdjustEvent("DAILY_MISSION_EVENT_TOKEN");
+            Benzene.Instance.AdjustEvent(BzAdjustEventToken.dailyTaskAllClear);
         }
     }
 }

@@ -285,11 +285,14 @@ public class LobbyTests
             Assert.Equal("< 3 / 3 >", Label(view, "labelTaskProgress"));
             Assert.True(UIStandIn.Tap("OnNotify_Close"));
             Assert.True(host.RunUntil(() => Singleton<UIManager>.Instance.GetUI<UI_DailyTask>() == null));
-            // With every daily task done, the server's push sends the all-clear analytics event.
+            // With every daily task done, the server's push and the next start's list each send the all-clear analytics event.
             string allClear = "AdjustEventLog eventToken : k9skeh";   // BzAdjustEventToken.dailyTaskAllClear
             var log = new StringWriter(); BenzenePluginStandIn.Log = log;
             lock (state) { foreach (var a in state.Player.achievements.Where(x => x.achievementGuid <= 2)) { a.achievementValue = a.achievementGuid == 1 ? 3 : 1; a.bDone = true; } }
             host.Server.Notify((int)ePacketOpcode.GC_ACHIEVEMENT_LIST_UPDATED_NFY, new { AchievementInfoList = state.Player.achievements });
+            Assert.True(host.RunUntil(() => log.ToString().Contains(allClear)));
+            BenzenePluginStandIn.Log = log = new StringWriter();
+            host = Relogin(host, state);
             Assert.True(host.RunUntil(() => log.ToString().Contains(allClear)));
             BenzenePluginStandIn.Log = null;
         }
