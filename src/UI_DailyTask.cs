@@ -212,8 +212,10 @@ public class UI_DailyTask : UIBase, IAchieveItemRenderer
 		Singleton<AchievementManager>.Instance.Send_ReciveReward(dailyMainTask);
 	}
 	
-	void OnDestroy()
+	protected override void OnDestroy()
 	{
+		base.OnDestroy();
+
 		if(dailyMainTask != null)
 			dailyMainTask.itemRenderer = null;
 
