@@ -461,7 +461,7 @@ public class UI_BossHeroes : UIBase
 		
 		// The data layer may change the index, so its returned value is used for the sibling
 		// order.
-		_insertIndex = Singleton<NetDataManager>.Instance.CastleDefense.InsertActiveHero(from.unitInfo.unitNo, _insertIndex);
+		_insertIndex = Singleton<NetDataManager>.Instance.Boss.InsertActiveHero(from.unitInfo.unitNo, _insertIndex);
 		// 출진->출진 일때
 		if(isEquipCard)
 		{
