@@ -381,7 +381,7 @@ public class ProjectileBehaviour : MonoBehaviourExtend
 				
 				var projectileDamageInfo = GenerateProjectileDamageInfo(_srcDamageInfo, damageRate, damage, deadStateType);
 				curUnit.TakeDamage(curParts.GetPartsIdx(), projectileDamageInfo, true);
-				if (curUnit.IsDead())
+				if (curUnit.GetHP() == 0)
 				{
 					deadNum += 1;
 				}

@@ -460,10 +460,10 @@ public class RulesBattleTests : RulesTest
         player.PlaySkill(data, bare, bare.transform.position);
         for (int i = 0; i < 12; i++) player.UpdateSkill(0.1f);
         Assert.Equal(hp, near.GetHP());
-        // A DamageAndAbsorb projectile heals its source 2% of its max HP per dead enemy it hits.
+        // A DamageAndAbsorb projectile heals its source 2% of its max HP per enemy its hit kills.
         Enemy src = Unit("src", new Vector3(30, 0, 0), setup: u => u.masterParts.unitIdx = 30), foe = Unit("foe", new Vector3(30, 0, 0), true, u => u.masterParts.unitIdx = 20);
         foe.unitStatusProperty.GetParts(0).GetUnitData().camp = 2;   // the tables hold camps 0 (never an enemy) and 1 only
-        foe.TakeDamage(0, Hit(10000)); foe.UpdateObj(0.1f); src.TakeDamage(0, Hit(100));
+        foe.TakeDamage(0, Hit(foe.GetHP() - 1)); foe.UpdateObj(0.1f); src.TakeDamage(0, Hit(100));
         StageManager.Instance.GetComponent<StageObjSystem>().Init(); StageManager.Instance.AddObj(src);
         hp = src.GetHP();
         var motion = new GameObject("motion"); motion.SetActive(false); motion.AddComponent<LTweenDynamicMove>(); motion.AddComponent<LTweenMotion>().dynamic = true;
@@ -471,6 +471,6 @@ public class RulesBattleTests : RulesTest
         shot.StartProjectile(new ProjectileData { speed = 1, projectileFx = new FxInfo(""), explosionFx = new FxInfo(""), projectileSound = new SoundInfo(""), explosionSound = new SoundInfo(""), projectileFxParamData = new FxParamData(),
             skillDamage = new[] { new SkillDamage { skillDamageType = SkillDamageType.DamageAndAbsorb } }, spawnDatas = new SpawnData[0] }, src, shot.transform.position, motion, null);
         Frames(5);
-        Assert.Equal((true, hp + (int)(0.02f * src.GetMaxHP())), (foe.IsDead(), src.GetHP()));
+        Assert.Equal((0, hp + (int)(0.02f * src.GetMaxHP())), (foe.GetHP(), src.GetHP()));
     }
 }
