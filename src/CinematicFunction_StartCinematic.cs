@@ -9,7 +9,7 @@ public class CinematicFunction_StartCinematic : CinematicFunction {
 	}
 	
 	/// <summary>
-	/// Snaps the camera to the path start at t = 0 without playing it.
+	/// Snaps the camera to the path start at t = 0 without playing it, and completes at once.
 	/// </summary>
 	public override void OnUseFunction()
 	{
@@ -17,5 +17,6 @@ public class CinematicFunction_StartCinematic : CinematicFunction {
 		cam.transform.position = _cameraPath.GetPathPosition(0f);
 		cam.transform.rotation = _cameraPath.GetPathRotation(0f);
 		cam.fieldOfView = _cameraPath.GetPathFOV(0f);
+		SetComplete();
 	}
 }

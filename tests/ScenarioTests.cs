@@ -347,6 +347,7 @@ public class ScenarioTests
 
         OpenStageEnter(host, 2);
         BeginStage(host, "Stage_002");
+        Object.FindObjectOfType<CinematicFunction_StartCinematic>()._checkComplete = true;   // the default: the chain waits on it
         // Stage 2 first plays its item-guide tutorial box.
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnTouch") || View<UI_Dialog>()?.labelTalk.text.Length > 0));
         Assert.True(host.RunUntil(() => View<UI_Dialog>()?.labelTalk.text.Length > 0));
