@@ -76,12 +76,12 @@ public class FxBehaviour : GameObjectExtend
 			psArray[i].Play();
 		}
 
+		// Set before FxComplete is scheduled: with a zero duration _return runs at once and reads
+		// the flag.
+		_isPlaying = true;
+
 		if( autoComplete == true )
 			FxComplete( duration );
-
-		// Set after FxComplete is scheduled; a zero duration still waits for the coroutine, so the
-		// flag is set before _return reads it.
-		_isPlaying = true;
 	}
 
 	/// <summary>

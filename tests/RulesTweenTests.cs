@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Tweens, time and legacy animation (LTweenMotionPlayer, UITweener, TimeManager, Animation).
+// Tweens, time and legacy animation (LTweenMotionPlayer, UITweener, TimeManager, Animation, FxBehaviour).
 public class RulesTweenTests : RulesTest
 {
     // Nested time-scale requests: each SetTimeScale returns a key; releasing restores the scale
@@ -104,6 +104,20 @@ public class RulesTweenTests : RulesTest
         player.Stop();
         Frames(30);
         Assert.Equal(2f, player.transform.position.x, 1);
+    }
+
+    // An effect with autoComplete and the default zero duration completes inside StartFx: its
+    // listener runs once and it no longer plays.
+    [Fact]
+    public void FxWithZeroDurationCompletesOnStart()
+    {
+        Bare();
+        var fx = Add<FxBehaviour>("fx");
+        int done = 0;
+        fx.OnComplteFxListener = f => done++;
+        fx.StartFx();
+        Frames(2);
+        Assert.Equal((1, false), (done, fx.IsPlaying()));
     }
 
     // The book shelf's slide clip: its start and complete events reach the animated object when the
