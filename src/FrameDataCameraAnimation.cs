@@ -116,6 +116,10 @@ public class FrameDataCameraAnimation : FrameData
             // Blend is reset to 0 before the animator starts, so the effect blends in from
             // nothing.
             case AnimationType.SketchOn:
+                fxSketch.TintColor = sketchData.tintColor;
+                fxSketch.AddColor = sketchData.addColor;
+                fxSketch.PowColor = sketchData.powColor;
+                animator.speed = sketchData.speed;
                 fxSketch.enabled = true;
                 fxSketch.Blend = 0f;
             	animator.SetBool("Sketch", true);
