@@ -49,8 +49,7 @@ public class FrameDataCutScene : FrameData
     public float dissolveTime = 0.2f;
 
     /// <summary>
-    /// Starts at Appear, so a frame with an empty URL never reaches CutSceneComplete through
-    /// Update.
+    /// Starts at Appear; FrameBegin sets it for each run.
     /// </summary>
     Phase _phase = Phase.Appear;
     UI_Dialog _dialog = null;
@@ -219,9 +218,11 @@ public class FrameDataCutScene : FrameData
             _dialog = Singleton<UIManager>.Instance.Dialog;
         }
 
-        // An empty URL skips setup and leaves _phase unchanged.
+        // An empty URL skips setup and ends the frame, leaving the texture where it is.
         if (string.IsNullOrEmpty(cutSceneImageUrl))
         {
+            _cutScenePos = _dialog.textureCutScene.transform.localPosition;
+            _phase = Phase.CutSceneComplete;
             return;
         }
 
