@@ -137,4 +137,15 @@ public class FrameDataEffect : FrameData
 
         return true;
     }
+
+    /// <summary>
+    /// Removes the effect when the step is ended before its lifeTime runs out.
+    /// </summary>
+    public override void Terminate()
+    {
+        base.Terminate();
+
+        if (null != _effect)
+            GameObject.Destroy(_effect.gameObject);
+    }
 }

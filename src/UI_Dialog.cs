@@ -879,6 +879,10 @@ public class UI_Dialog : UIBase
 			NGUITools.SetActive(UIManager.Instance.topScenarioUI.gameObject, false);
 		}
 
+		// A frame still playing, as on a skip, is ended with the finished ones.
+		if (_currentFrameData != null)
+			_processedFrameDataList.Add(_currentFrameData);
+
 		RemoveProcessedFrameDataAll(true);
 	}
 

@@ -204,9 +204,11 @@ public class ScenarioTests
         });
         OpenStageEnter(host, 1);
         BeginStage(host, "Stage_001");
-        Assert.True(host.RunUntil(() => View<UI_Dialog>()?.labelTalk.text.Length > 0));
+        // Skipped while the prologue's effect plays, the dialog takes the effect away with it.
+        Assert.True(host.RunUntil(() => UIStandIn.Tap("TouchArea") && GameObject.Find("FX_Prefab_UI_ScenarioStar(Clone)") != null));
         Assert.True(UIStandIn.Tap("objectSkip"));
         StartPlay(host);
+        Assert.Null(GameObject.Find("FX_Prefab_UI_ScenarioStar(Clone)"));
         // The gauge's launch power comes from the stage's saved power range; its buttons stop and resume launching.
         var launcher = Object.FindObjectOfType<SoldierLauncher>();
         Assert.True(host.RunUntil(() => launcher.shotPower == 800f && View<UI_PowerGauge3>().GetCurrentPower() == 800f));
@@ -347,7 +349,6 @@ public class ScenarioTests
 
         OpenStageEnter(host, 2);
         BeginStage(host, "Stage_002");
-        Object.FindObjectOfType<CinematicFunction_StartCinematic>()._checkComplete = true;   // the default: the chain waits on it
         // Stage 2 first plays its item-guide tutorial box.
         Assert.True(host.RunUntil(() => UIStandIn.Tap("OnTouch") || View<UI_Dialog>()?.labelTalk.text.Length > 0));
         Assert.True(host.RunUntil(() => View<UI_Dialog>()?.labelTalk.text.Length > 0));
