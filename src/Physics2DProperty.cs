@@ -117,10 +117,7 @@ public class Physics2DProperty : ObjectProperty
                 // keep the default's bounciness.
                 if (collider2DExtends[j].collider2D.sharedMaterial == defaultPhysicsMaterial)
                 {
-                    PhysicsMaterial2D material = new PhysicsMaterial2D();
-                    material.friction = defaultPhysicsMaterial.friction;
-                    material.bounciness = defaultPhysicsMaterial.bounciness;
-                    collider2DExtends[j].collider2D.sharedMaterial = material;
+                    SetupPhysicsMaterial2D(collider2DExtends[j].collider2D, true, defaultPhysicsMaterial.friction, defaultPhysicsMaterial.bounciness, false);
                 }
                 collider2DExtends[j].collider2D.sharedMaterial.bounciness = bounciness;
                 collider2DExtends[j].collider2D.enabled = false;
