@@ -339,6 +339,8 @@ public class Skill
     // 스킬 대미지 정보 만들기
     private DamageInfo GenerateSkillDamageInfo(float damageRate, int damage, EDeadStateType deadStateType)
     {
+        // A user without a status property has no parts to roll from: 0 damage, as a projectile
+        // without a source roll gets.
         if (_useUnitParts == null)
             return new DamageInfo { damage = 0, deadStateType = deadStateType, damageType = DamageType.Normal };
 
@@ -348,8 +350,6 @@ public class Skill
             isChangeAttack = unitData.changeAttack;
 
         DamageInfo damageInfo = _useUnitParts.RandomDamageGenerator(isChangeAttack, deadStateType, _useUnitParts.GetOrignStatus(), BuffOccurResult.empty);
-        // A user without a status property (no _useUnitParts) got 0 damage above, as a projectile
-        // without a source roll does.
         damageInfo.damage = (int)(damageInfo.damage * (1.0f + ((float)damageRate * 0.01f))) + damage;
         damageInfo.deadStateType = deadStateType;
         damageInfo.damageType = DamageType.Normal;
